@@ -2,17 +2,6 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-    internal static unsafe double* DoubleArrayElementAt(dk* b, int nIndex)
-    {
-        // The element count is read from offset 8 and the data pointer from offset 4. Any index
-        // outside 0..count-1 throws, so callers never get a pointer past the data.
-        if (nIndex < 0 || nIndex >= *(int*)((byte*)(b) + 8))
-        {
-            AfxThrowInvalidArgException();
-            return null;
-        }
-        return ((double*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 8)));
-    }
 
     internal static unsafe double* DoubleArrayGetAt(dk* b, int nIndex)
     {
@@ -47,7 +36,7 @@ internal partial class Module1
         else
             requestedBytes = 4294967295;
         paddedBytes = requestedBytes;
-        uint rawMemory = @new(paddedBytes);
+        uint rawMemory = (uint)@new(paddedBytes);
         if (rawMemory != 0)
         {
             // Rounds up to a multiple of 32. Example: raw 0x1004 gives (0x1004 + 35) & ~31 =
@@ -683,7 +672,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)memory);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)memory);
             }
         }
         return (CObject*)dialog;

@@ -1,10 +1,4 @@
-using ft_hdr;
-using ft32;
-using FTRecal32;
-using ft_hdr_src;
-using FTPumCal32;
 using ATL;
-using Math;
 using std;
 using System;
 using System.Runtime.InteropServices;

@@ -303,42 +303,6 @@ unsafe partial class Module1
 		}
 	}
 
-	internal static void RegisterStaticCleanup1()
-	{
-		_atexit_m((delegate*<void>)(&StaticCleanup1));
-	}
-
-	internal static void RegisterStaticCleanup2()
-	{
-		_atexit_m((delegate*<void>)(&StaticCleanup2));
-	}
-
-	internal static void StaticCleanup2()
-	{
-	}
-
-	internal static void StaticCleanup1()
-	{
-	}
-
-	internal static void RegisterStaticCleanup3()
-	{
-		_atexit_m((delegate*<void>)(&StaticCleanup3));
-	}
-
-	internal static void StaticCleanup3()
-	{
-	}
-
-	internal static void RegisterStaticCleanup4()
-	{
-		_atexit_m((delegate*<void>)(&StaticCleanup4));
-	}
-
-	internal static void StaticCleanup4()
-	{
-	}
-
 	/// <summary>
 	/// Each half is cast to short, so both halves are sign-extended. For example, 0x0010FFFE gives
 	/// cx = -2 and cy = 16.

@@ -246,7 +246,7 @@ internal unsafe partial class Module1
         *(char**)b = ptr;
         if (*(int*)src != 0 && ptr == null)
         {
-            ozi(-2147024882);
+            ThrowHResult(-2147024882);
         }
         return b;
     }
@@ -285,7 +285,7 @@ internal unsafe partial class Module1
         {
             *(short*)b = 10;
             *(int*)((byte*)b + 8) = num;
-            ozi(num);
+            ThrowHResult(num);
         }
 
         return b;
@@ -305,7 +305,7 @@ internal unsafe partial class Module1
         {
             *(short*)b = 10;
             *(int*)((byte*)b + 8) = hr;
-            ozi(hr);
+            ThrowHResult(hr);
         }
     }
 
@@ -482,7 +482,7 @@ internal unsafe partial class Module1
     {
         if (nIndex >= 0 && nIndex < *(int*)((byte*)b + 4))
         {
-            return *(ushort**)b + nIndex;
+            return (ushort*)*(int*)b + nIndex;
         }
         szb(0xc000008cu, 1u);
         return null;
@@ -495,7 +495,7 @@ internal unsafe partial class Module1
     {
         void* data;
 
-        data = *(void**)b;
+        data = (void*)*(int*)b;
         if (data != null)
         {
             free(data);
@@ -899,7 +899,7 @@ internal unsafe partial class Module1
 
         if (nIndex < *(int*)((byte*)b + 156))
         {
-            pat((dk*)((byte*)b + 112), nIndex, 1);
+            DoubleArrayRemoveAt((dk*)((byte*)b + 112), nIndex, 1);
             nLevMax = *(int*)((byte*)b + 160);
             nOfs = nLevMax * nIndex;
             nj = 0;
@@ -907,7 +907,7 @@ internal unsafe partial class Module1
             {
                 do
                 {
-                    pat((dk*)((byte*)b + 132), nOfs, 1);
+                    DoubleArrayRemoveAt((dk*)((byte*)b + 132), nOfs, 1);
                     nj++;
                 }
                 while (nj < *(int*)((byte*)b + 160));
@@ -941,7 +941,7 @@ internal unsafe partial class Module1
                 }
                 else
                 {
-                    pd2 = *(double**)((byte*)Freq + 4) + ni;
+                    pd2 = (double*)*(int*)((byte*)Freq + 4) + ni;
                     *tfn(b, ni) = *pd2;
                     nj = 0;
                     if (0 < *(int*)((byte*)b + 160))
@@ -955,7 +955,7 @@ internal unsafe partial class Module1
                                     AfxThrowInvalidArgException();
                                     break;
                                 }
-                                pd = *(double**)((byte*)Lev + 4) + nj;
+                                pd = (double*)*(int*)((byte*)Lev + 4) + nj;
                                 *tfo(b, nj) = *pd;
                             }
 
@@ -1086,7 +1086,7 @@ internal unsafe partial class Module1
         }
 
         *(void**)((byte*)b + 4) = m_hObject;
-        *(CDC**)b = pDC;
+        *(int*)b = (int)pDC;
         return b;
     }
 

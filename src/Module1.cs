@@ -835,9 +835,9 @@ internal partial class Module1
     internal static unsafe sbyte* AllocateChars(std.hl* self, uint _Count)
     {
         void* pData;
-        // Requests of 4096 bytes or more go through oyg. Zero gives null without allocating.
+        // Requests of 4096 bytes or more go through AllocateAligned. Zero gives null without allocating.
         if (_Count >= 4096U)
-            pData = oyg(_Count);
+            pData = AllocateAligned(_Count);
         else if (_Count != 0U)
             pData = @new(_Count);
         else
@@ -991,7 +991,7 @@ internal partial class Module1
     {
         // This follows the same size split as AllocateChars.
         if (_Bytes >= 4096U)
-            return oyg(_Bytes);
+            return AllocateAligned(_Bytes);
         if (_Bytes != 0U)
             return @new(_Bytes);
         return (void*) 0;
@@ -1001,11 +1001,11 @@ internal partial class Module1
     {
         void** data = (void**) self;
         *data = null;
-        uint byteCount = oyr(nElements, 2U);
+        uint byteCount = MultiplyOrThrow(nElements, 2U);
         // Up to 128 bytes, the buffer points at inline storage 4 bytes into the object. Larger
-        // sizes are allocated through oyo.
+        // sizes are allocated through AllocateWideHeap.
         if (byteCount > 128U)
-            oyo(self, byteCount);
+            AllocateWideHeap(self, byteCount);
         else
             *data = (byte*) self + 4;
         return self;
@@ -1015,11 +1015,11 @@ internal partial class Module1
     {
         void** data = (void**) self;
         *data = null;
-        uint byteCount = oyr(nElements, 1U);
+        uint byteCount = MultiplyOrThrow(nElements, 1U);
         // Up to 128 bytes, the inline storage 4 bytes into the object is used. Larger sizes go
-        // through oyk.
+        // through AllocateAnsiHeap.
         if (byteCount > 128U)
-            oyk(self, byteCount);
+            AllocateAnsiHeap(self, byteCount);
         else
             *data = (byte*) self + 4;
         return self;

@@ -1,0 +1,844 @@
+// Stand-in for MFC: class records (CRuntimeClass, carrying the virtual functions the stand-in calls),
+// message maps, the module state, exceptions, the window classes over the user32 stand-in (dialogs
+// from templates, UpdateData and DDX/DDV), property pages and sheets, and the CString, CArray and
+// CArchive pieces the files call.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Explicit, Size = 80)]
+internal struct CRuntimeClass
+{
+    [FieldOffset(0)] internal int m_lpszClassName;
+    [FieldOffset(4)] internal int m_nObjectSize;
+    [FieldOffset(8)] internal uint m_wSchema;
+    [FieldOffset(16)] internal int m_pBaseClass;
+    [FieldOffset(20)] internal int m_pNextClass;
+    [FieldOffset(32)] internal nint m_pfnCreateObject;
+    // Virtual functions; a zero slot is taken from the base class.
+    [FieldOffset(48)] internal nint DoDataExchange;
+    [FieldOffset(56)] internal nint OnInitDialog;
+    [FieldOffset(64)] internal nint OnSetActive;
+    [FieldOffset(72)] internal nint OnKillActive;
+}
+
+// A message map: the base class's map and the entry table (only its zero terminator).
+[StructLayout(LayoutKind.Explicit, Size = 8)]
+internal struct AFX_MSGMAP
+{
+    [FieldOffset(0)] internal int pBaseMap;
+    [FieldOffset(4)] internal int lpEntries;
+}
+
+internal sealed class ArchiveException : Exception
+{
+    internal readonly int m_cause;
+    internal ArchiveException(int cause) : base("archive exception " + cause) { m_cause = cause; }
+}
+
+internal sealed class InvalidArgException : Exception { }
+
+internal sealed class MemoryException : Exception { }
+
+internal sealed class OleException : Exception
+{
+    internal readonly int m_sc;
+    internal OleException(int sc) : base("OLE exception " + sc) { m_sc = sc; }
+}
+
+// The user exception a failed DDV throws; UpdateData catches it.
+internal sealed class UserException : Exception { }
+
+internal unsafe partial class Module1
+{
+    // ---- class records and message maps ----
+
+    internal static CRuntimeClass* ClassRecord(ref CRuntimeClass* slot, string name, int size, CRuntimeClass* baseClass,
+        void* create = null, void* doDataExchange = null, void* onInitDialog = null, void* onSetActive = null, void* onKillActive = null)
+    {
+        if (slot != null)
+            return slot;
+        CRuntimeClass* c = (CRuntimeClass*) malloc(80);
+        sbyte* text = (sbyte*) malloc((uint) name.Length + 1);
+        AnsiCopy(text, name);
+        c->m_lpszClassName = (int) text;
+        c->m_nObjectSize = size;
+        c->m_wSchema = 0xFFFF;
+        c->m_pBaseClass = (int) baseClass;
+        c->m_pfnCreateObject = (nint) create;
+        c->DoDataExchange = (nint) doDataExchange;
+        c->OnInitDialog = (nint) onInitDialog;
+        c->OnSetActive = (nint) onSetActive;
+        c->OnKillActive = (nint) onKillActive;
+        return slot = c;
+    }
+
+    internal static nint VirtualSlot(void* obj, int offset)
+    {
+        for (CRuntimeClass* c = (CRuntimeClass*) *(int*) obj; c != null; c = (CRuntimeClass*) c->m_pBaseClass)
+        {
+            nint f = *(nint*) ((byte*) c + offset);
+            if (f != 0)
+                return f;
+        }
+        return 0;
+    }
+
+    internal static AFX_MSGMAP* MessageMap(ref AFX_MSGMAP* slot, AFX_MSGMAP* baseMap)
+    {
+        if (slot == null)
+        {
+            AFX_MSGMAP* map = (AFX_MSGMAP*) malloc(8);
+            map->pBaseMap = (int) baseMap;
+            map->lpEntries = (int) malloc(24);
+            slot = map;
+        }
+        return slot;
+    }
+
+    private static CRuntimeClass* classObject, classCmdTarget, classWnd, classDialog, classPropertyPage, classPropertySheet;
+    private static CRuntimeClass* classFrameWnd, classMDIChildWnd, classDocument, classView;
+
+    internal static CRuntimeClass* tok() => ClassRecord(ref classObject, "CObject", 4, null);
+
+    internal static CRuntimeClass* CmdTargetGetThisClass() => ClassRecord(ref classCmdTarget, "CCmdTarget", 32, tok());
+
+    internal static CRuntimeClass* WndGetThisClass() =>
+        ClassRecord(ref classWnd, "CWnd", 64, CmdTargetGetThisClass(), null, (delegate*<CWnd*, CDataExchange*, void>) &WndDoDataExchange);
+
+    internal static CRuntimeClass* tti() => ClassRecord(ref classDialog, "CDialog", 168, WndGetThisClass(), null, null, (delegate*<CDialog*, int>) &trj);
+
+    internal static CRuntimeClass* tsy() =>
+        ClassRecord(ref classPropertyPage, "CPropertyPage", 192, tti(), null, null, null, (delegate*<CPropertyPage*, int>) &tsn, (delegate*<CPropertyPage*, int>) &tsk);
+
+    internal static CRuntimeClass* tzl() => ClassRecord(ref classPropertySheet, "CPropertySheet", 224, WndGetThisClass());
+
+    internal static CRuntimeClass* FrameWndGetThisClass() => ClassRecord(ref classFrameWnd, "CFrameWnd", 224, WndGetThisClass());
+
+    internal static CRuntimeClass* tob() => ClassRecord(ref classMDIChildWnd, "CMDIChildWnd", 228, FrameWndGetThisClass());
+
+    internal static CRuntimeClass* tyo() => ClassRecord(ref classDocument, "CDocument", 128, CmdTargetGetThisClass());
+
+    internal static CRuntimeClass* tzd() => ClassRecord(ref classView, "CView", 128, WndGetThisClass());
+
+    private static AFX_MSGMAP* mapWnd, mapDialog, mapPropertyPage, mapPropertySheet;
+
+    internal static AFX_MSGMAP* WndGetThisMessageMap() => MessageMap(ref mapWnd, null);
+
+    internal static AFX_MSGMAP* DialogGetThisMessageMap() => MessageMap(ref mapDialog, WndGetThisMessageMap());
+
+    internal static AFX_MSGMAP* PropertyPageGetThisMessageMap() => MessageMap(ref mapPropertyPage, DialogGetThisMessageMap());
+
+    internal static AFX_MSGMAP* PropertySheetGetThisMessageMap() => MessageMap(ref mapPropertySheet, WndGetThisMessageMap());
+
+    // CObject::IsKindOf: walks the object's class and its bases.
+    internal static int tsl(CObject* obj, CRuntimeClass* pClass)
+    {
+        if (obj == null)
+            return 0;
+        for (CRuntimeClass* c = (CRuntimeClass*) *(int*) obj; c != null; c = (CRuntimeClass*) c->m_pBaseClass)
+            if (c == pClass)
+                return 1;
+        return 0;
+    }
+
+    internal static int tsl(int obj, CRuntimeClass* pClass) => tsl((CObject*) obj, pClass);
+
+    // ---- module state and exceptions ----
+
+    private static byte* moduleState;
+
+    // +4 the current app, +8 the head of the class list.
+    internal static AFX_MODULE_STATE* AfxGetModuleState()
+    {
+        if (moduleState == null)
+            moduleState = (byte*) malloc(64);
+        return (AFX_MODULE_STATE*) moduleState;
+    }
+
+    internal static void AfxClassInit(CRuntimeClass* pNewClass)
+    {
+        int* head = (int*) ((byte*) AfxGetModuleState() + 8);
+        pNewClass->m_pNextClass = *head;
+        *head = (int) pNewClass;
+    }
+
+    internal static void AfxThrowArchiveException(int cause, int lpszArchiveName) => throw new ArchiveException(cause);
+
+    internal static void AfxThrowInvalidArgException() => throw new InvalidArgException();
+
+    internal static void AfxThrowMemoryException() => throw new MemoryException();
+
+    internal static void AfxThrowOleException(int sc) => throw new OleException(sc);
+
+    internal static void AfxTryCleanup()
+    {
+        // No exception-link chain is kept: .NET exceptions carry themselves.
+    }
+
+    // ---- windows: CWnd, CDialog, templates ----
+
+    private static readonly Dictionary<int, (int id, int kind)[]> Templates = new Dictionary<int, (int id, int kind)[]>();
+
+    internal static void DialogTemplate(int idd, params (int id, int kind)[] controls) => Templates[idd] = controls;
+
+    private static int DialogWindowCreate(CWnd* self, int idd, int parentHandle)
+    {
+        if (!Templates.TryGetValue(idd, out (int id, int kind)[] controls))
+            return 0;
+        int h = WindowCreate(WcDialog, 0, parentHandle, 0, "");
+        // Every control but the second and later buttons of a radio group starts a group.
+        foreach ((int id, int kind) c in controls)
+            WindowCreate(c.kind, c.id, h, 0x10000000 | (c.kind != WcRadio ? 0x20000 : 0), "");
+        self->hWnd = h;
+        Windows[h].Object = (int) self;
+        return h;
+    }
+
+    // CDialog::CDialog(UINT, CWnd*): the template id at +64, the parent at +72.
+    internal static CDialog* DialogConstruct(CDialog* self, uint nIDTemplate, CWnd* pParentWnd)
+    {
+        *(int*) self = (int) tti();
+        *(int*) ((byte*) self + 64) = (int) nIDTemplate;
+        *(int*) ((byte*) self + 72) = (int) pParentWnd;
+        return self;
+    }
+
+    // CPropertyPage::CPropertyPage(UINT): m_bFirstSetActive at +168.
+    internal static CPropertyPage* PropertyPageConstruct(CPropertyPage* self, uint nIDTemplate)
+    {
+        DialogConstruct((CDialog*) self, nIDTemplate, null);
+        *(int*) self = (int) tsy();
+        *(int*) ((byte*) self + 168) = 1;
+        return self;
+    }
+
+    private static int CallInitDialog(CWnd* self)
+    {
+        nint f = VirtualSlot(self, 56);
+        return f != 0 ? ((delegate*<CWnd*, int>) f)(self) : 1;
+    }
+
+    // CDialog::Create
+    internal static int opo(CDialog* self, uint nIDTemplate, CWnd* pParentWnd)
+    {
+        CWnd* parent = (CWnd*) (uint) (nint) pParentWnd;
+        if (DialogWindowCreate((CWnd*) self, (int) nIDTemplate, parent != null ? parent->hWnd : 0) == 0)
+            return 0;
+        *(int*) ((byte*) self + 64) = (int) nIDTemplate;
+        CallInitDialog((CWnd*) self);
+        return 1;
+    }
+
+    // CDialog::DoModal: no user is there, so the dialog ends with IDCANCEL unless its own code ended it.
+    internal static int tnu(CDialog* self)
+    {
+        CWnd* parent = (CWnd*) *(int*) ((byte*) self + 72);
+        int h = DialogWindowCreate((CWnd*) self, *(int*) ((byte*) self + 64), parent != null ? parent->hWnd : 0);
+        if (h == 0)
+            return -1;
+        CallInitDialog((CWnd*) self);
+        int result = Wnd(h) != null && Wnd(h).ModalResult >= 0 ? Wnd(h).ModalResult : 2;
+        tnr((CWnd*) self);
+        return result;
+    }
+
+    // CDialog::EndDialog
+    internal static void ttm(CDialog* self, int nResult)
+    {
+        Window w = Wnd(((CWnd*) self)->hWnd);
+        if (w != null)
+        {
+            w.ModalResult = nResult;
+            ShowWindow(w.Handle, 0);
+        }
+    }
+
+    // CDialog::OnInitDialog
+    internal static int trj(CDialog* self)
+    {
+        tra((CWnd*) self, 0);
+        return 1;
+    }
+
+    internal static void ttj(CDialog* self, CFont* pFont)
+    {
+    }
+
+    // CDialog::~CDialog
+    internal static void tnv(CDialog* self)
+    {
+        if (((CWnd*) self)->hWnd != 0)
+            tnr((CWnd*) self);
+    }
+
+    // CWnd::DestroyWindow
+    internal static int tnr(CWnd* self)
+    {
+        if (self->hWnd == 0)
+            return 0;
+        WindowDestroy(self->hWnd);
+        self->hWnd = 0;
+        return 1;
+    }
+
+    // CWnd::Default: the default window procedure does nothing here.
+    internal static int tnt(CWnd* self) => 0;
+
+    // CWnd::FromHandle: the attached object, else a temporary CWnd kept with the window.
+    internal static CWnd* tsm(int hWnd)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return null;
+        if (w.Object != 0)
+            return (CWnd*) w.Object;
+        if (w.Temp == 0)
+        {
+            CWnd* temp = (CWnd*) malloc(64);
+            *(int*) temp = (int) WndGetThisClass();
+            temp->hWnd = hWnd;
+            w.Temp = (int) temp;
+        }
+        return (CWnd*) w.Temp;
+    }
+
+    internal static CWnd* tsm(HWND__* hWnd) => tsm((int) (nint) hWnd);
+
+    // CWnd::GetDlgItem
+    internal static CWnd* trh(CWnd* self, int nID)
+    {
+        Window w = DlgItem(self->hWnd, nID);
+        return w != null ? tsm(w.Handle) : null;
+    }
+
+    // CWnd::IsWindowEnabled
+    internal static int tqx(CWnd* self)
+    {
+        Window w = self != null ? Wnd(self->hWnd) : null;
+        return w != null && (w.Style & 0x08000000) == 0 ? 1 : 0;
+    }
+
+    // CWnd::EnableWindow
+    internal static int trc(CWnd* self, int bEnable) => self != null ? EnableWindow((HWND__*) self->hWnd, bEnable) : 0;
+
+    // CWnd::ShowWindow
+    internal static int trb(CWnd* self, int nCmdShow) => self != null ? ShowWindow(self->hWnd, nCmdShow) : 0;
+
+    // CWnd::SetWindowText
+    internal static void trd(CWnd* self, sbyte* text)
+    {
+        Window w = Wnd(self->hWnd);
+        if (w != null)
+            w.Text = AnsiText(text);
+    }
+
+    // CWnd::SetFocus
+    internal static CWnd* ttc(CWnd* self)
+    {
+        int previous = FocusWindow;
+        if (self != null && Wnd(self->hWnd) != null)
+            FocusWindow = self->hWnd;
+        return tsm(previous);
+    }
+
+    // CWnd::MoveWindow
+    internal static void pcw(CWnd* self, int x, int y, int nWidth, int nHeight, int bRepaint) =>
+        MoveWindow(self->hWnd, x, y, nWidth, nHeight, bRepaint);
+
+    private static sbyte* defaultClassName;
+
+    // CWnd::PreCreateWindow: a default class name at +40.
+    internal static int tzi(CWnd* self, tagCREATESTRUCTA* cs)
+    {
+        if (*(int*) ((byte*) cs + 40) == 0)
+        {
+            if (defaultClassName == null)
+            {
+                defaultClassName = (sbyte*) malloc(8);
+                AnsiCopy(defaultClassName, "AfxWnd");
+            }
+            *(int*) ((byte*) cs + 40) = (int) defaultClassName;
+        }
+        return 1;
+    }
+
+    // CMDIChildWnd::PreCreateWindow: the default frame class name, WS_CHILD kept.
+    internal static int tny(CMDIChildWnd* self, tagCREATESTRUCTA* cs)
+    {
+        *(int*) ((byte*) cs + 32) |= 0x40000000;
+        return tzi((CWnd*) self, cs);
+    }
+
+    // CFrameWnd::~CFrameWnd
+    internal static void tnz(CFrameWnd* self)
+    {
+        if (((CWnd*) self)->hWnd != 0)
+            tnr((CWnd*) self);
+    }
+
+    // ---- UpdateData, DDX and DDV ----
+
+    internal static string LastDdvMessage;
+
+    // CWnd::UpdateData: CDataExchange {save +0, dialog +4, last control +8, edit flag +12}.
+    internal static int tra(CWnd* self, int bSaveAndValidate)
+    {
+        int* dx = (int*) malloc(16);
+        dx[0] = bSaveAndValidate;
+        dx[1] = (int) self;
+        try
+        {
+            nint f = VirtualSlot(self, 48);
+            if (f != 0)
+                ((delegate*<CWnd*, CDataExchange*, void>) f)(self, (CDataExchange*) dx);
+            return 1;
+        }
+        catch (UserException)
+        {
+            return 0;
+        }
+        finally
+        {
+            free(dx);
+        }
+    }
+
+    private static Window DdxPrepare(CDataExchange* pDX, int nIDC, bool edit)
+    {
+        CWnd* dialog = (CWnd*) *(int*) ((byte*) pDX + 4);
+        Window w = DlgItem(dialog->hWnd, nIDC);
+        if (w == null)
+            throw new InvalidOperationException("dialog has no control " + nIDC);
+        *(int*) ((byte*) pDX + 8) = w.Handle;
+        *(int*) ((byte*) pDX + 12) = edit ? 1 : 0;
+        return w;
+    }
+
+    // CDataExchange::Fail: the message is recorded, the last control focused.
+    private static void DdxFail(CDataExchange* pDX, string message)
+    {
+        LastDdvMessage = message;
+        FocusWindow = *(int*) ((byte*) pDX + 8);
+        throw new UserException();
+    }
+
+    private static bool DdxSaving(CDataExchange* pDX) => *(int*) pDX != 0;
+
+    internal static void DDX_Text(CDataExchange* pDX, int nIDC, ATL.ce* value)
+    {
+        Window w = DdxPrepare(pDX, nIDC, true);
+        if (DdxSaving(pDX))
+            CStringSet(value, w.Text);
+        else
+            w.Text = CStringGet(value);
+    }
+
+    internal static void DDX_Text(CDataExchange* pDX, int nIDC, int* value)
+    {
+        Window w = DdxPrepare(pDX, nIDC, true);
+        if (!DdxSaving(pDX))
+            w.Text = (*value).ToString(CultureInfo.InvariantCulture);
+        else if (!int.TryParse(w.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out *value))
+            DdxFail(pDX, "Please enter an integer.");
+    }
+
+    internal static void DDX_Text(CDataExchange* pDX, int nIDC, double* value)
+    {
+        Window w = DdxPrepare(pDX, nIDC, true);
+        if (!DdxSaving(pDX))
+            w.Text = (*value).ToString("G15", CultureInfo.InvariantCulture);
+        else if (!double.TryParse(w.Text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out *value))
+            DdxFail(pDX, "Please enter a number.");
+    }
+
+    // The radio group: the first button and the following ones up to the next group start.
+    internal static void DDX_Radio(CDataExchange* pDX, int nIDC, int* value)
+    {
+        Window first = DdxPrepare(pDX, nIDC, false);
+        List<Window> siblings = Children(first.Parent);
+        int start = siblings.IndexOf(first);
+        if (DdxSaving(pDX))
+            *value = -1;
+        for (int i = start; i < siblings.Count && (i == start || (siblings[i].Style & 0x20000) == 0); i++)
+        {
+            if (!DdxSaving(pDX))
+                siblings[i].Check = i - start == *value ? 1 : 0;
+            else if (siblings[i].Check != 0)
+                *value = i - start;
+        }
+    }
+
+    // Subclasses the control: the member gets its handle and FromHandle returns the member.
+    internal static void DDX_Control(CDataExchange* pDX, int nIDC, CWnd* rControl)
+    {
+        if (rControl->hWnd != 0)
+            return;
+        Window w = DdxPrepare(pDX, nIDC, false);
+        rControl->hWnd = w.Handle;
+        w.Object = (int) rControl;
+    }
+
+    internal static void DDV_MaxChars(CDataExchange* pDX, ATL.ce* value, int nChars)
+    {
+        if (DdxSaving(pDX))
+        {
+            if (tnj((ATL.cd*) value) > nChars)
+                DdxFail(pDX, "Enter no more than " + nChars + " characters.");
+        }
+        else
+        {
+            SendMessageA(*(int*) ((byte*) pDX + 8), Wnd(*(int*) ((byte*) pDX + 8))?.Kind == WcCombo ? 0x141u : 0xC5u, (uint) nChars, 0);
+        }
+    }
+
+    internal static void DDV_MinMaxInt(CDataExchange* pDX, int value, int minVal, int maxVal)
+    {
+        if (DdxSaving(pDX) && (value < minVal || value > maxVal))
+            DdxFail(pDX, "Please enter an integer between " + minVal + " and " + maxVal + ".");
+    }
+
+    internal static void DDV_MinMaxDouble(CDataExchange* pDX, double* value, double minVal, double maxVal)
+    {
+        if (DdxSaving(pDX) && (*value < minVal || *value > maxVal))
+            DdxFail(pDX, "Please enter a number between " + minVal.ToString(CultureInfo.InvariantCulture) + " and "
+                + maxVal.ToString(CultureInfo.InvariantCulture) + ".");
+    }
+
+    // ---- property pages and sheets ----
+
+    internal sealed class Sheet
+    {
+        internal List<int> Pages = new List<int>();
+        internal int Active;
+    }
+
+    internal static readonly Dictionary<int, Sheet> Sheets = new Dictionary<int, Sheet>();
+
+    internal static Sheet SheetOf(CPropertySheet* sheet)
+    {
+        if (!Sheets.TryGetValue((int) sheet, out Sheet s))
+            Sheets[(int) sheet] = s = new Sheet();
+        return s;
+    }
+
+    // CPropertySheet::AddPage
+    internal static void SheetAddPage(CPropertySheet* self, CPropertyPage* page) => SheetOf(self).Pages.Add((int) page);
+
+    // CPropertySheet::GetActivePage
+    internal static CPropertyPage* tzp(CPropertySheet* self)
+    {
+        Sheet s = SheetOf(self);
+        return s.Active < s.Pages.Count ? (CPropertyPage*) s.Pages[s.Active] : null;
+    }
+
+    // CPropertySheet::PreTranslateMessage: no page switching keys are modelled.
+    internal static int tzn(CPropertySheet* self, tagMSG* pMsg) => 0;
+
+    // CPropertyPage::OnSetActive
+    internal static int tsn(CPropertyPage* self)
+    {
+        if (*(int*) ((byte*) self + 168) != 0)
+            *(int*) ((byte*) self + 168) = 0;
+        else
+            tra((CWnd*) self, 0);
+        return 1;
+    }
+
+    // CPropertyPage::OnKillActive
+    internal static int tsk(CPropertyPage* self) => tra((CWnd*) self, 1);
+
+    // ---- CString: the char pointer at +0, a header {manager, length, allocated, refs} before it ----
+
+    private static sbyte* EmptyChars()
+    {
+        if (nilString == null)
+            nilString = (sbyte*) malloc(17) + 16;
+        return nilString;
+    }
+
+    private static sbyte* nilString;
+
+    // CSimpleStringT::GetLength
+    internal static int tnj(ATL.cd* str) => *(int*) str == 0 ? 0 : *(int*) (*(int*) str - 12);
+
+    // CSimpleStringT::GetString
+    internal static sbyte* tnq(ATL.cd* str) => *(int*) str == 0 ? EmptyChars() : (sbyte*) *(int*) str;
+
+    internal static void CStringSetChars(ATL.ce* str, sbyte* chars, int length)
+    {
+        int old = *(int*) str;
+        int block = 0;
+        if (length > 0)
+        {
+            block = (int) malloc((uint) length + 17) + 16;
+            *(int*) (block - 16) = (int) tcf();
+            *(int*) (block - 12) = length;
+            *(int*) (block - 8) = length;
+            *(int*) (block - 4) = 1;
+            Buffer.MemoryCopy(chars, (void*) block, length, length);
+        }
+        *(int*) str = block;
+        if (old != 0)
+            free((void*) (old - 16));
+    }
+
+    internal static void CStringSet(ATL.ce* str, string text)
+    {
+        sbyte* chars = stackalloc sbyte[text.Length + 1];
+        AnsiCopy(chars, text);
+        CStringSetChars(str, chars, text.Length);
+    }
+
+    internal static string CStringGet(ATL.ce* str) => new string(tnq((ATL.cd*) str), 0, tnj((ATL.cd*) str));
+
+    internal static ATL.ce* tno(ATL.ce* str)
+    {
+        *(int*) str = 0;
+        return str;
+    }
+
+    internal static ATL.ce* tno(ATL.ce* dst, ATL.ce* src)
+    {
+        *(int*) dst = 0;
+        CStringSetChars(dst, tnq((ATL.cd*) src), tnj((ATL.cd*) src));
+        return dst;
+    }
+
+    internal static void tnp(ATL.ce* str) => CStringSetChars(str, null, 0);
+
+    internal static ATL.ce* tqa(ATL.ce* dst, ATL.ce* src)
+    {
+        if (dst != src)
+            CStringSetChars(dst, tnq((ATL.cd*) src), tnj((ATL.cd*) src));
+        return dst;
+    }
+
+    // CStringT::Compare: byte-wise, as strcmp.
+    internal static int tpz(ATL.ce* str, sbyte* psz)
+    {
+        byte* a = (byte*) tnq((ATL.cd*) str);
+        byte* b = (byte*) psz;
+        while (*a != 0 && *a == *b)
+        {
+            a++;
+            b++;
+        }
+        return *a - *b;
+    }
+
+    internal static void tqd(ATL.cd* str) => CStringSetChars((ATL.ce*) str, null, 0);
+
+    internal static bool tow(ATL.cd* str) => tnj(str) == 0;
+
+    // ---- CArray family: data +4, size +8, max +12, grow-by +16 ----
+
+    private static void ArraySetSize(int* a, int nNewSize, int nGrowBy, int elementSize, bool strings)
+    {
+        if (nNewSize < 0)
+            AfxThrowInvalidArgException();
+        if (nGrowBy >= 0)
+            a[4] = nGrowBy;
+        if (strings)
+            for (int i = nNewSize; i < a[2]; i++)
+                tnp((ATL.ce*) (a[1] + i * 4));
+        if (nNewSize == 0)
+        {
+            free((void*) a[1]);
+            a[1] = a[2] = a[3] = 0;
+            return;
+        }
+        if (nNewSize > a[3])
+        {
+            int grow = a[4] != 0 ? a[4] : Math.Clamp(a[2] / 8, 4, 1024);
+            int max = a[1] == 0 ? Math.Max(nNewSize, a[4]) : Math.Max(nNewSize, a[3] + grow);
+            byte* data = (byte*) malloc((uint) (max * elementSize));
+            if (data == null)
+                AfxThrowMemoryException();
+            if (a[1] != 0)
+            {
+                Buffer.MemoryCopy((void*) a[1], data, (long) max * elementSize, (long) a[2] * elementSize);
+                free((void*) a[1]);
+            }
+            a[1] = (int) data;
+            a[3] = max;
+        }
+        else if (nNewSize > a[2])
+        {
+            new Span<byte>((byte*) a[1] + a[2] * elementSize, (nNewSize - a[2]) * elementSize).Clear();
+        }
+        a[2] = nNewSize;
+    }
+
+    // CArray<double,double>::SetSize
+    internal static void ors(dk* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 8, false);
+
+    // CStringArray::SetSize
+    internal static void tqe(CStringArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, true);
+
+    // CUIntArray::SetSize
+    internal static void tqn(CUIntArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, false);
+
+    // CByteArray::SetSize
+    internal static void tuv(CByteArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 1, false);
+
+    // CStringArray::SetAtGrow
+    internal static void tpy(CStringArray* self, int nIndex, sbyte* s)
+    {
+        if (nIndex < 0)
+            AfxThrowInvalidArgException();
+        if (nIndex >= *(int*) ((byte*) self + 8))
+            tqe(self, nIndex + 1, -1);
+        ATL.ce* element = (ATL.ce*) (*(int*) ((byte*) self + 4) + nIndex * 4);
+        int length = 0;
+        while (s[length] != 0)
+            length++;
+        CStringSetChars(element, s, length);
+    }
+
+    internal static void tpy(CStringArray* self, int nIndex, ATL.ce* s) => tpy(self, nIndex, tnq((ATL.cd*) s));
+
+    // ---- CFile and CArchive: the mode at +24 (bit 0 = loading), the CFile at +36, its name at +20 ----
+
+    private static readonly Dictionary<int, FileStream> Files = new Dictionary<int, FileStream>();
+
+    // CFile::Open for reading, or with modeCreate|modeWrite; null when it fails.
+    internal static CFile* FileOpen(string path, bool write)
+    {
+        FileStream stream;
+        try
+        {
+            stream = write ? new FileStream(path, FileMode.Create, FileAccess.Write) : new FileStream(path, FileMode.Open, FileAccess.Read);
+        }
+        catch (IOException)
+        {
+            return null;
+        }
+        CFile* file = (CFile*) malloc(16);
+        Files[(int) file] = stream;
+        CStringSet((ATL.ce*) ((byte*) file + 8), path);
+        return file;
+    }
+
+    internal static void FileClose(CFile* file)
+    {
+        if (Files.Remove((int) file, out FileStream stream))
+            stream.Dispose();
+        tnp((ATL.ce*) ((byte*) file + 8));
+        free(file);
+    }
+
+    // CArchive::CArchive(CFile*, UINT nMode)
+    internal static CArchive* ArchiveConstruct(CArchive* self, CFile* file, uint nMode)
+    {
+        self->m_nMode = (int) nMode;
+        *(int*) ((byte*) self + 36) = (int) file;
+        tno((ATL.ce*) ((byte*) self + 20), (ATL.ce*) ((byte*) file + 8));
+        return self;
+    }
+
+    // CArchive::Close
+    internal static void ArchiveClose(CArchive* self)
+    {
+        Files[*(int*) ((byte*) self + 36)].Flush();
+        tnp((ATL.ce*) ((byte*) self + 20));
+    }
+
+    private static FileStream ArchiveStream(CArchive* ar) => Files[*(int*) ((byte*) (uint) (nint) ar + 36)];
+
+    // CArchive::Read: fewer bytes at the end of the file.
+    internal static uint toc(CArchive* ar, void* lpBuf, uint nMax)
+    {
+        FileStream stream = ArchiveStream(ar);
+        uint total = 0;
+        while (total < nMax)
+        {
+            int n = stream.Read(new Span<byte>((byte*) lpBuf + total, (int) Math.Min(nMax - total, int.MaxValue)));
+            if (n == 0)
+                break;
+            total += (uint) n;
+        }
+        return total;
+    }
+
+    // CArchive::Write
+    internal static void tod(CArchive* ar, void* lpBuf, uint nMax)
+    {
+        if ((ar->m_nMode & 1) != 0)
+            AfxThrowArchiveException(2, 0);
+        ArchiveStream(ar).Write(new ReadOnlySpan<byte>(lpBuf, (int) nMax));
+    }
+
+    private static void ArchiveReadExact(CArchive* ar, void* buffer, uint count)
+    {
+        if ((ar->m_nMode & 1) == 0)
+            AfxThrowArchiveException(4, 0);
+        if (toc(ar, buffer, count) != count)
+            AfxThrowArchiveException(3, 0);
+    }
+
+    // CArchive::ReadCount: a WORD, or 0xFFFF and a DWORD.
+    internal static uint tof(CArchive* ar)
+    {
+        ushort word;
+        ArchiveReadExact(ar, &word, 2);
+        if (word != 0xFFFF)
+            return word;
+        uint dword;
+        ArchiveReadExact(ar, &dword, 4);
+        return dword;
+    }
+
+    // CArchive::WriteCount
+    internal static void tog(CArchive* ar, uint count)
+    {
+        if (count < 0xFFFF)
+        {
+            ushort word = (ushort) count;
+            tod(ar, &word, 2);
+            return;
+        }
+        ushort tag = 0xFFFF;
+        tod(ar, &tag, 2);
+        tod(ar, &count, 4);
+    }
+
+    // CArchive::operator>>(LONG&)
+    internal static CArchive* ory(CArchive* ar, int* i)
+    {
+        ArchiveReadExact(ar, i, 4);
+        return ar;
+    }
+
+    // CArchive::operator<<(LONG)
+    internal static CArchive* osa(CArchive* ar, int i)
+    {
+        tod(ar, &i, 4);
+        return ar;
+    }
+
+    // The CString length prefix: a byte, 0xFF and a WORD, or 0xFF, 0xFFFF and a DWORD.
+    internal static void AfxWriteStringLength(CArchive* ar, uint nLength, int bUnicode)
+    {
+        byte tag = 0xFF;
+        ushort word = 0xFFFE;
+        if (bUnicode != 0)
+        {
+            tod(ar, &tag, 1);
+            tod(ar, &word, 2);
+        }
+        if (nLength < 255)
+        {
+            byte b = (byte) nLength;
+            tod(ar, &b, 1);
+            return;
+        }
+        tod(ar, &tag, 1);
+        word = nLength < 0xFFFE ? (ushort) nLength : (ushort) 0xFFFF;
+        tod(ar, &word, 2);
+        if (nLength >= 0xFFFE)
+            tod(ar, &nLength, 4);
+    }
+}

@@ -1,0 +1,328 @@
+// Stand-in for user32's windows: a table of windows keyed by small positive handles, holding what
+// the files set and read (id, parent, kind, text, style, check state, items, scroll state, rectangle,
+// timers, focus, the attached CWnd). Nothing is drawn and no user is there.
+using System;
+using System.Collections.Generic;
+
+internal unsafe partial class Module1
+{
+    // Control kinds of the dialog templates.
+    internal const int WcDialog = 0, WcEdit = 1, WcCombo = 2, WcButton = 3, WcCheck = 4, WcRadioFirst = 5,
+        WcRadio = 6, WcStatic = 7, WcScroll = 8, WcList = 9, WcTab = 10, WcDropList = 11;
+
+    internal sealed class Window
+    {
+        internal int Handle, Id, Parent, Kind, Style, Check, CurSel = -1, LimitText;
+        internal string Text = "";
+        internal List<string> Items = new List<string>();
+        internal int ScrollMin, ScrollMax = 100, ScrollPos, Arrows;
+        internal int Left, Top, Right, Bottom;
+        internal HashSet<uint> Timers = new HashSet<uint>();
+        internal bool Invalid, Erase;
+        internal int Object, Temp, ModalResult = -1;
+    }
+
+    internal static readonly Dictionary<int, Window> Windows = new Dictionary<int, Window>();
+    private static int nextWindow = 0x100;
+    internal static int FocusWindow;
+
+    internal static Window Wnd(nint h)
+    {
+        Windows.TryGetValue((int) h, out Window w);
+        return w;
+    }
+
+    internal static int WindowCreate(int kind, int id, int parent, int style, string text)
+    {
+        Window w = new Window { Handle = nextWindow++, Id = id, Parent = parent, Kind = kind, Style = style, Text = text ?? "" };
+        w.Right = kind == WcDialog ? 400 : 80;
+        w.Bottom = kind == WcDialog ? 300 : 20;
+        Windows[w.Handle] = w;
+        return w.Handle;
+    }
+
+    internal static List<Window> Children(int parent)
+    {
+        List<Window> list = new List<Window>();
+        foreach (Window w in Windows.Values)
+            if (w.Parent == parent)
+                list.Add(w);
+        list.Sort((a, b) => a.Handle.CompareTo(b.Handle));
+        return list;
+    }
+
+    internal static Window DlgItem(nint dialog, int id)
+    {
+        foreach (Window w in Children((int) dialog))
+            if (w.Id == id)
+                return w;
+        return null;
+    }
+
+    internal static void WindowDestroy(int h)
+    {
+        foreach (Window child in Children(h))
+            WindowDestroy(child.Handle);
+        if (Windows.Remove(h, out Window w) && w.Temp != 0)
+            free((void*) w.Temp);
+        if (FocusWindow == h)
+            FocusWindow = 0;
+    }
+
+    internal static int EnableWindow(HWND__* hWnd, int bEnable)
+    {
+        Window w = Wnd((int) (nint) hWnd);
+        if (w == null)
+            return 0;
+        int wasDisabled = (w.Style & 0x08000000) != 0 ? 1 : 0;
+        w.Style = bEnable != 0 ? w.Style & ~0x08000000 : w.Style | 0x08000000;
+        return wasDisabled;
+    }
+
+    internal static int ShowWindow(int hWnd, int nCmdShow)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        int wasVisible = (w.Style & 0x10000000) != 0 ? 1 : 0;
+        w.Style = nCmdShow != 0 ? w.Style | 0x10000000 : w.Style & ~0x10000000;
+        return wasVisible;
+    }
+
+    internal static int IsWindowVisible(int hWnd)
+    {
+        for (Window w = Wnd(hWnd); w != null; w = Wnd(w.Parent))
+        {
+            if ((w.Style & 0x10000000) == 0)
+                return 0;
+            if (w.Parent == 0)
+                return 1;
+        }
+        return 0;
+    }
+
+    internal static int InvalidateRect(HWND__* hWnd, tagRECT* lpRect, int bErase) => InvalidateRect((int) (nint) hWnd, lpRect, bErase);
+
+    internal static int InvalidateRect(int hWnd, tagRECT* lpRect, int bErase)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        if (lpRect == null || (lpRect->right > lpRect->left && lpRect->bottom > lpRect->top))
+        {
+            w.Invalid = true;
+            w.Erase |= bErase != 0;
+        }
+        return 1;
+    }
+
+    internal static int UpdateWindow(int hWnd)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        w.Invalid = false;
+        return 1;
+    }
+
+    internal static int GetWindowRect(HWND__* hWnd, tagRECT* lpRect)
+    {
+        Window w = Wnd((int) (nint) hWnd);
+        if (w == null)
+            return 0;
+        // Screen coordinates: the parents' origins are added up.
+        int x = 0, y = 0;
+        for (Window p = Wnd(w.Parent); p != null; p = Wnd(p.Parent))
+        {
+            x += p.Left;
+            y += p.Top;
+        }
+        SetRect(lpRect, w.Left + x, w.Top + y, w.Right + x, w.Bottom + y);
+        return 1;
+    }
+
+    internal static int GetClientRect(int hWnd, tagRECT* lpRect)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        SetRect(lpRect, 0, 0, w.Right - w.Left, w.Bottom - w.Top);
+        return 1;
+    }
+
+    internal static int MoveWindow(int hWnd, int x, int y, int width, int height, int bRepaint)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        w.Left = x;
+        w.Top = y;
+        w.Right = x + width;
+        w.Bottom = y + height;
+        if (bRepaint != 0)
+            w.Invalid = true;
+        return 1;
+    }
+
+    internal static int EnableScrollBar(HWND__* hWnd, uint wSBflags, uint wArrows) => EnableScrollBar((int) (nint) hWnd, wSBflags, wArrows);
+
+    internal static int EnableScrollBar(int hWnd, uint wSBflags, uint wArrows)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null || wSBflags != 2)
+            return 0;
+        w.Arrows = (int) wArrows;
+        return 1;
+    }
+
+    internal static int SetScrollPos(HWND__* hWnd, int nBar, int nPos, int bRedraw) => SetScrollPos((int) (nint) hWnd, nBar, nPos, bRedraw);
+
+    internal static int SetScrollPos(int hWnd, int nBar, int nPos, int bRedraw)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null || nBar != 2)
+            return 0;
+        int previous = w.ScrollPos;
+        w.ScrollPos = Math.Clamp(nPos, w.ScrollMin, Math.Max(w.ScrollMin, w.ScrollMax));
+        return previous;
+    }
+
+    internal static int GetScrollPos(int hWnd, int nBar)
+    {
+        Window w = Wnd(hWnd);
+        return w != null && nBar == 2 ? w.ScrollPos : 0;
+    }
+
+    internal static int SetScrollRange(int hWnd, int nBar, int nMinPos, int nMaxPos, int bRedraw)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null || nBar != 2)
+            return 0;
+        w.ScrollMin = nMinPos;
+        w.ScrollMax = nMaxPos;
+        w.ScrollPos = Math.Clamp(w.ScrollPos, nMinPos, Math.Max(nMinPos, nMaxPos));
+        return 1;
+    }
+
+    internal static uint SetTimer(int hWnd, uint nIDEvent, uint uElapse, int lpTimerFunc)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        w.Timers.Add(nIDEvent);
+        return nIDEvent;
+    }
+
+    internal static uint SetTimer(int hWnd, uint nIDEvent, uint uElapse, void* lpTimerFunc) => SetTimer(hWnd, nIDEvent, uElapse, 0);
+
+    internal static int KillTimer(int hWnd, uint uIDEvent)
+    {
+        Window w = Wnd(hWnd);
+        return w != null && w.Timers.Remove(uIDEvent) ? 1 : 0;
+    }
+
+    internal static int SendMessageA(HWND__* hWnd, uint Msg, uint wParam, int lParam) => SendMessageA((int) (nint) hWnd, Msg, wParam, lParam);
+
+    internal static int SendMessageA(int hWnd, uint Msg, uint wParam, sbyte* lParam) => SendMessageA(hWnd, Msg, wParam, (int) lParam);
+
+    internal static int SendMessageA(int hWnd, uint Msg, uint wParam, int lParam)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return -1;
+        switch (Msg)
+        {
+            case 11: // WM_SETREDRAW
+            case 48: // WM_SETFONT
+                return 0;
+            case 40: // WM_NEXTDLGCTL with a control handle
+                if (lParam != 0 && Wnd((int) wParam) != null)
+                    FocusWindow = (int) wParam;
+                return 0;
+            case 0xC5: // EM_LIMITTEXT
+            case 0x141: // CB_LIMITTEXT
+                w.LimitText = (int) wParam;
+                return 1;
+            case 240: // BM_GETCHECK
+                return w.Check;
+            case 241: // BM_SETCHECK
+                w.Check = (int) wParam;
+                return 0;
+            case 323: // CB_ADDSTRING
+            case 384: // LB_ADDSTRING
+                w.Items.Add(AnsiText((sbyte*) lParam));
+                return w.Items.Count - 1;
+            case 330: // CB_INSERTSTRING
+            case 385: // LB_INSERTSTRING
+            {
+                int at = (int) wParam == -1 || (int) wParam > w.Items.Count ? w.Items.Count : (int) wParam;
+                w.Items.Insert(at, AnsiText((sbyte*) lParam));
+                return at;
+            }
+            case 324: // CB_DELETESTRING
+            case 386: // LB_DELETESTRING
+                if (wParam >= (uint) w.Items.Count)
+                    return -1;
+                w.Items.RemoveAt((int) wParam);
+                return w.Items.Count;
+            case 326: // CB_GETCOUNT
+            case 395: // LB_GETCOUNT
+                return w.Items.Count;
+            case 327: // CB_GETCURSEL
+            case 392: // LB_GETCURSEL
+                return w.CurSel;
+            case 331: // CB_RESETCONTENT
+            case 388: // LB_RESETCONTENT
+                w.Items.Clear();
+                w.CurSel = -1;
+                return 0;
+            case 334: // CB_SETCURSEL
+            case 390: // LB_SETCURSEL
+                w.CurSel = wParam < (uint) w.Items.Count ? (int) wParam : -1;
+                if (w.CurSel >= 0 && w.Kind == WcCombo)
+                    w.Text = w.Items[w.CurSel];
+                return w.CurSel;
+            case 332: // CB_SELECTSTRING
+            case 399: // LB_FINDSTRING
+            case 344: // CB_FINDSTRINGEXACT
+            case 418: // LB_FINDSTRINGEXACT
+            {
+                string text = AnsiText((sbyte*) lParam);
+                int found = -1;
+                for (int i = 0; i < w.Items.Count && found < 0; i++)
+                {
+                    int at = ((int) wParam + 1 + i) % w.Items.Count;
+                    bool exact = Msg == 344 || Msg == 418;
+                    if (exact ? string.Equals(w.Items[at], text, StringComparison.OrdinalIgnoreCase)
+                              : w.Items[at].StartsWith(text, StringComparison.OrdinalIgnoreCase))
+                        found = at;
+                }
+                if (Msg == 332 && found >= 0)
+                    SendMessageA(hWnd, 334, (uint) found, 0);
+                return found;
+            }
+            case 335: // CB_SHOWDROPDOWN
+            case 402: // LB_SETTABSTOPS
+                return 1;
+            case 0x148: // CB_GETLBTEXT
+                if (wParam >= (uint) w.Items.Count)
+                    return -1;
+                AnsiCopy((sbyte*) lParam, w.Items[(int) wParam]);
+                return w.Items[(int) wParam].Length;
+            case 0x149: // CB_GETLBTEXTLEN
+                return wParam < (uint) w.Items.Count ? w.Items[(int) wParam].Length : -1;
+            default:
+                // WM_USER+1 and the rest go to the window's own handler, which is not modelled.
+                return 0;
+        }
+    }
+
+    internal static string AnsiText(sbyte* s) => s == null ? "" : new string(s);
+
+    internal static void AnsiCopy(sbyte* dst, string text)
+    {
+        for (int i = 0; i < text.Length; i++)
+            dst[i] = (sbyte) text[i];
+        dst[text.Length] = 0;
+    }
+}

@@ -1,0 +1,252 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public unsafe class DataTests
+{
+    internal static T* New<T>(uint size) where T : unmanaged => (T*) Module1.malloc(size);
+
+    internal static dk* Doubles(params double[] values)
+    {
+        dk* a = New<dk>(20);
+        Module1.ors(a, values.Length, -1);
+        for (int i = 0; i < values.Length; i++)
+            *Module1.DoubleArrayElementAt(a, i) = values[i];
+        return a;
+    }
+
+    internal static double[] Values(dk* a)
+    {
+        double[] values = new double[Module1.DoubleArrayGetSize(a)];
+        for (int i = 0; i < values.Length; i++)
+            values[i] = *Module1.DoubleArrayGetAt(a, i);
+        return values;
+    }
+
+    [Fact]
+    public void J01_DoubleArrays()
+    {
+        dk* a = Doubles(1, 2, 3, 4);
+        dk* b = New<dk>(20);
+        Assert.Equal(1, Module1.DoubleArrayIsEmpty(b));
+        Module1.DoubleArrayCopy(b, a);
+        Module1.DoubleArrayRemoveAt(b, 1, 2);
+        Assert.Equal(new double[] { 1, 4 }, Values(b));
+        Assert.Equal(3.0, *Module1.DoubleArrayElementAtConst(a, 2));
+        double* copy = stackalloc double[4];
+        Module1.CopyDoubles(copy, a->data, 4);
+        Assert.Equal(4.0, copy[3]);
+        Module1.DoubleArrayRemoveAll(b);
+        Assert.Equal(0, Module1.DoubleArrayGetSize(b));
+    }
+
+    [Fact]
+    public void DoubleArrayIndexOutsideTheCountThrows()
+    {
+        dk* a = Doubles(1, 2);
+        Assert.Throws<InvalidArgException>(() => { Module1.DoubleArrayElementAt(a, 2); });
+        Assert.Throws<InvalidArgException>(() => { Module1.DoubleArrayGetAt(a, -1); });
+        Assert.Throws<InvalidArgException>(() => Module1.DoubleArrayRemoveAt(a, 1, 2));
+        Assert.Equal(new double[] { 1, 2 }, Values(a));
+    }
+
+    [Fact]
+    public void J02_CoefficientData()
+    {
+        CCoeffData* source = New<CCoeffData>(120);
+        CCoeffData* target = New<CCoeffData>(120);
+        Module1.DoubleArrayCopy(&source->time_offset, Doubles(0.5, 1.5));
+        Module1.DoubleArrayCopy(&source->impedance, Doubles(50));
+        source->last_waveform_repeat_count = 2;
+        Module1.CoeffDataAssign(target, source);
+        Assert.Equal(new double[] { 0.5, 1.5 }, Values(&target->time_offset));
+        Assert.Equal(new double[] { 50 }, Values(&target->impedance));
+
+        source->last_waveform_repeat_count = 3;
+        Module1.CoeffDataAssign(target, source);
+        Assert.Empty(Values(&target->impedance));
+        Module1.CoeffDataClear(source);
+        Assert.Empty(Values(&source->time_offset));
+        Assert.Equal(-1, source->last_waveform_repeat_count);
+        Assert.True(Module1.CoeffDataGetBaseClass() == Module1.tok());
+    }
+
+    internal static CArchive* OpenArchive(string path, bool load)
+    {
+        CArchive* ar = New<CArchive>(48);
+        return Module1.ArchiveConstruct(ar, Module1.FileOpen(path, !load), load ? 1u : 0u);
+    }
+
+    internal static void CloseArchive(CArchive* ar)
+    {
+        CFile* file = (CFile*) *(int*) ((byte*) ar + 36);
+        Module1.ArchiveClose(ar);
+        Module1.FileClose(file);
+    }
+
+    [Fact]
+    public void J03_ArchiveFiles()
+    {
+        string path = Path.GetTempFileName();
+        CArchive* ar = OpenArchive(path, false);
+        Assert.Equal(1, Module1.ArchiveIsStoring(ar));
+        Module1.DoubleArraySerialize(Doubles(1.25, -2, 3e10), ar);
+        Module1.ArchiveWriteInt(ar, -7);
+        ATL.ce* text = New<ATL.ce>(4);
+        Module1.CStringSet(text, "abc");
+        Module1.ArchiveWriteString(ar, text);
+        CloseArchive(ar);
+
+        ar = OpenArchive(path, true);
+        Assert.Equal(1, Module1.ArchiveIsLoading(ar));
+        CArchive* copy = Module1.tbh(New<CArchive>(48), ar);
+        Assert.Equal("", Module1.CStringGet((ATL.ce*) ((byte*) copy + 20)));
+        dk* loaded = New<dk>(20);
+        Module1.DoubleArraySerialize(loaded, ar);
+        Assert.Equal(new double[] { 1.25, -2, 3e10 }, Values(loaded));
+        int i;
+        Module1.ArchiveReadInt(ar, &i);
+        Assert.Equal(-7, i);
+        byte* bytes = stackalloc byte[4];
+        Module1.ArchiveEnsureRead(ar, bytes, 4);
+        Assert.Equal(new byte[] { 3, (byte) 'a', (byte) 'b', (byte) 'c' }, new ReadOnlySpan<byte>(bytes, 4).ToArray());
+        ArchiveException end = Assert.Throws<ArchiveException>(() => Module1.ArchiveEnsureRead(ar, bytes, 1));
+        Assert.Equal(3, end.m_cause);
+        CloseArchive(ar);
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void ArchiveShortReadOfTheElementsThrowsEndOfFile()
+    {
+        string path = Path.GetTempFileName();
+        CArchive* ar = OpenArchive(path, false);
+        Module1.DoubleArraySerialize(Doubles(1, 2, 3), ar);
+        CloseArchive(ar);
+        File.WriteAllBytes(path, File.ReadAllBytes(path)[..^4]);
+        ar = OpenArchive(path, true);
+        ArchiveException e = Assert.Throws<ArchiveException>(() => Module1.DoubleArraySerialize(New<dk>(20), ar));
+        Assert.Equal(3, e.m_cause);
+        Assert.Throws<InvalidArgException>(() => Module1.SerializeDoubles(ar, null, 1));
+        CloseArchive(ar);
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void J07_CorrectionTables()
+    {
+        CTemp* temp = New<CTemp>(168);
+        Module1.InitCorrectionTable(null, temp, Doubles(20, 30), Doubles(-10, 0, 10));
+        int tempMax, levMax;
+        Module1.ten(temp, &tempMax, &levMax);
+        Assert.Equal((2, 3), (tempMax, levMax));
+        *Module1.teq(temp, 1, 2) = 0.9;
+        CTemp* copy = New<CTemp>(168);
+        Module1.ter(copy, temp);
+        Assert.Equal(30.0, Module1.ubr(copy, 1));
+        Assert.Equal(10.0, Module1.ubs(copy, 2));
+        Assert.Equal(0.9, Module1.ubt(copy, 1, 2));
+        Module1.tes(copy);
+        Assert.Equal(1.0, Module1.ubt(copy, 1, 2));
+        Module1.teu(copy, null);
+        Assert.Equal(0, Module1.DoubleArrayGetSize((dk*) ((byte*) copy + 132)));
+
+        CVar* var = New<CVar>(168);
+        Module1.tft(var, Doubles(1e6, 2e6, 3e6), Doubles(-20, 0));
+        *Module1.tfp(var, 1, 2) = 1.1;
+        CVar* varCopy = New<CVar>(168);
+        Module1.tfr(varCopy, var);
+        Module1.tfs(varCopy, 0);
+        int freqMax;
+        Module1.tfm(varCopy, &levMax, &freqMax);
+        Assert.Equal((2, 2), (levMax, freqMax));
+        Assert.Equal(new double[] { 2e6, 3e6 }, Values(Module1.tfv(varCopy)));
+        Assert.Equal(new double[] { -20, 0 }, Values(Module1.tfu(varCopy)));
+        Assert.Equal(new double[] { 1, 1, 1, 1.1 }, Values(Module1.tfw(varCopy)));
+        Module1.tff(varCopy, null);
+        Assert.Empty(Values(Module1.tfw(varCopy)));
+    }
+
+    [Fact]
+    public void CorrectionTableOf2000CellsIsRefused()
+    {
+        CTemp* temp = New<CTemp>(168);
+        Module1.tem(temp, 7, 7);
+        Module1.InitCorrectionTable(null, temp, Doubles(new double[40]), Doubles(new double[50]));
+        int tempMax, levMax;
+        Module1.ten(temp, &tempMax, &levMax);
+        Assert.Equal((7, 7), (tempMax, levMax));
+        Module1.InitCorrectionTable(null, temp, Doubles(new double[40]), Doubles(new double[49]));
+        Assert.Equal(1960, Module1.DoubleArrayGetSize((dk*) ((byte*) temp + 132)));
+    }
+
+    [Fact]
+    public void RemovingAFrequencyRowPastTheEndIsIgnored()
+    {
+        CVar* var = New<CVar>(168);
+        Module1.tft(var, Doubles(1, 2), Doubles(5));
+        Module1.tfs(var, 2);
+        Assert.Equal(new double[] { 1, 2 }, Values(Module1.tfv(var)));
+        Module1.tfs(var, 1);
+        Assert.Equal(new double[] { 1 }, Values(Module1.tfv(var)));
+        Assert.Single(Values(Module1.tfw(var)));
+    }
+
+    [Fact]
+    public void J13_CheckedArithmeticAndMemory()
+    {
+        Assert.Equal(80, Module1.AfxCrtErrorCheck(80));
+        Assert.Throws<MemoryException>(() => Module1.AfxCrtErrorCheck(12));
+        Assert.Throws<InvalidArgException>(() => Module1.AfxCrtErrorCheck(22));
+        byte* a = stackalloc byte[8];
+        byte* b = stackalloc byte[8];
+        b[0] = 9;
+        Assert.Equal(0, Module1.SafeMemmove(a, 8, b, 8));
+        Assert.Equal(22, Module1.tfx(null, 8, b, 8));
+        Assert.Equal(34, Module1.SafeMemmove(a, 4, b, 8));
+        Assert.Equal(34, *Module1._errno());
+        Module1.CopyMemoryChecked(a, 8, b, 8);
+        Assert.Throws<InvalidArgException>(() => Module1.CheckedMemmove(a, 4, b, 8));
+        Assert.Equal(unchecked((int) 0x80070216), Module1.HRESULT_FROM_WIN32(534));
+        uint r;
+        Assert.Equal(0, Module1.MultiplyChecked(&r, 70000, 2));
+        Assert.Equal(140000u, r);
+        Assert.NotEqual(0, Module1.sza(&r, 70000, 70000));
+        Assert.Throws<OleException>(() => Module1.MultiplyOrThrow(0x80000000, 2));
+        Assert.NotEqual(0, Module1.tdf(&r, 0xFFFFFFF0, 0x20));
+        Assert.Equal(0, Module1.ted(&r, 1, 2));
+        int s;
+        Assert.NotEqual(0, Module1.tee(&s, int.MaxValue, 1));
+        Assert.Equal(16, Module1.teg(13, 8));
+        Assert.Throws<MemoryException>(() => Module1.ThrowHResult(-2147024882));
+        void* aligned = Module1.AllocateAligned(5000);
+        Assert.Equal(0, (int) (nint) aligned & 31);
+        Assert.True(Module1.AllocateObject(16) != null && Module1.AllocateBytes(4) != null);
+        Module1.FreeMemory(Module1.AllocateMemory(64));
+        sbyte* text = stackalloc sbyte[] { (sbyte) 'a', (sbyte) 'b', (sbyte) 'c', 0 };
+        sbyte* sub = stackalloc sbyte[] { (sbyte) 'b', 0 };
+        Assert.True(Module1.strstr(text, sub) == text + 1);
+        Module1.tbx();
+    }
+
+    [Fact]
+    public void J14_TemporaryBuffers()
+    {
+        ATL.ig* small = New<ATL.ig>(132);
+        Module1.TempBufferConstruct(small, 128);
+        Assert.True(Module1.GetAnsiBuffer(small) == (sbyte*) small + 4);
+        Module1.FreeAnsiBuffer(small);
+        ATL.ig* large = New<ATL.ig>(132);
+        Assert.True(Module1.AllocateAnsi(large, 129) != (sbyte*) large + 4);
+        Module1.FreeAnsiBuffer(large);
+        ATL.ie* wide = New<ATL.ie>(132);
+        Module1.TempBufferWideConstruct(wide, 64);
+        Assert.True(Module1.GetWideBuffer(wide) == (char*) ((byte*) wide + 4));
+        Assert.True(Module1.AllocateWide(wide, 65) != (char*) ((byte*) wide + 4));
+        Module1.FreeWideBuffer(wide);
+        Assert.True(Module1.AllocateAnsiBytes(small, 100) == (sbyte*) small + 4);
+        Assert.True(Module1.AllocateWideBytes(wide, 200) != (char*) ((byte*) wide + 4));
+    }
+}
