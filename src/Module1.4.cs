@@ -54,7 +54,7 @@ unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)page);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)page);
 			}
 		}
 	}
@@ -344,7 +344,7 @@ unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)page);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)page);
 			}
 		}
 	}

@@ -59,7 +59,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), ptr);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), ptr);
 			}
 		}
 		return (CObject*)result;
@@ -211,7 +211,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), ptr);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), ptr);
 			}
 		}
 		*(int*)((nint)self + 8) = (int)result;
@@ -513,7 +513,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), ptr);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), ptr);
 			}
 		}
 		return (CObject*)result;

@@ -605,7 +605,7 @@ partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)memory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)memory);
 			}
 		}
 		return (CObject*)document;
@@ -835,7 +835,7 @@ partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)memory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)memory);
 			}
 		}
 		return (CObject*)view;
@@ -1166,7 +1166,7 @@ partial class Module1
 		{
 			if (!dcConstructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)dcMemory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)dcMemory);
 			}
 		}
 		*(CDC**)self = dc;
@@ -1189,7 +1189,7 @@ partial class Module1
 		{
 			if (!dibConstructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&oos), (void*)dibMemory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)dibMemory);
 			}
 		}
 		*(CDib**)((nint)self + 16) = dib;

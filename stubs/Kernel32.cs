@@ -78,6 +78,17 @@ internal unsafe partial class Module1
     // Event handles and their signalled state; the event creators add to it.
     internal static readonly Dictionary<int, bool> EventTable = new Dictionary<int, bool>();
 
+    internal static int SetEvent(int hEvent)
+    {
+        lock (EventTable)
+        {
+            if (!EventTable.ContainsKey(hEvent))
+                return 0;
+            EventTable[hEvent] = true;
+            return 1;
+        }
+    }
+
     internal static int ResetEvent(int hEvent)
     {
         lock (EventTable)

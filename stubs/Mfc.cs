@@ -154,7 +154,10 @@ internal unsafe partial class Module1
     internal static AFX_MODULE_STATE* AfxGetModuleState()
     {
         if (moduleState == null)
+        {
             moduleState = (byte*) malloc(64);
+            TheAppConstruct(moduleState);
+        }
         return (AFX_MODULE_STATE*) moduleState;
     }
 
@@ -379,6 +382,35 @@ internal unsafe partial class Module1
             tnr((CWnd*) self);
     }
 
+    // CWnd::CenterWindow: over the owner, else over the 1280x1024 screen.
+    internal static void tri(CWnd* self, int pAlternateOwner)
+    {
+        Window w = Wnd(self->hWnd);
+        if (w == null)
+            return;
+        Window owner = Wnd(w.Parent);
+        int width = w.Right - w.Left, height = w.Bottom - w.Top;
+        int cx = owner != null ? (owner.Left + owner.Right) / 2 : 640, cy = owner != null ? (owner.Top + owner.Bottom) / 2 : 512;
+        MoveWindow(w.Handle, cx - width / 2, cy - height / 2, width, height, 0);
+    }
+
+    // CComboBox::GetLBText
+    internal static void tsg(CComboBox* self, int nIndex, ATL.ce* rString)
+    {
+        Window w = Wnd(((CWnd*) self)->hWnd);
+        CStringSet(rString, w != null && nIndex >= 0 && nIndex < w.Items.Count ? w.Items[nIndex] : "");
+    }
+
+    private static int dialogBrush;
+
+    // CPropertyPage::OnCtlColor: the dialog background brush.
+    internal static HBRUSH__* ttb(CPropertyPage* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+    {
+        if (dialogBrush == 0)
+            dialogBrush = (int) (nint) CreateSolidBrush(0xF0F0F0);
+        return (HBRUSH__*) dialogBrush;
+    }
+
     // ---- UpdateData, DDX and DDV ----
 
     internal static string LastDdvMessage;
@@ -481,6 +513,35 @@ internal unsafe partial class Module1
         w.Object = (int) rControl;
     }
 
+    internal static void DDX_Check(CDataExchange* pDX, int nIDC, int* value)
+    {
+        Window w = DdxPrepare(pDX, nIDC, false);
+        if (DdxSaving(pDX))
+            *value = w.Check;
+        else
+            w.Check = *value >= 0 && *value <= 2 ? *value : 0;
+    }
+
+    // Saving takes the combo's text; loading selects the matching item, else sets the text.
+    internal static void DDX_CBString(CDataExchange* pDX, int nIDC, ATL.ce* value)
+    {
+        Window w = DdxPrepare(pDX, nIDC, false);
+        if (DdxSaving(pDX))
+        {
+            CStringSet(value, w.Kind == WcDropList ? (w.CurSel >= 0 ? w.Items[w.CurSel] : "") : w.Text);
+        }
+        else if (SendMessageA(w.Handle, 332, uint.MaxValue, (int) tnq((ATL.cd*) value)) < 0)
+        {
+            w.Text = CStringGet(value);
+        }
+    }
+
+    internal static void DDV_MinMaxUInt(CDataExchange* pDX, uint value, uint minVal, uint maxVal)
+    {
+        if (DdxSaving(pDX) && (value < minVal || value > maxVal))
+            DdxFail(pDX, "Please enter an integer between " + minVal + " and " + maxVal + ".");
+    }
+
     internal static void DDV_MaxChars(CDataExchange* pDX, ATL.ce* value, int nChars)
     {
         if (DdxSaving(pDX))
@@ -526,6 +587,34 @@ internal unsafe partial class Module1
 
     // CPropertySheet::AddPage
     internal static void SheetAddPage(CPropertySheet* self, CPropertyPage* page) => SheetOf(self).Pages.Add((int) page);
+
+    // CPropertySheet::CPropertySheet
+    internal static CPropertySheet* SheetConstruct(CPropertySheet* self)
+    {
+        *(int*) self = (int) tzl();
+        return self;
+    }
+
+    // CPropertySheet::Create: a sheet window with a tab control, each page's window in it, and the
+    // first page made active.
+    internal static int SheetCreate(CPropertySheet* self, CWnd* pParentWnd)
+    {
+        int h = WindowCreate(WcDialog, 0, pParentWnd != null ? pParentWnd->hWnd : 0, 0x10000000, "");
+        ((CWnd*) self)->hWnd = h;
+        Windows[h].Object = (int) self;
+        WindowCreate(WcTab, 0x3020, h, 0x10000000, "");
+        Sheet sheet = SheetOf(self);
+        foreach (int page in sheet.Pages)
+        {
+            DialogWindowCreate((CWnd*) page, *(int*) (page + 64), h);
+            CallInitDialog((CWnd*) page);
+        }
+        sheet.Active = 0;
+        nint f = sheet.Pages.Count > 0 ? VirtualSlot((void*) sheet.Pages[0], 64) : 0;
+        if (f != 0)
+            ((delegate*<CPropertyPage*, int>) f)((CPropertyPage*) sheet.Pages[0]);
+        return 1;
+    }
 
     // CPropertySheet::GetActivePage
     internal static CPropertyPage* tzp(CPropertySheet* self)
@@ -629,6 +718,26 @@ internal unsafe partial class Module1
         return *a - *b;
     }
 
+    // CSimpleStringT::GetAt and operator[]: 0..length, else E_INVALIDARG.
+    internal static sbyte tqt(ATL.cd* str, int iChar)
+    {
+        if (iChar < 0 || iChar > tnj(str))
+            AfxThrowInvalidArgException();
+        return tnq(str)[iChar];
+    }
+
+    internal static sbyte tux(ATL.cd* str, int iChar) => tqt(str, iChar);
+
+    // CSimpleStringT::SetAt
+    internal static void tqs(ATL.cd* str, int iChar, sbyte ch)
+    {
+        if (iChar < 0 || iChar >= tnj(str))
+            AfxThrowInvalidArgException();
+        tnq(str)[iChar] = ch;
+    }
+
+    internal static ATL.IAtlStringMgr* AfxGetStringManager() => tcf();
+
     internal static void tqd(ATL.cd* str) => CStringSetChars((ATL.ce*) str, null, 0);
 
     internal static bool tow(ATL.cd* str) => tnj(str) == 0;
@@ -683,6 +792,9 @@ internal unsafe partial class Module1
 
     // CByteArray::SetSize
     internal static void tuv(CByteArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 1, false);
+
+    // CArray SetSize of the measure page's result arrays (only emptied).
+    internal static void ptn(qp* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, false);
 
     // CStringArray::SetAtGrow
     internal static void tpy(CStringArray* self, int nIndex, sbyte* s)

@@ -301,6 +301,16 @@ internal unsafe partial class Module1
                     SendMessageA(hWnd, 334, (uint) found, 0);
                 return found;
             }
+            case 1140: // PSM_GETTABCONTROL
+                foreach (Window child in Children(hWnd))
+                    if (child.Kind == WcTab)
+                        return child.Handle;
+                return 0;
+            case 4908: // TCM_GETROWCOUNT
+                return 1;
+            case 4874: // TCM_GETITEMRECT: tabs of 80 by 20 in one row
+                SetRect((tagRECT*) lParam, (int) wParam * 80, 0, (int) wParam * 80 + 80, 20);
+                return 1;
             case 335: // CB_SHOWDROPDOWN
             case 402: // LB_SETTABSTOPS
                 return 1;
@@ -315,6 +325,53 @@ internal unsafe partial class Module1
                 // WM_USER+1 and the rest go to the window's own handler, which is not modelled.
                 return 0;
         }
+    }
+
+    internal static HWND__* GetParent(int hWnd) => (HWND__*) (Wnd(hWnd)?.Parent ?? 0);
+
+    internal static HWND__* GetParent(HWND__* hWnd) => GetParent((int) (nint) hWnd);
+
+    internal static HWND__* GetFocus() => (HWND__*) FocusWindow;
+
+    internal static int DispatchMessageA(tagMSG* lpMsg) =>
+        SendMessageA(*(int*) lpMsg, *(uint*) ((byte*) lpMsg + 4), *(uint*) ((byte*) lpMsg + 8), *(int*) ((byte*) lpMsg + 12));
+
+    // Lists a real folder: the files that match the pattern, "[dir]" for folders with DDL_DIRECTORY
+    // (0x10); the static control gets the folder and the spec is cut to its pattern.
+    internal static int DlgDirListA(int hDlg, sbyte* lpPathSpec, int nIDListBox, int nIDStaticPath, uint uFileType) =>
+        DlgDirList(hDlg, lpPathSpec, nIDListBox, nIDStaticPath, uFileType);
+
+    internal static int DlgDirListComboBoxA(int hDlg, sbyte* lpPathSpec, int nIDComboBox, int nIDStaticPath, uint uFileType) =>
+        DlgDirList(hDlg, lpPathSpec, nIDComboBox, nIDStaticPath, uFileType);
+
+    private static int DlgDirList(int hDlg, sbyte* lpPathSpec, int nIDList, int nIDStatic, uint uFileType)
+    {
+        string spec = AnsiText(lpPathSpec).Replace('\\', '/');
+        int cut = spec.LastIndexOf('/');
+        string folder = System.IO.Path.GetFullPath(cut >= 0 ? spec.Substring(0, cut + 1) : ".");
+        string pattern = cut >= 0 ? spec.Substring(cut + 1) : spec;
+        if (pattern.Length == 0)
+            pattern = "*";
+        if (!System.IO.Directory.Exists(folder))
+            return 0;
+        Window list = nIDList != 0 ? DlgItem(hDlg, nIDList) : null;
+        if (list != null)
+        {
+            List<string> names = new List<string>();
+            if ((uFileType & 0x8000) == 0)
+                foreach (string f in System.IO.Directory.GetFiles(folder, pattern))
+                    names.Add(System.IO.Path.GetFileName(f));
+            if ((uFileType & 0x10) != 0)
+                foreach (string d in System.IO.Directory.GetDirectories(folder))
+                    names.Add("[" + System.IO.Path.GetFileName(d) + "]");
+            names.Sort(StringComparer.OrdinalIgnoreCase);
+            list.Items.AddRange(names);
+        }
+        Window path = nIDStatic != 0 ? DlgItem(hDlg, nIDStatic) : null;
+        if (path != null)
+            path.Text = folder;
+        AnsiCopy(lpPathSpec, pattern);
+        return 1;
     }
 
     internal static string AnsiText(sbyte* s) => s == null ? "" : new string(s);
