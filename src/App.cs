@@ -1,5 +1,5 @@
 // The program's one application object (MFC's theApp): a CRecalApp made once, the first time the
-// module state is asked for, and kept there as the current app (+4).
+// module state is asked for, and kept there as the current app (+4), with its main window (+32).
 internal unsafe partial class Module1
 {
     private static CRuntimeClass* classRecalApp;
@@ -11,6 +11,7 @@ internal unsafe partial class Module1
         CRecalApp* app = (CRecalApp*) malloc(612);
         *(int*) app = (int) RecalAppGetThisClass();
         *(int*) (moduleState + 4) = (int) app;
+        *(int*) ((byte*) app + 32) = (int) MDIFrameCreate();
     }
 
     // The app-wide flag the level/frequency calculation page sets when it becomes active (+604);

@@ -68,17 +68,27 @@ internal unsafe partial class Module1
         *(int*) ((byte*) self + 1440) = (int) WndGetThisClass();
         *(int*) ((byte*) self + 1568) = (int) WndGetThisClass();
         *(int*) ((byte*) self + 1696) = 1;
-        DialogTemplate(DlgAnalyzerIDD, (1022, WcScroll), (1375, WcStatic), (1018, WcEdit), (1057, WcRadioFirst), (1058, WcRadio));
+        DialogTemplate(DlgAnalyzerIDD, (1022, WcScroll), (1375, WcStatic), (1018, WcEdit), (1057, WcRadioFirst), (1058, WcRadio),
+            // the controls SetAnalyzerControlsMode shows and hides
+            (1376, WcButton), (1090, WcButton), (1030, WcButton), (1092, WcButton), (1115, WcButton), (1031, WcButton),
+            (1091, WcButton), (1423, WcButton), (1479, WcButton), (1421, WcButton), (1422, WcButton), (1179, WcButton),
+            (1316, WcButton), (1317, WcButton), (1318, WcButton), (1059, WcButton), (1427, WcButton), (1129, WcButton),
+            (1130, WcButton));
         return self;
     }
 
     internal static AFX_MSGMAP* pdn() => MessageMap(ref mapDlgAnalyzer, PropertyPageGetThisMessageMap());
 
-    internal static CRuntimeClass* phe() => ClassRecord(ref classCalculationLevelFreq, "CDlgCalculationLevelFreq", 1536, tsy());
+    internal static CRuntimeClass* phe() =>
+        ClassRecord(ref classCalculationLevelFreq, "CDlgCalculationLevelFreq", 216, tsy(), null,
+            (delegate*<CDlgCalculationLevelFreq*, CDataExchange*, void>) &CalcLevelFreqDoDataExchange, null,
+            (delegate*<CDlgCalculationLevelFreq*, int>) &CalcLevelFreqOnSetActive);
 
-    internal static CRuntimeClass* ppm() => ClassRecord(ref classMeasureFreq, "CDlgMeasureFreq", 2164, tsy());
+    internal static CRuntimeClass* ppm() =>
+        ClassRecord(ref classMeasureFreq, "CDlgMeasureFreq", 4088, tsy(), null,
+            (delegate*<CDlgMeasureFreq*, CDataExchange*, void>) &MeasureFreqDoDataExchange);
 
-    internal static CRuntimeClass* pvf() => ClassRecord(ref classMeasureLevel, "CDlgMeasureLevel", 2164, tsy());
+    internal static CRuntimeClass* pvf() => ClassRecord(ref classMeasureLevel, "CDlgMeasureLevel", 1480, tsy());
 
     // Escape while a measurement runs (+248): the run stops, its timer 1 with it.
     internal static void prq(CDlgMeasureFreq* self) => MeasureStop((CWnd*) self);

@@ -808,14 +808,14 @@ unsafe partial class Module1
 	{
 		// Both directions run in turn, so the radio choice is stored first and the controls are
 		// then refreshed from the stored values.
-		tra((CWnd*)dialog, 0);
 		tra((CWnd*)dialog, 1);
+		tra((CWnd*)dialog, 0);
 	}
 
 	internal static void Record_OnRadio2(CDlgRecord* dialog)
 	{
-		tra((CWnd*)dialog, 0);
 		tra((CWnd*)dialog, 1);
+		tra((CWnd*)dialog, 0);
 	}
 
 	internal static void Record_OnChange2(CDlgRecord* dialog)

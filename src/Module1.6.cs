@@ -19,7 +19,7 @@ partial class Module1
 		remaining = 3u;
 		do
 		{
-			oro((dk*)(nint)element, (dk*)(nint)(offset + (nint)element));
+			DoubleArrayCopy((dk*)(nint)element, (dk*)(nint)(offset + (nint)element));
 			element = (CTerm*)((nint)element + 20);
 			remaining--;
 		}
@@ -36,7 +36,7 @@ partial class Module1
 		// with an HRESULT failure code instead.
 		if (encodedLength > int.MaxValue)
 		{
-			ozi(-2147467259);
+			ThrowHResult(-2147467259);
 		}
 		// Without the padding flag the count is rounded down; e.g. nSrcLen 10 gives 40/3 = 13.
 		int result = (int)(encodedLength / 3L);

@@ -17,6 +17,7 @@ internal struct CRuntimeClass
     [FieldOffset(16)] internal int m_pBaseClass;
     [FieldOffset(20)] internal int m_pNextClass;
     [FieldOffset(32)] internal nint m_pfnCreateObject;
+    [FieldOffset(40)] internal nint Serialize;
     // Virtual functions; a zero slot is taken from the base class.
     [FieldOffset(48)] internal nint DoDataExchange;
     [FieldOffset(56)] internal nint OnInitDialog;
@@ -123,15 +124,29 @@ internal unsafe partial class Module1
 
     internal static CRuntimeClass* tzd() => ClassRecord(ref classView, "CView", 128, WndGetThisClass());
 
+    private static CRuntimeClass* classMDIFrameWnd;
+
+    internal static CRuntimeClass* MDIFrameWndGetThisClass() => ClassRecord(ref classMDIFrameWnd, "CMDIFrameWnd", 292, FrameWndGetThisClass());
+
     private static AFX_MSGMAP* mapWnd, mapDialog, mapPropertyPage, mapPropertySheet;
 
-    internal static AFX_MSGMAP* WndGetThisMessageMap() => MessageMap(ref mapWnd, null);
+    internal static AFX_MSGMAP* WndGetThisMessageMap() => MessageMap(ref mapWnd, CmdTargetGetThisMessageMap());
 
     internal static AFX_MSGMAP* DialogGetThisMessageMap() => MessageMap(ref mapDialog, WndGetThisMessageMap());
 
     internal static AFX_MSGMAP* PropertyPageGetThisMessageMap() => MessageMap(ref mapPropertyPage, DialogGetThisMessageMap());
 
     internal static AFX_MSGMAP* PropertySheetGetThisMessageMap() => MessageMap(ref mapPropertySheet, WndGetThisMessageMap());
+
+    private static AFX_MSGMAP* mapCmdTarget, mapWinApp, mapDocument, mapView;
+
+    internal static AFX_MSGMAP* CmdTargetGetThisMessageMap() => MessageMap(ref mapCmdTarget, null);
+
+    internal static AFX_MSGMAP* WinAppGetThisMessageMap() => MessageMap(ref mapWinApp, CmdTargetGetThisMessageMap());
+
+    internal static AFX_MSGMAP* DocumentGetThisMessageMap() => MessageMap(ref mapDocument, CmdTargetGetThisMessageMap());
+
+    internal static AFX_MSGMAP* ViewGetThisMessageMap() => MessageMap(ref mapView, WndGetThisMessageMap());
 
     // CObject::IsKindOf: walks the object's class and its bases.
     internal static int tsl(CObject* obj, CRuntimeClass* pClass)
@@ -313,22 +328,26 @@ internal unsafe partial class Module1
     // CWnd::GetDlgItem
     internal static CWnd* trh(CWnd* self, int nID)
     {
+        self = Low(self);
         Window w = DlgItem(self->hWnd, nID);
         return w != null ? tsm(w.Handle) : null;
     }
 
+    // The low 32 bits of an object pointer the files may have read 8 bytes wide.
+    internal static CWnd* Low(CWnd* p) => (CWnd*) (uint) (nint) p;
+
     // CWnd::IsWindowEnabled
     internal static int tqx(CWnd* self)
     {
-        Window w = self != null ? Wnd(self->hWnd) : null;
+        Window w = Low(self) != null ? Wnd(Low(self)->hWnd) : null;
         return w != null && (w.Style & 0x08000000) == 0 ? 1 : 0;
     }
 
     // CWnd::EnableWindow
-    internal static int trc(CWnd* self, int bEnable) => self != null ? EnableWindow((HWND__*) self->hWnd, bEnable) : 0;
+    internal static int trc(CWnd* self, int bEnable) => Low(self) != null ? EnableWindow((HWND__*) Low(self)->hWnd, bEnable) : 0;
 
     // CWnd::ShowWindow
-    internal static int trb(CWnd* self, int nCmdShow) => self != null ? ShowWindow(self->hWnd, nCmdShow) : 0;
+    internal static int trb(CWnd* self, int nCmdShow) => Low(self) != null ? ShowWindow(Low(self)->hWnd, nCmdShow) : 0;
 
     // CWnd::SetWindowText
     internal static void trd(CWnd* self, sbyte* text)
@@ -342,6 +361,7 @@ internal unsafe partial class Module1
     internal static CWnd* ttc(CWnd* self)
     {
         int previous = FocusWindow;
+        self = Low(self);
         if (self != null && Wnd(self->hWnd) != null)
             FocusWindow = self->hWnd;
         return tsm(previous);
@@ -409,6 +429,93 @@ internal unsafe partial class Module1
         if (dialogBrush == 0)
             dialogBrush = (int) (nint) CreateSolidBrush(0xF0F0F0);
         return (HBRUSH__*) dialogBrush;
+    }
+
+    // An MDI frame window with its MDI client (handle at +288), a tool bar (59392) and a status bar
+    // (59393), as the main window of the app.
+    internal static CMDIFrameWnd* MDIFrameCreate()
+    {
+        CMDIFrameWnd* frame = (CMDIFrameWnd*) malloc(292);
+        *(int*) frame = (int) MDIFrameWndGetThisClass();
+        int h = WindowCreate(WcDialog, 0, 0, 0x10000000, "");
+        ((CWnd*) frame)->hWnd = h;
+        Windows[h].Right = 1024;
+        Windows[h].Bottom = 768;
+        Windows[h].Object = (int) frame;
+        *(int*) ((byte*) frame + 288) = WindowCreate(WcStatic, 0xE900, h, 0x10000000, "");
+        WindowCreate(WcStatic, 59392, h, 0x10000000, "");
+        WindowCreate(WcStatic, 59393, h, 0x10000000, "");
+        return frame;
+    }
+
+    // CWinThread's active window (+36), else its main window (+32), of the current app.
+    internal static CWnd* AfxGetMainWnd()
+    {
+        int app = *(int*) ((byte*) AfxGetModuleState() + 4);
+        if (app == 0)
+            return null;
+        return (CWnd*) (*(int*) (app + 36) != 0 ? *(int*) (app + 36) : *(int*) (app + 32));
+    }
+
+    // CMDIFrameWnd::MDIGetActive
+    internal static CMDIChildWnd* txv(CMDIFrameWnd* self, int pbMaximized) =>
+        (CMDIChildWnd*) tsm(SendMessageA(*(int*) ((byte*) self + 288), 0x229, 0, 0));
+
+    // CWinThread::ProcessMessageFilter: nothing is filtered.
+    internal static int txo(CWinThread* self, int code, tagMSG* lpMsg) => 0;
+
+    // CCmdTarget::EndWaitCursor on the app: one wait fewer (count at +608).
+    internal static void tqy(int pApp)
+    {
+        if (*(int*) (pApp + 608) > 0)
+            (*(int*) (pApp + 608))--;
+    }
+
+    // CWnd::GetStyle
+    internal static uint tye(CWnd* self) => (uint) (Wnd(self->hWnd)?.Style ?? 0);
+
+    // CWnd::GetWindowPlacement: flags +4, showCmd +8, min and max points +12/+20, normal rect +28.
+    internal static int tyf(CWnd* self, tagWINDOWPLACEMENT* lpwndpl)
+    {
+        Window w = Wnd(self->hWnd);
+        if (w == null)
+            return 0;
+        int* p = (int*) lpwndpl;
+        p[1] = 0;
+        p[2] = (w.Style & 0x20000000) != 0 ? 2 : (w.Style & 0x10000000) != 0 ? 1 : 0;
+        p[3] = p[4] = p[5] = p[6] = -1;
+        SetRect((tagRECT*) (p + 7), w.Left, w.Top, w.Right, w.Bottom);
+        return 1;
+    }
+
+    // CWnd::GetDescendantWindow: a child with the id, searched depth-first.
+    internal static CWnd* smh(HWND__* hWnd, int nID, int bOnlyPerm)
+    {
+        foreach (Window child in Children((int) (nint) hWnd))
+        {
+            if (child.Id == nID && (bOnlyPerm == 0 || child.Object != 0))
+                return tsm(child.Handle);
+            CWnd* found = smh((HWND__*) child.Handle, nID, bOnlyPerm);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    private static readonly Dictionary<int, int> tempMenus = new Dictionary<int, int>();
+
+    // CMenu::FromHandle: a CMenu with the handle at +4, null for a null handle.
+    internal static CMenu* tua(HMENU__* hMenu)
+    {
+        int h = (int) (nint) hMenu;
+        if (h == 0)
+            return null;
+        if (!tempMenus.TryGetValue(h, out int menu))
+        {
+            tempMenus[h] = menu = (int) malloc(8);
+            *(int*) (menu + 4) = h;
+        }
+        return (CMenu*) menu;
     }
 
     // ---- UpdateData, DDX and DDV ----
@@ -738,6 +845,16 @@ internal unsafe partial class Module1
 
     internal static ATL.IAtlStringMgr* AfxGetStringManager() => tcf();
 
+    // CStringT::ReverseFind
+    internal static int tou(ATL.ce* str, int ch)
+    {
+        sbyte* chars = tnq((ATL.cd*) str);
+        for (int i = tnj((ATL.cd*) str) - 1; i >= 0; i--)
+            if (chars[i] == (sbyte) ch)
+                return i;
+        return -1;
+    }
+
     internal static void tqd(ATL.cd* str) => CStringSetChars((ATL.ce*) str, null, 0);
 
     internal static bool tow(ATL.cd* str) => tnj(str) == 0;
@@ -952,5 +1069,48 @@ internal unsafe partial class Module1
         tod(ar, &word, 2);
         if (nLength >= 0xFFFE)
             tod(ar, &nLength, 4);
+    }
+
+    private static readonly Dictionary<int, Dictionary<int, int>> archiveMaps = new Dictionary<int, Dictionary<int, int>>();
+
+    // CArchive::WriteObject: 0 for null, the index of an object already stored, else the class
+    // (0xFFFF, schema, name length, name, or 0x8000 | its index) followed by the object's Serialize.
+    internal static void tyj(CArchive* ar, CObject* pOb)
+    {
+        ushort tag = 0;
+        if (pOb == null)
+        {
+            tod(ar, &tag, 2);
+            return;
+        }
+        if (!archiveMaps.TryGetValue((int) ar, out Dictionary<int, int> map))
+            archiveMaps[(int) ar] = map = new Dictionary<int, int>();
+        if (map.TryGetValue((int) pOb, out int index))
+        {
+            tag = (ushort) index;
+            tod(ar, &tag, 2);
+            return;
+        }
+        CRuntimeClass* c = (CRuntimeClass*) *(int*) pOb;
+        if (map.TryGetValue((int) c, out index))
+        {
+            tag = (ushort) (0x8000 | index);
+            tod(ar, &tag, 2);
+        }
+        else
+        {
+            tag = 0xFFFF;
+            tod(ar, &tag, 2);
+            ushort schema = (ushort) c->m_wSchema;
+            tod(ar, &schema, 2);
+            ushort length = (ushort) AnsiText((sbyte*) c->m_lpszClassName).Length;
+            tod(ar, &length, 2);
+            tod(ar, (void*) c->m_lpszClassName, length);
+            map[(int) c] = map.Count + 1;
+        }
+        map[(int) pOb] = map.Count + 1;
+        nint serialize = VirtualSlot(pOb, 40);
+        if (serialize != 0)
+            ((delegate*<CObject*, CArchive*, void>) serialize)(pOb, ar);
     }
 }

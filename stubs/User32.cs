@@ -19,12 +19,12 @@ internal unsafe partial class Module1
         internal int Left, Top, Right, Bottom;
         internal HashSet<uint> Timers = new HashSet<uint>();
         internal bool Invalid, Erase;
-        internal int Object, Temp, ModalResult = -1;
+        internal int Object, Temp, ModalResult = -1, ActiveChild, SystemMenu;
     }
 
     internal static readonly Dictionary<int, Window> Windows = new Dictionary<int, Window>();
     private static int nextWindow = 0x100;
-    internal static int FocusWindow;
+    internal static int FocusWindow, ActiveWindow, ClipboardOwner;
 
     internal static Window Wnd(nint h)
     {
@@ -301,6 +301,19 @@ internal unsafe partial class Module1
                     SendMessageA(hWnd, 334, (uint) found, 0);
                 return found;
             }
+            case 325: // CB_DIR: the entries of the folder that match the wildcard
+            {
+                List<string> names = DirEntries(AnsiText((sbyte*) lParam), wParam, out _, out _);
+                if (names == null)
+                    return -1;
+                w.Items.AddRange(names);
+                return w.Items.Count - 1;
+            }
+            case 546: // WM_MDIACTIVATE, sent to the MDI client
+                w.ActiveChild = (int) wParam;
+                return 0;
+            case 0x229: // WM_MDIGETACTIVE
+                return w.ActiveChild;
             case 1140: // PSM_GETTABCONTROL
                 foreach (Window child in Children(hWnd))
                     if (child.Kind == WcTab)
@@ -346,32 +359,220 @@ internal unsafe partial class Module1
 
     private static int DlgDirList(int hDlg, sbyte* lpPathSpec, int nIDList, int nIDStatic, uint uFileType)
     {
-        string spec = AnsiText(lpPathSpec).Replace('\\', '/');
-        int cut = spec.LastIndexOf('/');
-        string folder = System.IO.Path.GetFullPath(cut >= 0 ? spec.Substring(0, cut + 1) : ".");
-        string pattern = cut >= 0 ? spec.Substring(cut + 1) : spec;
-        if (pattern.Length == 0)
-            pattern = "*";
-        if (!System.IO.Directory.Exists(folder))
+        List<string> names = DirEntries(AnsiText(lpPathSpec), uFileType, out string folder, out string pattern);
+        if (names == null)
             return 0;
         Window list = nIDList != 0 ? DlgItem(hDlg, nIDList) : null;
         if (list != null)
-        {
-            List<string> names = new List<string>();
-            if ((uFileType & 0x8000) == 0)
-                foreach (string f in System.IO.Directory.GetFiles(folder, pattern))
-                    names.Add(System.IO.Path.GetFileName(f));
-            if ((uFileType & 0x10) != 0)
-                foreach (string d in System.IO.Directory.GetDirectories(folder))
-                    names.Add("[" + System.IO.Path.GetFileName(d) + "]");
-            names.Sort(StringComparer.OrdinalIgnoreCase);
             list.Items.AddRange(names);
-        }
         Window path = nIDStatic != 0 ? DlgItem(hDlg, nIDStatic) : null;
         if (path != null)
             path.Text = folder;
         AnsiCopy(lpPathSpec, pattern);
         return 1;
+    }
+
+    // The files that match the pattern (unless DDL_EXCLUSIVE 0x8000) and "[dir]" for the folders
+    // with DDL_DIRECTORY (0x10); null for a folder that does not exist.
+    private static List<string> DirEntries(string spec, uint uFileType, out string folder, out string pattern)
+    {
+        spec = spec.Replace('\\', '/');
+        int cut = spec.LastIndexOf('/');
+        folder = System.IO.Path.GetFullPath(cut >= 0 ? spec.Substring(0, cut + 1) : ".");
+        pattern = cut >= 0 ? spec.Substring(cut + 1) : spec;
+        if (pattern.Length == 0)
+            pattern = "*";
+        if (!System.IO.Directory.Exists(folder))
+            return null;
+        List<string> names = new List<string>();
+        if ((uFileType & 0x8000) == 0)
+            foreach (string f in System.IO.Directory.GetFiles(folder, pattern))
+                names.Add(System.IO.Path.GetFileName(f));
+        if ((uFileType & 0x10) != 0)
+            foreach (string d in System.IO.Directory.GetDirectories(folder))
+                names.Add("[" + System.IO.Path.GetFileName(d) + "]");
+        names.Sort(StringComparer.OrdinalIgnoreCase);
+        return names;
+    }
+
+    // GetWindow: 0 first sibling, 1 last, 2 next, 3 previous, 4 owner, 5 first child.
+    internal static HWND__* GetWindow(HWND__* hWnd, uint uCmd)
+    {
+        Window w = Wnd((int) (nint) hWnd);
+        if (w == null)
+            return null;
+        if (uCmd == 4)
+            return (HWND__*) w.Parent;
+        List<Window> list = Children(uCmd == 5 ? w.Handle : w.Parent);
+        int at = list.IndexOf(w);
+        int pick = uCmd switch { 0 => 0, 1 => list.Count - 1, 2 => at + 1, 3 => at - 1, _ => 0 };
+        return pick >= 0 && pick < list.Count ? (HWND__*) list[pick].Handle : null;
+    }
+
+    internal static int IsChild(HWND__* hWndParent, HWND__* hWnd)
+    {
+        for (Window w = Wnd((int) (nint) hWnd); w != null; w = Wnd(w.Parent))
+            if (w.Parent == (int) (nint) hWndParent)
+                return 1;
+        return 0;
+    }
+
+    // CloseWindow minimizes (WS_MINIMIZE 0x20000000).
+    internal static int CloseWindow(HWND__* hWnd)
+    {
+        Window w = Wnd((int) (nint) hWnd);
+        if (w == null)
+            return 0;
+        w.Style |= 0x20000000;
+        return 1;
+    }
+
+    internal static HWND__* GetActiveWindow() => (HWND__*) (Wnd(ActiveWindow) != null ? ActiveWindow : 0);
+
+    internal static int OpenClipboard(HWND__* hWndNewOwner)
+    {
+        int owner = (int) (nint) hWndNewOwner;
+        if (ClipboardOwner != 0 && ClipboardOwner != owner)
+            return 0;
+        ClipboardOwner = owner;
+        return 1;
+    }
+
+    // ---- menus: a table of menus, each a list of items ----
+
+    internal sealed class MenuItem
+    {
+        internal uint Id, Flags;
+        internal string Text = "";
+    }
+
+    internal static readonly Dictionary<int, List<MenuItem>> Menus = new Dictionary<int, List<MenuItem>>();
+    private static int nextMenu = 0x2000;
+
+    internal static HMENU__* CreateMenu()
+    {
+        Menus[nextMenu] = new List<MenuItem>();
+        return (HMENU__*) nextMenu++;
+    }
+
+    private static List<MenuItem> MenuOf(HMENU__* hMenu)
+    {
+        Menus.TryGetValue((int) (nint) hMenu, out List<MenuItem> items);
+        return items;
+    }
+
+    // An item by position (MF_BYPOSITION 0x400) or by command, looked for in the popups too.
+    private static bool MenuFind(HMENU__* hMenu, uint uItem, uint uFlags, out List<MenuItem> items, out int index)
+    {
+        items = MenuOf(hMenu);
+        index = -1;
+        if (items == null)
+            return false;
+        if ((uFlags & 0x400) != 0)
+        {
+            index = uItem < (uint) items.Count ? (int) uItem : -1;
+            return index >= 0;
+        }
+        for (int i = 0; i < items.Count; i++)
+        {
+            if ((items[i].Flags & 0x10) != 0 && MenuFind((HMENU__*) items[i].Id, uItem, uFlags, out List<MenuItem> inner, out int at))
+            {
+                (items, index) = (inner, at);
+                return true;
+            }
+            if ((items[i].Flags & 0x810) == 0 && items[i].Id == uItem)
+            {
+                index = i;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    internal static int AppendMenuA(HMENU__* hMenu, uint uFlags, uint uIDNewItem, sbyte* lpNewItem)
+    {
+        List<MenuItem> items = MenuOf(hMenu);
+        if (items == null)
+            return 0;
+        items.Add(new MenuItem { Id = uIDNewItem, Flags = uFlags & ~0x400u, Text = (uFlags & 0x800) != 0 ? "" : AnsiText(lpNewItem) });
+        return 1;
+    }
+
+    internal static int ModifyMenuA(HMENU__* hMnu, uint uPosition, uint uFlags, uint uIDNewItem, sbyte* lpNewItem)
+    {
+        if (!MenuFind(hMnu, uPosition, uFlags, out List<MenuItem> items, out int index))
+            return 0;
+        items[index] = new MenuItem { Id = uIDNewItem, Flags = uFlags & ~0x400u, Text = (uFlags & 0x800) != 0 ? "" : AnsiText(lpNewItem) };
+        return 1;
+    }
+
+    internal static int RemoveMenu(HMENU__* hMenu, uint uPosition, uint uFlags)
+    {
+        if (!MenuFind(hMenu, uPosition, uFlags, out List<MenuItem> items, out int index))
+            return 0;
+        items.RemoveAt(index);
+        return 1;
+    }
+
+    internal static int GetMenuItemCount(HMENU__* hMenu) => MenuOf(hMenu)?.Count ?? -1;
+
+    // A popup or a bad position gives 0xFFFFFFFF, a separator 0.
+    internal static uint GetMenuItemID(HMENU__* hMenu, int nPos)
+    {
+        List<MenuItem> items = MenuOf(hMenu);
+        if (items == null || nPos < 0 || nPos >= items.Count || (items[nPos].Flags & 0x10) != 0)
+            return 0xFFFFFFFF;
+        return (items[nPos].Flags & 0x800) != 0 ? 0 : items[nPos].Id;
+    }
+
+    internal static uint GetMenuState(HMENU__* hMenu, uint uId, uint uFlags)
+    {
+        if (!MenuFind(hMenu, uId, uFlags, out List<MenuItem> items, out int index))
+            return 0xFFFFFFFF;
+        MenuItem item = items[index];
+        return (item.Flags & 0x10) != 0 ? (item.Flags & 0xFF) | (uint) (MenuOf((HMENU__*) item.Id).Count << 8) : item.Flags;
+    }
+
+    internal static int GetMenuStringA(HMENU__* hMenu, uint uIDItem, sbyte* lpString, int cchMax, uint flags)
+    {
+        if (!MenuFind(hMenu, uIDItem, flags, out List<MenuItem> items, out int index))
+            return 0;
+        string text = items[index].Text;
+        if (lpString == null)
+            return text.Length;
+        if (cchMax <= 0)
+            return 0;
+        text = text.Length >= cchMax ? text.Substring(0, cchMax - 1) : text;
+        AnsiCopy(lpString, text);
+        return text.Length;
+    }
+
+    internal static HMENU__* GetSubMenu(HMENU__* hMenu, int nPos)
+    {
+        List<MenuItem> items = MenuOf(hMenu);
+        return items != null && nPos >= 0 && nPos < items.Count && (items[nPos].Flags & 0x10) != 0 ? (HMENU__*) items[nPos].Id : null;
+    }
+
+    // The window's own copy of the system menu, made on the first call; bRevert drops it.
+    internal static HMENU__* GetSystemMenu(HWND__* hWnd, int bRevert)
+    {
+        Window w = Wnd((int) (nint) hWnd);
+        if (w == null)
+            return null;
+        if (bRevert != 0)
+        {
+            Menus.Remove(w.SystemMenu);
+            w.SystemMenu = 0;
+            return null;
+        }
+        if (w.SystemMenu == 0)
+        {
+            w.SystemMenu = (int) (nint) CreateMenu();
+            foreach ((uint id, string text) in new[] { (0xF120u, "&Restore"), (0xF010u, "&Move"), (0xF000u, "&Size"),
+                (0xF020u, "Mi&nimize"), (0xF030u, "Ma&ximize"), (0u, ""), (0xF060u, "&Close") })
+                Menus[w.SystemMenu].Add(new MenuItem { Id = id, Flags = id == 0 ? 0x800u : 0, Text = text });
+        }
+        return (HMENU__*) w.SystemMenu;
     }
 
     internal static string AnsiText(sbyte* s) => s == null ? "" : new string(s);
