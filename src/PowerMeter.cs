@@ -38,4 +38,16 @@ internal unsafe partial class Module1
         *(int*) (channel + 20) = filterNr;
         return 1;
     }
+
+    // CNrvdState: 0 while the meter is usable (rct), else the fault state kept at +56.
+    internal static int rfu(CNrvdState* self) => *(int*) ((byte*) self + 56);
+
+    // CNrvdState: the status rdi passes back for a window: 1 while the meter is usable. The two
+    // other arguments (1 and 0) are not shown to mean anything and are left unused.
+    internal static int rcz(CNrvdState* self, CWnd* window, int a, int b) => rfu(self) == 0 ? 1 : 0;
+
+    // CNrvdState: what it takes from the page (CSheetCTool's reset) is not shown.
+    internal static void rcs(CNrvdState* self, CWnd* dlg)
+    {
+    }
 }
