@@ -14,6 +14,20 @@ internal unsafe partial class Module1
         *(int*) ((byte*) app + 32) = (int) MDIFrameCreate();
     }
 
+    private static CRuntimeClass* classChildFrame;
+
+    // A CChildFrame (base CMDIChildWnd) with its window in the main frame's MDI client, as the
+    // document template makes one for each document.
+    internal static CChildFrame* ChildFrameCreate()
+    {
+        CChildFrame* frame = (CChildFrame*) malloc(228);
+        *(int*) frame = (int) ClassRecord(ref classChildFrame, "CChildFrame", 228, ChildFrameGetBaseClass());
+        int h = WindowCreate(WcDialog, 0, *(int*) ((byte*) AfxGetMainWnd() + 288), 0x50000000, "");
+        ((CWnd*) frame)->hWnd = h;
+        Windows[h].Object = (int) frame;
+        return frame;
+    }
+
     // The app-wide flag the level/frequency calculation page sets when it becomes active (+604);
     // what it switches is not shown.
     internal static void sjp(int pApp, bool flag)

@@ -45,11 +45,16 @@ internal unsafe partial class Module1
             if (need < size)
                 return null;
             byte* p;
+            // A freed block of up to twice the size is taken again.
             foreach (KeyValuePair<uint, Stack<uint>> entry in freeBlocks)
             {
-                if (entry.Key < need || entry.Value.Count == 0)
+                if (entry.Key < need)
                     continue;
+                if (entry.Key > need * 2)
+                    break;
                 p = arenaBase + entry.Value.Pop();
+                if (entry.Value.Count == 0)
+                    freeBlocks.Remove(entry.Key);
                 new Span<byte>(p, (int) entry.Key).Clear();
                 return p;
             }
@@ -143,7 +148,7 @@ internal unsafe partial class Module1
         pDtor(pThis);
     }
 
-    private static readonly List<nint> exitFunctions = new List<nint>();
+    internal static readonly List<nint> exitFunctions = new List<nint>();
 
     // Functions run once at process exit, the last registered first.
     internal static int _atexit_m(delegate*<void> func)

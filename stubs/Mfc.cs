@@ -637,7 +637,7 @@ internal unsafe partial class Module1
         {
             CStringSet(value, w.Kind == WcDropList ? (w.CurSel >= 0 ? w.Items[w.CurSel] : "") : w.Text);
         }
-        else if (SendMessageA(w.Handle, 332, uint.MaxValue, (int) tnq((ATL.cd*) value)) < 0)
+        else if (SendMessageA(w.Handle, 333, uint.MaxValue, (int) tnq((ATL.cd*) value)) < 0)
         {
             w.Text = CStringGet(value);
         }

@@ -75,15 +75,11 @@ internal unsafe partial class Module1
     }
 
     // max_element over 24-byte strings (the iterators hold the element pointer as int at +0): the
-    // first largest by the string compare (ssx), or last for an empty range. _Pred is that compare.
+    // fragment's stf finds the first largest, or gives last for an empty range.
     internal static std.adb* ssy(std.adb* result, std.adb _First, std.adb _Last, std.adk _Pred)
     {
         result = (std.adb*) (uint) (nint) result;
-        std.fn* largest = (std.fn*) (uint) _First.ptr;
-        for (std.fn* it = largest + 1; largest != (std.fn*) (uint) _Last.ptr && it != (std.fn*) (uint) _Last.ptr; it++)
-            if (ssx(StringCStr(largest), largest->_Mysize, StringCStr(it), it->_Mysize) < 0)
-                largest = it;
-        *(int*) result = (int) largest;
+        *(int*) result = (int) stf((std.fn*) (uint) _First.ptr, (std.fn*) (uint) _Last.ptr, _Pred);
         return result;
     }
 

@@ -282,7 +282,8 @@ internal unsafe partial class Module1
                 if (w.CurSel >= 0 && w.Kind == WcCombo)
                     w.Text = w.Items[w.CurSel];
                 return w.CurSel;
-            case 332: // CB_SELECTSTRING
+            case 332: // CB_FINDSTRING
+            case 333: // CB_SELECTSTRING
             case 399: // LB_FINDSTRING
             case 344: // CB_FINDSTRINGEXACT
             case 418: // LB_FINDSTRINGEXACT
@@ -297,7 +298,7 @@ internal unsafe partial class Module1
                               : w.Items[at].StartsWith(text, StringComparison.OrdinalIgnoreCase))
                         found = at;
                 }
-                if (Msg == 332 && found >= 0)
+                if (Msg == 333 && found >= 0)
                     SendMessageA(hWnd, 334, (uint) found, 0);
                 return found;
             }

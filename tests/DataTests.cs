@@ -38,8 +38,9 @@ public unsafe class DataTests
         double* copy = stackalloc double[4];
         Module1.CopyDoubles(copy, a->data, 4);
         Assert.Equal(4.0, copy[3]);
+        Assert.Equal(3, Module1.soa(a));
         Module1.DoubleArrayRemoveAll(b);
-        Assert.Equal(0, Module1.DoubleArrayGetSize(b));
+        Assert.Equal((0, -1), (Module1.DoubleArrayGetSize(b), Module1.soa(b)));
     }
 
     [Fact]
@@ -97,6 +98,9 @@ public unsafe class DataTests
         ATL.ce* text = New<ATL.ce>(4);
         Module1.CStringSet(text, "abc");
         Module1.ArchiveWriteString(ar, text);
+        CObject* ob = Module1.qug();
+        Module1.spk(Module1.spk(ar, ob), ob);
+        Assert.True(Module1.ArchiveGetFile(ar) == (CFile*) *(int*) ((byte*) ar + 36));
         CloseArchive(ar);
 
         ar = OpenArchive(path, true);
@@ -109,9 +113,11 @@ public unsafe class DataTests
         int i;
         Module1.ArchiveReadInt(ar, &i);
         Assert.Equal(-7, i);
-        byte* bytes = stackalloc byte[4];
-        Module1.ArchiveEnsureRead(ar, bytes, 4);
-        Assert.Equal(new byte[] { 3, (byte) 'a', (byte) 'b', (byte) 'c' }, new ReadOnlySpan<byte>(bytes, 4).ToArray());
+        byte* bytes = stackalloc byte[22];
+        Module1.ArchiveEnsureRead(ar, bytes, 22);
+        Assert.Equal(new byte[] { 3, (byte) 'a', (byte) 'b', (byte) 'c', 0xFF, 0xFF }, new ReadOnlySpan<byte>(bytes, 6).ToArray());
+        // The class name, then the second write of the same object as its index 2.
+        Assert.Equal("CEpromData\u0002\0", new string((sbyte*) bytes, 10, 12));
         ArchiveException end = Assert.Throws<ArchiveException>(() => Module1.ArchiveEnsureRead(ar, bytes, 1));
         Assert.Equal(3, end.m_cause);
         CloseArchive(ar);
@@ -228,7 +234,16 @@ public unsafe class DataTests
         sbyte* text = stackalloc sbyte[] { (sbyte) 'a', (sbyte) 'b', (sbyte) 'c', 0 };
         sbyte* sub = stackalloc sbyte[] { (sbyte) 'b', 0 };
         Assert.True(Module1.strstr(text, sub) == text + 1);
+        Assert.True(Module1.strchr(text, 'c') == text + 2 && Module1.strchr(text, 'z') == null);
+        Assert.Equal((0, 22, 34), (Module1.spn(a, 8, b, 8), Module1.spn(a, 8, null, 8), Module1.suf(a, 4, b, 8)));
+        int exits = Module1.exitFunctions.Count;
         Module1.tbx();
+        Module1.RegisterStaticCleanup1();
+        Module1.sob();
+        Module1.soc();
+        Module1.sof();
+        Module1.soh();
+        Assert.Equal(exits + 6, Module1.exitFunctions.Count);
     }
 
     [Fact]

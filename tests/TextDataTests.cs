@@ -1,0 +1,359 @@
+// J04-J06, J08-J12, J15 and J17, then the Base64, hex and placement rules beneath them.
+using System;
+using Xunit;
+using static DataTests;
+
+public unsafe class TextDataTests
+{
+    static sbyte* S(string s)
+    {
+        var p = New<sbyte>((uint) s.Length + 1);
+        Module1.AnsiCopy(p, s);
+        return p;
+    }
+
+    static ATL.ce* Str(string s)
+    {
+        var c = New<ATL.ce>(4);
+        Module1.CStringSet(c, s);
+        return c;
+    }
+
+    static void Set(void* r, int offset, string s) => Module1.CStringSet((ATL.ce*) ((byte*) r + offset), s);
+
+    static string Txt(void* r, int offset) => Module1.CStringGet((ATL.ce*) ((byte*) r + offset));
+
+    static byte[] Bytes(void* p, int n) => new ReadOnlySpan<byte>(p, n).ToArray();
+
+    [Fact]
+    public void J04_StringNumberAndByteArrays()
+    {
+        var s = New<CStringArray>(20);
+        Assert.Equal(0, Module1.StringArrayAdd(s, S("one")));
+        Assert.Equal(1, Module1.StringArray_Add(s, Str("two")));
+        Assert.Equal((2, 1), (Module1.StringArrayGetSize(s), Module1.spj(s)));
+        Assert.Equal("one", Module1.CStringGet(Module1.StringArrayGetAt(s, 0)));
+        Assert.Equal("two", Module1.CStringGet(Module1.StringArrayItemConst(s, 1)));
+        Assert.True(Module1.StringArrayElementAt(s, 1) == Module1.StringArrayItem(s, 1));
+        Assert.Throws<InvalidArgException>(() => { Module1.StringArrayGetAt(s, 2); });
+        Module1.StringArrayRemoveAll(s);
+        Assert.Equal(-1, Module1.spj(s));
+
+        var u = New<CUIntArray>(20);
+        Assert.Equal(1, Module1.UIntArrayIsEmpty(u));
+        Module1.tqn(u, 3, -1);
+        *Module1.UIntArrayElementAt(u, 2) = 7;
+        Assert.Equal((7u, 3), (*Module1.UIntArrayGetAt(u, 2), Module1.UIntArrayGetSize(u)));
+        Module1.qvp(u);
+        Assert.Equal(1, Module1.UIntArrayIsEmpty(u));
+
+        var b = New<CByteArray>(20);
+        Module1.tuv(b, 2, -1);
+        *Module1.qvn(b, 1) = 0xAB;
+        Assert.Equal(0xAB, *Module1.uas(b, 1));
+        Module1.qvo(b);
+        Assert.Equal(0, Module1.ByteArrayGetSize(b));
+    }
+
+    [Fact]
+    public void J05_CStringCompareAndEdit()
+    {
+        ATL.ce* header = Str("AB12"), path = Str(@"C:\data\XYfile.dat"), bare = Str("XYz");
+        Assert.True(Module1.StringEquals(header, Str("AB12")) && Module1.StringEquals(header, S("AB12")));
+        Assert.True(Module1.StringEquals(Str("A"), (sbyte) 'A') && !Module1.StringEquals(header, (sbyte) 'A'));
+        Assert.True(Module1.StringNotEqual(header, Str("AB13")) && !Module1.StringNotEqual(header, S("AB12")));
+        Module1.qwl(path, header);
+        Assert.Equal(@"C:\data\ABfile.dat", Module1.CStringGet(path));
+        Module1.qwl(bare, header); // no backslash: the name starts at 0
+        Assert.Equal("ABz", Module1.CStringGet(bare));
+    }
+
+    [Fact]
+    public void J06_StandardStringsAndStreams()
+    {
+        var a = New<std.fn>(120);
+        for (int i = 0; i < 5; i++)
+            Module1.StringTidy(a + i);
+        Module1.StringAssign(a, S("beta"));
+        Module1.StringAssign(a + 1, S("a string longer than fifteen"));
+        Module1.StringAssign(a + 2, S("gamma"));
+        Module1.owe(a + 3, S("gamma\0x"), 7);
+        Assert.True(Module1.StringIsLarge((std.hh*) (a + 1)) && !Module1.StringIsLarge((std.hh*) a));
+        Assert.True(Module1.StringDataPtr((std.hh*) (a + 1)) == Module1.StringCStr(a + 1) && Module1.StringDataPtrConst((std.hh*) a) == (sbyte*) a);
+        Assert.Equal(28u, Module1.StringSize(a + 1));
+        Assert.True(Module1.ssr(a + 2, a + 3) < 0 && Module1.stk(a + 2, a + 3) && !Module1.stj(null, a + 3, a + 2));
+
+        std.adb* first = New<std.adb>(8), last = New<std.adb>(8), max = New<std.adb>(8);
+        Module1.ssq((std.adl*) a, first);
+        Module1.ssp((std.adl*) a, last);
+        Module1.ssv(max, *first, *last);
+        Assert.True(Module1.ssz(max) == a + 3 && Module1.stf(Module1.sso(first), Module1.sta(last), default) == a + 3);
+        Module1.sst(first, a, 2);
+        var p = a + 4;
+        Module1.stg(last, &p);
+        Assert.True(Module1.sso(first) == a + 2 && Module1.sso(last) == a + 4);
+        var m = New<std.adm>(8);
+        Module1.ssu(m, a, 1);
+        Assert.True(Module1.sss(m) == a + 1);
+        Module1.sth(m, a);
+        Assert.True(Module1.stb(m) == a);
+
+        var stream = New<std.fw>(96);
+        var buf = (std.gp*) ((byte*) stream + 4);
+        buf->_Mystate = Module1.StreamBufModeFlags(1);
+        Assert.Equal((2, 4, 24), (buf->_Mystate, Module1.StreamBufModeFlags(2), Module1.StreamBufModeFlags(15)));
+        Module1.StringStreamSetString(stream, a);
+        Module1.tpc((std.gu*) buf, 2);
+        Assert.Equal((int) 'e', Module1.StringBufPBackFail(buf, 'e'));
+        Assert.Equal(0, Module1.StringBufPBackFail(buf, -1));
+        Assert.Equal(-1, Module1.StringBufPBackFail(buf, -1)); // at the start: refused
+        Module1.StringBufInit(buf, a + 2);
+        Assert.Equal("gamma", new string(Module1.tpf((std.gu*) buf), 0, 5));
+        Module1.StringStreamDestructBase(stream);
+        Assert.True(Module1.tpf((std.gu*) buf) == null);
+        long* pos = stackalloc long[] { 100, 5 };
+        Assert.Equal(105, Module1.StreamPositionToLong((std.gq*) pos));
+
+        var t = S("abc");
+        Assert.Equal(3u, Module1.CharTraitsLength(t));
+        Module1.CharTraitsMove(t, t + 1, 2);
+        Module1.CharTraitsAssign(t + 2, t);
+        Assert.True(Module1.CharTraitsEq(t, t + 2));
+        int eof = Module1.CharTraitsEof(), ch = 200;
+        sbyte high = -1;
+        Assert.Equal((255, 0, (sbyte) -56), (Module1.CharTraitsToIntType(&high), Module1.CharTraitsNotEof(&eof), Module1.CharTraitsToCharType(&ch)));
+        Assert.False(Module1.CharTraitsEqIntType(&eof, &ch));
+        Assert.Equal(0, (int) (nint) Module1.AllocateChars(null, 5000) & 31);
+        Assert.True(Module1.AllocateChars(null, 0) == null && Module1.AllocateBytesChecked(10) != null);
+    }
+
+    [Fact]
+    public void J08_EepromValues()
+    {
+        var e = (CEpromData*) Module1.qug();
+        var text = New<byte>(16);
+        *(int*) ((byte*) e + 12) = (int) text; // the cursor (no setter in the files)
+        Module1.qvc(e, 0xABC);
+        var cursor = text + 3;
+        Module1.qvc(e, &cursor, 0x123);
+        Module1.qvd(e, &cursor, 0x4F);
+        Assert.Equal("ABC1234F", new string((sbyte*) text));
+        cursor = text + 3;
+        Assert.Equal((double) 0x123, Module1.quy(e, &cursor));
+        Assert.Equal((double) 0x4F, Module1.quz(e, &cursor));
+        Assert.True(cursor == text + 8);
+        text[0] = (byte) 'a'; // lower case reads the same
+        *(int*) ((byte*) e + 12) = (int) text;
+        Assert.Equal((double) 0xABC, Module1.quy(e));
+        Assert.Equal(0, Module1.quo(e));
+    }
+
+    [Fact]
+    public void J09_HexAndBase64Decoding()
+    {
+        var bin = New<byte>(32);
+        uint n = 32;
+        Module1.rhe(null, S("0aFf1G"), (sbyte*) bin, &n); // 'G' counts as 0
+        Assert.Equal(new byte[] { 0x0A, 0xFF, 0x10 }, Bytes(bin, (int) n));
+        Module1.asciihex2byte((sbyte*) bin, S("1A ff 07 "), 3);
+        Assert.Equal(new byte[] { 0x1A, 0xFF, 0x07 }, Bytes(bin, 3));
+        Assert.Equal((51, 63, -1), (Module1.sgq('z'), Module1.sgq('/'), Module1.sgq('=')));
+        byte[] data = "two lines of data"u8.ToArray();
+        string b64 = Convert.ToBase64String(data).Insert(12, "\r\n");
+        Assert.Equal(b64.Length, Module1.sgo(data.Length, 0));
+        int len = 32;
+        Assert.Equal(1, Module1.sgr(S(b64), b64.Length, bin, &len));
+        Assert.Equal(data, Bytes(bin, len));
+    }
+
+    static (int, double) Format(double v) => (Module1.value2format(&v), Math.Round(v, 9));
+
+    [Fact]
+    public void J10_EngineeringFormat()
+    {
+        Assert.Equal(((5, 2.5), (3, 2.0), (1, -47.0)), (Format(2500), Format(0.002), Format(-47e-9)));
+        Assert.Equal(((4, 0.5), (8, 1e8)), (Format(0.5), Format(1e20))); // 1e20: clamped to 1e12
+    }
+
+    static void Fill(void* r, int text, string s)
+    {
+        *(double*) r = 1.5;
+        if (text == 20)
+            *(double*) ((byte*) r + 8) = 2.5;
+        ((byte*) r)[text - 4] = 1;
+        Set(r, text, s);
+    }
+
+    [Fact]
+    public void J11_MeasurementValueRecords()
+    {
+        SWR_VALUE* s1 = New<SWR_VALUE>(16), s2 = Module1.thh(New<SWR_VALUE>(16));
+        Fill(s1, 12, "swr");
+        Module1.thn(s2, s1);
+        Module1.thn(s2, s2); // self-assignment keeps the text
+        Assert.Equal((1.5, 1, "swr"), (*(double*) s2, ((byte*) s2)[8], Txt(s2, 12)));
+        Module1.tgv(s2);
+        var u1 = New<UNCERTAINTY_VALUE>(16);
+        Fill(u1, 12, "unc");
+        UNCERTAINTY_VALUE* u2 = Module1.tho(Module1.thi(New<UNCERTAINTY_VALUE>(16)), Module1.thi(New<UNCERTAINTY_VALUE>(16), u1));
+        Assert.Equal((1.5, "unc"), (*(double*) u2, Txt(u2, 12)));
+        Module1.tgy(u2);
+        var t1 = New<UNCERTAINTY_TEMPERATURE_VALUE>(24);
+        Fill(t1, 20, "temp");
+        UNCERTAINTY_TEMPERATURE_VALUE* t2 = Module1.thp(Module1.thj(New<UNCERTAINTY_TEMPERATURE_VALUE>(24)), t1);
+        Assert.Equal((2.5, 1, "temp"), (((double*) t2)[1], ((byte*) t2)[16], Txt(t2, 20)));
+        Module1.thb(t2);
+        GAMMA_CORR_UNC_DELTA* g1 = New<GAMMA_CORR_UNC_DELTA>(24), g2 = Module1.thk(New<GAMMA_CORR_UNC_DELTA>(24));
+        Fill(g1, 20, "gamma");
+        Module1.ubx(Module1.tht(g2, Module1.thk(New<GAMMA_CORR_UNC_DELTA>(24), g1)), g1);
+        Assert.Equal((1.5, "gamma"), (*(double*) g2, Txt(g2, 20)));
+        Module1.tgs(g2);
+        Assert.Equal("", Txt(s2, 12) + Txt(u2, 12) + Txt(t2, 20) + Txt(g2, 20));
+
+        var dev = Module1.tip(New<iUSED_DEVICE>(12));
+        var scale = Module1.ScaleDefInit(New<SCALE_DEF>(36));
+        var info = New<INFOBLOCK>(44);
+        var date = New<CXpDate>(148);
+        Set(dev, 8, "NRVD");
+        Set(scale, 32, "dBm");
+        Set(info, 40, "info");
+        Set(date, 120, "2024");
+        *(int*) ((byte*) date + 144) = 12;
+        Module1.tiq(dev);
+        Module1.ScaleDefDestroy(scale);
+        Module1.sqh(info);
+        Module1.tiz(date, null);
+        Assert.Equal("", Txt(dev, 8) + Txt(scale, 32) + Txt(info, 40) + Txt(date, 120));
+        Assert.Equal((0, 0u, 0.0), (*(int*) ((byte*) date + 144), Module1.tja(date), Module1.tjb(date)));
+
+        var freq = New<CSensorFreqData>(668);
+        Module1.suw(freq, 5);
+        Module1.DoubleArrayCopy((dk*) ((byte*) freq + 116), Doubles(1, 2));
+        Module1.suz(freq, null);
+        Module1.svc(freq);
+        Assert.Equal((5, 0, 0u, 0.0), (*(int*) ((byte*) freq + 180), Module1.DoubleArrayGetSize((dk*) ((byte*) freq + 116)), Module1.sva(freq), Module1.svb(freq)));
+
+        CTerm* term = New<CTerm>(204), copy = New<CTerm>(204);
+        Set(term, 112, "term");
+        *(double*) ((byte*) term + 120) = 9.5;
+        Module1.DoubleArrayCopy((dk*) ((byte*) term + 164), Doubles(3, 4));
+        Module1.sgm(copy, term);
+        Assert.Equal((9.5, "term"), (*(double*) ((byte*) copy + 120), Txt(copy, 112)));
+        Assert.Equal(new double[] { 3, 4 }, Values((dk*) ((byte*) copy + 164)));
+        var label = S("label");
+        nm* entry = Module1.TextEntryInit(New<nm>(4), label);
+        Assert.Equal((int) label, *(int*) entry);
+    }
+
+    [Fact]
+    public void J12_GpibErrorRecord()
+    {
+        CGpibError* e = New<CGpibError>(32), copy = New<CGpibError>(32);
+        Module1.qzs(e, 4);
+        Module1.qzt(e, 0x10);
+        Module1.qzu(e, S("GPIB bus timed out"));
+        *(int*) ((byte*) e + 28) = 7;
+        Module1.qzs(copy, e);
+        Module1.qzs(copy, copy); // self-copy
+        Assert.Equal((0x14, 7), (Module1.qzr(copy), *(int*) ((byte*) copy + 28)));
+        Assert.Equal("GPIB bus timed out", new string(Module1.StringCStr((std.fn*) ((byte*) copy + 4))));
+    }
+
+    [Fact]
+    public void J15_Checksums()
+    {
+        var calc = Module1.tgg(New<CChecksumCalc>(12));
+        Assert.Equal(1, Module1.tgk(calc));
+        *(int*) calc = 0x60000000; // the sum (no adder in the files)
+        Assert.Equal((0x20000000u, 0x60000000 * 3.0), (Module1.tgl(calc), Module1.tgm(calc)));
+        Module1.tgj(calc); // marked invalid
+        Assert.Equal(-1.0, Module1.tgn(calc));
+        Module1.tgh(calc);
+        var sum = New<CChecksum>(36);
+        Module1.quc(sum, 1, 128);
+        Assert.Equal((1, 128), (*(int*) ((byte*) sum + 32), *(int*) ((byte*) sum + 8)));
+        var place = New<CRecalApp.windowInfo_t>(48);
+        Module1.sgs(place, Module1.AfxGetMainWnd());
+        Assert.True(Module1.sgt(place));
+        Assert.Equal(44, *(int*) place);
+    }
+
+    [Fact]
+    public void J17_ComplexNumbersAndMath()
+    {
+        vw* z = New<vw>(16), w = New<vw>(16);
+        double re = 3, im = 4, one = 1, two = 2;
+        Module1.ComplexInit(z, &re, &im);
+        Module1.ComplexInit(w, &one, &two);
+        Module1.ComplexDivideAssign(Module1.ComplexMultiplyAssign(Module1.ComplexAddAssign(z, w), w), w);
+        Assert.Equal((4.0, 6.0), (Math.Round(((double*) z)[0], 12), Math.Round(((double*) z)[1], 12)));
+        Module1.ComplexDivideAssign(z, New<vw>(16)); // by zero
+        Assert.True(double.IsNaN(((double*) z)[0]) && double.IsNaN(((double*) z)[1]));
+        var polar = New<std.vw>(16);
+        double rho = 2, theta = Math.PI / 2;
+        Module1.sue(polar, &rho, &theta);
+        Assert.Equal((0.0, 2.0), (Math.Round(((double*) polar)[0], 12), ((double*) polar)[1]));
+        Assert.Equal((Math.PI / 4, 12.0, 3.0), (Module1.MathAtan2(1, 1), Module1.MathLdexp(3, 2), Module1.MathSqrt(9)));
+        Assert.Equal((0.25, 9.0, 1.0, 0.0), (Module1.pow(2, -2), Module1.pow(-3, 2), Module1.sty(0), Module1.stz(0)));
+        Assert.Equal((double.PositiveInfinity, double.PositiveInfinity, 5), (Module1.InfinityConstant(), Module1.Infinity(), Module1.abs(-5)));
+        Assert.True(double.IsNaN(Module1.NaNConstant()) && double.IsNaN(Module1.QuietNaN()));
+    }
+
+    [Fact]
+    public void Base64LengthsPadTheLastLineAndReserveEveryLineBreak()
+    {
+        Assert.Equal((18, 18, 16), (Module1.sgo(10, 0), Module1.sgo(10, 1), Module1.sgo(10, 2)));
+        Assert.Equal((80, 76), (Module1.sgo(57, 0), Module1.sgo(57, 2)));
+        Assert.Equal((84, 80), (Module1.sgo(60, 0), Module1.sgo(60, 3)));
+        Assert.Throws<OleException>(() => Module1.sgo(int.MaxValue / 3, 0));
+    }
+
+    [Fact]
+    public void Base64DecodeIntoNoOrTooSmallABufferOnlyCounts()
+    {
+        var src = S("SGVsbG8=");
+        var buf = New<byte>(8);
+        int len = 0;
+        Assert.Equal(0, Module1.sgr(src, 8, null, &len));
+        Assert.Equal(5, len);
+        len = 4;
+        Assert.Equal(0, Module1.sgr(src, 8, buf, &len));
+        Assert.Equal(5, len);
+        Assert.Equal(new byte[] { 72, 101, 108, 0 }, Bytes(buf, 4));
+        Assert.Equal(0, Module1.sgr(null, 8, buf, &len));
+        Assert.Equal(0, Module1.sgr(src, 8, buf, null));
+    }
+
+    [Fact]
+    public void HexTextStopsAtTheCapacityAndCountsWholeBytes()
+    {
+        var bin = New<byte>(4);
+        uint n = 2;
+        Module1.rhe(null, S("A5B6C7"), (sbyte*) bin, &n);
+        Assert.Equal(2u, n);
+        Assert.Equal(new byte[] { 0xA5, 0xB6, 0 }, Bytes(bin, 3));
+        n = 4;
+        Module1.rhe(null, S("C7D"), (sbyte*) bin, &n);
+        Assert.Equal(1u, n);
+        Assert.Equal(0xD0, bin[1]);
+        Module1.rhe(null, S(""), (sbyte*) bin, &n);
+        Assert.Equal(0u, n);
+    }
+
+    [Fact]
+    public void PlacementChecksumSumsSignedBytesAndAFailedPlacementHasNoLength()
+    {
+        var frame = (CWnd*) Module1.MDIFrameCreate();
+        Module1.MoveWindow(frame->hWnd, -8, -8, 1296, 1040, 0);
+        Module1.ShowWindow(Module1.smh(frame, 59392, 0)->hWnd, 0);
+        var place = New<byte>(48);
+        var info = (CRecalApp.windowInfo_t*) place;
+        Module1.sgs(info, frame);
+        Assert.Equal((1, 0), (place[44], place[45]));
+        // signed: 44, showCmd 1, four -1 points, rect -8 -8 1288 1032, status bar 1
+        Assert.Equal(33, *(short*) (place + 46));
+        Module1.sgs(info, New<CWnd>(64));
+        Assert.Equal(0, *(int*) place);
+        Assert.False(Module1.sgt(info));
+    }
+}

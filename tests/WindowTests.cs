@@ -1,0 +1,429 @@
+using System.IO;
+using Xunit;
+using static Module1;
+
+public unsafe class WindowTests
+{
+    private static T* New<T>(uint size) where T : unmanaged => (T*) malloc(size);
+
+    private static ref int Int(void* p, int offset) => ref *(int*) ((byte*) p + offset);
+
+    private static string T(void* p, int offset) => CStringGet((ATL.ce*) ((byte*) p + offset));
+
+    private static Window Ctl(void* dialog, int id) => DlgItem(((CWnd*) dialog)->hWnd, id);
+
+    private static Window Own(void* wnd) => Wnd(((CWnd*) wnd)->hWnd);
+
+    private static CWnd* W(void* dialog, int id) => trh((CWnd*) dialog, id);
+
+    private static bool Enabled(void* dialog, int id) => tqx(W(dialog, id)) != 0;
+
+    private static tagRECT* Rect(int l, int t, int r, int b) => (tagRECT*) RectInit(New<CRect>(16), l, t, r, b);
+
+    private static (int, int, int, int) R(void* r) => (Int(r, 0), Int(r, 4), Int(r, 8), Int(r, 12));
+
+    private static CRecalApp* App => (CRecalApp*) Int(AfxGetModuleState(), 4);
+
+    private static sbyte* S(string s)
+    {
+        if (s == null)
+            return null;
+        sbyte* p = New<sbyte>((uint) s.Length + 1);
+        AnsiCopy(p, s);
+        return p;
+    }
+
+    private static T* Open<T>(T* dialog, int idd) where T : unmanaged
+    {
+        Assert.Equal(1, DialogCreate((CDialog*) dialog, (uint) idd, null));
+        return dialog;
+    }
+
+    private static CPropertySheet* Sheet(void* sheet, params void*[] pages)
+    {
+        foreach (void* page in pages)
+            SheetAddPage((CPropertySheet*) sheet, (CPropertyPage*) page);
+        Assert.Equal(1, SheetCreate((CPropertySheet*) sheet, null));
+        return (CPropertySheet*) sheet;
+    }
+
+    // A CDC on the screen, a printer, or a printer's information context.
+    private static CDC* Dc(string driver, string device, bool info = false)
+    {
+        CDC* dc = tup(New<CDC>(16));
+        Assert.Equal(1, info ? stv(dc, S(driver), S(device), null, null) : slt(dc, S(driver), S(device), null, null));
+        return dc;
+    }
+
+    // A menu of (id, text), id 0 a separator; a menu line of popups.
+    private static CMenu* Menu(params (uint id, string text)[] items)
+    {
+        CMenu* menu = tua(CreateMenu());
+        foreach ((uint id, string text) in items)
+            smd(menu, id == 0 ? 0x800u : 0, id, S(text));
+        return menu;
+    }
+
+    private static CMenu* Line(params void*[] popups)
+    {
+        CMenu* line = tua(CreateMenu());
+        foreach (void* popup in popups)
+            smd(line, 0x10, (uint) Int(popup, 4), null);
+        return line;
+    }
+
+    private static string Ids(CMenu* menu)
+    {
+        string ids = "";
+        for (int i = 0; i < sma(menu); i++)
+            ids += (i > 0 ? "," : "") + slz(menu, i);
+        return ids;
+    }
+
+    [Fact]
+    public void J19_Geometry()
+    {
+        CRect* a = RectConstruct(New<CRect>(16)), b = New<CRect>(16), c = New<CRect>(16);
+        Assert.Equal((1, 1), (RectIsEmpty(a), qrz(a)));
+        RectSet(a, 0, 0, 100, 50);
+        RectInit(b, 60, -10, 160, 80);
+        Assert.Equal((100, 90, 60, 80), (RectWidth(b), RectHeight(b), RectTopLeft(b)->x, RectBottomRight(b)->y));
+        Assert.Equal((1, (60, 0, 100, 50)), (RectIntersect(c, (tagRECT*) a, (tagRECT*) b), R(c)));
+        RectSubtract(c, (tagRECT*) a, (tagRECT*) b); // b spans a's height
+        Assert.Equal((0, 0, 60, 50), R(c));
+        qyl(c, (tagRECT*) b);
+        Assert.Equal((0, -10, 160, 80), R(c));
+        RectInit(c, 100, 80, 0, 0);
+        qym(c);
+        RectInflate(c, 5, 5);
+        OffsetRectangle(c, 10, 0);
+        Assert.Equal((5, -5, 115, 85), R(ooy(b, RectAsRect(c))));
+        CSize* size = RectGetSize(uat(a, (tagRECT*) b), New<CSize>(8));
+        qyh(RectTopLeft(a), -5, 5);
+        Assert.Equal((110, 90, 0, 0), (size->cx, size->cy, a->left, a->top));
+        ConstructSize(size, 0x0010FFFE);
+        Assert.Equal((-2, 16), (size->cx, size->cy));
+        // Disjoint: no intersection; flat, off the origin: empty, not all zero.
+        RectInit(a, 200, 200, 200, 300);
+        Assert.Equal((0, 1, 0), (RectIntersect(c, (tagRECT*) a, (tagRECT*) b), RectIsEmpty(a), qrz(a)));
+    }
+
+    [Fact]
+    public void J20_GdiObjectsAndDeviceContexts()
+    {
+        CDC* screen = Dc("DISPLAY", null);
+        CBrush* brush = New<CBrush>(8);
+        int* info = New<int>(60);
+        BrushCreateSolid(brush, 0x123456);
+        GdiObjectGetObject((CGdiObject*) brush, 12, info);
+        Assert.Equal((0x123456, brush->hObject), (info[1], (int) (nint) GetSafeBrushHandle(brush)));
+        Assert.Equal(0, qyf(New<CBrush>(8), 6, 0)); // there is no hatch style 6
+        tagRECT* r = Rect(0, 0, 10, 10);
+        DcFillRect(screen, r, brush);
+        Assert.Equal((1, 1, 1280, 1), (qyi(screen, r), qyj(screen, r), DcGetDeviceCaps(screen, 8), qye(screen)));
+
+        CBitmap* mono = New<CBitmap>(8), colour = New<CBitmap>(8);
+        BitmapCreateBitmap(mono, 8, 8, 1, 1, null);
+        BitmapCreateCompatibleBitmap(colour, screen, 16, 16);
+        GdiObjectGetObject((CGdiObject*) colour, 24, info);
+        Assert.Equal((16, 32, StockBitmap), (info[1], info[4] >> 16, DcSelectBitmap(screen, mono)->hObject));
+        Assert.True(DcSelectBitmap(screen, colour) == mono);
+
+        CFont* font = New<CFont>(8);
+        FontCreateIndirect(font, (tagLOGFONTA*) info);
+        Assert.True(tgo((HFONT__*) Int(font, 4)) == font);
+        ATL.ce* text = New<ATL.ce>(4);
+        CStringSet(text, "ab\tc");
+        CSize* extent = DC_GetTabbedTextExtent(screen, New<CSize>(8), text, 0, null);
+        Assert.Equal((72, 16), (extent->cx, extent->cy));
+
+        CPen* pen = New<CPen>(8);
+        tnl((CGdiObject*) pen, CreatePen(0, 2, 0xFF));
+        int h = Int(pen, 4);
+        CPenSet* set = tgb(New<CPenSet>(8), screen, pen);
+        tgc(set); // the old pen back, this one deleted
+        Assert.Equal((0, 0), (Int(pen, 4), GetObjectA((void*) h, 0, null)));
+
+        CDC* printer = Dc("WINSPOOL", "Printer");
+        Assert.Equal((4960, true, 1, 1, 1), (DcGetDeviceCaps(printer, 8), DC_StartDoc(printer, null) > 0, DC_StartPage(printer), DC_EndPage(printer), DC_EndDoc(printer)));
+        Assert.Equal(0, qyi(Dc("WINSPOOL", "Printer", true), r)); // an information context draws nothing
+
+        CMetaFileDC* meta = (CMetaFileDC*) tup(New<CDC>(16));
+        stw(meta, screen, null, null, null);
+        Assert.Equal((1, 1), (stl(screen, stu(meta), r), sun(screen, 0, 0, 20, 20, screen, 0, 0, 10, 10, 0xCC0020)));
+        CRSFrame* frame = suh(New<CRSFrame>(24));
+        suk(frame, true);
+        CDib* dib = (CDib*) Int(frame, 16);
+        Assert.Equal((1, 0u, 0, 0), (Int(frame, 20) & 0xFF, DibGetBitCount(dib), DibGetCompression(dib), DibGetMonoColors(dib, null, null)));
+    }
+
+    [Fact]
+    public void J21_TextLayoutAndScaling()
+    {
+        CDC* screen = Dc("DISPLAY", null), printer = Dc("WINSPOOL", "Printer");
+        Int(printer, 12) = 1; // m_bPrinting
+        CFormat* format = New<CFormat>(504);
+        CTextDef* text = qzb((CTextDef*) ((byte*) format + 256));
+        Assert.Equal((8u, 20u), (qzh(text), qzm(text)));
+        qxz(format, printer, 0, 1.0, false);
+        Assert.Equal((125u, 125u, 16, 137), (qzp(text), qzo(text), Int(format, 228), qxs(format, printer)));
+        qxz(format, screen, 0, 1.0, true); // metafile: three times
+        Int(format, 32) = 1300; // wide: lines 1.3
+        Assert.Equal((60u, 48, 78), (qzm(text), Int(format, 228), qxs(format, screen)));
+        CTextDef* digits = qzb((CTextDef*) ((byte*) New<CFormatNum>(68) + 4), 0);
+        qyx((CFormatNum*) ((byte*) digits - 4), printer, 0);
+        Assert.Equal(150u, qzn(digits));
+
+        *(double*) ((byte*) format + 408) = 10.0; // y origin, units per pixel
+        *(double*) ((byte*) format + 440) = 0.5;
+        ors((dk*) ((byte*) format + 96), 3, -1);
+        qxm(format);
+        Assert.Equal((40, 0), (qxb(format, 30.0, 1), Int(format, 104)));
+        CWnd* main = AfxGetMainWnd();
+        Invalidate(main, 0);
+        qxi(format, screen, main); // nothing saved
+        Assert.True(Own(main).Invalid);
+        RectInit((CRect*) ((byte*) format + 488), 1, 2, 30, 40);
+        qxi(format, screen, main);
+        Assert.Equal((false, (0, 0, 0, 0)), (Own(main).Invalid, R((byte*) format + 488)));
+    }
+
+    [Fact]
+    public void J23_WindowAndControlWrappers()
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName + "/";
+        foreach (string name in new[] { "a.txt", "b.txt", "c.log" })
+            File.WriteAllText(dir + name, "");
+        CWnd* term = (CWnd*) Open(TermConstruct(New<CDlgTerm>(188), null), TermIDD);
+        CComboBox* combo = (CComboBox*) W(term, 1188);
+        ComboAddString(combo, S("beta"));
+        ComboInsertString(combo, 0, S("alpha"));
+        Assert.Equal((1, 0, 0, 1, -1), (ComboFindStringExact(combo, -1, S("BETA")), ComboSelectString(combo, -1, S("al")), ComboGetCurSel(combo),
+            ComboDeleteString(combo, 0), ComboBoxSetCurSel(combo, 3))); // no item 3
+        ComboResetContent(combo);
+        WndDlgDirListComboBox(term, S(dir + "*.txt"), 1188, 0, 0);
+        qsb(combo, 0, S(dir + "*.log"));
+        Assert.Equal(new[] { "a.txt", "b.txt", "c.log" }, Ctl(term, 1188).Items);
+
+        CWnd* edit = W(term, 1210);
+        WndDisable(edit);
+        Assert.False(Enabled(term, 1210));
+        WndEnable(edit);
+        MoveWindow(term, Rect(10, 20, 410, 320), 0);
+        MoveWindow(edit, Rect(5, 5, 85, 25), 0);
+        tagRECT* r = Rect(0, 0, 0, 0);
+        GetWindowRectangle(edit, r);
+        Assert.Equal((15, 25, 95, 45), R(r));
+        WndGetClientRect(edit, r);
+        Assert.Equal(((0, 0, 80, 20), 0), (R(r), WndIsVisible(edit)));
+        trb(term, 5);
+        Invalidate(term, 1);
+        WndUpdateWindow(term);
+        Assert.Equal((1, false), (WndIsVisible(edit), Own(term).Invalid));
+        Assert.True(WndGetParent(edit) == term && sls(edit, 2) == W(term, 1304) && smh(term, 1207, 0) == W(term, 1207));
+        GotoDlgCtrl((CDialog*) term, edit);
+        Assert.Equal((edit->hWnd, 0, 7, 1), (FocusWindow, WndKillTimer(edit, 1), sma(sme(term, 0)), stt(term)));
+        spi(term);
+        Assert.Equal(0x20000000, Own(term).Style & 0x20000000);
+
+        CDlgAnalyzer* page = (CDlgAnalyzer*) CreateDlgAnalyzer();
+        CTabCtrl* tab = SheetGetTabControl(Sheet(SheetAinternConstruct(New<CPropertySheet>(224)), page));
+        TabGetItemRect(tab, 1, r);
+        Assert.Equal((1, (80, 0, 160, 20)), (TabGetRowCount(tab), R(r)));
+        CScrollBar* bar = (CScrollBar*) W(page, 1022);
+        ScrollBarSetRange(bar, 1, 30, 0);
+        ScrollBarSetPos(bar, 40, 1);
+        ScrollBarEnableArrows(bar, 2);
+        Assert.Equal((30, 2), (ScrollBarGetPos(bar), Ctl(page, 1022).Arrows));
+        CButton* radio = (CButton*) W(page, 1058);
+        ButtonSetCheck(radio, 1);
+        int* msg = New<int>(28);
+        (msg[0], msg[1]) = (((CWnd*) radio)->hWnd, 240);
+        Assert.Equal((1, 1, 1), (ButtonGetCheck(radio), DispatchMessage((tagMSG*) msg), SendMessage((HWND__*) msg[0], 240, 0, 0)));
+    }
+
+    [Fact]
+    public void J25_MainWindowMenu()
+    {
+        CMenu* extras = Menu((32801, "Options"), (0, null), (32800, "Report"));
+        CMenu* line = Line(Menu((57600, "New")), extras, Menu((57664, "About")));
+        Assert.Equal((3, 0u, 32800u, 0x800u), (sma(line), slz(extras, 1), slz(extras, 2), smb(extras, 1, 0x400) & 0x800));
+        slx(extras, 32801, 0, 32801, S("Settings"));
+        sbyte* text = New<sbyte>(20);
+        Assert.Equal((8, "Settings"), (sly(line, 32801, text, 20, 0), new string(text))); // in its popup
+        sjb(App, line); // with the separator above
+        Assert.Equal("32801", Ids(extras));
+        Assert.Equal((1, 0), (smc(extras, 0, 0x400), smc(extras, 0, 0x400))); // nothing left
+    }
+
+    [Fact]
+    public void J26_ApplicationDocumentAndView()
+    {
+        CRecalDoc* doc = (CRecalDoc*) smi();
+        CRecalView* view = (CRecalView*) spt();
+        smz(doc, 7);
+        Assert.Equal((7, 7), (sna(doc), Int(doc, 296)));
+        NRV_DATA* data = New<NRV_DATA>(2672), got;
+        (Int(view, 128), Int(doc, 236)) = ((int) doc, (int) data); // as the framework attaches them
+        Assert.True(sps(view, &got) == doc && got == data);
+
+        CChildFrame* first = ChildFrameCreate(), second = ChildFrameCreate();
+        slq((CMDIChildWnd*) first);
+        Assert.True(sjx(App) == (CFrameWnd*) first);
+        slr((CMDIFrameWnd*) AfxGetMainWnd(), (CWnd*) second);
+        Assert.True(sjx(App) == (CFrameWnd*) second);
+        int* cs = New<int>(48);
+        Assert.Equal((1, 0x40000000), (ChildFramePreCreateWindow(first, (tagCREATESTRUCTA*) cs), cs[8] & 0x40000000));
+        int h = ((CWnd*) first)->hWnd;
+        MdiChildWndDestruct((CMDIChildWnd*) first);
+        Assert.Null(Wnd(h));
+
+        CAboutDlg* about = AboutDlgConstruct(New<CAboutDlg>(168));
+        Assert.Equal(2, tnu((CDialog*) about));
+        sgw(about);
+
+        Assert.False(sjm(App)); // file names not set
+        foreach (int offset in new[] { 224, 228, 232 })
+            CStringSet((ATL.ce*) ((byte*) App + offset), "recal.dat");
+        sks(App);
+        Assert.Equal((true, 0), (sjm(App), Int(App, 524)));
+    }
+
+    [Fact]
+    public void J29_TerminalDialog()
+    {
+        CDlgTerm* dlg = Open(TermConstruct(New<CDlgTerm>(188), null), TermIDD);
+        Ctl(dlg, 1188).Items.AddRange(new[] { "GPIB0::13", "GPIB0::14" });
+        (Ctl(dlg, 1188).Text, Ctl(dlg, 1210).Text, Ctl(dlg, 1208).Text) = ("GPIB0::14", "*IDN?", "SN 100");
+        qny(dlg);
+        Assert.Equal(("GPIB0::14", "*IDN?", "SN 100"), (T(dlg, 168), T(dlg, 172), T(dlg, 184)));
+        CStringSet((ATL.ce*) ((byte*) dlg + 168), "GPIB0::13");
+        tra((CWnd*) dlg, 0);
+        Assert.Equal(0, Ctl(dlg, 1188).CurSel); // picked from the list
+        Ctl(dlg, 1304).Text = new string('9', 21);
+        Assert.Equal(0, tra((CWnd*) dlg, 1));
+        Assert.Contains("20", LastDdvMessage);
+    }
+
+    [Fact]
+    public void J44_TestGeneratorPage()
+    {
+        CDlgTestGenNrp* page = (CDlgTestGenNrp*) qob();
+        Sheet(SheetTinternConstruct(New<CPropertySheet>(224)), page);
+        Assert.True(Int(page, 500) == 1 && Own(page).Invalid);
+        (Ctl(page, 1387).Text, Ctl(page, 1389).Check, Ctl(page, 1390).Check) = ("10", 0, 1);
+        Ctl(page, 1130).Text = new string('x', 1001); // over 1000
+        SetTimer(Own(page).Handle, 1, 500, 0);
+        Assert.Equal((0, 0, 0), (qoo(page), Int(page, 500), Own(page).Timers.Count));
+        Ctl(page, 1130).Text = "SYST:ERR?";
+        Assert.Equal((1, "10", 1, "SYST:ERR?"), (qoo(page), T(page, 192), Int(page, 220), T(page, 232)));
+    }
+
+    [Fact]
+    public void J48_TransferPagesAndChannels()
+    {
+        CTransferRead1Chn* read = qpw(New<CTransferRead1Chn>(16));
+        CDlgTRD1* trd = (CDlgTRD1*) Int(read, 8);
+        Assert.Equal((1, 1, 1, 1), (qpy(read, (powermeter_channel_t) 1), Int(trd, 184), Int(read, 12), WndIsVisible((CWnd*) trd)));
+        Ctl(trd, 1123).Check = 1;
+        tra((CWnd*) trd, 1);
+        Assert.Equal(1, Int(trd, 168));
+        CTransferWrite1Chn* write = TransferWrite1ChnConstruct(New<CTransferWrite1Chn>(24));
+        Assert.Equal((1, 1, 0), (qsu(write, 0), Int(write, 20), Int((void*) Int(write, 16), 188)));
+        Assert.Equal((1, 1), (qpq(qpi(New<CDlgTRD1>(368), null), 0), qsm(TWR1Construct(New<CDlgTWR1>(192), null), 0)));
+
+        CDlgTransferRead* rp = TransferReadConstruct(New<CDlgTransferRead>(376));
+        CDlgTransferWrite* wp = TransferWriteConstruct(New<CDlgTransferWrite>(320));
+        Sheet(SheetRDinternConstruct(New<CPropertySheet>(224)), rp, wp);
+        // The running guard restores the write page.
+        int* run = New<int>(20);
+        (run[0], run[1], run[2], run[3]) = ((int) wp, 1267, 1266, 0);
+        Int(App, 608) = 1;
+        qrk((CDlgTRunning*) run);
+        Assert.Equal((false, 0, Ctl(wp, 1267).Handle), (Enabled(wp, 1266), Int(App, 608), FocusWindow));
+        qrl((CDlgTRunning*) run);
+        run[1] = 0; // no focus
+        qrk((CDlgTRunning*) run);
+        Assert.Equal((0, Ctl(wp, 1267).Handle), (Ctl(wp, 1184).Style & 0x10000000, FocusWindow));
+
+        qqo(rp);
+        qtl(wp);
+        Assert.Equal((1, 1, 1, 1, 0, 0), (Own(rp).Timers.Count, Own(wp).Timers.Count, qql(rp), qth(wp), Own(rp).Timers.Count, Own(wp).Timers.Count));
+        qtu(wp, new CSize { cx = 5, cy = 7 });
+        Assert.Equal((5, 7), (Ctl(wp, 1044).Left, Ctl(wp, 1039).Top));
+    }
+
+    [Fact]
+    public void J49_PropertySheets()
+    {
+        int* a = New<int>(48), d = New<int>(48), s = New<int>(48), t = New<int>(48);
+        Assert.Equal((1, 1, 1, 1), (svn((CSheetAintern*) SheetAinternConstruct(New<CPropertySheet>(224)), (tagCREATESTRUCTA*) a),
+            sww((CSheetDintern*) SheetDinternConstruct(New<CPropertySheet>(224)), (tagCREATESTRUCTA*) d),
+            syl(SheetSinternConstruct(New<CSheetSintern>(236)), (tagCREATESTRUCTA*) s),
+            syv((CSheetTintern*) SheetTinternConstruct(New<CPropertySheet>(224)), (tagCREATESTRUCTA*) t)));
+        Assert.Equal((0x20000, 0x20000, 0x20000, 0x20000), (a[8], d[8], s[8], t[8]));
+
+        CDlgCalculationLevelFreq* calc = CalcLevelFreqConstruct(New<CDlgCalculationLevelFreq>(216));
+        Sheet(SheetMinternConstruct(New<CSheetMintern>(236)), calc);
+        CSheetCTool* tool = New<CSheetCTool>(96);
+        swm(tool, (CPropertyPage*) calc);
+        Assert.False(Enabled(calc, 1087)); // none checked
+        Ctl(calc, 1068).Check = 1;
+        swm(tool, (CPropertyPage*) calc);
+        Assert.Equal((true, Ctl(calc, 1087).Handle), (Enabled(calc, 1087), FocusWindow));
+        CDlgAnalyzer* other = (CDlgAnalyzer*) CreateDlgAnalyzer();
+        swm(tool, (CPropertyPage*) Open(other, DlgAnalyzerIDD)); // another class: no button
+        Assert.Equal(((CWnd*) other)->hWnd, FocusWindow);
+        CStringSet((ATL.ce*) ((byte*) tool + 80), "AB");
+        (Int(tool, 84), Int(tool, 92)) = (3, 4);
+        swi(tool, (CPropertyPage*) calc);
+        Assert.Equal(("", 0, -1, 0), (T(tool, 80), Int(tool, 84), Int(tool, 88), Int(tool, 92)));
+    }
+
+    [Fact]
+    public void J50_PowerMeterState()
+    {
+        CNrvdState* state = New<CNrvdState>(76);
+        Assert.Equal((1, 0, 1), (rct(state, 2), rct(state, 3), rdi(state, AfxGetMainWnd()))); // errors from 3 on fail
+        Int(state, 56) = 4; // a fault
+        Assert.Equal((0, 0), (rct(state, 0), rdi(state, AfxGetMainWnd())));
+    }
+
+    [Fact]
+    public void MenuTrimmersTakeOnlyASeparatorAlongAndSjdWaitsForFlag428()
+    {
+        CMenu* file = Menu((32818, "Import"), (0, null), (57601, "Open"));
+        CMenu* extras = Menu((32826, "Calibrate"), (32801, "Options"), (32824, "Compare"));
+        CMenu* line = Line(file, extras, Menu((57664, "About")));
+        sjc(App, line); // a non-separator above stays
+        sje(App, line); // first item: nothing above
+        Assert.Equal("32801", Ids(extras));
+        Int(App, 428) = 1;
+        sjd(App, line);
+        Assert.Equal("32818,0,57601", Ids(file));
+        Int(App, 428) = 0;
+        sjd(App, line); // its separator stays
+        Assert.Equal("0,57601", Ids(file));
+    }
+
+    [Fact]
+    public void EscapeStopsOnlyARunningMeasurePage()
+    {
+        CDlgMeasureFreq* freq = MeasureFreqConstruct(New<CDlgMeasureFreq>(4088));
+        CDlgMeasureLevel* level = MeasureLevelConstruct(New<CDlgMeasureLevel>(1480));
+        CSheetMintern* sheet = (CSheetMintern*) Sheet(SheetMinternConstruct(New<CSheetMintern>(236)), freq, level);
+        int* key = New<int>(28);
+        (key[1], key[2]) = (0x100, 0x0D);
+        SetTimer(Own(freq).Handle, 1, 100, 0);
+        Int(freq, 248) = 1;
+        sxo(sheet, (tagMSG*) key); // not Escape: the default
+        Assert.Equal((1, 1), (Int(freq, 248), Own(freq).Timers.Count));
+        key[2] = 0x1B;
+        Assert.Equal(0, sxo(sheet, (tagMSG*) key));
+        Assert.Equal((0, 0), (Int(freq, 248), Own(freq).Timers.Count));
+        SheetOf((CPropertySheet*) sheet).Active = 1;
+        Int(level, 248) = 1;
+        sxo(sheet, (tagMSG*) key);
+        Assert.Equal(0, Int(level, 248));
+    }
+}
