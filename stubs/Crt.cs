@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1
 {
-    [DllImport("libc", EntryPoint = "mmap", SetLastError = true)]
+    [DllImport("libc.so.6", EntryPoint = "mmap", SetLastError = true)]
     private static extern nint LibcMmap(nint addr, nuint length, int prot, int flags, int fd, nint offset);
 
     private const uint ArenaSize = 512u << 20;
