@@ -100,11 +100,4 @@ internal unsafe partial class Module1
     internal static CPropertySheet* SheetRDinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetRD, "CSheetRDintern", 224, tzl()));
 
     internal static CPropertySheet* SheetTinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetT, "CSheetTintern", 224, tzl()));
-
-    private static CPropertySheet* SheetOfClass(CPropertySheet* self, CRuntimeClass* c)
-    {
-        SheetConstruct(self);
-        *(int*) self = (int) c;
-        return self;
-    }
 }

@@ -9,17 +9,15 @@ internal unsafe partial class Module1
     internal static CRuntimeClass* sye() => ClassRecord(ref classSheetSintern, "CSheetSintern", 236, syd());
 
     // The power-meter channel the pages take is at +224; the sheet is busy while +232 is set.
-    internal static CSheetMintern* SheetMinternConstruct(CSheetMintern* self)
-    {
-        SheetConstruct((CPropertySheet*) self);
-        *(int*) self = (int) sxd();
-        return self;
-    }
+    internal static CSheetMintern* SheetMinternConstruct(CSheetMintern* self) => (CSheetMintern*) SheetOfClass((CPropertySheet*) self, sxd());
 
-    internal static CSheetSintern* SheetSinternConstruct(CSheetSintern* self)
+    internal static CSheetSintern* SheetSinternConstruct(CSheetSintern* self) => (CSheetSintern*) SheetOfClass((CPropertySheet*) self, sye());
+
+    // The CPropertySheet base part, then the derived class's record.
+    internal static CPropertySheet* SheetOfClass(CPropertySheet* self, CRuntimeClass* c)
     {
-        SheetConstruct((CPropertySheet*) self);
-        *(int*) self = (int) sye();
+        SheetConstruct(self);
+        *(int*) self = (int) c;
         return self;
     }
 

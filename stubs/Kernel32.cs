@@ -78,24 +78,17 @@ internal unsafe partial class Module1
     // Event handles and their signalled state; the event creators add to it.
     internal static readonly Dictionary<int, bool> EventTable = new Dictionary<int, bool>();
 
-    internal static int SetEvent(int hEvent)
-    {
-        lock (EventTable)
-        {
-            if (!EventTable.ContainsKey(hEvent))
-                return 0;
-            EventTable[hEvent] = true;
-            return 1;
-        }
-    }
+    internal static int SetEvent(int hEvent) => EventSetState(hEvent, true);
 
-    internal static int ResetEvent(int hEvent)
+    internal static int ResetEvent(int hEvent) => EventSetState(hEvent, false);
+
+    private static int EventSetState(int hEvent, bool signalled)
     {
         lock (EventTable)
         {
             if (!EventTable.ContainsKey(hEvent))
                 return 0;
-            EventTable[hEvent] = false;
+            EventTable[hEvent] = signalled;
             return 1;
         }
     }

@@ -286,11 +286,7 @@ internal unsafe partial class Module1
     }
 
     // CDialog::~CDialog
-    internal static void tnv(CDialog* self)
-    {
-        if (((CWnd*) self)->hWnd != 0)
-            tnr((CWnd*) self);
-    }
+    internal static void tnv(CDialog* self) => tnr((CWnd*) self);
 
     // CWnd::DestroyWindow
     internal static int tnr(CWnd* self)
@@ -396,11 +392,7 @@ internal unsafe partial class Module1
     }
 
     // CFrameWnd::~CFrameWnd
-    internal static void tnz(CFrameWnd* self)
-    {
-        if (((CWnd*) self)->hWnd != 0)
-            tnr((CWnd*) self);
-    }
+    internal static void tnz(CFrameWnd* self) => tnr((CWnd*) self);
 
     // CWnd::CenterWindow: over the owner, else over the 1280x1024 screen.
     internal static void tri(CWnd* self, int pAlternateOwner)
