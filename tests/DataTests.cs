@@ -1,13 +1,12 @@
 using System;
 using System.IO;
 using Xunit;
+using static Native;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public unsafe class DataTests
 {
-    internal static T* New<T>(uint size) where T : unmanaged => (T*) Module1.malloc(size);
-
     internal static dk* Doubles(params double[] values)
     {
         dk* a = New<dk>(20);

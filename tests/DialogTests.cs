@@ -1,14 +1,9 @@
 using System.Linq;
 using Xunit;
+using static Native;
 
 public unsafe class DialogTests
 {
-    internal static T* New<T>(uint size) where T : unmanaged => (T*) Module1.malloc(size);
-
-    internal static Module1.Window Control(void* dialog, int id) => Module1.DlgItem(((CWnd*) dialog)->hWnd, id);
-
-    internal static string Text(void* str) => Module1.CStringGet((ATL.ce*) str);
-
     [Fact]
     public void J22_BarGraph()
     {
@@ -58,7 +53,7 @@ public unsafe class DialogTests
         Control(dialog, 1232).Text = "first";
         Control(dialog, 1241).Text = "last";
         Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
-        Assert.Equal(("first", "last"), (Text((byte*) dialog + 168), Text((byte*) dialog + 276)));
+        Assert.Equal(("first", "last"), (Text(dialog, 168), Text(dialog, 276)));
 
         Module1.CStringSet((ATL.ce*) ((byte*) dialog + 280), "saved");
         Module1.DlgAddRestoreFirst(dialog);

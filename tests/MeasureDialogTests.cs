@@ -1,20 +1,9 @@
 using Xunit;
+using static Native;
 
 public unsafe class MeasureDialogTests
 {
-    private static T* New<T>(uint size) where T : unmanaged => (T*) Module1.malloc(size);
-
-    private static Module1.Window Control(void* dialog, int id) => Module1.DlgItem(((CWnd*) dialog)->hWnd, id);
-
-    private static string Text(void* dialog, int offset) => Module1.CStringGet((ATL.ce*) ((byte*) dialog + offset));
-
     private static void SetText(void* dialog, int offset, string text) => Module1.CStringSet((ATL.ce*) ((byte*) dialog + offset), text);
-
-    private static ref int Int(void* p, int offset) => ref *(int*) ((byte*) p + offset);
-
-    private static bool Visible(void* dialog, int id) => (Control(dialog, id).Style & 0x10000000) != 0;
-
-    private static bool Enabled(void* dialog, int id) => (Control(dialog, id).Style & 0x08000000) == 0;
 
     private static void Open(void* dialog, int idd) => Assert.Equal(1, Module1.DialogCreate((CDialog*) dialog, (uint) idd, null));
 

@@ -1,21 +1,8 @@
 using Xunit;
+using static Native;
 
 public unsafe class SensorDialogTests
 {
-    private static T* New<T>(uint size) where T : unmanaged => (T*) Module1.malloc(size);
-
-    private static Module1.Window Control(void* dialog, int id) => Module1.DlgItem(((CWnd*) dialog)->hWnd, id);
-
-    private static string Text(void* dialog, int offset) => Module1.CStringGet((ATL.ce*) ((byte*) dialog + offset));
-
-    private static ref int Int(void* obj, int offset) => ref *(int*) ((byte*) obj + offset);
-
-    private static bool Visible(void* dialog, int id) => (Control(dialog, id).Style & 0x10000000) != 0;
-
-    private static bool Enabled(void* dialog, int id) => (Control(dialog, id).Style & 0x08000000) == 0;
-
-    private static Module1.Window Own(void* dialog) => Module1.Wnd(((CWnd*) dialog)->hWnd);
-
     private static uint BrushColour(void* brush)
     {
         byte* logBrush = stackalloc byte[12];

@@ -1,6 +1,7 @@
 // J04-J06, J08-J12, J15 and J17, then the Base64, hex and placement rules beneath them.
 using System;
 using Xunit;
+using static Native;
 using static DataTests;
 
 public unsafe class TextDataTests

@@ -1,19 +1,10 @@
 using System.IO;
 using Xunit;
+using static Native;
 using static Module1;
 
 public unsafe class WindowTests
 {
-    private static T* New<T>(uint size) where T : unmanaged => (T*) malloc(size);
-
-    private static ref int Int(void* p, int offset) => ref *(int*) ((byte*) p + offset);
-
-    private static string T(void* p, int offset) => CStringGet((ATL.ce*) ((byte*) p + offset));
-
-    private static Window Ctl(void* dialog, int id) => DlgItem(((CWnd*) dialog)->hWnd, id);
-
-    private static Window Own(void* wnd) => Wnd(((CWnd*) wnd)->hWnd);
-
     private static CWnd* W(void* dialog, int id) => trh((CWnd*) dialog, id);
 
     private static bool Enabled(void* dialog, int id) => tqx(W(dialog, id)) != 0;
@@ -203,7 +194,7 @@ public unsafe class WindowTests
         ComboResetContent(combo);
         WndDlgDirListComboBox(term, S(dir + "*.txt"), 1188, 0, 0);
         qsb(combo, 0, S(dir + "*.log"));
-        Assert.Equal(new[] { "a.txt", "b.txt", "c.log" }, Ctl(term, 1188).Items);
+        Assert.Equal(new[] { "a.txt", "b.txt", "c.log" }, Control(term, 1188).Items);
 
         CWnd* edit = W(term, 1210);
         WndDisable(edit);
@@ -234,7 +225,7 @@ public unsafe class WindowTests
         ScrollBarSetRange(bar, 1, 30, 0);
         ScrollBarSetPos(bar, 40, 1);
         ScrollBarEnableArrows(bar, 2);
-        Assert.Equal((30, 2), (ScrollBarGetPos(bar), Ctl(page, 1022).Arrows));
+        Assert.Equal((30, 2), (ScrollBarGetPos(bar), Control(page, 1022).Arrows));
         CButton* radio = (CButton*) W(page, 1058);
         ButtonSetCheck(radio, 1);
         int* msg = New<int>(28);
@@ -293,14 +284,14 @@ public unsafe class WindowTests
     public void J29_TerminalDialog()
     {
         CDlgTerm* dlg = Open(TermConstruct(New<CDlgTerm>(188), null), TermIDD);
-        Ctl(dlg, 1188).Items.AddRange(new[] { "GPIB0::13", "GPIB0::14" });
-        (Ctl(dlg, 1188).Text, Ctl(dlg, 1210).Text, Ctl(dlg, 1208).Text) = ("GPIB0::14", "*IDN?", "SN 100");
+        Control(dlg, 1188).Items.AddRange(new[] { "GPIB0::13", "GPIB0::14" });
+        (Control(dlg, 1188).Text, Control(dlg, 1210).Text, Control(dlg, 1208).Text) = ("GPIB0::14", "*IDN?", "SN 100");
         qny(dlg);
-        Assert.Equal(("GPIB0::14", "*IDN?", "SN 100"), (T(dlg, 168), T(dlg, 172), T(dlg, 184)));
+        Assert.Equal(("GPIB0::14", "*IDN?", "SN 100"), (Text(dlg, 168), Text(dlg, 172), Text(dlg, 184)));
         CStringSet((ATL.ce*) ((byte*) dlg + 168), "GPIB0::13");
         tra((CWnd*) dlg, 0);
-        Assert.Equal(0, Ctl(dlg, 1188).CurSel); // picked from the list
-        Ctl(dlg, 1304).Text = new string('9', 21);
+        Assert.Equal(0, Control(dlg, 1188).CurSel); // picked from the list
+        Control(dlg, 1304).Text = new string('9', 21);
         Assert.Equal(0, tra((CWnd*) dlg, 1));
         Assert.Contains("20", LastDdvMessage);
     }
@@ -311,12 +302,12 @@ public unsafe class WindowTests
         CDlgTestGenNrp* page = (CDlgTestGenNrp*) qob();
         Sheet(SheetTinternConstruct(New<CPropertySheet>(224)), page);
         Assert.True(Int(page, 500) == 1 && Own(page).Invalid);
-        (Ctl(page, 1387).Text, Ctl(page, 1389).Check, Ctl(page, 1390).Check) = ("10", 0, 1);
-        Ctl(page, 1130).Text = new string('x', 1001); // over 1000
+        (Control(page, 1387).Text, Control(page, 1389).Check, Control(page, 1390).Check) = ("10", 0, 1);
+        Control(page, 1130).Text = new string('x', 1001); // over 1000
         SetTimer(Own(page).Handle, 1, 500, 0);
         Assert.Equal((0, 0, 0), (qoo(page), Int(page, 500), Own(page).Timers.Count));
-        Ctl(page, 1130).Text = "SYST:ERR?";
-        Assert.Equal((1, "10", 1, "SYST:ERR?"), (qoo(page), T(page, 192), Int(page, 220), T(page, 232)));
+        Control(page, 1130).Text = "SYST:ERR?";
+        Assert.Equal((1, "10", 1, "SYST:ERR?"), (qoo(page), Text(page, 192), Int(page, 220), Text(page, 232)));
     }
 
     [Fact]
@@ -325,7 +316,7 @@ public unsafe class WindowTests
         CTransferRead1Chn* read = qpw(New<CTransferRead1Chn>(16));
         CDlgTRD1* trd = (CDlgTRD1*) Int(read, 8);
         Assert.Equal((1, 1, 1, 1), (qpy(read, (powermeter_channel_t) 1), Int(trd, 184), Int(read, 12), WndIsVisible((CWnd*) trd)));
-        Ctl(trd, 1123).Check = 1;
+        Control(trd, 1123).Check = 1;
         tra((CWnd*) trd, 1);
         Assert.Equal(1, Int(trd, 168));
         CTransferWrite1Chn* write = TransferWrite1ChnConstruct(New<CTransferWrite1Chn>(24));
@@ -340,17 +331,17 @@ public unsafe class WindowTests
         (run[0], run[1], run[2], run[3]) = ((int) wp, 1267, 1266, 0);
         Int(App, 608) = 1;
         qrk((CDlgTRunning*) run);
-        Assert.Equal((false, 0, Ctl(wp, 1267).Handle), (Enabled(wp, 1266), Int(App, 608), FocusWindow));
+        Assert.Equal((false, 0, Control(wp, 1267).Handle), (Enabled(wp, 1266), Int(App, 608), FocusWindow));
         qrl((CDlgTRunning*) run);
         run[1] = 0; // no focus
         qrk((CDlgTRunning*) run);
-        Assert.Equal((0, Ctl(wp, 1267).Handle), (Ctl(wp, 1184).Style & 0x10000000, FocusWindow));
+        Assert.Equal((0, Control(wp, 1267).Handle), (Control(wp, 1184).Style & 0x10000000, FocusWindow));
 
         qqo(rp);
         qtl(wp);
         Assert.Equal((1, 1, 1, 1, 0, 0), (Own(rp).Timers.Count, Own(wp).Timers.Count, qql(rp), qth(wp), Own(rp).Timers.Count, Own(wp).Timers.Count));
         qtu(wp, new CSize { cx = 5, cy = 7 });
-        Assert.Equal((5, 7), (Ctl(wp, 1044).Left, Ctl(wp, 1039).Top));
+        Assert.Equal((5, 7), (Control(wp, 1044).Left, Control(wp, 1039).Top));
     }
 
     [Fact]
@@ -368,16 +359,16 @@ public unsafe class WindowTests
         CSheetCTool* tool = New<CSheetCTool>(96);
         swm(tool, (CPropertyPage*) calc);
         Assert.False(Enabled(calc, 1087)); // none checked
-        Ctl(calc, 1068).Check = 1;
+        Control(calc, 1068).Check = 1;
         swm(tool, (CPropertyPage*) calc);
-        Assert.Equal((true, Ctl(calc, 1087).Handle), (Enabled(calc, 1087), FocusWindow));
+        Assert.Equal((true, Control(calc, 1087).Handle), (Enabled(calc, 1087), FocusWindow));
         CDlgAnalyzer* other = (CDlgAnalyzer*) CreateDlgAnalyzer();
         swm(tool, (CPropertyPage*) Open(other, DlgAnalyzerIDD)); // another class: no button
         Assert.Equal(((CWnd*) other)->hWnd, FocusWindow);
         CStringSet((ATL.ce*) ((byte*) tool + 80), "AB");
         (Int(tool, 84), Int(tool, 92)) = (3, 4);
         swi(tool, (CPropertyPage*) calc);
-        Assert.Equal(("", 0, -1, 0), (T(tool, 80), Int(tool, 84), Int(tool, 88), Int(tool, 92)));
+        Assert.Equal(("", 0, -1, 0), (Text(tool, 80), Int(tool, 84), Int(tool, 88), Int(tool, 92)));
     }
 
     [Fact]
