@@ -913,10 +913,7 @@ internal unsafe partial class Module1
         if (nIndex >= *(int*) ((byte*) self + 8))
             tqe(self, nIndex + 1, -1);
         ATL.ce* element = (ATL.ce*) (*(int*) ((byte*) self + 4) + nIndex * 4);
-        int length = 0;
-        while (s[length] != 0)
-            length++;
-        CStringSetChars(element, s, length);
+        CStringSetChars(element, s, (int) CharTraitsLength(s));
     }
 
     internal static void tpy(CStringArray* self, int nIndex, ATL.ce* s) => tpy(self, nIndex, tnq((ATL.cd*) s));
