@@ -16,13 +16,17 @@ internal unsafe partial class Module1
 
     private static CRuntimeClass* classChildFrame;
 
-    // A CChildFrame (base CMDIChildWnd) with its window in the main frame's MDI client, as the
-    // document template makes one for each document.
+    // A CChildFrame (base CMDIChildWnd) with its window in the main frame's MDI client, in the style
+    // its PreCreateWindow gives, as the document template makes one for each document.
     internal static CChildFrame* ChildFrameCreate()
     {
         CChildFrame* frame = (CChildFrame*) malloc(228);
-        *(int*) frame = (int) ClassRecord(ref classChildFrame, "CChildFrame", 228, ChildFrameGetBaseClass());
-        int h = WindowCreate(WcDialog, 0, *(int*) ((byte*) AfxGetMainWnd() + 288), 0x50000000, "");
+        *(int*) frame = (int) ClassRecord(ref classChildFrame, "CChildFrame", 228, ChildFrameGetBaseClass(),
+            preCreateWindow: (delegate*<CChildFrame*, tagCREATESTRUCTA*, int>) &ChildFramePreCreateWindow);
+        int style = 0x50000000;
+        if (!WndPreCreate((CWnd*) frame, ref style))
+            return null;
+        int h = WindowCreate(WcDialog, 0, *(int*) ((byte*) AfxGetMainWnd() + 288), style, "");
         ((CWnd*) frame)->hWnd = h;
         Windows[h].Object = (int) frame;
         return frame;

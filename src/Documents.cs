@@ -91,13 +91,16 @@ internal unsafe partial class Module1
 
     internal static AFX_MSGMAP* svy() => MessageMap(ref mapSheetC, PropertySheetGetThisMessageMap());
 
-    internal static CPropertySheet* SheetAinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetA, "CSheetAintern", 224, svf()));
+    internal static CPropertySheet* SheetAinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetA, "CSheetAintern", 224, svf(),
+        preCreateWindow: (delegate*<CSheetAintern*, tagCREATESTRUCTA*, int>) &svn));
 
     internal static CPropertySheet* SheetCinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetC, "CSheetCintern", 224, svu()));
 
-    internal static CPropertySheet* SheetDinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetD, "CSheetDintern", 224, swo()));
+    internal static CPropertySheet* SheetDinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetD, "CSheetDintern", 224, swo(),
+        preCreateWindow: (delegate*<CSheetDintern*, tagCREATESTRUCTA*, int>) &sww));
 
     internal static CPropertySheet* SheetRDinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetRD, "CSheetRDintern", 224, tzl()));
 
-    internal static CPropertySheet* SheetTinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetT, "CSheetTintern", 224, tzl()));
+    internal static CPropertySheet* SheetTinternConstruct(CPropertySheet* self) => SheetOfClass(self, ClassRecord(ref classSheetT, "CSheetTintern", 224, tzl(),
+        preCreateWindow: (delegate*<CSheetTintern*, tagCREATESTRUCTA*, int>) &syv));
 }

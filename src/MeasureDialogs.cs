@@ -217,13 +217,15 @@ internal unsafe partial class Module1
     {
     }
 
-    // ---- CDlgMeasureLevel: a measure page whose base (+240) allows channel values from 0.5 ----
+    // ---- CDlgMeasureLevel: a measure page whose base (+240) allows channel values from 0.5; its
+    // code looks up no control ----
 
     internal static CDlgMeasureLevel* MeasureLevelConstruct(CDlgMeasureLevel* self)
     {
         PropertyPageConstruct((CPropertyPage*) self, MeasureLevelIDD);
         *(int*) self = (int) pvf();
         MeasureBaseConstruct((CDlgMeasureBase*) ((byte*) self + 240), (CPropertyPage*) self);
+        DialogTemplate(MeasureLevelIDD);
         return self;
     }
 }

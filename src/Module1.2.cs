@@ -73,7 +73,7 @@ internal partial class Module1
             AllocateAnsiHeap(b, nBytes);
         else
             *(int*)((byte*)(b)) = ((int)((byte*)(b) + 4));
-        return (*(sbyte**)(b));
+        return (sbyte*)*(int*)(b);
     }
 
     internal static unsafe sbyte* AllocateAnsi(ATL.ig* b, uint nElements)
@@ -85,7 +85,7 @@ internal partial class Module1
             AllocateAnsiHeap(b, byteCount);
         else
             *(int*)((byte*)(b)) = ((int)((byte*)(b) + 4));
-        return (*(sbyte**)(b));
+        return (sbyte*)*(int*)(b);
     }
 
     internal static unsafe void* AllocateMemory(uint nBytes)
@@ -107,7 +107,7 @@ internal partial class Module1
             AllocateWideHeap(b, nBytes);
         else
             *(int*)((byte*)(b)) = ((int)((byte*)(b) + 4));
-        return (*(char**)(b));
+        return (char*)*(int*)(b);
     }
 
     internal static int HRESULT_FROM_WIN32(uint x)
@@ -154,12 +154,12 @@ internal partial class Module1
             AllocateWideHeap(b, byteCount);
         else
             *(int*)((byte*)(b)) = ((int)((byte*)(b) + 4));
-        return (*(char**)(b));
+        return (char*)*(int*)(b);
     }
 
     internal static unsafe char* GetWideBuffer(ATL.ie* b)
     {
-        return (*(char**)(b));
+        return (char*)*(int*)(b);
     }
 
     internal static unsafe void FreeWideHeap(ATL.ie* b)
@@ -177,7 +177,7 @@ internal partial class Module1
 
     internal static unsafe sbyte* GetAnsiBuffer(ATL.ig* b)
     {
-        return (*(sbyte**)(b));
+        return (sbyte*)*(int*)(b);
     }
 
     internal static unsafe void FreeMemory(void* p)

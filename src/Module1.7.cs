@@ -243,7 +243,7 @@ internal unsafe partial class Module1
         char* ptr;
 
         ptr = szs(src);
-        *(char**)b = ptr;
+        *(int*)b = (int)ptr;
         if (*(int*)src != 0 && ptr == null)
         {
             ThrowHResult(-2147024882);
@@ -403,14 +403,14 @@ internal unsafe partial class Module1
         ATL.CAtlTransactionManager* m_spTransactionManager;
 
         m_hkeyPredefined = *(uint*)((byte*)key + 4);
-        m_spTransactionManager = *(ATL.CAtlTransactionManager**)((byte*)key + 8);
-        m_hKey = *(HKEY__**)key;
+        m_spTransactionManager = (ATL.CAtlTransactionManager*)*(uint*)((byte*)key + 8);
+        m_hKey = (HKEY__*)*(uint*)key;
         *(int*)key = 0;
         *(int*)((byte*)key + 4) = 0;
         *(int*)((byte*)key + 8) = 0;
-        *(HKEY__**)b = m_hKey;
+        *(int*)b = (int)m_hKey;
         *(uint*)((byte*)b + 4) = m_hkeyPredefined;
-        *(ATL.CAtlTransactionManager**)((byte*)b + 8) = m_spTransactionManager;
+        *(int*)((byte*)b + 8) = (int)m_spTransactionManager;
         return b;
     }
 

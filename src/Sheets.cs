@@ -6,7 +6,8 @@ internal unsafe partial class Module1
 
     internal static CRuntimeClass* sxd() => ClassRecord(ref classSheetMintern, "CSheetMintern", 236, sxc());
 
-    internal static CRuntimeClass* sye() => ClassRecord(ref classSheetSintern, "CSheetSintern", 236, syd());
+    internal static CRuntimeClass* sye() => ClassRecord(ref classSheetSintern, "CSheetSintern", 236, syd(),
+        preCreateWindow: (delegate*<CSheetSintern*, tagCREATESTRUCTA*, int>) &syl);
 
     // The power-meter channel the pages take is at +224; the sheet is busy while +232 is set.
     internal static CSheetMintern* SheetMinternConstruct(CSheetMintern* self) => (CSheetMintern*) SheetOfClass((CPropertySheet*) self, sxd());

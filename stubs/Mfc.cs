@@ -8,7 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Explicit, Size = 80)]
+[StructLayout(LayoutKind.Explicit, Size = 88)]
 internal struct CRuntimeClass
 {
     [FieldOffset(0)] internal int m_lpszClassName;
@@ -23,6 +23,7 @@ internal struct CRuntimeClass
     [FieldOffset(56)] internal nint OnInitDialog;
     [FieldOffset(64)] internal nint OnSetActive;
     [FieldOffset(72)] internal nint OnKillActive;
+    [FieldOffset(80)] internal nint PreCreateWindow;
 }
 
 // A message map: the base class's map and the entry table (only its zero terminator).
@@ -57,11 +58,12 @@ internal unsafe partial class Module1
     // ---- class records and message maps ----
 
     internal static CRuntimeClass* ClassRecord(ref CRuntimeClass* slot, string name, int size, CRuntimeClass* baseClass,
-        void* create = null, void* doDataExchange = null, void* onInitDialog = null, void* onSetActive = null, void* onKillActive = null)
+        void* create = null, void* doDataExchange = null, void* onInitDialog = null, void* onSetActive = null, void* onKillActive = null,
+        void* preCreateWindow = null)
     {
         if (slot != null)
             return slot;
-        CRuntimeClass* c = (CRuntimeClass*) malloc(80);
+        CRuntimeClass* c = (CRuntimeClass*) malloc(88);
         sbyte* text = (sbyte*) malloc((uint) name.Length + 1);
         AnsiCopy(text, name);
         c->m_lpszClassName = (int) text;
@@ -73,6 +75,7 @@ internal unsafe partial class Module1
         c->OnInitDialog = (nint) onInitDialog;
         c->OnSetActive = (nint) onSetActive;
         c->OnKillActive = (nint) onKillActive;
+        c->PreCreateWindow = (nint) preCreateWindow;
         return slot = c;
     }
 
@@ -106,8 +109,8 @@ internal unsafe partial class Module1
 
     internal static CRuntimeClass* CmdTargetGetThisClass() => ClassRecord(ref classCmdTarget, "CCmdTarget", 32, tok());
 
-    internal static CRuntimeClass* WndGetThisClass() =>
-        ClassRecord(ref classWnd, "CWnd", 64, CmdTargetGetThisClass(), null, (delegate*<CWnd*, CDataExchange*, void>) &WndDoDataExchange);
+    internal static CRuntimeClass* WndGetThisClass() => ClassRecord(ref classWnd, "CWnd", 64, CmdTargetGetThisClass(), null,
+        (delegate*<CWnd*, CDataExchange*, void>) &WndDoDataExchange, preCreateWindow: (delegate*<CWnd*, tagCREATESTRUCTA*, int>) &tzi);
 
     internal static CRuntimeClass* tti() => ClassRecord(ref classDialog, "CDialog", 168, WndGetThisClass(), null, null, (delegate*<CDialog*, int>) &trj);
 
@@ -118,7 +121,8 @@ internal unsafe partial class Module1
 
     internal static CRuntimeClass* FrameWndGetThisClass() => ClassRecord(ref classFrameWnd, "CFrameWnd", 224, WndGetThisClass());
 
-    internal static CRuntimeClass* tob() => ClassRecord(ref classMDIChildWnd, "CMDIChildWnd", 228, FrameWndGetThisClass());
+    internal static CRuntimeClass* tob() => ClassRecord(ref classMDIChildWnd, "CMDIChildWnd", 228, FrameWndGetThisClass(),
+        preCreateWindow: (delegate*<CMDIChildWnd*, tagCREATESTRUCTA*, int>) &tny);
 
     internal static CRuntimeClass* tyo() => ClassRecord(ref classDocument, "CDocument", 128, CmdTargetGetThisClass());
 
@@ -212,6 +216,7 @@ internal unsafe partial class Module1
             WindowCreate(c.kind, c.id, h, 0x10000000 | (c.kind != WcRadio ? 0x20000 : 0), "");
         self->hWnd = h;
         Windows[h].Object = (int) self;
+        ActiveWindow = h;
         return h;
     }
 
@@ -233,10 +238,25 @@ internal unsafe partial class Module1
         return self;
     }
 
-    private static int CallInitDialog(CWnd* self)
+    // A virtual function without arguments (OnInitDialog 56, OnSetActive 64, OnKillActive 72); TRUE
+    // where the class has none.
+    private static int CallVirtual(void* self, int offset)
     {
-        nint f = VirtualSlot(self, 56);
-        return f != 0 ? ((delegate*<CWnd*, int>) f)(self) : 1;
+        nint f = VirtualSlot(self, offset);
+        return f != 0 ? ((delegate*<void*, int>) f)(self) : 1;
+    }
+
+    // CWnd::CreateEx's first step: the class's PreCreateWindow may change the style (+32) of the
+    // CREATESTRUCT; false when it refuses the window.
+    internal static bool WndPreCreate(CWnd* self, ref int style)
+    {
+        int* cs = (int*) malloc(48);
+        cs[8] = style;
+        nint f = VirtualSlot(self, 80);
+        bool ok = f == 0 || ((delegate*<CWnd*, tagCREATESTRUCTA*, int>) f)(self, (tagCREATESTRUCTA*) cs) != 0;
+        style = cs[8];
+        free(cs);
+        return ok;
     }
 
     // CDialog::Create
@@ -246,7 +266,7 @@ internal unsafe partial class Module1
         if (DialogWindowCreate((CWnd*) self, (int) nIDTemplate, parent != null ? parent->hWnd : 0) == 0)
             return 0;
         *(int*) ((byte*) self + 64) = (int) nIDTemplate;
-        CallInitDialog((CWnd*) self);
+        CallVirtual(self, 56);
         return 1;
     }
 
@@ -257,7 +277,7 @@ internal unsafe partial class Module1
         int h = DialogWindowCreate((CWnd*) self, *(int*) ((byte*) self + 64), parent != null ? parent->hWnd : 0);
         if (h == 0)
             return -1;
-        CallInitDialog((CWnd*) self);
+        CallVirtual(self, 56);
         int result = Wnd(h) != null && Wnd(h).ModalResult >= 0 ? Wnd(h).ModalResult : 2;
         tnr((CWnd*) self);
         return result;
@@ -430,6 +450,7 @@ internal unsafe partial class Module1
         CMDIFrameWnd* frame = (CMDIFrameWnd*) malloc(292);
         *(int*) frame = (int) MDIFrameWndGetThisClass();
         int h = WindowCreate(WcDialog, 0, 0, 0x10000000, "");
+        ActiveWindow = h;
         ((CWnd*) frame)->hWnd = h;
         Windows[h].Right = 1024;
         Windows[h].Bottom = 768;
@@ -694,24 +715,40 @@ internal unsafe partial class Module1
         return self;
     }
 
-    // CPropertySheet::Create: a sheet window with a tab control, each page's window in it, and the
-    // first page made active.
+    // CPropertySheet::Create: a sheet window in the style its class's PreCreateWindow gives, with a
+    // tab control, each page's window in it, and the first page made active.
     internal static int SheetCreate(CPropertySheet* self, CWnd* pParentWnd)
     {
-        int h = WindowCreate(WcDialog, 0, pParentWnd != null ? pParentWnd->hWnd : 0, 0x10000000, "");
+        int style = 0x10000000;
+        if (!WndPreCreate((CWnd*) self, ref style))
+            return 0;
+        int h = WindowCreate(WcDialog, 0, pParentWnd != null ? pParentWnd->hWnd : 0, style, "");
         ((CWnd*) self)->hWnd = h;
         Windows[h].Object = (int) self;
-        WindowCreate(WcTab, 0x3020, h, 0x10000000, "");
+        int tab = WindowCreate(WcTab, 0x3020, h, 0x10000000, "");
         Sheet sheet = SheetOf(self);
         foreach (int page in sheet.Pages)
         {
+            Windows[tab].Items.Add("");
             DialogWindowCreate((CWnd*) page, *(int*) (page + 64), h);
-            CallInitDialog((CWnd*) page);
+            CallVirtual((void*) page, 56);
         }
+        ActiveWindow = h;
         sheet.Active = 0;
-        nint f = sheet.Pages.Count > 0 ? VirtualSlot((void*) sheet.Pages[0], 64) : 0;
-        if (f != 0)
-            ((delegate*<CPropertyPage*, int>) f)((CPropertyPage*) sheet.Pages[0]);
+        if (sheet.Pages.Count > 0)
+            CallVirtual((void*) sheet.Pages[0], 64);
+        return 1;
+    }
+
+    // CPropertySheet::SetActivePage, as a user's tab click: the active page's OnKillActive may refuse
+    // to be left; else the new page's OnSetActive runs and it becomes the active page.
+    internal static int SheetSetActivePage(CPropertySheet* self, int nPage)
+    {
+        Sheet sheet = SheetOf(self);
+        if (nPage < 0 || nPage >= sheet.Pages.Count || CallVirtual(tzp(self), 72) == 0)
+            return 0;
+        sheet.Active = nPage;
+        CallVirtual((void*) sheet.Pages[nPage], 64);
         return 1;
     }
 
@@ -948,9 +985,10 @@ internal unsafe partial class Module1
         free(file);
     }
 
-    // CArchive::CArchive(CFile*, UINT nMode)
+    // CArchive::CArchive(CFile*, UINT nMode): an empty map of written objects.
     internal static CArchive* ArchiveConstruct(CArchive* self, CFile* file, uint nMode)
     {
+        archiveMaps.Remove((int) self);
         self->m_nMode = (int) nMode;
         *(int*) ((byte*) self + 36) = (int) file;
         tno((ATL.ce*) ((byte*) self + 20), (ATL.ce*) ((byte*) file + 8));
@@ -966,9 +1004,11 @@ internal unsafe partial class Module1
 
     private static FileStream ArchiveStream(CArchive* ar) => Files[*(int*) ((byte*) (uint) (nint) ar + 36)];
 
-    // CArchive::Read: fewer bytes at the end of the file.
+    // CArchive::Read: fewer bytes at the end of the file; a storing archive is write only (4).
     internal static uint toc(CArchive* ar, void* lpBuf, uint nMax)
     {
+        if ((((CArchive*) (uint) (nint) ar)->m_nMode & 1) == 0)
+            AfxThrowArchiveException(4, 0);
         FileStream stream = ArchiveStream(ar);
         uint total = 0;
         while (total < nMax)
@@ -991,8 +1031,6 @@ internal unsafe partial class Module1
 
     private static void ArchiveReadExact(CArchive* ar, void* buffer, uint count)
     {
-        if ((ar->m_nMode & 1) == 0)
-            AfxThrowArchiveException(4, 0);
         if (toc(ar, buffer, count) != count)
             AfxThrowArchiveException(3, 0);
     }

@@ -20,6 +20,9 @@ internal unsafe partial class Module1
         internal HashSet<uint> Timers = new HashSet<uint>();
         internal bool Invalid, Erase;
         internal int Object, Temp, ModalResult = -1, ActiveChild, SystemMenu;
+        // CB_SHOWDROPDOWN's list, WM_SETFONT's font, WM_SETREDRAW's switch.
+        internal bool DroppedDown, NoRedraw;
+        internal int Font;
     }
 
     internal static readonly Dictionary<int, Window> Windows = new Dictionary<int, Window>();
@@ -63,8 +66,13 @@ internal unsafe partial class Module1
     {
         foreach (Window child in Children(h))
             WindowDestroy(child.Handle);
-        if (Windows.Remove(h, out Window w) && w.Temp != 0)
+        if (!Windows.Remove(h, out Window w))
+            return;
+        if (w.Temp != 0)
             free((void*) w.Temp);
+        // The window that made it comes to the front again.
+        if (ActiveWindow == h)
+            ActiveWindow = w.Parent;
         if (FocusWindow == h)
             FocusWindow = 0;
     }
@@ -233,7 +241,10 @@ internal unsafe partial class Module1
         switch (Msg)
         {
             case 11: // WM_SETREDRAW
+                w.NoRedraw = wParam == 0;
+                return 0;
             case 48: // WM_SETFONT
+                w.Font = (int) wParam;
                 return 0;
             case 40: // WM_NEXTDLGCTL with a control handle
                 if (lParam != 0 && Wnd((int) wParam) != null)
@@ -322,10 +333,14 @@ internal unsafe partial class Module1
                 return 0;
             case 4908: // TCM_GETROWCOUNT
                 return 1;
-            case 4874: // TCM_GETITEMRECT: tabs of 80 by 20 in one row
+            case 4874: // TCM_GETITEMRECT: tabs of 80 by 20 in one row, FALSE past the last tab
+                if (wParam >= (uint) w.Items.Count)
+                    return 0;
                 SetRect((tagRECT*) lParam, (int) wParam * 80, 0, (int) wParam * 80 + 80, 20);
                 return 1;
             case 335: // CB_SHOWDROPDOWN
+                w.DroppedDown = wParam != 0;
+                return 1;
             case 402: // LB_SETTABSTOPS
                 return 1;
             case 0x148: // CB_GETLBTEXT
@@ -350,8 +365,9 @@ internal unsafe partial class Module1
     internal static int DispatchMessageA(tagMSG* lpMsg) =>
         SendMessageA(*(int*) lpMsg, *(uint*) ((byte*) lpMsg + 4), *(uint*) ((byte*) lpMsg + 8), *(int*) ((byte*) lpMsg + 12));
 
-    // Lists a real folder: the files that match the pattern, "[dir]" for folders with DDL_DIRECTORY
-    // (0x10); the static control gets the folder and the spec is cut to its pattern.
+    // Lists a real folder in place of the control's items: the files that match the pattern, "[dir]"
+    // for folders with DDL_DIRECTORY (0x10); the static control gets the folder and the spec is cut to
+    // its pattern.
     internal static int DlgDirListA(int hDlg, sbyte* lpPathSpec, int nIDListBox, int nIDStaticPath, uint uFileType) =>
         DlgDirList(hDlg, lpPathSpec, nIDListBox, nIDStaticPath, uFileType);
 
@@ -365,7 +381,7 @@ internal unsafe partial class Module1
             return 0;
         Window list = nIDList != 0 ? DlgItem(hDlg, nIDList) : null;
         if (list != null)
-            list.Items.AddRange(names);
+            (list.Items, list.CurSel) = (names, -1);
         Window path = nIDStatic != 0 ? DlgItem(hDlg, nIDStatic) : null;
         if (path != null)
             path.Text = folder;

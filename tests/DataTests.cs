@@ -101,6 +101,14 @@ public unsafe class DataTests
         Module1.spk(Module1.spk(ar, ob), ob);
         Assert.True(Module1.ArchiveGetFile(ar) == (CFile*) *(int*) ((byte*) ar + 36));
         CloseArchive(ar);
+        // A new archive at the same address has written nothing yet, and a storing one cannot read.
+        string second = Path.GetTempFileName();
+        Module1.ArchiveConstruct(ar, Module1.FileOpen(second, true), 0);
+        Module1.spk(ar, ob);
+        Assert.Equal(4, Assert.Throws<ArchiveException>(() => Module1.ArchiveEnsureRead(ar, New<byte>(4), 1)).m_cause);
+        CloseArchive(ar);
+        Assert.Equal(new byte[] { 0xFF, 0xFF }, File.ReadAllBytes(second)[..2]);
+        File.Delete(second);
 
         ar = OpenArchive(path, true);
         Assert.Equal(1, Module1.ArchiveIsLoading(ar));
@@ -250,6 +258,7 @@ public unsafe class DataTests
     {
         ATL.ig* small = New<ATL.ig>(132);
         Module1.TempBufferConstruct(small, 128);
+        Module1.AnsiCopy((sbyte*) small + 4, "calibration"); // text in the inline buffer
         Assert.True(Module1.GetAnsiBuffer(small) == (sbyte*) small + 4);
         Module1.FreeAnsiBuffer(small);
         ATL.ig* large = New<ATL.ig>(132);
@@ -257,6 +266,7 @@ public unsafe class DataTests
         Module1.FreeAnsiBuffer(large);
         ATL.ie* wide = New<ATL.ie>(132);
         Module1.TempBufferWideConstruct(wide, 64);
+        *(long*) ((byte*) wide + 4) = 0x0063_0062_0061;
         Assert.True(Module1.GetWideBuffer(wide) == (char*) ((byte*) wide + 4));
         Assert.True(Module1.AllocateWide(wide, 65) != (char*) ((byte*) wide + 4));
         Module1.FreeWideBuffer(wide);

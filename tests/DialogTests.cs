@@ -19,6 +19,7 @@ public unsafe class DialogTests
     [Fact]
     public void J24_BasicDialogLifecycle()
     {
+        Module1.DlgAddConstruct(New<CDlgAdd>(340), null); // its class brings the template in
         CBasicDialog* dialog = Module1.BasicDialogConstruct(New<CBasicDialog>(180), Module1.DlgAddIDD, null);
         Assert.Equal(1, Module1.BasicDialogCreate(dialog, null));
         Assert.Equal((1, 1), (Module1.BasicDialogIsCreated(dialog), Module1.BasicDialogGetDoModal(dialog)));

@@ -137,7 +137,9 @@ public unsafe class SensorDialogTests
         Module1.OptLb_OnSetFocus5(lb);
         Assert.True(Visible(lb, 1107));
         Module1.ComboBox_ShowDropDown((CComboBox*) ((byte*) lb + 192), 1);
+        Assert.True(Control(lb, 1006).DroppedDown);
         Module1.OptLb_HideDropDown(lb);
+        Assert.False(Control(lb, 1006).DroppedDown);
         Control(lb, 1005).Text = new string('x', 21);
         Assert.Equal(0, Module1.tra((CWnd*) lb, 1));
 

@@ -123,6 +123,8 @@ public unsafe class WindowTests
         CFont* font = New<CFont>(8);
         FontCreateIndirect(font, (tagLOGFONTA*) info);
         Assert.True(tgo((HFONT__*) Int(font, 4)) == font);
+        WndSetFont((CWnd*) Int(App, 32), font, 0);
+        Assert.Equal(Int(font, 4), Own((void*) Int(App, 32)).Font);
         ATL.ce* text = New<ATL.ce>(4);
         CStringSet(text, "ab\tc");
         CSize* extent = DC_GetTabbedTextExtent(screen, New<CSize>(8), text, 0, null);
@@ -193,6 +195,7 @@ public unsafe class WindowTests
             ComboDeleteString(combo, 0), ComboBoxSetCurSel(combo, 3))); // no item 3
         ComboResetContent(combo);
         WndDlgDirListComboBox(term, S(dir + "*.txt"), 1188, 0, 0);
+        WndDlgDirListComboBox(term, S(dir + "*.txt"), 1188, 0, 0); // in place of the first listing
         qsb(combo, 0, S(dir + "*.log"));
         Assert.Equal(new[] { "a.txt", "b.txt", "c.log" }, Control(term, 1188).Items);
 
@@ -210,7 +213,8 @@ public unsafe class WindowTests
         trb(term, 5);
         Invalidate(term, 1);
         WndUpdateWindow(term);
-        Assert.Equal((1, false), (WndIsVisible(edit), Own(term).Invalid));
+        qsa(term, 0);
+        Assert.Equal((1, false, true), (WndIsVisible(edit), Own(term).Invalid, Own(term).NoRedraw));
         Assert.True(WndGetParent(edit) == term && sls(edit, 2) == W(term, 1304) && smh(term, 1207, 0) == W(term, 1207));
         GotoDlgCtrl((CDialog*) term, edit);
         Assert.Equal((edit->hWnd, 0, 7, 1), (FocusWindow, WndKillTimer(edit, 1), sma(sme(term, 0)), stt(term)));
@@ -219,8 +223,7 @@ public unsafe class WindowTests
 
         CDlgAnalyzer* page = (CDlgAnalyzer*) CreateDlgAnalyzer();
         CTabCtrl* tab = SheetGetTabControl(Sheet(SheetAinternConstruct(New<CPropertySheet>(224)), page));
-        TabGetItemRect(tab, 1, r);
-        Assert.Equal((1, (80, 0, 160, 20)), (TabGetRowCount(tab), R(r)));
+        Assert.Equal((1, 0, 1, (0, 0, 80, 20)), (TabGetRowCount(tab), TabGetItemRect(tab, 1, r), TabGetItemRect(tab, 0, r), R(r)));
         CScrollBar* bar = (CScrollBar*) W(page, 1022);
         ScrollBarSetRange(bar, 1, 30, 0);
         ScrollBarSetPos(bar, 40, 1);
@@ -347,15 +350,27 @@ public unsafe class WindowTests
     [Fact]
     public void J49_PropertySheets()
     {
-        int* a = New<int>(48), d = New<int>(48), s = New<int>(48), t = New<int>(48);
-        Assert.Equal((1, 1, 1, 1), (svn((CSheetAintern*) SheetAinternConstruct(New<CPropertySheet>(224)), (tagCREATESTRUCTA*) a),
-            sww((CSheetDintern*) SheetDinternConstruct(New<CPropertySheet>(224)), (tagCREATESTRUCTA*) d),
-            syl(SheetSinternConstruct(New<CSheetSintern>(236)), (tagCREATESTRUCTA*) s),
-            syv((CSheetTintern*) SheetTinternConstruct(New<CPropertySheet>(224)), (tagCREATESTRUCTA*) t)));
-        Assert.Equal((0x20000, 0x20000, 0x20000, 0x20000), (a[8], d[8], s[8], t[8]));
+        // Each sheet is made in the style its own PreCreateWindow gives, and is active until it goes.
+        CWnd* main = (CWnd*) Int(App, 32);
+        foreach (nint sheet in new[] { (nint) SheetAinternConstruct(New<CPropertySheet>(224)), (nint) SheetDinternConstruct(New<CPropertySheet>(224)),
+            (nint) SheetSinternConstruct(New<CSheetSintern>(236)), (nint) SheetTinternConstruct(New<CPropertySheet>(224)) })
+        {
+            Assert.Equal(1, SheetCreate((CPropertySheet*) sheet, main));
+            Assert.Equal((0x20000, sheet), (Own((void*) sheet).Style & 0x20000, (nint) qqv()));
+            tnr((CWnd*) sheet);
+            Assert.True(qqv() == main);
+        }
 
         CDlgCalculationLevelFreq* calc = CalcLevelFreqConstruct(New<CDlgCalculationLevelFreq>(216));
-        Sheet(SheetMinternConstruct(New<CSheetMintern>(236)), calc);
+        CDlgMeasureLevel* level = MeasureLevelConstruct(New<CDlgMeasureLevel>(1480));
+        CPropertyPage* service = (CPropertyPage*) NrpSensorService_CreateObject();
+        CPropertySheet* mintern = Sheet(SheetMinternConstruct(New<CSheetMintern>(236)), calc, level, service);
+        // A tab click; the page may refuse to be left while the sheet is busy.
+        Assert.Equal((true, 1), (Own(level) != null, SheetSetActivePage(mintern, 2)));
+        Int(mintern, 232) = 1;
+        Assert.Equal((0, (nint) service), (SheetSetActivePage(mintern, 1), (nint) tzp(mintern)));
+        Int(mintern, 232) = 0;
+        Assert.Equal((1, (nint) level), (SheetSetActivePage(mintern, 1), (nint) tzp(mintern)));
         CSheetCTool* tool = New<CSheetCTool>(96);
         swm(tool, (CPropertyPage*) calc);
         Assert.False(Enabled(calc, 1087)); // none checked
