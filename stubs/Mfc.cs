@@ -214,10 +214,16 @@ internal unsafe partial class Module1
         // Every control but the second and later buttons of a radio group starts a group.
         foreach ((int id, int kind) c in controls)
             WindowCreate(c.kind, c.id, h, 0x10000000 | (c.kind != WcRadio ? 0x20000 : 0), "");
-        self->hWnd = h;
-        Windows[h].Object = (int) self;
+        WndAttach(self, h);
         ActiveWindow = h;
         return h;
+    }
+
+    // CWnd::Attach: the object takes the window, and FromHandle gives the object back.
+    internal static void WndAttach(CWnd* self, int hWnd)
+    {
+        self->hWnd = hWnd;
+        Windows[hWnd].Object = (int) self;
     }
 
     // CDialog::CDialog(UINT, CWnd*): the template id at +64, the parent at +72.
@@ -443,18 +449,17 @@ internal unsafe partial class Module1
         return (HBRUSH__*) dialogBrush;
     }
 
-    // An MDI frame window with its MDI client (handle at +288), a tool bar (59392) and a status bar
-    // (59393), as the main window of the app.
+    // An MDI frame window, hidden until the start shows it, with its MDI client (handle at +288), a
+    // tool bar (59392) and a status bar (59393), as the main window of the app.
     internal static CMDIFrameWnd* MDIFrameCreate()
     {
         CMDIFrameWnd* frame = (CMDIFrameWnd*) malloc(292);
         *(int*) frame = (int) MDIFrameWndGetThisClass();
-        int h = WindowCreate(WcDialog, 0, 0, 0x10000000, "");
+        int h = WindowCreate(WcDialog, 0, 0, 0, "");
         ActiveWindow = h;
-        ((CWnd*) frame)->hWnd = h;
+        WndAttach((CWnd*) frame, h);
         Windows[h].Right = 1024;
         Windows[h].Bottom = 768;
-        Windows[h].Object = (int) frame;
         *(int*) ((byte*) frame + 288) = WindowCreate(WcStatic, 0xE900, h, 0x10000000, "");
         WindowCreate(WcStatic, 59392, h, 0x10000000, "");
         WindowCreate(WcStatic, 59393, h, 0x10000000, "");
@@ -723,8 +728,7 @@ internal unsafe partial class Module1
         if (!WndPreCreate((CWnd*) self, ref style))
             return 0;
         int h = WindowCreate(WcDialog, 0, pParentWnd != null ? pParentWnd->hWnd : 0, style, "");
-        ((CWnd*) self)->hWnd = h;
-        Windows[h].Object = (int) self;
+        WndAttach((CWnd*) self, h);
         int tab = WindowCreate(WcTab, 0x3020, h, 0x10000000, "");
         Sheet sheet = SheetOf(self);
         foreach (int page in sheet.Pages)

@@ -19,7 +19,7 @@ internal unsafe partial class Module1
         internal int Left, Top, Right, Bottom;
         internal HashSet<uint> Timers = new HashSet<uint>();
         internal bool Invalid, Erase;
-        internal int Object, Temp, ModalResult = -1, ActiveChild, SystemMenu;
+        internal int Object, Temp, ModalResult = -1, ActiveChild, SystemMenu, Menu;
         // CB_SHOWDROPDOWN's list, WM_SETFONT's font, WM_SETREDRAW's switch.
         internal bool DroppedDown, NoRedraw;
         internal int Font;
@@ -569,6 +569,18 @@ internal unsafe partial class Module1
         List<MenuItem> items = MenuOf(hMenu);
         return items != null && nPos >= 0 && nPos < items.Count && (items[nPos].Flags & 0x10) != 0 ? (HMENU__*) items[nPos].Id : null;
     }
+
+    // The menu bar of a frame window.
+    internal static int SetMenu(int hWnd, HMENU__* hMenu)
+    {
+        Window w = Wnd(hWnd);
+        if (w == null)
+            return 0;
+        w.Menu = (int) (nint) hMenu;
+        return 1;
+    }
+
+    internal static HMENU__* GetMenu(int hWnd) => (HMENU__*) (Wnd(hWnd)?.Menu ?? 0);
 
     // The window's own copy of the system menu, made on the first call; bRevert drops it.
     internal static HMENU__* GetSystemMenu(HWND__* hWnd, int bRevert)

@@ -346,6 +346,7 @@ public unsafe class TextDataTests
     {
         var frame = (CWnd*) Module1.MDIFrameCreate();
         Module1.MoveWindow(frame->hWnd, -8, -8, 1296, 1040, 0);
+        Module1.ShowWindow(frame->hWnd, 1);
         Module1.ShowWindow(Module1.smh(frame, 59392, 0)->hWnd, 0);
         var place = New<byte>(48);
         var info = (CRecalApp.windowInfo_t*) place;

@@ -239,26 +239,28 @@ public unsafe class WindowTests
     [Fact]
     public void J25_MainWindowMenu()
     {
-        CMenu* extras = Menu((32801, "Options"), (0, null), (32800, "Report"));
-        CMenu* line = Line(Menu((57600, "New")), extras, Menu((57664, "About")));
-        Assert.Equal((3, 0u, 32800u, 0x800u), (sma(line), slz(extras, 1), slz(extras, 2), smb(extras, 1, 0x400) & 0x800));
-        slx(extras, 32801, 0, 32801, S("Settings"));
+        TheAppInitInstance(out _);
+        CMenu* line = tua(GetMenu(AfxGetMainWnd()->hWnd)); // the main frame's, from its resource
+        CMenu* extras = tua(GetSubMenu((HMENU__*) Int(line, 4), 1));
+        Assert.Equal((3, "32800,0,32824,0,32826", 0x800u), (sma(line), Ids(extras), smb(extras, 1, 0x400) & 0x800));
+        slx(extras, 32824, 0, 32824, S("Compare"));
         sbyte* text = New<sbyte>(20);
-        Assert.Equal((8, "Settings"), (sly(line, 32801, text, 20, 0), new string(text))); // in its popup
-        sjb(App, line); // with the separator above
-        Assert.Equal("32801", Ids(extras));
-        Assert.Equal((1, 0), (smc(extras, 0, 0x400), smc(extras, 0, 0x400))); // nothing left
+        Assert.Equal((7, "Compare"), (sly(line, 32824, text, 20, 0), new string(text))); // in its popup
+        sjb(App, line);
+        sjc(App, line); // with the separator above
+        Assert.Equal("0,32826", Ids(extras));
+        Assert.Equal((1, 1, 0), (smc(extras, 0, 0x400), smc(extras, 0, 0x400), smc(extras, 0, 0x400))); // nothing left
     }
 
     [Fact]
     public void J26_ApplicationDocumentAndView()
     {
-        CRecalDoc* doc = (CRecalDoc*) smi();
-        CRecalView* view = (CRecalView*) spt();
+        CRecalView* view = TheAppInitInstance(out CRecalDoc* doc);
+        Assert.True(sps(view) == doc && (nint) sjx(App) == (nint) tsm(GetParent(((CWnd*) view)->hWnd)));
         smz(doc, 7);
-        Assert.Equal((7, 7), (sna(doc), Int(doc, 296)));
+        Assert.Equal((7, 7, "Untitled"), (sna(doc), Int(doc, 296), CStringGet(DocGetTitle((CDocument*) doc))));
         NRV_DATA* data = New<NRV_DATA>(2672), got;
-        (Int(view, 128), Int(doc, 236)) = ((int) doc, (int) data); // as the framework attaches them
+        Int(doc, 236) = (int) data;
         Assert.True(sps(view, &got) == doc && got == data);
 
         CChildFrame* first = ChildFrameCreate(), second = ChildFrameCreate();
