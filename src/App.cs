@@ -24,11 +24,7 @@ internal unsafe partial class Module1
         CChildFrame* frame = (CChildFrame*) malloc(228);
         *(int*) frame = (int) ClassRecord(ref classChildFrame, "CChildFrame", 228, ChildFrameGetBaseClass(),
             preCreateWindow: (delegate*<CChildFrame*, tagCREATESTRUCTA*, int>) &ChildFramePreCreateWindow);
-        int style = 0x50000000;
-        if (!WndPreCreate((CWnd*) frame, ref style))
-            return null;
-        WndAttach((CWnd*) frame, WindowCreate(WcDialog, 0, *(int*) ((byte*) AfxGetMainWnd() + 288), style, ""));
-        return frame;
+        return WndCreateEx((CWnd*) frame, 0, *(int*) ((byte*) AfxGetMainWnd() + 288), 0x50000000) != 0 ? frame : null;
     }
 
     // The app-wide flag the level/frequency calculation page sets when it becomes active (+604);
@@ -64,9 +60,7 @@ internal unsafe partial class Module1
         CStringSet(DocGetTitle((CDocument*) document), "Untitled");
         CChildFrame* child = ChildFrameCreate();
         CRecalView* view = (CRecalView*) ((delegate*<CObject*>) RecalViewGetThisClass()->m_pfnCreateObject)();
-        int style = 0x50000000;
-        WndPreCreate((CWnd*) view, ref style);
-        WndAttach((CWnd*) view, WindowCreate(WcDialog, 0xE900, ((CWnd*) child)->hWnd, style, ""));
+        WndCreateEx((CWnd*) view, 0xE900, ((CWnd*) child)->hWnd, 0x50000000);
         *(int*) ((byte*) view + 128) = (int) document;
         slr(main, (CWnd*) child);
 

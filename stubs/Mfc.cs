@@ -252,9 +252,9 @@ internal unsafe partial class Module1
         return f != 0 ? ((delegate*<void*, int>) f)(self) : 1;
     }
 
-    // CWnd::CreateEx's first step: the class's PreCreateWindow may change the style (+32) of the
-    // CREATESTRUCT; false when it refuses the window.
-    internal static bool WndPreCreate(CWnd* self, ref int style)
+    // CWnd::CreateEx: the class's PreCreateWindow may change the style (+32) of the CREATESTRUCT or
+    // refuse the window (0); else the window is made in the style it gives, for the object.
+    internal static int WndCreateEx(CWnd* self, int id, int parent, int style)
     {
         int* cs = (int*) malloc(48);
         cs[8] = style;
@@ -262,7 +262,11 @@ internal unsafe partial class Module1
         bool ok = f == 0 || ((delegate*<CWnd*, tagCREATESTRUCTA*, int>) f)(self, (tagCREATESTRUCTA*) cs) != 0;
         style = cs[8];
         free(cs);
-        return ok;
+        if (!ok)
+            return 0;
+        int h = WindowCreate(WcDialog, id, parent, style, "");
+        WndAttach(self, h);
+        return h;
     }
 
     // CDialog::Create
@@ -724,11 +728,9 @@ internal unsafe partial class Module1
     // tab control, each page's window in it, and the first page made active.
     internal static int SheetCreate(CPropertySheet* self, CWnd* pParentWnd)
     {
-        int style = 0x10000000;
-        if (!WndPreCreate((CWnd*) self, ref style))
+        int h = WndCreateEx((CWnd*) self, 0, pParentWnd != null ? pParentWnd->hWnd : 0, 0x10000000);
+        if (h == 0)
             return 0;
-        int h = WindowCreate(WcDialog, 0, pParentWnd != null ? pParentWnd->hWnd : 0, style, "");
-        WndAttach((CWnd*) self, h);
         int tab = WindowCreate(WcTab, 0x3020, h, 0x10000000, "");
         Sheet sheet = SheetOf(self);
         foreach (int page in sheet.Pages)
