@@ -418,7 +418,7 @@ internal unsafe partial class Module1
     {
         HKEY__* m_hKey;
 
-        m_hKey = *(HKEY__**)b;
+        m_hKey = (HKEY__*)*(uint*)b;
         *(int*)b = 0;
         *(int*)((byte*)b + 4) = 0;
         *(int*)((byte*)b + 8) = 0;
@@ -1082,10 +1082,10 @@ internal unsafe partial class Module1
         }
         else
         {
-            m_hObject = *(void**)((byte*)ptr + 4);
+            m_hObject = (void*)*(uint*)((byte*)ptr + 4);
         }
 
-        *(void**)((byte*)b + 4) = m_hObject;
+        *(int*)((byte*)b + 4) = (int)m_hObject;
         *(int*)b = (int)pDC;
         return b;
     }

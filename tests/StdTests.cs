@@ -43,11 +43,11 @@ public unsafe class StdTests
         // CRegKey move, detach, attach.
         byte* k1 = M(12), k2 = M(12);
         *(int*) k1 = 0x50;
-        *(int*) (k1 + 4) = 7;
+        *(int*) (k1 + 4) = 0x100;
         Module1.tbz((ATL.CRegKey*) k2, (ATL.CRegKey*) k1);
         Assert.Equal(0, *(int*) k1);
-        Assert.Equal(7, *(int*) (k2 + 4));
-        Assert.Equal(0x50, (int) Module1.tca((ATL.CRegKey*) k2));
+        Assert.Equal(0x100, *(int*) (k2 + 4));
+        Assert.Equal(0x50L, (long) Module1.tca((ATL.CRegKey*) k2));
         Module1.tcb((ATL.CRegKey*) k2, (HKEY__*) 0x60);
         Assert.Equal(0x60, *(int*) k2);
 

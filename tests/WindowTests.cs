@@ -133,9 +133,11 @@ public unsafe class WindowTests
         CPen* pen = New<CPen>(8);
         tnl((CGdiObject*) pen, CreatePen(0, 2, 0xFF));
         int h = Int(pen, 4);
-        CPenSet* set = tgb(New<CPenSet>(8), screen, pen);
+        CPenSet* set = New<CPenSet>(12);
+        *(int*) ((byte*) set + 8) = 0x7777; // a caller's field right after the 8-byte CPenSet
+        tgb(set, screen, pen);
         tgc(set); // the old pen back, this one deleted
-        Assert.Equal((0, 0), (Int(pen, 4), GetObjectA((void*) h, 0, null)));
+        Assert.Equal((0, 0, 0x7777), (Int(pen, 4), GetObjectA((void*) h, 0, null), Int(set, 8)));
 
         CDC* printer = Dc("WINSPOOL", "Printer");
         Assert.Equal((4960, true, 1, 1, 1), (DcGetDeviceCaps(printer, 8), DC_StartDoc(printer, null) > 0, DC_StartPage(printer), DC_EndPage(printer), DC_EndDoc(printer)));
