@@ -134,7 +134,7 @@ public unsafe class WindowTests
         tnl((CGdiObject*) pen, CreatePen(0, 2, 0xFF));
         int h = Int(pen, 4);
         CPenSet* set = New<CPenSet>(12);
-        *(int*) ((byte*) set + 8) = 0x7777; // a caller's field right after the 8-byte CPenSet
+        Int(set, 8) = 0x7777; // a caller's field right after the 8-byte CPenSet
         tgb(set, screen, pen);
         tgc(set); // the old pen back, this one deleted
         Assert.Equal((0, 0, 0x7777), (Int(pen, 4), GetObjectA((void*) h, 0, null), Int(set, 8)));
