@@ -512,12 +512,11 @@ internal unsafe partial class Module1 {
             pls(dlg);
             if (SendMessageA(*(int*)((nint)combo + 32), 326, 0, 0) == 0) {
                 trc(trh((CWnd*)dlg, 1), 0);
-                // This runs only when the combo has no entries, so the selection is normally -1
-                // and the text is left unchanged.
-                int selection = SendMessageA(*(int*)((nint)combo + 32), 327, 0, 0);
-                if (selection != -1) {
-                    tsg(combo, selection, (ce*)((nint)dlg + 168));
-                }
+            }
+            // The current selection, if there is one, gives the stored combo text.
+            int selection = SendMessageA(*(int*)((nint)combo + 32), 327, 0, 0);
+            if (selection != -1) {
+                tsg(combo, selection, (ce*)((nint)dlg + 168));
             }
         } else {
             trb((CWnd*)combo, 0);

@@ -725,7 +725,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Line height is 1.1 times the font height, or 1.3 on a wide layout or a device with fewer
-	/// than 800 vertical pixels, where more spacing is needed.
+	/// than 800 horizontal pixels, where more spacing is needed.
 	/// </summary>
 	internal unsafe static int qxs(CFormat* self, CDC* pDC)
 	{

@@ -13,7 +13,7 @@ internal partial class Module1
         // anything under 100 gives 0.
         uint value = Math.Max(MaxValue, 1u);
         MaxValue = value;
-        self->m_iMinValue = (int) value;
+        self->m_iMaxValue = (int) value;
         self->m_iSliceChangeSteps = (int) (value / 100);
         self->m_iFillChange = 0;
         self->m_iFillNextBanner = 1;

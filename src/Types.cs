@@ -12,6 +12,7 @@ internal struct CBargraph
     [FieldOffset(72)] internal int m_iFillChange;
     [FieldOffset(76)] internal int m_iFillNextBanner;
     [FieldOffset(80)] internal int m_iValue;
+    [FieldOffset(84)] internal int m_iMaxValue;
 }
 [StructLayout(LayoutKind.Explicit, Size = 180)]
 internal struct CBasicDialog

@@ -9,9 +9,9 @@ public unsafe class DialogTests
     {
         CBargraph* bar = New<CBargraph>(88);
         Module1.BargraphSetMaxValue(bar, 0);
-        Assert.Equal((1, 0, 1), (bar->m_iMinValue, bar->m_iSliceChangeSteps, bar->m_iFillNextBanner));
+        Assert.Equal((1, 0, 1), (bar->m_iMaxValue, bar->m_iSliceChangeSteps, bar->m_iFillNextBanner));
         Module1.BargraphSetMaxValue(bar, 250);
-        Assert.Equal((250, 2), (bar->m_iMinValue, bar->m_iSliceChangeSteps));
+        Assert.Equal((250, 0, 2), (bar->m_iMaxValue, bar->m_iMinValue, bar->m_iSliceChangeSteps));
         Module1.BargraphSetValue(bar, 120);
         Assert.Equal(120, bar->m_iValue);
     }
