@@ -713,16 +713,16 @@ internal partial class Module1
 
     internal static unsafe void DlgAnalyzerUpdateScrollArrows(CDlgAnalyzer* b, int nX, CScrollBar* pScrollBar)
     {
-        // Both arrows are enabled first, then the one at an end is disabled. At 1 the right/down
-        // arrow is off, at 30 the left/up arrow is off.
+        // Both arrows are enabled first, then the one at an end is disabled. At 1 the left/up
+        // arrow is off, at 30 the right/down arrow is off.
         EnableScrollBar(*(HWND__**)((byte*)(pScrollBar) + 32), 2, 0);
         if (nX <= 1)
         {
-            EnableScrollBar(*(HWND__**)((byte*)(pScrollBar) + 32), 2, 2);
+            EnableScrollBar(*(HWND__**)((byte*)(pScrollBar) + 32), 2, 1);
         }
         if (nX >= 30)
         {
-            EnableScrollBar(*(HWND__**)((byte*)(pScrollBar) + 32), 2, 1);
+            EnableScrollBar(*(HWND__**)((byte*)(pScrollBar) + 32), 2, 2);
         }
     }
 

@@ -542,11 +542,11 @@ unsafe partial class Module1
 		EnableScrollBar(HandleOf(pScrollBar), 2u, 0u);
 		if (nX <= 1)
 		{
-			EnableScrollBar(HandleOf(pScrollBar), 2u, 2u);
+			EnableScrollBar(HandleOf(pScrollBar), 2u, 1u);
 		}
 		if (nX >= 30)
 		{
-			EnableScrollBar(HandleOf(pScrollBar), 2u, 1u);
+			EnableScrollBar(HandleOf(pScrollBar), 2u, 2u);
 		}
 	}
 
@@ -861,11 +861,11 @@ unsafe partial class Module1
 		EnableScrollBar(HandleOf(pScrollBar), 2u, 0u);
 		if (nX <= 1)
 		{
-			EnableScrollBar(HandleOf(pScrollBar), 2u, 2u);
+			EnableScrollBar(HandleOf(pScrollBar), 2u, 1u);
 		}
 		if (nX >= 30)
 		{
-			EnableScrollBar(HandleOf(pScrollBar), 2u, 1u);
+			EnableScrollBar(HandleOf(pScrollBar), 2u, 2u);
 		}
 	}
 

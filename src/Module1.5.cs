@@ -725,12 +725,12 @@ internal partial class Module1
 
 	/// <summary>
 	/// Line height is 1.1 times the font height, or 1.3 on a wide layout or a device with fewer
-	/// than 800 horizontal pixels, where more spacing is needed.
+	/// than 800 vertical pixels, where more spacing is needed.
 	/// </summary>
 	internal unsafe static int qxs(CFormat* self, CDC* pDC)
 	{
 		double factor = 1.1;
-		if (*(int*)((nint)self + 32) > 1200 || GetDeviceCaps(*(int*)((nint)pDC + 8), 8) < 800)
+		if (*(int*)((nint)self + 32) > 1200 || GetDeviceCaps(*(int*)((nint)pDC + 8), 10) < 800)
 		{
 			factor = 1.3;
 		}

@@ -66,7 +66,7 @@ public unsafe class MeasureDialogTests
         Assert.Equal((12, 1), (Int(page, 1696), Int(page, 376)));
         Assert.Equal((12, 0), (Control(page, 1022).ScrollPos, Control(page, 1022).Arrows));
         Module1.DlgAnalyzerUpdateScrollArrows(page, 1, (CScrollBar*) Module1.trh((CWnd*) page, 1022));
-        Assert.Equal(2, Control(page, 1022).Arrows);
+        Assert.Equal(1, Control(page, 1022).Arrows);
 
         Module1.SetAnalyzerControlsMode(page, 0);
         Assert.False(Visible(page, 1376) || Visible(page, 1059) || Visible(page, 1130));
@@ -80,7 +80,7 @@ public unsafe class MeasureDialogTests
         CDlgAnalyzer* page = OpenAnalyzer();
         Control(page, 1018).Text = "30";
         Module1.DlgAnalyzerSyncScroll(page);
-        Assert.Equal((30, 1), (Control(page, 1022).ScrollPos, Control(page, 1022).Arrows));
+        Assert.Equal((30, 2), (Control(page, 1022).ScrollPos, Control(page, 1022).Arrows));
         Control(page, 1018).Text = "0";
         Assert.Equal(0, Module1.tra((CWnd*) page, 1));
         Assert.Contains("1 and 30", Module1.LastDdvMessage);

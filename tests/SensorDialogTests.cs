@@ -41,13 +41,13 @@ public unsafe class SensorDialogTests
         Module1.Nrvd_OnChangeValues(dialog);
         Assert.Equal((12, 30), (Int(dialog, 704), Int(dialog, 708)));
         Assert.Equal((12, 0), (Control(dialog, 1022).ScrollPos, Control(dialog, 1022).Arrows));
-        Assert.Equal((30, 1), (Control(dialog, 1023).ScrollPos, Control(dialog, 1023).Arrows));
+        Assert.Equal((30, 2), (Control(dialog, 1023).ScrollPos, Control(dialog, 1023).Arrows));
 
         // A value past the range is refused, and the bar still leaves one arrow usable.
         Control(dialog, 1018).Text = "40";
         Module1.Nrvd_OnChangeValues(dialog);
         Assert.Contains("between 1 and 30", Module1.LastDdvMessage);
-        Assert.Equal(1, Control(dialog, 1022).Arrows);
+        Assert.Equal(2, Control(dialog, 1022).Arrows);
     }
 
     [Fact]
@@ -65,7 +65,7 @@ public unsafe class SensorDialogTests
         CScrollBar* first = (CScrollBar*) Module1.trh((CWnd*) dialog, 1025), second = (CScrollBar*) Module1.trh((CWnd*) dialog, 1024);
         Module1.Sm3_UpdateScrollArrows(dialog, 1, first);
         Module1.Sm3_UpdateScrollArrows(dialog, 30, second);
-        Assert.Equal((2, 1), (Control(dialog, 1025).Arrows, Control(dialog, 1024).Arrows));
+        Assert.Equal((1, 2), (Control(dialog, 1025).Arrows, Control(dialog, 1024).Arrows));
         Module1.Sm3_UpdateScrollArrows(dialog, 15, first);
         Assert.Equal(0, Control(dialog, 1025).Arrows);
 
