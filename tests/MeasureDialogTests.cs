@@ -3,8 +3,6 @@ using static Native;
 
 public unsafe class MeasureDialogTests
 {
-    private static void SetText(void* dialog, int offset, string text) => Module1.CStringSet((ATL.ce*) ((byte*) dialog + offset), text);
-
     private static void Open(void* dialog, int idd) => Assert.Equal(1, Module1.DialogCreate((CDialog*) dialog, (uint) idd, null));
 
     // A power meter channel's setting as the setters keep it: frequency, aperture, averaging, filter.

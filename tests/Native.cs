@@ -9,6 +9,18 @@ internal static unsafe class Native
 
     internal static string Text(void* p, int offset) => Module1.CStringGet((ATL.ce*) ((byte*) p + offset));
 
+    internal static void SetText(void* p, int offset, string text) => Module1.CStringSet((ATL.ce*) ((byte*) p + offset), text);
+
+    // A C string in the arena; null stays null.
+    internal static sbyte* S(string s)
+    {
+        if (s == null)
+            return null;
+        sbyte* p = New<sbyte>((uint) s.Length + 1);
+        Module1.AnsiCopy(p, s);
+        return p;
+    }
+
     internal static ref int Int(void* p, int offset) => ref *(int*) ((byte*) p + offset);
 
     internal static bool Visible(void* dialog, int id) => (Control(dialog, id).Style & 0x10000000) != 0;

@@ -6,23 +6,12 @@ using static DataTests;
 
 public unsafe class TextDataTests
 {
-    static sbyte* S(string s)
-    {
-        var p = New<sbyte>((uint) s.Length + 1);
-        Module1.AnsiCopy(p, s);
-        return p;
-    }
-
     static ATL.ce* Str(string s)
     {
         var c = New<ATL.ce>(4);
         Module1.CStringSet(c, s);
         return c;
     }
-
-    static void Set(void* r, int offset, string s) => Module1.CStringSet((ATL.ce*) ((byte*) r + offset), s);
-
-    static string Txt(void* r, int offset) => Module1.CStringGet((ATL.ce*) ((byte*) r + offset));
 
     static byte[] Bytes(void* p, int n) => new ReadOnlySpan<byte>(p, n).ToArray();
 
@@ -182,7 +171,7 @@ public unsafe class TextDataTests
         if (text == 20)
             *(double*) ((byte*) r + 8) = 2.5;
         ((byte*) r)[text - 4] = 1;
-        Set(r, text, s);
+        SetText(r, text, s);
     }
 
     [Fact]
@@ -192,39 +181,39 @@ public unsafe class TextDataTests
         Fill(s1, 12, "swr");
         Module1.thn(s2, s1);
         Module1.thn(s2, s2); // self-assignment keeps the text
-        Assert.Equal((1.5, 1, "swr"), (*(double*) s2, ((byte*) s2)[8], Txt(s2, 12)));
+        Assert.Equal((1.5, 1, "swr"), (*(double*) s2, ((byte*) s2)[8], Text(s2, 12)));
         Module1.tgv(s2);
         var u1 = New<UNCERTAINTY_VALUE>(16);
         Fill(u1, 12, "unc");
         UNCERTAINTY_VALUE* u2 = Module1.tho(Module1.thi(New<UNCERTAINTY_VALUE>(16)), Module1.thi(New<UNCERTAINTY_VALUE>(16), u1));
-        Assert.Equal((1.5, "unc"), (*(double*) u2, Txt(u2, 12)));
+        Assert.Equal((1.5, "unc"), (*(double*) u2, Text(u2, 12)));
         Module1.tgy(u2);
         var t1 = New<UNCERTAINTY_TEMPERATURE_VALUE>(24);
         Fill(t1, 20, "temp");
         UNCERTAINTY_TEMPERATURE_VALUE* t2 = Module1.thp(Module1.thj(New<UNCERTAINTY_TEMPERATURE_VALUE>(24)), t1);
-        Assert.Equal((2.5, 1, "temp"), (((double*) t2)[1], ((byte*) t2)[16], Txt(t2, 20)));
+        Assert.Equal((2.5, 1, "temp"), (((double*) t2)[1], ((byte*) t2)[16], Text(t2, 20)));
         Module1.thb(t2);
         GAMMA_CORR_UNC_DELTA* g1 = New<GAMMA_CORR_UNC_DELTA>(24), g2 = Module1.thk(New<GAMMA_CORR_UNC_DELTA>(24));
         Fill(g1, 20, "gamma");
         Module1.ubx(Module1.tht(g2, Module1.thk(New<GAMMA_CORR_UNC_DELTA>(24), g1)), g1);
-        Assert.Equal((1.5, "gamma"), (*(double*) g2, Txt(g2, 20)));
+        Assert.Equal((1.5, "gamma"), (*(double*) g2, Text(g2, 20)));
         Module1.tgs(g2);
-        Assert.Equal("", Txt(s2, 12) + Txt(u2, 12) + Txt(t2, 20) + Txt(g2, 20));
+        Assert.Equal("", Text(s2, 12) + Text(u2, 12) + Text(t2, 20) + Text(g2, 20));
 
         var dev = Module1.tip(New<iUSED_DEVICE>(12));
         var scale = Module1.ScaleDefInit(New<SCALE_DEF>(36));
         var info = New<INFOBLOCK>(44);
         var date = New<CXpDate>(148);
-        Set(dev, 8, "NRVD");
-        Set(scale, 32, "dBm");
-        Set(info, 40, "info");
-        Set(date, 120, "2024");
+        SetText(dev, 8, "NRVD");
+        SetText(scale, 32, "dBm");
+        SetText(info, 40, "info");
+        SetText(date, 120, "2024");
         *(int*) ((byte*) date + 144) = 12;
         Module1.tiq(dev);
         Module1.ScaleDefDestroy(scale);
         Module1.sqh(info);
         Module1.tiz(date, null);
-        Assert.Equal("", Txt(dev, 8) + Txt(scale, 32) + Txt(info, 40) + Txt(date, 120));
+        Assert.Equal("", Text(dev, 8) + Text(scale, 32) + Text(info, 40) + Text(date, 120));
         Assert.Equal((0, 0u, 0.0), (*(int*) ((byte*) date + 144), Module1.tja(date), Module1.tjb(date)));
 
         var freq = New<CSensorFreqData>(668);
@@ -235,11 +224,11 @@ public unsafe class TextDataTests
         Assert.Equal((5, 0, 0u, 0.0), (*(int*) ((byte*) freq + 180), Module1.DoubleArrayGetSize((dk*) ((byte*) freq + 116)), Module1.sva(freq), Module1.svb(freq)));
 
         CTerm* term = New<CTerm>(204), copy = New<CTerm>(204);
-        Set(term, 112, "term");
+        SetText(term, 112, "term");
         *(double*) ((byte*) term + 120) = 9.5;
         Module1.DoubleArrayCopy((dk*) ((byte*) term + 164), Doubles(3, 4));
         Module1.sgm(copy, term);
-        Assert.Equal((9.5, "term"), (*(double*) ((byte*) copy + 120), Txt(copy, 112)));
+        Assert.Equal((9.5, "term"), (*(double*) ((byte*) copy + 120), Text(copy, 112)));
         Assert.Equal(new double[] { 3, 4 }, Values((dk*) ((byte*) copy + 164)));
         var label = S("label");
         nm* entry = Module1.TextEntryInit(New<nm>(4), label);

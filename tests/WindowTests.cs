@@ -7,22 +7,11 @@ public unsafe class WindowTests
 {
     private static CWnd* W(void* dialog, int id) => trh((CWnd*) dialog, id);
 
-    private static bool Enabled(void* dialog, int id) => tqx(W(dialog, id)) != 0;
-
     private static tagRECT* Rect(int l, int t, int r, int b) => (tagRECT*) RectInit(New<CRect>(16), l, t, r, b);
 
     private static (int, int, int, int) R(void* r) => (Int(r, 0), Int(r, 4), Int(r, 8), Int(r, 12));
 
     private static CRecalApp* App => (CRecalApp*) Int(AfxGetModuleState(), 4);
-
-    private static sbyte* S(string s)
-    {
-        if (s == null)
-            return null;
-        sbyte* p = New<sbyte>((uint) s.Length + 1);
-        AnsiCopy(p, s);
-        return p;
-    }
 
     private static T* Open<T>(T* dialog, int idd) where T : unmanaged
     {
