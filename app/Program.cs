@@ -12,14 +12,14 @@ internal static unsafe class App
         CWnd* main = Module1.AfxGetMainWnd();
         tagRECT* r = (tagRECT*) Module1.malloc(16);
         Module1.GetWindowRectangle(main, r);
-        CMenu* bar = Module1.tua(Module1.GetMenu(main->hWnd));
+        CMenu* bar = Module1.MenuFromHandle(Module1.GetMenu(main->hWnd));
         string counts = "";
-        for (int i = 0; i < Module1.sma(bar); i++)
-            counts += (i > 0 ? ", " : "") + Module1.sma(Module1.tua(Module1.GetSubMenu(*(HMENU__**) ((byte*) bar + 4), i)));
+        for (int i = 0; i < Module1.MenuGetMenuItemCount(bar); i++)
+            counts += (i > 0 ? ", " : "") + Module1.MenuGetMenuItemCount(Module1.MenuFromHandle(Module1.GetSubMenu(*(HMENU__**) ((byte*) bar + 4), i)));
         Console.WriteLine($"main window: ({r->left}, {r->top})-({r->right}, {r->bottom}), visible {Module1.WndIsVisible(main)}, menus with {counts} items");
-        Console.WriteLine($"document: \"{Module1.CStringGet(Module1.DocGetTitle((CDocument*) document))}\", report {Module1.sna(document)}");
-        Console.WriteLine($"view: its document is {(Module1.sps(view) == document ? "the one created" : "another")}");
-        CWnd* active = (CWnd*) Module1.sjx(app);
+        Console.WriteLine($"document: \"{Module1.CStringGet(Module1.DocGetTitle((CDocument*) document))}\", report {Module1.RecalDocGetReportNumber(document)}");
+        Console.WriteLine($"view: its document is {(Module1.RecalViewGetDocument(view) == document ? "the one created" : "another")}");
+        CWnd* active = (CWnd*) Module1.RecalAppGetActiveFrame(app);
         Console.WriteLine($"active MDI child: {(active != null && Module1.Wnd(((CWnd*) view)->hWnd)?.Parent == active->hWnd ? "the view's frame" : "another")}");
     }
 }

@@ -29,7 +29,7 @@ internal unsafe partial class Module1
 
     // The app-wide flag the level/frequency calculation page sets when it becomes active (+604);
     // what it switches is not shown.
-    internal static void sjp(int pApp, bool flag)
+    internal static void RecalAppSetFlag(int pApp, bool flag)
     {
         *(int*) (pApp + 604) = flag ? 1 : 0;
     }
@@ -62,9 +62,9 @@ internal unsafe partial class Module1
         CRecalView* view = (CRecalView*) ((delegate*<CObject*>) RecalViewGetThisClass()->m_pfnCreateObject)();
         WndCreateEx((CWnd*) view, 0xE900, ((CWnd*) child)->hWnd, 0x50000000);
         *(int*) ((byte*) view + 128) = (int) document;
-        slr(main, (CWnd*) child);
+        MDIFrameWndMDIActivate(main, (CWnd*) child);
 
-        trb((CWnd*) main, 1);
+        WndShowWindow((CWnd*) main, 1);
         UpdateWindow(((CWnd*) main)->hWnd);
         return view;
     }

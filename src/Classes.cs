@@ -8,36 +8,36 @@ internal unsafe partial class Module1
     {
         dk* array = (dk*) ((byte*) table + offset);
         if (index >= array->count)
-            ors(array, index + 1, -1);
+            DoubleArraySetSize(array, index + 1, -1);
         return DoubleArrayElementAt(array, index);
     }
 
     // CTemp keeps its temperature axis at +112, its level axis at +92 and the grid at +132,
     // temperature-major (TempMax +156, LevMax +160), the same places as CVar.
-    internal static double* teo(CTemp* self, int i) => TableElement(self, 112, i);
+    internal static double* TempTemperatureAt(CTemp* self, int i) => TableElement(self, 112, i);
 
-    internal static double* tep(CTemp* self, int j) => TableElement(self, 92, j);
+    internal static double* TempLevelAt(CTemp* self, int j) => TableElement(self, 92, j);
 
-    internal static double* teq(CTemp* self, int i, int j) => TableElement(self, 132, i * *(int*) ((byte*) self + 160) + j);
+    internal static double* TempFactorAt(CTemp* self, int i, int j) => TableElement(self, 132, i * *(int*) ((byte*) self + 160) + j);
 
-    internal static double ubr(CTemp* self, int i) => *DoubleArrayGetAt((dk*) ((byte*) self + 112), i);
+    internal static double TempGetTemperature(CTemp* self, int i) => *DoubleArrayGetAt((dk*) ((byte*) self + 112), i);
 
-    internal static double ubs(CTemp* self, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 92), j);
+    internal static double TempGetLevel(CTemp* self, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 92), j);
 
-    internal static double ubt(CTemp* self, int i, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 132), i * *(int*) ((byte*) self + 160) + j);
+    internal static double TempGetFactor(CTemp* self, int i, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 132), i * *(int*) ((byte*) self + 160) + j);
 
     // CVar: frequency axis +112, level axis +92, grid +132 frequency-major (FreqMax +156, LevMax +160).
-    internal static double* tfn(CVar* self, int i) => TableElement(self, 112, i);
+    internal static double* VarFrequencyAt(CVar* self, int i) => TableElement(self, 112, i);
 
-    internal static double* tfo(CVar* self, int j) => TableElement(self, 92, j);
+    internal static double* VarLevelAt(CVar* self, int j) => TableElement(self, 92, j);
 
-    internal static double* tfp(CVar* self, int lev, int freq) => TableElement(self, 132, freq * *(int*) ((byte*) self + 160) + lev);
+    internal static double* VarFactorAt(CVar* self, int lev, int freq) => TableElement(self, 132, freq * *(int*) ((byte*) self + 160) + lev);
 
-    internal static double ubu(CVar* self, int i) => *DoubleArrayGetAt((dk*) ((byte*) self + 112), i);
+    internal static double VarGetFrequency(CVar* self, int i) => *DoubleArrayGetAt((dk*) ((byte*) self + 112), i);
 
-    internal static double ubv(CVar* self, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 92), j);
+    internal static double VarGetLevel(CVar* self, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 92), j);
 
-    internal static double ubw(CVar* self, int lev, int freq) => *DoubleArrayGetAt((dk*) ((byte*) self + 132), freq * *(int*) ((byte*) self + 160) + lev);
+    internal static double VarGetFactor(CVar* self, int lev, int freq) => *DoubleArrayGetAt((dk*) ((byte*) self + 132), freq * *(int*) ((byte*) self + 160) + lev);
 
     // CReadBase's handling of the derived class's data block: nothing of it is shown.
     internal static void sfu(CReadBase* self, sbyte* data)
@@ -46,7 +46,7 @@ internal unsafe partial class Module1
 
     // CBargraph::SetValue: the value is kept and the bar repainted. The third argument (always 0)
     // is not shown to mean anything and is left unused.
-    internal static void onw(CBargraph* self, uint ActValue, int flag)
+    internal static void BargraphSetValue(CBargraph* self, uint ActValue, int flag)
     {
         self->m_iValue = (int) ActValue;
         InvalidateRect(((CWnd*) self)->hWnd, null, 1);
@@ -58,7 +58,7 @@ internal unsafe partial class Module1
         ClassRecord(ref classMeasData, "CMeasData", 68, MeasDataGetBaseClass(), (delegate*<CObject*>) &MeasDataCreateObject);
 
     // CMeasData::CMeasData: a CObject whose members start empty (the block comes zeroed).
-    internal static CMeasData* otx(CMeasData* self)
+    internal static CMeasData* MeasDataConstruct(CMeasData* self)
     {
         *(int*) self = (int) MeasDataGetThisClass();
         return self;

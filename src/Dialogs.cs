@@ -13,7 +13,7 @@ internal unsafe partial class Module1
     internal static CBasicDialog* BasicDialogConstruct(CBasicDialog* self, int nIDD, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, (uint) nIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classBasicDialog, "CBasicDialog", 180, tti());
+        *(int*) self = (int) ClassRecord(ref classBasicDialog, "CBasicDialog", 180, DialogGetThisClass());
         self->m_IDD = nIDD;
         return self;
     }
@@ -21,7 +21,7 @@ internal unsafe partial class Module1
     internal static CDlgAdd* DlgAddConstruct(CDlgAdd* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, DlgAddIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classDlgAdd, "CDlgAdd", 340, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classDlgAdd, "CDlgAdd", 340, DialogGetThisClass(), null,
             (delegate*<CDlgAdd*, CDataExchange*, void>) &DlgAddDoDataExchange);
         DialogTemplate(DlgAddIDD, (1232, WcEdit), (1129, WcEdit), (1300, WcEdit), (1236, WcEdit), (1420, WcEdit),
             (1131, WcEdit), (1137, WcEdit), (1234, WcEdit), (1132, WcEdit), (1141, WcEdit), (1244, WcEdit),
@@ -32,26 +32,26 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* pcq() => MessageMap(ref mapDlgAdd, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* DlgAddGetThisMessageMap() => MessageMap(ref mapDlgAdd, DialogGetThisMessageMap());
 
     // The correction mode (0, 1 or 2) is kept at +200, after the four values at +168..+192.
     internal static CDCCorrection* DCCorrectionConstruct(CDCCorrection* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, DCCorrectionIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classDCCorrection, "CDCCorrection", 204, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classDCCorrection, "CDCCorrection", 204, DialogGetThisClass(), null,
             (delegate*<CDCCorrection*, CDataExchange*, void>) &DCCorrectionDoDataExchange);
         DialogTemplate(DCCorrectionIDD, (1133, WcEdit), (1134, WcEdit), (1135, WcEdit), (1136, WcEdit),
             (1316, WcButton), (1317, WcButton), (1319, WcButton), (1320, WcButton), (1, WcButton), (2, WcButton));
         return self;
     }
 
-    internal static AFX_MSGMAP* pbs() => MessageMap(ref mapDCCorrection, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* DCCorrectionGetThisMessageMap() => MessageMap(ref mapDCCorrection, DialogGetThisMessageMap());
 
     // Set correction mode n: the mode is stored and the values are pushed to the controls again.
-    internal static void pbx(CDCCorrection* self, int mode)
+    internal static void DCCorrectionSetMode(CDCCorrection* self, int mode)
     {
         *(int*) ((byte*) self + 200) = mode;
-        tra((CWnd*) self, 0);
+        WndUpdateData((CWnd*) self, 0);
         InvalidateRect(((CWnd*) self)->hWnd, null, 1);
     }
 
@@ -61,7 +61,7 @@ internal unsafe partial class Module1
 
     // The scroll bar 1022 (+1440) and control 1375 (+1568) are bound by DDX_Control; the data-set
     // number +1696 starts at 1, the radio index +376 at 0.
-    internal static CDlgAnalyzer* pdg(CDlgAnalyzer* self)
+    internal static CDlgAnalyzer* DlgAnalyzerConstruct(CDlgAnalyzer* self)
     {
         PropertyPageConstruct((CPropertyPage*) self, DlgAnalyzerIDD);
         *(int*) self = (int) DlgAnalyzerGetThisClass();
@@ -77,23 +77,23 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* pdn() => MessageMap(ref mapDlgAnalyzer, PropertyPageGetThisMessageMap());
+    internal static AFX_MSGMAP* DlgAnalyzerGetThisMessageMap() => MessageMap(ref mapDlgAnalyzer, PropertyPageGetThisMessageMap());
 
-    internal static CRuntimeClass* phe() =>
-        ClassRecord(ref classCalculationLevelFreq, "CDlgCalculationLevelFreq", 216, tsy(), null,
+    internal static CRuntimeClass* CalcLevelFreqGetThisClass() =>
+        ClassRecord(ref classCalculationLevelFreq, "CDlgCalculationLevelFreq", 216, PropertyPageGetThisClass(), null,
             (delegate*<CDlgCalculationLevelFreq*, CDataExchange*, void>) &CalcLevelFreqDoDataExchange, null,
             (delegate*<CDlgCalculationLevelFreq*, int>) &CalcLevelFreqOnSetActive);
 
-    internal static CRuntimeClass* ppm() =>
-        ClassRecord(ref classMeasureFreq, "CDlgMeasureFreq", 4088, tsy(), null,
+    internal static CRuntimeClass* MeasureFreqGetThisClass() =>
+        ClassRecord(ref classMeasureFreq, "CDlgMeasureFreq", 4088, PropertyPageGetThisClass(), null,
             (delegate*<CDlgMeasureFreq*, CDataExchange*, void>) &MeasureFreqDoDataExchange);
 
-    internal static CRuntimeClass* pvf() => ClassRecord(ref classMeasureLevel, "CDlgMeasureLevel", 1480, tsy());
+    internal static CRuntimeClass* MeasureLevelGetThisClass() => ClassRecord(ref classMeasureLevel, "CDlgMeasureLevel", 1480, PropertyPageGetThisClass());
 
     // Escape while a measurement runs (+248): the run stops, its timer 1 with it.
-    internal static void prq(CDlgMeasureFreq* self) => MeasureStop((CWnd*) self);
+    internal static void MeasureFreqStop(CDlgMeasureFreq* self) => MeasureStop((CWnd*) self);
 
-    internal static void pwz(CDlgMeasureLevel* self) => MeasureStop((CWnd*) self);
+    internal static void MeasureLevelStop(CDlgMeasureLevel* self) => MeasureStop((CWnd*) self);
 
     private static void MeasureStop(CWnd* page)
     {
@@ -103,13 +103,13 @@ internal unsafe partial class Module1
 
     private static AFX_MSGMAP* mapSheetD, mapSheetM, mapSheetRD, mapSheetS, mapSheetT;
 
-    internal static AFX_MSGMAP* sws() => MessageMap(ref mapSheetD, PropertySheetGetThisMessageMap());
+    internal static AFX_MSGMAP* SheetDinternGetThisMessageMap() => MessageMap(ref mapSheetD, PropertySheetGetThisMessageMap());
 
-    internal static AFX_MSGMAP* sxg() => MessageMap(ref mapSheetM, PropertySheetGetThisMessageMap());
+    internal static AFX_MSGMAP* SheetMinternGetThisMessageMap() => MessageMap(ref mapSheetM, PropertySheetGetThisMessageMap());
 
-    internal static AFX_MSGMAP* sxu() => MessageMap(ref mapSheetRD, PropertySheetGetThisMessageMap());
+    internal static AFX_MSGMAP* SheetRDinternGetThisMessageMap() => MessageMap(ref mapSheetRD, PropertySheetGetThisMessageMap());
 
-    internal static AFX_MSGMAP* syh() => MessageMap(ref mapSheetS, PropertySheetGetThisMessageMap());
+    internal static AFX_MSGMAP* SheetSinternGetThisMessageMap() => MessageMap(ref mapSheetS, PropertySheetGetThisMessageMap());
 
-    internal static AFX_MSGMAP* syr() => MessageMap(ref mapSheetT, PropertySheetGetThisMessageMap());
+    internal static AFX_MSGMAP* SheetTinternGetThisMessageMap() => MessageMap(ref mapSheetT, PropertySheetGetThisMessageMap());
 }

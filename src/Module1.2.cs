@@ -199,7 +199,7 @@ internal partial class Module1
     internal static unsafe int StringArrayAdd(CStringArray* b, sbyte* newElement)
     {
         int index = *(int*)((byte*)(b) + 8);
-        tpy(b, index, newElement);
+        StringArraySetAtGrow(b, index, newElement);
         return index;
     }
 
@@ -260,22 +260,22 @@ internal partial class Module1
 
     internal static unsafe sbyte* strstr(sbyte* _String, sbyte* _SubString)
     {
-        return uan(_String, _SubString);
+        return CrtStrstr(_String, _SubString);
     }
 
     internal static unsafe CArchive* ArchiveReadInt(CArchive* b, int* i)
     {
-        return ory(b, i);
+        return ArchiveReadLong(b, i);
     }
 
     internal static unsafe void StringArrayRemoveAll(CStringArray* b)
     {
-        tqe(b, 0, -1);
+        StringArraySetSize(b, 0, -1);
     }
 
     internal static unsafe CArchive* ArchiveWriteInt(CArchive* b, int i)
     {
-        return osa(b, i);
+        return ArchiveWriteLong(b, i);
     }
 
     internal static void ThrowHResult(int hr)
@@ -295,11 +295,11 @@ internal partial class Module1
         // rows by 50 columns is refused, and 40 by 49 (1960 cells) is built.
         if (columnCount * rowCount >= 2000)
             return;
-        tem(TKF, rowCount, columnCount);
+        TempSetSize(TKF, rowCount, columnCount);
         for (int row = 0; row < rowCount; row++)
         {
             double* rowValue = DoubleArrayGetAt(t_, row);
-            *teo(TKF, row) = *rowValue;
+            *TempTemperatureAt(TKF, row) = *rowValue;
             for (int column = 0; column < columnCount; column++)
             {
                 // Column values are copied only while on the first row, so each one is written
@@ -307,9 +307,9 @@ internal partial class Module1
                 if (row == 0)
                 {
                     double* columnValue = DoubleArrayGetAt(l_, column);
-                    *tep(TKF, column) = *columnValue;
+                    *TempLevelAt(TKF, column) = *columnValue;
                 }
-                *teq(TKF, row, column) = 1;
+                *TempFactorAt(TKF, row, column) = 1;
             }
         }
     }
@@ -317,7 +317,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringNotEqual(ATL.ce* str1, ATL.ce* str2)
     {
-        return tpz(str1, tnq((ATL.cd*)str2)) != 0;
+        return CStringCompare(str1, CStringGetString((ATL.cd*)str2)) != 0;
     }
 
     internal static unsafe void DoubleArrayRemoveAt(dk* b, int nIndex, int nCount)
@@ -458,46 +458,46 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* DCCorrectionGetMessageMap(CDCCorrection* b)
     {
-        return pbs();
+        return DCCorrectionGetThisMessageMap();
     }
 
     internal static unsafe void OnDCCorrectionMode0(CDCCorrection* b)
     {
-        pbx(b, 0);
+        DCCorrectionSetMode(b, 0);
     }
 
     internal static unsafe void OnDCCorrectionMode1(CDCCorrection* b)
     {
-        pbx(b, 1);
+        DCCorrectionSetMode(b, 1);
     }
 
     internal static unsafe void OnDCCorrectionMode2(CDCCorrection* b)
     {
-        pbx(b, 2);
+        DCCorrectionSetMode(b, 2);
     }
 
     internal static unsafe void DCCorrectionNotifyFirst(CDCCorrection* b)
     {
         // The user message 1025 (WM_USER + 1) is sent to the dialog only for controls that pass
-        // the check on the window trh returns for each ID.
-        if (tqx(trh((CWnd*)b, 1319)) != 0)
+        // the check on the window WndGetDlgItem returns for each ID.
+        if (WndIsWindowEnabled(WndGetDlgItem((CWnd*)b, 1319)) != 0)
             SendMessageA(*(HWND__**)((byte*)(b) + 32), 1025, 1319, 0);
-        if (tqx(trh((CWnd*)b, 1316)) != 0)
+        if (WndIsWindowEnabled(WndGetDlgItem((CWnd*)b, 1316)) != 0)
             SendMessageA(*(HWND__**)((byte*)(b) + 32), 1025, 1316, 0);
     }
 
     internal static unsafe void DCCorrectionNotifySecond(CDCCorrection* b)
     {
-        if (tqx(trh((CWnd*)b, 1320)) != 0)
+        if (WndIsWindowEnabled(WndGetDlgItem((CWnd*)b, 1320)) != 0)
             SendMessageA(*(HWND__**)((byte*)(b) + 32), 1025, 1320, 0);
-        if (tqx(trh((CWnd*)b, 1317)) != 0)
+        if (WndIsWindowEnabled(WndGetDlgItem((CWnd*)b, 1317)) != 0)
             SendMessageA(*(HWND__**)((byte*)(b) + 32), 1025, 1317, 0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringNotEqual(ATL.ce* str1, sbyte* psz2)
     {
-        return tpz(str1, psz2) != 0;
+        return CStringCompare(str1, psz2) != 0;
     }
 
     internal static unsafe HBRUSH__* GetSafeBrushHandle(CBrush* b)
@@ -596,32 +596,32 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* DlgAddGetMessageMap(CDlgAdd* b)
     {
-        return pcq();
+        return DlgAddGetThisMessageMap();
     }
 
     internal static unsafe void DlgAddRestoreFirst(CDlgAdd* b)
     {
         // Each edited field is copied from its saved counterpart before the dialog data is pushed
         // back to the controls.
-        tqa((ATL.ce*)((byte*)(b) + 184), (ATL.ce*)((byte*)(b) + 280));
-        tqa((ATL.ce*)((byte*)(b) + 188), (ATL.ce*)((byte*)(b) + 284));
-        tqa((ATL.ce*)((byte*)(b) + 180), (ATL.ce*)((byte*)(b) + 288));
-        tra((CWnd*)b, 0);
-        trc(trh((CWnd*)b, 1303), 0);
+        CStringAssign((ATL.ce*)((byte*)(b) + 184), (ATL.ce*)((byte*)(b) + 280));
+        CStringAssign((ATL.ce*)((byte*)(b) + 188), (ATL.ce*)((byte*)(b) + 284));
+        CStringAssign((ATL.ce*)((byte*)(b) + 180), (ATL.ce*)((byte*)(b) + 288));
+        WndUpdateData((CWnd*)b, 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)b, 1303), 0);
     }
 
     internal static unsafe void DlgAddRestoreSecond(CDlgAdd* b)
     {
-        tqa((ATL.ce*)((byte*)(b) + 196), (ATL.ce*)((byte*)(b) + 328));
-        tqa((ATL.ce*)((byte*)(b) + 200), (ATL.ce*)((byte*)(b) + 332));
-        tqa((ATL.ce*)((byte*)(b) + 192), (ATL.ce*)((byte*)(b) + 336));
-        tra((CWnd*)b, 0);
-        trc(trh((CWnd*)b, 1304), 0);
+        CStringAssign((ATL.ce*)((byte*)(b) + 196), (ATL.ce*)((byte*)(b) + 328));
+        CStringAssign((ATL.ce*)((byte*)(b) + 200), (ATL.ce*)((byte*)(b) + 332));
+        CStringAssign((ATL.ce*)((byte*)(b) + 192), (ATL.ce*)((byte*)(b) + 336));
+        WndUpdateData((CWnd*)b, 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)b, 1304), 0);
     }
 
     internal static unsafe void OnDropFiles(CWnd* b, HDROP__* hDropInfo)
     {
-        tnt(b);
+        WndDefault(b);
     }
 
     internal static unsafe void MoveWindow(CWnd* b, tagRECT* lpRect, int bRepaint)
@@ -630,7 +630,7 @@ internal partial class Module1
         int left = *(int*)((byte*)(lpRect));
         // The rectangle's right and bottom edges are turned into a width and height. For example,
         // left 10 and right 110 give a width of 100.
-        pcw(b, left, top, (*(int*)((byte*)(lpRect) + 8)) - left, (*(int*)((byte*)(lpRect) + 12)) - top, bRepaint);
+        WndMoveWindow(b, left, top, (*(int*)((byte*)(lpRect) + 8)) - left, (*(int*)((byte*)(lpRect) + 12)) - top, bRepaint);
     }
 
     internal static unsafe void OffsetRectangle(CRect* b, int x, int y)
@@ -661,7 +661,7 @@ internal partial class Module1
         try
         {
             if (memory != null)
-                dialog = pdg(memory);
+                dialog = DlgAnalyzerConstruct(memory);
             else
                 dialog = null;
             // If the constructor throws, this flag stays false and the finally block frees the raw
@@ -680,7 +680,7 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* GetDlgAnalyzerRuntimeClass()
     {
-        return tsy();
+        return PropertyPageGetThisClass();
     }
 
     internal static unsafe void DlgAnalyzerDoDataExchange(CDlgAnalyzer* b, CDataExchange* pDX)
@@ -696,7 +696,7 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* DlgAnalyzerGetMessageMap(CDlgAnalyzer* b)
     {
-        return pdn();
+        return DlgAnalyzerGetThisMessageMap();
     }
 
     internal static unsafe void DlgAnalyzerGetDataBounds(CDlgAnalyzer* b, int* i_max, int* k_max, int nDataSet)
@@ -730,8 +730,8 @@ internal partial class Module1
     {
         // The dialog data is saved before the scroll bar is moved, so the position uses the value
         // just validated.
-        tra((CWnd*)b, 1);
-        CScrollBar* scrollBar = (CScrollBar*)trh((CWnd*)b, 1022);
+        WndUpdateData((CWnd*)b, 1);
+        CScrollBar* scrollBar = (CScrollBar*)WndGetDlgItem((CWnd*)b, 1022);
         SetScrollPos((*(HWND__**)((byte*)(scrollBar) + 32)), 2, (*(int*)((byte*)(b) + 1696)), 1);
         DlgAnalyzerUpdateScrollArrows(b, (*(int*)((byte*)(b) + 1696)), scrollBar);
     }

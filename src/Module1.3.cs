@@ -9,26 +9,26 @@ internal unsafe partial class Module1 {
     /// must be added here or it keeps its old state.
     /// </summary>
     internal static void SetAnalyzerControlsMode(CDlgAnalyzer* dlg, uint sMode) {
-        trb(trh((CWnd*)dlg, 1376), (int)sMode);
-        trb(trh((CWnd*)dlg, 1090), (int)sMode);
-        trb(trh((CWnd*)dlg, 1030), (int)sMode);
-        trb(trh((CWnd*)dlg, 1092), (int)sMode);
-        trb(trh((CWnd*)dlg, 1115), (int)sMode);
-        trb(trh((CWnd*)dlg, 1031), (int)sMode);
-        trb(trh((CWnd*)dlg, 1091), (int)sMode);
-        trb(trh((CWnd*)dlg, 1423), (int)sMode);
-        trb(trh((CWnd*)dlg, 1479), (int)sMode);
-        trb(trh((CWnd*)dlg, 1421), (int)sMode);
-        trb(trh((CWnd*)dlg, 1422), (int)sMode);
-        trb(trh((CWnd*)dlg, 1179), (int)sMode);
-        trb(trh((CWnd*)dlg, 1316), (int)sMode);
-        trb(trh((CWnd*)dlg, 1317), (int)sMode);
-        trb(trh((CWnd*)dlg, 1318), (int)sMode);
-        trb(trh((CWnd*)dlg, 1057), (int)sMode);
-        trb(trh((CWnd*)dlg, 1059), (int)sMode);
-        trb(trh((CWnd*)dlg, 1427), (int)sMode);
-        trb(trh((CWnd*)dlg, 1129), (int)sMode);
-        trb(trh((CWnd*)dlg, 1130), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1376), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1090), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1030), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1092), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1115), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1031), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1091), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1423), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1479), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1421), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1422), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1179), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1316), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1317), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1318), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1057), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1059), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1427), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1129), (int)sMode);
+        WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1130), (int)sMode);
         return;
     }
 
@@ -97,7 +97,7 @@ internal unsafe partial class Module1 {
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool StringEquals(ce* str1, sbyte* psz2) {
-        return tpz(str1, psz2) == 0;
+        return CStringCompare(str1, psz2) == 0;
     }
 
     internal static void WndGetClientRect(CWnd* wnd, tagRECT* lpRect) {
@@ -108,7 +108,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static void WndOnTimer(CWnd* wnd, uint nIDEvent) {
-        tnt(wnd);
+        WndDefault(wnd);
         return;
     }
 
@@ -175,7 +175,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static CWnd* WndGetParent(CWnd* wnd) {
-        return tsm(GetParent(*(int*)((nint)wnd + 32)));
+        return WndFromHandle(GetParent(*(int*)((nint)wnd + 32)));
     }
 
     internal static void AttDoDataExchange(CDlgAtt* dlg, CDataExchange* pDX) {
@@ -208,13 +208,13 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* AttGetMessageMap(CDlgAtt* dlg) {
-        return pgl();
+        return AttGetThisMessageMap();
     }
 
     internal static void AttUpdate(CDlgAtt* dlg) {
-        tra((CWnd*)dlg, 1);
-        pgn(dlg);
-        pgp(dlg);
+        WndUpdateData((CWnd*)dlg, 1);
+        AttUpdateFirst(dlg);
+        AttUpdateSecond(dlg);
         return;
     }
 
@@ -244,7 +244,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static CRuntimeClass* CalcLevelFreqBaseClass() {
-        return tsy();
+        return PropertyPageGetThisClass();
     }
 
     internal static void CalcLevelFreqDoDataExchange(CDlgCalculationLevelFreq* page, CDataExchange* pDX) {
@@ -253,7 +253,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* CalcLevelFreqGetMessageMap(CDlgCalculationLevelFreq* page) {
-        return phl();
+        return CalcLevelFreqGetThisMessageMap();
     }
 
     /// <summary>
@@ -261,15 +261,15 @@ internal unsafe partial class Module1 {
     /// cached parent values.
     /// </summary>
     internal static int CalcLevelFreqOnSetActive(CDlgCalculationLevelFreq* page) {
-        if (tsn((CPropertyPage*)page) == 0) return 0;
+        if (PropertyPageOnSetActive((CPropertyPage*)page) == 0) return 0;
         // Timer 1 is stopped before the parent's state is copied, so a tick from an earlier
         // activation cannot run against stale fields.
         KillTimer(*(int*)((nint)page + 32), 1);
-        CWnd* parent = tsm(GetParent(*(int*)((nint)page + 32)));
+        CWnd* parent = WndFromHandle(GetParent(*(int*)((nint)page + 32)));
         *(int*)((nint)page + 200) = (int)parent;
         *(int*)((nint)page + 204) = *(int*)((nint)parent + 224);
         *(int*)((nint)page + 192) = *(int*)((nint)parent + 228);
-        sjp(*(int*)((nint)AfxGetModuleState() + 4), true);
+        RecalAppSetFlag(*(int*)((nint)AfxGetModuleState() + 4), true);
         *(int*)((nint)page + 196) = 1;
         // Timer 1 is restarted with a 2000 ms period. The flags at 208 and 212 are reset after
         // this so the first tick sees them cleared.
@@ -280,7 +280,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static HBRUSH__* CalcLevelFreqOnCtlColor(CDlgCalculationLevelFreq* page, CDC* pDC, CWnd* pWnd, uint nCtlColor) {
-        return ttb((CPropertyPage*)page, pDC, pWnd, nCtlColor);
+        return PropertyPageOnCtlColor((CPropertyPage*)page, pDC, pWnd, nCtlColor);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -288,7 +288,7 @@ internal unsafe partial class Module1 {
         int equal;
         // This is true only for a string of exactly one character equal to ch2. An empty string or
         // a longer string is always false.
-        if (tnj((cd*)str1) == 1 && tqt((cd*)str1, 0) == ch2) equal = 1; else equal = 0;
+        if (CStringGetLength((cd*)str1) == 1 && CStringGetAt((cd*)str1, 0) == ch2) equal = 1; else equal = 0;
         return equal != 0;
     }
 
@@ -361,14 +361,14 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* DbgGetMessageMap(CDlgDbg* dlg) {
-        return piw();
+        return DbgGetThisMessageMap();
     }
 
     internal static void DbgRefresh(CDlgDbg* dlg) {
         // The flag byte at offset 172 gates the refresh. While it is zero, the dialog data and the
         // display are left untouched.
         if (*(sbyte*)((nint)dlg + 172) != 0) {
-            tra((CWnd*)dlg, 0);
+            WndUpdateData((CWnd*)dlg, 0);
             InvalidateRect(*(int*)((nint)dlg + 32), null, 1);
         }
 
@@ -376,7 +376,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static CRuntimeClass* DDHelpBaseClass() {
-        return tti();
+        return DialogGetThisClass();
     }
 
     internal static void DDHelpDoDataExchange(CDlgDDHelp* dlg, CDataExchange* pDX) {
@@ -384,19 +384,19 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* DDHelpGetMessageMap(CDlgDDHelp* dlg) {
-        return pji();
+        return DDHelpGetThisMessageMap();
     }
 
     internal static int DDHelpOnInitDialog(CDlgDDHelp* dlg) {
-        trj((CDialog*)dlg);
+        DialogOnInitDialog((CDialog*)dlg);
         // The four brushes are attached to GDI objects owned by the dialog, so their handles live
         // as long as the dialog does.
-        tnl((CGdiObject*)((nint)dlg + 176), (void*)CreateSolidBrush(16777215));
-        tnl((CGdiObject*)((nint)dlg + 184), (void*)CreateSolidBrush(65280));
-        tnl((CGdiObject*)((nint)dlg + 192), (void*)CreateSolidBrush(255));
-        tnl((CGdiObject*)((nint)dlg + 200), (void*)CreateSolidBrush(16744576));
-        trd(trh((CWnd*)dlg, 1129), tnq((cd*)((nint)dlg + 168)));
-        trd(trh((CWnd*)dlg, 1458), tnq((cd*)((nint)dlg + 172)));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 176), (void*)CreateSolidBrush(16777215));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 184), (void*)CreateSolidBrush(65280));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 192), (void*)CreateSolidBrush(255));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 200), (void*)CreateSolidBrush(16744576));
+        WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1129), CStringGetString((cd*)((nint)dlg + 168)));
+        WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1458), CStringGetString((cd*)((nint)dlg + 172)));
         return 1;
     }
 
@@ -405,13 +405,13 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* ExDayGetMessageMap(CDlgExDay* dlg) {
-        return pjq();
+        return ExDayGetThisMessageMap();
     }
 
     internal static int ExDayOnInitDialog(CDlgExDay* dlg) {
-        trj((CDialog*)dlg);
+        DialogOnInitDialog((CDialog*)dlg);
         *(int*)((nint)dlg + 332) = 1;
-        tri((CWnd*)dlg, 0);
+        WndCenterWindow((CWnd*)dlg, 0);
         return 1;
     }
 
@@ -446,7 +446,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* HexConvertGetMessageMap(CDlgHexConvert* dlg) {
-        return pkh();
+        return HexConvertGetThisMessageMap();
     }
 
     internal static void HexConvertOnChange(CDlgHexConvert* dlg) {
@@ -463,7 +463,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static void InfoSetFont(CDlgInfo* dlg, CFont* pFont) {
-        ttj((CDialog*)dlg, pFont);
+        DialogOnSetFont((CDialog*)dlg, pFont);
         return;
     }
 
@@ -480,7 +480,7 @@ internal unsafe partial class Module1 {
         handle = (int)CreateFontIndirectA(lpLogFont);
         // If CreateFontIndirectA fails, the null handle is still passed to the attach call, and
         // its result is returned to the caller.
-        return tnl((CGdiObject*)font, (void*)handle);
+        return GdiObjectAttach((CGdiObject*)font, (void*)handle);
     }
 
     internal static void LoadListHlpDoDataExchange(CDlgLoadListHlp* dlg, CDataExchange* pDX) {
@@ -497,30 +497,30 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* LRptGetMessageMap(CDlgLRpt* dlg) {
-        return plp();
+        return LRptGetThisMessageMap();
     }
 
     internal static int LRptOnInitDialog(CDlgLRpt* dlg) {
-        trj((CDialog*)dlg);
-        tri((CWnd*)dlg, 0);
+        DialogOnInitDialog((CDialog*)dlg);
+        WndCenterWindow((CWnd*)dlg, 0);
         CComboBox* combo;
-        combo = (CComboBox*)trh((CWnd*)dlg, 1270);
+        combo = (CComboBox*)WndGetDlgItem((CWnd*)dlg, 1270);
         // The field at 176 picks the mode. When it is zero, the list is filled and the OK button
         // is disabled only if the combo is empty. When it is nonzero, the combo and control 2 are
         // disabled.
         if (*(int*)((nint)dlg + 176) == 0) {
-            pls(dlg);
+            LRptFillCombo(dlg);
             if (SendMessageA(*(int*)((nint)combo + 32), 326, 0, 0) == 0) {
-                trc(trh((CWnd*)dlg, 1), 0);
+                WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1), 0);
             }
             // The current selection, if there is one, gives the stored combo text.
             int selection = SendMessageA(*(int*)((nint)combo + 32), 327, 0, 0);
             if (selection != -1) {
-                tsg(combo, selection, (ce*)((nint)dlg + 168));
+                ComboBoxGetLBText(combo, selection, (ce*)((nint)dlg + 168));
             }
         } else {
-            trb((CWnd*)combo, 0);
-            trb(trh((CWnd*)dlg, 2), 0);
+            WndShowWindow((CWnd*)combo, 0);
+            WndShowWindow(WndGetDlgItem((CWnd*)dlg, 2), 0);
         }
 
         return 1;
@@ -529,10 +529,10 @@ internal unsafe partial class Module1 {
     internal static void LRptOnSelChange(CDlgLRpt* dlg) {
         int selection;
         CComboBox* combo;
-        combo = (CComboBox*)trh((CWnd*)dlg, 1270);
+        combo = (CComboBox*)WndGetDlgItem((CWnd*)dlg, 1270);
         selection = SendMessageA(*(int*)((nint)combo + 32), 327, 0, 0);
         // If nothing is selected (-1), the stored combo text keeps its previous value.
-        if (selection != -1) tsg(combo, selection, (ce*)((nint)dlg + 168));
+        if (selection != -1) ComboBoxGetLBText(combo, selection, (ce*)((nint)dlg + 168));
         return;
     }
 
@@ -554,12 +554,12 @@ internal unsafe partial class Module1 {
     }
 
     internal static SCALE_DEF* ScaleDefInit(SCALE_DEF* scale) {
-        tno((ce*)((nint)scale + 32));
+        CStringConstruct((ce*)((nint)scale + 32));
         return scale;
     }
 
     internal static void ScaleDefDestroy(SCALE_DEF* scale) {
-        tnp((ce*)((nint)scale + 32));
+        CStringDestruct((ce*)((nint)scale + 32));
         return;
     }
 
@@ -571,7 +571,7 @@ internal unsafe partial class Module1 {
     internal static bool MeasureBaseSetFrequency(CDlgMeasureBase* dlg, double freq) {
         CDlgMeasureBase* state;
         state = (CDlgMeasureBase*)((nint)dlg + 24);
-        bool dutOk = rga((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1224)), freq);
+        bool dutOk = NrvdStateSetFrequency((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1224)), freq);
         // For any reference source other than 0 or 1, refOk stays false, so the method reports
         // failure even if the DUT succeeded.
         bool refOk = false;
@@ -579,9 +579,9 @@ internal unsafe partial class Module1 {
         // Both channels are attempted before the results are combined. A failed DUT call does not
         // stop the reference from being set.
         if (refSource == 0) {
-            refOk = rga((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), freq);
+            refOk = NrvdStateSetFrequency((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), freq);
         } else if (refSource == 1) {
-            refOk = rga((CNrvdState*)((nint)dlg + 100), (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), freq);
+            refOk = NrvdStateSetFrequency((CNrvdState*)((nint)dlg + 100), (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), freq);
         }
 
         int result;
@@ -593,13 +593,13 @@ internal unsafe partial class Module1 {
     internal static bool MeasureBaseSetAperture(CDlgMeasureBase* dlg, double aperDut, int avgDut, double aperRef, int avgRef) {
         CDlgMeasureBase* state;
         state = (CDlgMeasureBase*)((nint)dlg + 24);
-        bool dutOk = rgm((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1224)), aperDut, avgDut);
+        bool dutOk = NrvdStateSetAperture((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1224)), aperDut, avgDut);
         bool refOk = false;
         int refSource = *(int*)((nint)dlg + 1232);
         if (refSource == 0) {
-            refOk = rgm((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), aperRef, avgRef);
+            refOk = NrvdStateSetAperture((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), aperRef, avgRef);
         } else if (refSource == 1) {
-            refOk = rgm((CNrvdState*)((nint)dlg + 100), (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), aperRef, avgRef);
+            refOk = NrvdStateSetAperture((CNrvdState*)((nint)dlg + 100), (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), aperRef, avgRef);
         }
 
         int result;
@@ -615,13 +615,13 @@ internal unsafe partial class Module1 {
         bool dutOk;
         bool refOk;
         state = (CDlgMeasureBase*)((nint)dlg + 24);
-        dutOk = rgg((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1224)), filterNr) != 0;
+        dutOk = NrvdStateSetFilter((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1224)), filterNr) != 0;
         refOk = false;
         refSource = *(int*)((nint)dlg + 1232);
         if (refSource == 0) {
-            refOk = rgg((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), filterNr) != 0;
+            refOk = NrvdStateSetFilter((CNrvdState*)state, (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), filterNr) != 0;
         } else if (refSource == 1) {
-            refOk = rgg((CNrvdState*)((nint)dlg + 100), (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), filterNr) != 0;
+            refOk = NrvdStateSetFilter((CNrvdState*)((nint)dlg + 100), (powermeter_channel_t)(*(int*)((nint)dlg + 1236)), filterNr) != 0;
         }
 
         if (dutOk && refOk) result = 1; else result = 0;
@@ -637,7 +637,7 @@ internal unsafe partial class Module1 {
         minimum = 1.005;
         // The lower limit drops from 1.005 to 0.5 only when the comparison at offset 1084 is
         // nonzero.
-        if (tsl(*(int*)((nint)dlg + 1084), pvf()) != 0) {
+        if (ObjectIsKindOf(*(int*)((nint)dlg + 1084), MeasureLevelGetThisClass()) != 0) {
             minimum = 0.5;
         }
 
@@ -729,7 +729,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static CTabCtrl* SheetGetTabControl(CPropertySheet* sheet) {
-        return (CTabCtrl*)tsm(SendMessageA(*(int*)((nint)sheet + 32), 1140, 0, 0));
+        return (CTabCtrl*)WndFromHandle(SendMessageA(*(int*)((nint)sheet + 32), 1140, 0, 0));
     }
 
     internal static CSize* SizeInit(CSize* size) {
@@ -761,13 +761,13 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* MessageGetMessageMap(CDlgMessage* dlg) {
-        return por();
+        return MessageGetThisMessageMap();
     }
 
     internal static int MessageOnInitDialog(CDlgMessage* dlg) {
-        trj((CDialog*)dlg);
-        tra((CWnd*)dlg, 1);
-        tri((CWnd*)dlg, 0);
+        DialogOnInitDialog((CDialog*)dlg);
+        WndUpdateData((CWnd*)dlg, 1);
+        WndCenterWindow((CWnd*)dlg, 0);
         return 1;
     }
 
@@ -817,17 +817,17 @@ internal unsafe partial class Module1 {
     }
 
     internal static vw* ComplexMultiplyAssign(vw* value, vw* _Right) {
-        pss((vz*)value, _Right);
+        ComplexBaseMul((vz*)value, _Right);
         return value;
     }
 
     internal static vw* ComplexDivideAssign(vw* value, vw* _Right) {
-        pst((vz*)value, _Right);
+        ComplexBaseDiv((vz*)value, _Right);
         return value;
     }
 
     internal static CRuntimeClass* MeasureFreqBaseClass() {
-        return tsy();
+        return PropertyPageGetThisClass();
     }
 
     internal static void MeasureFreqDoDataExchange(CDlgMeasureFreq* dlg, CDataExchange* pDX) {
@@ -841,7 +841,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static AFX_MSGMAP* MeasureFreqGetMessageMap(CDlgMeasureFreq* dlg) {
-        return ppt();
+        return MeasureFreqGetThisMessageMap();
     }
 
     internal static void MeasureFreqClearResults(CDlgMeasureFreq* dlg, powermeter_channel_t chn) {
@@ -851,27 +851,27 @@ internal unsafe partial class Module1 {
         // Results are cleared only while the field at 1224 is zero. Otherwise the call does
         // nothing.
         if (*(int*)((nint)dlg + 1224) == 0) {
-            pno((CDlgMeasureBase*)((nint)dlg + 240), (CPropertyPage*)dlg, chn);
-            ors((dk*)((nint)dlg + 1544), 0, -1);
+            MeasureBaseClearResults((CDlgMeasureBase*)((nint)dlg + 240), (CPropertyPage*)dlg, chn);
+            DoubleArraySetSize((dk*)((nint)dlg + 1544), 0, -1);
             entry = (CDlgMeasureFreq*)((nint)dlg + 2104);
             // There are three blocks 20 bytes apart, and each has three lists at -60, 0 and +100
             // relative to the current entry.
             remaining = 3;
             do {
-                ors((dk*)((nint)entry - 60), 0, -1);
-                ptn((qp*)entry, 0, -1);
-                ors((dk*)((nint)entry + 100), 0, -1);
+                DoubleArraySetSize((dk*)((nint)entry - 60), 0, -1);
+                ResultArraySetSize((qp*)entry, 0, -1);
+                DoubleArraySetSize((dk*)((nint)entry + 100), 0, -1);
                 entry = (CDlgMeasureFreq*)((nint)entry + 20);
                 remaining = remaining - 1;
             } while (remaining > 0);
 
-            // Index 0 through 3 are each passed to pqx, four in all.
+            // Index 0 through 3 are each passed to MeasureFreqResetItem, four in all.
             index = 0;
             do {
-                pqx(dlg, index);
+                MeasureFreqResetItem(dlg, index);
                 index = index + 1;
             } while (index < 4);
-            trb(trh((CWnd*)dlg, 1165), 0);
+            WndShowWindow(WndGetDlgItem((CWnd*)dlg, 1165), 0);
             *(int*)((nint)dlg + 1340) = 0;
             *(int*)((nint)dlg + 1336) = 0;
             *(int*)((nint)dlg + 1328) = 0;
@@ -889,23 +889,23 @@ internal unsafe partial class Module1 {
         // value.
         toggled = (*(int*)((nint)dlg + 1228) == 0) ? 1 : 0;
         *(int*)((nint)dlg + 1228) = toggled;
-        prz(dlg);
-        pry(dlg);
-        psa(dlg);
+        MeasureFreqUpdateViewFirst(dlg);
+        MeasureFreqUpdateViewSecond(dlg);
+        MeasureFreqUpdateViewThird(dlg);
         // showMode is the inverse of the new flag, so it is 1 when the flag is now zero.
         if (*(int*)((nint)dlg + 1228) == 0) toggled = 1; else toggled = 0;
         showMode = toggled;
         measureBase = (CDlgMeasureFreq*)((nint)dlg + 240);
-        pnn((CDlgMeasureBase*)measureBase, (CPropertyPage*)dlg, showMode, 0, 0);
+        MeasureBaseShowResults((CDlgMeasureBase*)measureBase, (CPropertyPage*)dlg, showMode, 0, 0);
         // Only the rectangle stored at 1392 is invalidated and painted at once, before the redraw
-        // through pnd.
+        // through MeasureBaseRedraw.
         InvalidateRect(*(int*)((nint)dlg + 32), (tagRECT*)((nint)dlg + 1392), 1);
         UpdateWindow(*(int*)((nint)dlg + 32));
-        pnd((CDlgMeasureBase*)measureBase, (CPropertyPage*)dlg, 1, true);
+        MeasureBaseRedraw((CDlgMeasureBase*)measureBase, (CPropertyPage*)dlg, 1, true);
         if (*(int*)((nint)dlg + 1228) == 0) {
-            prm(dlg);
-            prk(dlg);
-            focusItem = trh((CWnd*)dlg, 1156);
+            MeasureFreqRestoreViewFirst(dlg);
+            MeasureFreqRestoreViewSecond(dlg);
+            focusItem = WndGetDlgItem((CWnd*)dlg, 1156);
             // Focus is moved through the dialog message rather than set directly, so the dialog's
             // default-button handling stays consistent.
             SendMessageA(*(int*)((nint)dlg + 32), 40, (uint)(*(int*)((nint)focusItem + 32)), 1);
@@ -915,19 +915,19 @@ internal unsafe partial class Module1 {
     }
 
     internal static void MeasureFreqDisableControls(CDlgMeasureFreq* dlg) {
-        trc(trh((CWnd*)dlg, 1014), 0);
-        trc(trh((CWnd*)dlg, 1016), 0);
-        trc(*(CWnd**)((nint)dlg + 4080), 0);
-        trc(*(CWnd**)((nint)dlg + 4084), 0);
-        trc(trh((CWnd*)dlg, 1128), 0);
-        trc(trh((CWnd*)dlg, 1355), 0);
-        trc(trh((CWnd*)dlg, 1358), 0);
-        trc(trh((CWnd*)dlg, 1347), 0);
-        trc(trh((CWnd*)dlg, 1418), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1014), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1016), 0);
+        WndEnableWindow(*(CWnd**)((nint)dlg + 4080), 0);
+        WndEnableWindow(*(CWnd**)((nint)dlg + 4084), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1128), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1355), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1358), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1347), 0);
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 1418), 0);
         CWnd* focusItem;
-        focusItem = trh((CWnd*)dlg, 1015);
+        focusItem = WndGetDlgItem((CWnd*)dlg, 1015);
         // Control 1015 is the one item left enabled, and it receives the focus.
-        trc(focusItem, 1);
+        WndEnableWindow(focusItem, 1);
         SendMessageA(*(int*)((nint)dlg + 32), 40, (uint)(*(int*)((nint)focusItem + 32)), 1);
         return;
     }
@@ -982,11 +982,11 @@ internal unsafe partial class Module1 {
     }
 
     internal static void MeasureFreqOnListSelect(CDlgMeasureFreq* dlg) {
-        CListBox* list = (CListBox*)tsm(GetFocus());
+        CListBox* list = (CListBox*)WndFromHandle(GetFocus());
         if (list != null) {
             int selection;
             selection = SendMessageA(*(int*)((nint)list + 32), 392, 0, 0);
-            pnn((CDlgMeasureBase*)((nint)dlg + 240), (CPropertyPage*)dlg, 5, *(int*)((nint)dlg + 1512), selection);
+            MeasureBaseShowResults((CDlgMeasureBase*)((nint)dlg + 240), (CPropertyPage*)dlg, 5, *(int*)((nint)dlg + 1512), selection);
         }
 
         return;

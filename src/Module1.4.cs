@@ -44,7 +44,7 @@ unsafe partial class Module1
 		try
 		{
 			// A null allocation gives a null result rather than running the constructor on it.
-			CDlgNrpSensorService* result = page != null ? qdj(page) : null;
+			CDlgNrpSensorService* result = page != null ? NrpSensorService_Construct(page) : null;
 			// Set only after construction returns, so the cleanup in the finally block runs only
 			// when construction threw.
 			constructed = true;
@@ -61,7 +61,7 @@ unsafe partial class Module1
 
 	internal static CRuntimeClass* NrpSensorService_GetBaseClass()
 	{
-		return tsy();
+		return PropertyPageGetThisClass();
 	}
 
 	internal static void NrpSensorService_DoDataExchange(CDlgNrpSensorService* page, CDataExchange* pDX)
@@ -76,7 +76,7 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* NrpSensorService_GetMessageMap(CDlgNrpSensorService* page)
 	{
-		return qdp();
+		return NrpSensorService_GetThisMessageMap();
 	}
 
 	/// <summary>
@@ -105,23 +105,23 @@ unsafe partial class Module1
 		*IntField(page, 1448) = 0;
 		// If the base activation fails, the page stays inactive and none of the channel setup
 		// below runs.
-		if (tsn((CPropertyPage*)page) == 0)
+		if (PropertyPageOnSetActive((CPropertyPage*)page) == 0)
 		{
 			return 0;
 		}
 		int* channel = IntField(page, 15064);
-		CWnd* parent = tsm(GetParent(HandleOf(page)));
+		CWnd* parent = WndFromHandle(GetParent(HandleOf(page)));
 		// The channel comes from whichever of the two known sheet types holds the page. Under any
 		// other parent it falls back to channel 0.
-		if (tsl((CObject*)parent, sxd()) != 0)
+		if (ObjectIsKindOf((CObject*)parent, SheetMinternGetThisClass()) != 0)
 		{
-			CWnd* sheet = tsm(GetParent(HandleOf(page)));
+			CWnd* sheet = WndFromHandle(GetParent(HandleOf(page)));
 			*IntField(page, 380) = (int)sheet;
 			*channel = *IntField(sheet, 224);
 		}
-		else if (tsl((CObject*)parent, sye()) != 0)
+		else if (ObjectIsKindOf((CObject*)parent, SheetSinternGetThisClass()) != 0)
 		{
-			CWnd* sheet = tsm(GetParent(HandleOf(page)));
+			CWnd* sheet = WndFromHandle(GetParent(HandleOf(page)));
 			*IntField(page, 15060) = (int)sheet;
 			*channel = *IntField(sheet, 224);
 		}
@@ -131,26 +131,26 @@ unsafe partial class Module1
 		}
 		// The channel must be resolved before these calls, since both work on the selected
 		// channel.
-		qeh(page, (powermeter_channel_t)(*channel));
-		qei(page);
+		NrpSensorService_SetChannel(page, (powermeter_channel_t)(*channel));
+		NrpSensorService_RefreshChannel(page);
 		// Mode 0 hides the service controls until a run starts; OnStart shows them again with mode
 		// 5.
 		NrpSensorService_ShowControls(page, 0u);
 		ATL.cd* message = (ATL.cd*)((byte*)page + 1572);
-		tqd(message);
+		CStringEmpty(message);
 		*IntField(page, 1568) = -1;
-		CEdit* edit = (CEdit*)trh((CWnd*)page, 1129);
+		CEdit* edit = (CEdit*)WndGetDlgItem((CWnd*)page, 1129);
 		if (edit != null)
 		{
-			trd((CWnd*)edit, tnq(message));
+			WndSetWindowText((CWnd*)edit, CStringGetString(message));
 		}
 		*IntField(page, 1452) = 1;
 		// Invalidates with erase, then updates the window, so the page is fully repainted before
 		// the final step.
 		InvalidateRect(HandleOf(page), null, 1);
-		tra((CWnd*)page, 0);
+		WndUpdateData((CWnd*)page, 0);
 		UpdateWindow(HandleOf(page));
-		qdm(page, 0);
+		NrpSensorService_FinishSetActive(page, 0);
 		return 1;
 	}
 
@@ -163,12 +163,12 @@ unsafe partial class Module1
 		KillTimer(HandleOf(page), 1u);
 		// The page refuses to deactivate (returns 0) only when the parent is that sheet type and
 		// it reports a pending condition. Every other parent goes straight to the base check.
-		if (tsl((CObject*)tsm(GetParent(HandleOf(page))), sxd()) != 0
-			&& sxn((CSheetMintern*)tsm(GetParent(HandleOf(page)))) != 0)
+		if (ObjectIsKindOf((CObject*)WndFromHandle(GetParent(HandleOf(page))), SheetMinternGetThisClass()) != 0
+			&& SheetMinternIsBusy((CSheetMintern*)WndFromHandle(GetParent(HandleOf(page)))) != 0)
 		{
 			return 0;
 		}
-		return tsk((CPropertyPage*)page) != 0 ? 1 : 0;
+		return PropertyPageOnKillActive((CPropertyPage*)page) != 0 ? 1 : 0;
 	}
 
 	/// <summary>
@@ -178,19 +178,19 @@ unsafe partial class Module1
 	/// </summary>
 	internal static void NrpSensorService_OnStart(CDlgNrpSensorService* page)
 	{
-		qdv(page);
+		NrpSensorService_PrepareStart(page);
 		NrpSensorService_ShowControls(page, 5u);
-		tra((CWnd*)page, 0);
+		WndUpdateData((CWnd*)page, 0);
 		// Timer id 1 is the same id KillTimer uses in OnKillActive; changing one without the other
 		// leaves a timer running.
 		SetTimer(HandleOf(page), 1u, 2000u, null);
 		*IntField(page, 1444) = 1;
-		trc(trh((CWnd*)page, 1438), 0);
-		tqd((ATL.cd*)((byte*)page + 1576));
-		tqd((ATL.cd*)((byte*)page + 1580));
+		WndEnableWindow(WndGetDlgItem((CWnd*)page, 1438), 0);
+		CStringEmpty((ATL.cd*)((byte*)page + 1576));
+		CStringEmpty((ATL.cd*)((byte*)page + 1580));
 		*IntField(page, 1280) = 0;
-		qev(page);
-		trb(trh((CWnd*)page, 1450), 5);
+		NrpSensorService_StartRun(page);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1450), 5);
 		NrpSensorService_UpdateButton(page);
 	}
 
@@ -200,15 +200,15 @@ unsafe partial class Module1
 	/// </summary>
 	internal static void NrpSensorService_ShowControls(CDlgNrpSensorService* page, uint sMode)
 	{
-		trb(trh((CWnd*)page, 1090), (int)sMode);
-		trb(trh((CWnd*)page, 1030), (int)sMode);
-		trb(trh((CWnd*)page, 1092), (int)sMode);
-		trb(trh((CWnd*)page, 1115), (int)sMode);
-		trb(trh((CWnd*)page, 1031), (int)sMode);
-		trb(trh((CWnd*)page, 1091), (int)sMode);
-		trb(trh((CWnd*)page, 1220), (int)sMode);
-		trb(trh((CWnd*)page, 1057), (int)sMode);
-		trb(trh((CWnd*)page, 1059), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1090), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1030), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1092), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1115), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1031), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1091), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1220), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1057), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1059), (int)sMode);
 	}
 
 	/// <summary>
@@ -221,23 +221,23 @@ unsafe partial class Module1
 		*IntField(page, 15064) = 0;
 		*IntField(page, 1280) = 0;
 		*IntField(page, 15072) = 0;
-		tqd((ATL.cd*)((byte*)page + 15208));
-		CWnd* parent = tsm(GetParent(HandleOf(page)));
+		CStringEmpty((ATL.cd*)((byte*)page + 15208));
+		CWnd* parent = WndFromHandle(GetParent(HandleOf(page)));
 		// Both sheet types are checked on their own, not as else-if, so the new channel is written
 		// back to whichever sheet holds the page.
-		if (tsl((CObject*)parent, sye()) != 0)
+		if (ObjectIsKindOf((CObject*)parent, SheetSinternGetThisClass()) != 0)
 		{
-			CWnd* sheet = tsm(GetParent(HandleOf(page)));
+			CWnd* sheet = WndFromHandle(GetParent(HandleOf(page)));
 			*IntField(page, 15060) = (int)sheet;
 			*IntField(sheet, 224) = *IntField(page, 15064);
 		}
-		if (tsl((CObject*)parent, sxd()) != 0)
+		if (ObjectIsKindOf((CObject*)parent, SheetMinternGetThisClass()) != 0)
 		{
-			CWnd* sheet = tsm(GetParent(HandleOf(page)));
+			CWnd* sheet = WndFromHandle(GetParent(HandleOf(page)));
 			*IntField(page, 380) = (int)sheet;
 			*IntField(sheet, 224) = *IntField(page, 15064);
 		}
-		qei(page);
+		NrpSensorService_RefreshChannel(page);
 		NrpSensorService_UpdateButton(page);
 	}
 
@@ -250,21 +250,21 @@ unsafe partial class Module1
 		*IntField(page, 15064) = 1;
 		*IntField(page, 1280) = 0;
 		*IntField(page, 15072) = 0;
-		tqd((ATL.cd*)((byte*)page + 15208));
-		CWnd* parent = tsm(GetParent(HandleOf(page)));
-		if (tsl((CObject*)parent, sye()) != 0)
+		CStringEmpty((ATL.cd*)((byte*)page + 15208));
+		CWnd* parent = WndFromHandle(GetParent(HandleOf(page)));
+		if (ObjectIsKindOf((CObject*)parent, SheetSinternGetThisClass()) != 0)
 		{
-			CWnd* sheet = tsm(GetParent(HandleOf(page)));
+			CWnd* sheet = WndFromHandle(GetParent(HandleOf(page)));
 			*IntField(page, 15060) = (int)sheet;
 			*IntField(sheet, 224) = *IntField(page, 15064);
 		}
-		if (tsl((CObject*)parent, sxd()) != 0)
+		if (ObjectIsKindOf((CObject*)parent, SheetMinternGetThisClass()) != 0)
 		{
-			CWnd* sheet = tsm(GetParent(HandleOf(page)));
+			CWnd* sheet = WndFromHandle(GetParent(HandleOf(page)));
 			*IntField(page, 380) = (int)sheet;
 			*IntField(sheet, 224) = *IntField(page, 15064);
 		}
-		qei(page);
+		NrpSensorService_RefreshChannel(page);
 		NrpSensorService_UpdateButton(page);
 	}
 
@@ -278,11 +278,11 @@ unsafe partial class Module1
 		int channel = *IntField(page, 15064);
 		if (*IntField(page, channel * 2672 + 2828) != 0)
 		{
-			trc(trh((CWnd*)page, 1450), 1);
+			WndEnableWindow(WndGetDlgItem((CWnd*)page, 1450), 1);
 		}
 		else
 		{
-			trc(trh((CWnd*)page, 1450), 0);
+			WndEnableWindow(WndGetDlgItem((CWnd*)page, 1450), 0);
 		}
 	}
 
@@ -292,14 +292,14 @@ unsafe partial class Module1
 	/// </summary>
 	internal static void NrpSensorService_OnChangeText(CDlgNrpSensorService* page)
 	{
-		tra((CWnd*)page, 1);
-		if (tnj((ATL.cd*)((byte*)page + 15208)) >= 6)
+		WndUpdateData((CWnd*)page, 1);
+		if (CStringGetLength((ATL.cd*)((byte*)page + 15208)) >= 6)
 		{
-			trc(trh((CWnd*)page, 1438), 1);
+			WndEnableWindow(WndGetDlgItem((CWnd*)page, 1438), 1);
 		}
 		else
 		{
-			trc(trh((CWnd*)page, 1438), 0);
+			WndEnableWindow(WndGetDlgItem((CWnd*)page, 1438), 0);
 		}
 	}
 
@@ -320,7 +320,7 @@ unsafe partial class Module1
 	/// </summary>
 	internal static CSize* DC_GetTabbedTextExtent(CDC* dc, CSize* size, ATL.ce* str, int nTabPositions, int* lpnTabStopPositions)
 	{
-		uint extent = GetTabbedTextExtentA(*IntField(dc, 8), tnq((ATL.cd*)str), tnj((ATL.cd*)str), nTabPositions, lpnTabStopPositions);
+		uint extent = GetTabbedTextExtentA(*IntField(dc, 8), CStringGetString((ATL.cd*)str), CStringGetLength((ATL.cd*)str), nTabPositions, lpnTabStopPositions);
 		*(int*)size = (short)extent;
 		*(int*)((byte*)size + 4) = (short)(extent >> 16);
 		return size;
@@ -336,7 +336,7 @@ unsafe partial class Module1
 		bool constructed = false;
 		try
 		{
-			CDlgNrpSensorTest* result = page != null ? qfp(page) : null;
+			CDlgNrpSensorTest* result = page != null ? NrpSensorTest_Construct(page) : null;
 			constructed = true;
 			return (CObject*)result;
 		}
@@ -351,7 +351,7 @@ unsafe partial class Module1
 
 	internal static CRuntimeClass* NrpSensorTest_GetBaseClass()
 	{
-		return tsy();
+		return PropertyPageGetThisClass();
 	}
 
 	internal static void NrpSensorTest_DoDataExchange(CDlgNrpSensorTest* page, CDataExchange* pDX)
@@ -360,7 +360,7 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* NrpSensorTest_GetMessageMap(CDlgNrpSensorTest* page)
 	{
-		return qfu();
+		return NrpSensorTest_GetThisMessageMap();
 	}
 
 	internal static void NrpSensorTest_GetDataSetSize(CDlgNrpSensorTest* page, int* i_max, int* k_max, int nDataSet)
@@ -383,12 +383,12 @@ unsafe partial class Module1
 	{
 		*((sbyte*)page + 1441) = 0;
 		KillTimer(HandleOf(page), 1u);
-		if (tsl((CObject*)tsm(GetParent(HandleOf(page))), sxd()) != 0
-			&& sxn((CSheetMintern*)tsm(GetParent(HandleOf(page)))) != 0)
+		if (ObjectIsKindOf((CObject*)WndFromHandle(GetParent(HandleOf(page))), SheetMinternGetThisClass()) != 0
+			&& SheetMinternIsBusy((CSheetMintern*)WndFromHandle(GetParent(HandleOf(page)))) != 0)
 		{
 			return 0;
 		}
-		return tsk((CPropertyPage*)page) != 0 ? 1 : 0;
+		return PropertyPageOnKillActive((CPropertyPage*)page) != 0 ? 1 : 0;
 	}
 
 	internal static void NrpSensorTest_SetChannel(CDlgNrpSensorTest* page, powermeter_channel_t chnMode)
@@ -397,15 +397,15 @@ unsafe partial class Module1
 
 	internal static void NrpSensorTest_OnStart(CDlgNrpSensorTest* page)
 	{
-		qgb(page);
+		NrpSensorTest_PrepareStart(page);
 		NrpSensorTest_ShowControls(page, 5u);
-		tra((CWnd*)page, 0);
+		WndUpdateData((CWnd*)page, 0);
 		SetTimer(HandleOf(page), 1u, 2000u, null);
 		*((sbyte*)page + 1441) = 1;
-		CWnd* control = trh((CWnd*)page, 1316);
+		CWnd* control = WndGetDlgItem((CWnd*)page, 1316);
 		// Focus is moved to control 1316 only if it exists and passes the check. Message 40
 		// (WM_NEXTDLGCTL) with lParam 1 treats wParam as the control handle itself.
-		if (control != null && tqx(control) != 0)
+		if (control != null && WndIsWindowEnabled(control) != 0)
 		{
 			SendMessageA(HandleOf(page), 40u, (uint)HandleOf(control), 1);
 		}
@@ -416,17 +416,17 @@ unsafe partial class Module1
 	/// </summary>
 	internal static void NrpSensorTest_ShowControls(CDlgNrpSensorTest* page, uint sMode)
 	{
-		trb(trh((CWnd*)page, 1090), (int)sMode);
-		trb(trh((CWnd*)page, 1030), (int)sMode);
-		trb(trh((CWnd*)page, 1092), (int)sMode);
-		trb(trh((CWnd*)page, 1115), (int)sMode);
-		trb(trh((CWnd*)page, 1031), (int)sMode);
-		trb(trh((CWnd*)page, 1091), (int)sMode);
-		trb(trh((CWnd*)page, 1220), (int)sMode);
-		trb(trh((CWnd*)page, 1057), (int)sMode);
-		trb(trh((CWnd*)page, 1059), (int)sMode);
-		trb(trh((CWnd*)page, 1129), (int)sMode);
-		trb(trh((CWnd*)page, 1316), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1090), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1030), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1092), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1115), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1031), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1091), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1220), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1057), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1059), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1129), (int)sMode);
+		WndShowWindow(WndGetDlgItem((CWnd*)page, 1316), (int)sMode);
 	}
 
 	/// <summary>
@@ -439,7 +439,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 0;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 0;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem1Set0(CDlgNrpSensorTest* page)
@@ -448,7 +448,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 1;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 0;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem2Set0(CDlgNrpSensorTest* page)
@@ -457,7 +457,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 2;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 0;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem3Set0(CDlgNrpSensorTest* page)
@@ -466,7 +466,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 3;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 0;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem0Set1(CDlgNrpSensorTest* page)
@@ -475,7 +475,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 0;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 1;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem1Set1(CDlgNrpSensorTest* page)
@@ -484,7 +484,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 1;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 1;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem2Set1(CDlgNrpSensorTest* page)
@@ -493,7 +493,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 2;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 1;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static void NrpSensorTest_OnSelectItem3Set1(CDlgNrpSensorTest* page)
@@ -502,7 +502,7 @@ unsafe partial class Module1
 		*IntField(page, 1640) = 3;
 		*IntField(page, 1652) = *IntField(page, 1644);
 		*IntField(page, 1644) = 1;
-		qgt(page);
+		NrpSensorTest_RefreshSelection(page);
 	}
 
 	internal static int abs(int _X)
@@ -530,7 +530,7 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* Nrvd_GetMessageMap(CDlgNrvd* dialog)
 	{
-		return qhb();
+		return Nrvd_GetThisMessageMap();
 	}
 
 	/// <summary>
@@ -556,13 +556,13 @@ unsafe partial class Module1
 	/// </summary>
 	internal static void Nrvd_OnChangeValues(CDlgNrvd* dialog)
 	{
-		tra((CWnd*)dialog, 1);
-		CScrollBar* scrollBar = (CScrollBar*)trh((CWnd*)dialog, 1022);
+		WndUpdateData((CWnd*)dialog, 1);
+		CScrollBar* scrollBar = (CScrollBar*)WndGetDlgItem((CWnd*)dialog, 1022);
 		SetScrollPos(HandleOf(scrollBar), 2, *IntField(dialog, 704), 1);
 		Nrvd_UpdateScrollArrows(dialog, *IntField(dialog, 704), scrollBar);
 		if (*IntField(dialog, 712) != 0)
 		{
-			scrollBar = (CScrollBar*)trh((CWnd*)dialog, 1023);
+			scrollBar = (CScrollBar*)WndGetDlgItem((CWnd*)dialog, 1023);
 			SetScrollPos(HandleOf(scrollBar), 2, *IntField(dialog, 708), 1);
 			Nrvd_UpdateScrollArrows(dialog, *IntField(dialog, 708), scrollBar);
 		}
@@ -586,7 +586,7 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* OptDr_GetMessageMap(CDlgOptDr* dialog)
 	{
-		return qid();
+		return OptDr_GetThisMessageMap();
 	}
 
 	internal static void OptLb_DoDataExchange(CDlgOptLb* dialog, CDataExchange* pDX)
@@ -611,69 +611,69 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* OptLb_GetMessageMap(CDlgOptLb* dialog)
 	{
-		return qiu();
+		return OptLb_GetThisMessageMap();
 	}
 
 	internal static void OptLb_OnSetFocus1(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1103), 5);
-		tra((CWnd*)dialog, 0);
-		qji(dialog);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1103), 5);
+		WndUpdateData((CWnd*)dialog, 0);
+		OptLb_FocusField1(dialog);
 	}
 
 	internal static void OptLb_OnSetFocus2(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1104), 5);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1104), 5);
 		*IntField(dialog, 320) = 1;
-		tra((CWnd*)dialog, 0);
-		qjj(dialog);
+		WndUpdateData((CWnd*)dialog, 0);
+		OptLb_FocusField2(dialog);
 	}
 
 	internal static void OptLb_OnSetFocus3(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1105), 5);
-		tra((CWnd*)dialog, 0);
-		qjp(dialog);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1105), 5);
+		WndUpdateData((CWnd*)dialog, 0);
+		OptLb_FocusField3(dialog);
 	}
 
 	internal static void OptLb_OnSetFocus4(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1106), 5);
-		tra((CWnd*)dialog, 0);
-		qjq(dialog);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1106), 5);
+		WndUpdateData((CWnd*)dialog, 0);
+		OptLb_FocusField4(dialog);
 	}
 
 	internal static void OptLb_OnSetFocus5(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1107), 5);
-		tra((CWnd*)dialog, 0);
-		qjr(dialog);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1107), 5);
+		WndUpdateData((CWnd*)dialog, 0);
+		OptLb_FocusField5(dialog);
 	}
 
 	internal static void OptLb_OnKillFocus1(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1103), 0);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1103), 0);
 	}
 
 	internal static void OptLb_OnKillFocus2(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1104), 0);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1104), 0);
 		*IntField(dialog, 320) = 0;
 	}
 
 	internal static void OptLb_OnKillFocus3(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1105), 0);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1105), 0);
 	}
 
 	internal static void OptLb_OnKillFocus4(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1106), 0);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1106), 0);
 	}
 
 	internal static void OptLb_OnKillFocus5(CDlgOptLb* dialog)
 	{
-		trb(trh((CWnd*)dialog, 1107), 0);
+		WndShowWindow(WndGetDlgItem((CWnd*)dialog, 1107), 0);
 	}
 
 	internal static void OptLb_HideDropDown(CDlgOptLb* dialog)
@@ -687,7 +687,7 @@ unsafe partial class Module1
 	internal static bool StringEquals(ATL.ce* str1, ATL.ce* str2)
 	{
 		// True only when the compare result is 0, meaning the two strings match exactly.
-		return tpz(str1, tnq((ATL.cd*)str2)) == 0;
+		return CStringCompare(str1, CStringGetString((ATL.cd*)str2)) == 0;
 	}
 
 	internal static void ComboBox_ShowDropDown(CComboBox* comboBox, int bShowIt)
@@ -702,7 +702,7 @@ unsafe partial class Module1
 	internal static int StringArray_Add(CStringArray* array, ATL.ce* newElement)
 	{
 		int index = *IntField(array, 8);
-		tpy(array, index, newElement);
+		StringArraySetAtGrow(array, index, newElement);
 		return index;
 	}
 
@@ -764,12 +764,12 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* Record_GetMessageMap(CDlgRecord* dialog)
 	{
-		return qkm();
+		return Record_GetThisMessageMap();
 	}
 
 	internal static void Record_OnRefresh(CDlgRecord* dialog)
 	{
-		qks(dialog);
+		Record_Refresh(dialog);
 	}
 
 	internal static void Record_OnNoAction(CDlgRecord* dialog)
@@ -778,7 +778,7 @@ unsafe partial class Module1
 
 	internal static void Record_OnChange1(CDlgRecord* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	/// <summary>
@@ -797,10 +797,10 @@ unsafe partial class Module1
 	internal static void Record_OnCheckEnable(CDlgRecord* dialog)
 	{
 		*IntField(dialog, 600) = SendMessageA(*IntField(dialog, 200), 240u, 0u, 0) == 1 ? 1 : 0;
-		CWnd* edit = trh((CWnd*)dialog, 1401);
+		CWnd* edit = WndGetDlgItem((CWnd*)dialog, 1401);
 		if (edit != null)
 		{
-			trc(edit, *IntField(dialog, 600) != 0 ? 1 : 0);
+			WndEnableWindow(edit, *IntField(dialog, 600) != 0 ? 1 : 0);
 		}
 	}
 
@@ -808,34 +808,34 @@ unsafe partial class Module1
 	{
 		// Both directions run in turn, so the radio choice is stored first and the controls are
 		// then refreshed from the stored values.
-		tra((CWnd*)dialog, 1);
-		tra((CWnd*)dialog, 0);
+		WndUpdateData((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 0);
 	}
 
 	internal static void Record_OnRadio2(CDlgRecord* dialog)
 	{
-		tra((CWnd*)dialog, 1);
-		tra((CWnd*)dialog, 0);
+		WndUpdateData((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 0);
 	}
 
 	internal static void Record_OnChange2(CDlgRecord* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void Record_OnChange3(CDlgRecord* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void Record_OnEnd(CDlgRecord* dialog)
 	{
-		ttm((CDialog*)dialog, 1273);
+		DialogEndDialog((CDialog*)dialog, 1273);
 	}
 
 	internal static void Record_OnChange4(CDlgRecord* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void Sm3_DoDataExchange(CDlgSm3* dialog, CDataExchange* pDX)
@@ -853,7 +853,7 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* Sm3_GetMessageMap(CDlgSm3* dialog)
 	{
-		return qlt();
+		return Sm3_GetThisMessageMap();
 	}
 
 	internal static void Sm3_UpdateScrollArrows(CDlgSm3* dialog, int nX, CScrollBar* pScrollBar)
@@ -871,7 +871,7 @@ unsafe partial class Module1
 
 	internal static CRuntimeClass* SpdtSwitch_GetBaseClass()
 	{
-		return tti();
+		return DialogGetThisClass();
 	}
 
 	internal static void SpdtSwitch_DoDataExchange(CDlgSpdtSwitch* dialog, CDataExchange* pDX)
@@ -880,43 +880,43 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* SpdtSwitch_GetMessageMap(CDlgSpdtSwitch* dialog)
 	{
-		return qmt();
+		return SpdtSwitch_GetThisMessageMap();
 	}
 
 	internal static int SpdtSwitch_OnInitDialog(CDlgSpdtSwitch* dialog)
 	{
-		trj((CDialog*)dialog);
+		DialogOnInitDialog((CDialog*)dialog);
 		// Brushes are colour references in 0x00BBGGRR form: white, green (65280), red (255) and a
 		// light blue (0xFF8080). These are attached to the dialog's members, which tie their
 		// lifetime to the dialog.
-		tnl((CGdiObject*)((byte*)dialog + 168), (void*)CreateSolidBrush(16777215u));
-		tnl((CGdiObject*)((byte*)dialog + 176), (void*)CreateSolidBrush(65280u));
-		tnl((CGdiObject*)((byte*)dialog + 184), (void*)CreateSolidBrush(255u));
-		tnl((CGdiObject*)((byte*)dialog + 192), (void*)CreateSolidBrush(16744576u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 168), (void*)CreateSolidBrush(16777215u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 176), (void*)CreateSolidBrush(65280u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 184), (void*)CreateSolidBrush(255u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 192), (void*)CreateSolidBrush(16744576u));
 		// -1 puts the switch in no position. Reset uses the same value, while the two position
 		// handlers use 1 and 2.
-		qmv(dialog, -1);
+		SpdtSwitch_ShowPosition(dialog, -1);
 		return 1;
 	}
 
 	internal static void SpdtSwitch_OnReset(CDlgSpdtSwitch* dialog)
 	{
-		qmv(dialog, -1);
+		SpdtSwitch_ShowPosition(dialog, -1);
 	}
 
 	internal static void SpdtSwitch_OnPosition1(CDlgSpdtSwitch* dialog)
 	{
-		qmv(dialog, 1);
+		SpdtSwitch_ShowPosition(dialog, 1);
 	}
 
 	internal static void SpdtSwitch_OnPosition2(CDlgSpdtSwitch* dialog)
 	{
-		qmv(dialog, 2);
+		SpdtSwitch_ShowPosition(dialog, 2);
 	}
 
 	internal static CRuntimeClass* TdcHelp_GetBaseClass()
 	{
-		return tti();
+		return DialogGetThisClass();
 	}
 
 	internal static void TdcHelp_DoDataExchange(CDlgTdcHelp* dialog, CDataExchange* pDX)
@@ -943,36 +943,36 @@ unsafe partial class Module1
 
 	internal static AFX_MSGMAP* TdcHelp_GetMessageMap(CDlgTdcHelp* dialog)
 	{
-		return qni();
+		return TdcHelp_GetThisMessageMap();
 	}
 
 	internal static void TdcHelp_OnChange1(CDlgTdcHelp* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void TdcHelp_OnChange2(CDlgTdcHelp* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void TdcHelp_OnChange3(CDlgTdcHelp* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void TdcHelp_OnChange4(CDlgTdcHelp* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void TdcHelp_OnChange5(CDlgTdcHelp* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 
 	internal static void TdcHelp_OnChange6(CDlgTdcHelp* dialog)
 	{
-		tra((CWnd*)dialog, 1);
+		WndUpdateData((CWnd*)dialog, 1);
 	}
 }

@@ -7,7 +7,7 @@ internal partial class Module1
 	/// Data exchange for the terminal dialog; each field is limited to the given number of
 	/// characters, and a longer entry fails validation.
 	/// </summary>
-	internal unsafe static void qnt(CDlgTerm* self, CDataExchange* pDX)
+	internal unsafe static void TermDoDataExchange(CDlgTerm* self, CDataExchange* pDX)
 	{
 		nint field168 = (nint)self + 168;
 		DDX_CBString(pDX, 1188, (ATL.ce*)field168);
@@ -26,19 +26,19 @@ internal partial class Module1
 		DDV_MaxChars(pDX, (ATL.ce*)field184, 20);
 	}
 
-	internal unsafe static AFX_MSGMAP* qnu(CDlgTerm* self)
+	internal unsafe static AFX_MSGMAP* TermGetMessageMap(CDlgTerm* self)
 	{
-		return qnv();
+		return TermGetThisMessageMap();
 	}
 
-	internal unsafe static void qny(CDlgTerm* self)
+	internal unsafe static void TermUpdate(CDlgTerm* self)
 	{
-		tra((CWnd*)self, 1);
-		qnx(self);
-		qnz(self);
+		WndUpdateData((CWnd*)self, 1);
+		TermUpdateFirst(self);
+		TermUpdateSecond(self);
 	}
 
-	internal unsafe static CObject* qob()
+	internal unsafe static CObject* TestGenNrpCreateObject()
 	{
 		CDlgTestGenNrp* ptr = (CDlgTestGenNrp*)@new(536u);
 		bool constructed = false;
@@ -47,7 +47,7 @@ internal partial class Module1
 		{
 			if (ptr != null)
 			{
-				result = qof(ptr);
+				result = TestGenNrpConstruct(ptr);
 			}
 			else
 			{
@@ -65,16 +65,16 @@ internal partial class Module1
 		return (CObject*)result;
 	}
 
-	internal unsafe static CRuntimeClass* qoc()
+	internal unsafe static CRuntimeClass* TestGenNrpGetBaseClass()
 	{
-		return tsy();
+		return PropertyPageGetThisClass();
 	}
 
 	/// <summary>
 	/// Each text field of the generator page has its own length limit, from 5 up to 1000
 	/// characters.
 	/// </summary>
-	internal unsafe static void qoi(CDlgTestGenNrp* self, CDataExchange* pDX)
+	internal unsafe static void TestGenNrpDoDataExchange(CDlgTestGenNrp* self, CDataExchange* pDX)
 	{
 		CDlgTestGenNrp* field236 = (CDlgTestGenNrp*)((nint)self + 236);
 		CDlgTestGenNrp* field232 = (CDlgTestGenNrp*)((nint)self + 232);
@@ -109,18 +109,18 @@ internal partial class Module1
 		DDV_MaxChars(pDX, (ATL.ce*)field240, 500);
 	}
 
-	internal unsafe static AFX_MSGMAP* qoj(CDlgTestGenNrp* self)
+	internal unsafe static AFX_MSGMAP* TestGenNrpGetMessageMap(CDlgTestGenNrp* self)
 	{
-		return qok();
+		return TestGenNrpGetThisMessageMap();
 	}
 
 	/// <summary>
 	/// Once base initialization succeeds, the flag at offset 500 is set and the whole page is
 	/// repainted; on failure 0 is returned and nothing else changes.
 	/// </summary>
-	internal unsafe static int qon(CDlgTestGenNrp* self)
+	internal unsafe static int TestGenNrpOnSetActive(CDlgTestGenNrp* self)
 	{
-		if (tsn((CPropertyPage*)self) == 0)
+		if (PropertyPageOnSetActive((CPropertyPage*)self) == 0)
 		{
 			return 0;
 		}
@@ -133,31 +133,31 @@ internal partial class Module1
 	/// The timer is stopped before cleanup so that a pending tick cannot act on a page that is
 	/// being torn down.
 	/// </summary>
-	internal unsafe static int qoo(CDlgTestGenNrp* self)
+	internal unsafe static int TestGenNrpOnKillActive(CDlgTestGenNrp* self)
 	{
 		KillTimer(*(int*)((nint)self + 32), 1u);
-		qpd(self);
-		qox(self, 0);
-		return tsk((CPropertyPage*)self);
+		TestGenNrpStop(self);
+		TestGenNrpSetMode(self, 0);
+		return PropertyPageOnKillActive((CPropertyPage*)self);
 	}
 
-	internal unsafe static void qoy(CDlgTestGenNrp* self)
+	internal unsafe static void TestGenNrpOnButton0(CDlgTestGenNrp* self)
 	{
-		qpa(self, 0);
+		TestGenNrpButtonAction(self, 0);
 	}
 
-	internal unsafe static void qoz(CDlgTestGenNrp* self)
+	internal unsafe static void TestGenNrpOnButton1(CDlgTestGenNrp* self)
 	{
-		qpa(self, 1);
+		TestGenNrpButtonAction(self, 1);
 	}
 
 	/// <summary>
 	/// Scalar-deleting destructor; bit 0 of flags decides whether the 72-byte object is also freed
 	/// after destruction.
 	/// </summary>
-	internal unsafe static void* qpl(CTransferRead1* self, uint flags)
+	internal unsafe static void* TransferRead1DeletingDestruct(CTransferRead1* self, uint flags)
 	{
-		qrn((CDlgTRead*)self);
+		TReadDestruct((CDlgTRead*)self);
 		if ((flags & 1) != 0)
 		{
 			delete((void*)self, 72u);
@@ -165,32 +165,32 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static void qpm(CTransferRead1* self)
+	internal unsafe static void TransferRead1Destruct(CTransferRead1* self)
 	{
-		qrn((CDlgTRead*)self);
+		TReadDestruct((CDlgTRead*)self);
 	}
 
-	internal unsafe static void qpn(CDlgTRD1* self, CDataExchange* pDX)
+	internal unsafe static void TRD1DoDataExchange(CDlgTRD1* self, CDataExchange* pDX)
 	{
 		DDX_Check(pDX, 1123, (int*)((nint)self + 168));
 	}
 
-	internal unsafe static AFX_MSGMAP* qpo(CDlgTRD1* self)
+	internal unsafe static AFX_MSGMAP* TRD1GetMessageMap(CDlgTRD1* self)
 	{
-		return qpp();
+		return TRD1GetThisMessageMap();
 	}
 
-	internal unsafe static int qpq(CDlgTRD1* self, powermeter_channel_t chn)
+	internal unsafe static int TRD1Create(CDlgTRD1* self, powermeter_channel_t chn)
 	{
 		*(int*)((nint)self + 184) = (int)chn;
-		return opo((CDialog*)self, 175, null);
+		return DialogCreateByTemplateName((CDialog*)self, 175, null);
 	}
 
 	/// <summary>
 	/// Creates the owned dialog; if its constructor throws, the raw allocation is released by the
 	/// unwind handler before the exception propagates.
 	/// </summary>
-	internal unsafe static CTransferRead1Chn* qpw(CTransferRead1Chn* self)
+	internal unsafe static CTransferRead1Chn* TransferRead1ChnConstruct(CTransferRead1Chn* self)
 	{
 		CDlgTRD1* ptr = (CDlgTRD1*)@new(368u);
 		bool constructed = false;
@@ -199,7 +199,7 @@ internal partial class Module1
 		{
 			if (ptr != null)
 			{
-				result = qpi(ptr, null);
+				result = TRD1Construct(ptr, null);
 			}
 			else
 			{
@@ -226,36 +226,36 @@ internal partial class Module1
 	/// The channel must be stored before the dialog is created, which is why it is written first;
 	/// the dialog is then shown and the field at offset 12 is marked as created.
 	/// </summary>
-	internal unsafe static int qpy(CTransferRead1Chn* self, powermeter_channel_t chn)
+	internal unsafe static int TransferRead1ChnCreate(CTransferRead1Chn* self, powermeter_channel_t chn)
 	{
 		CDlgTRD1* dialog = (CDlgTRD1*)(*(int*)((nint)self + 8));
 		*(int*)((nint)dialog + 184) = (int)chn;
-		opo((CDialog*)dialog, 175, null);
-		trb((CWnd*)(*(int*)((nint)self + 8)), 5);
+		DialogCreateByTemplateName((CDialog*)dialog, 175, null);
+		WndShowWindow((CWnd*)(*(int*)((nint)self + 8)), 5);
 		*(int*)((nint)self + 12) = 1;
 		return 1;
 	}
 
-	internal unsafe static void qqf(CTransferRead* self)
+	internal unsafe static void CTransferReadDestruct(CTransferRead* self)
 	{
-		qrn((CDlgTRead*)self);
+		TReadDestruct((CDlgTRead*)self);
 	}
 
-	internal unsafe static void qqh(CDlgTransferRead* self, CDataExchange* pDX)
+	internal unsafe static void TransferReadDoDataExchange(CDlgTransferRead* self, CDataExchange* pDX)
 	{
 	}
 
-	internal unsafe static AFX_MSGMAP* qqi(CDlgTransferRead* self)
+	internal unsafe static AFX_MSGMAP* TransferReadGetMessageMap(CDlgTransferRead* self)
 	{
-		return qqj();
+		return TransferReadGetThisMessageMap();
 	}
 
-	internal unsafe static int qql(CDlgTransferRead* self)
+	internal unsafe static int TransferReadOnKillActive(CDlgTransferRead* self)
 	{
 		KillTimer(*(int*)((nint)self + 32), 1u);
-		qrp((CDlgTRead*)((nint)self + 304), 1);
+		TReadStop((CDlgTRead*)((nint)self + 304), 1);
 		int result;
-		if (tsk((CPropertyPage*)self) != 0)
+		if (PropertyPageOnKillActive((CPropertyPage*)self) != 0)
 		{
 			result = 1;
 		}
@@ -266,68 +266,68 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void qqn(CDlgTransferRead* self)
+	internal unsafe static void TransferReadOnChannelA(CDlgTransferRead* self)
 	{
-		qqm(self, (powermeter_channel_t)0);
+		TransferReadStart(self, (powermeter_channel_t)0);
 	}
 
-	internal unsafe static void qqo(CDlgTransferRead* self)
+	internal unsafe static void TransferReadOnChannelB(CDlgTransferRead* self)
 	{
-		qqm(self, (powermeter_channel_t)1);
+		TransferReadStart(self, (powermeter_channel_t)1);
 	}
 
-	internal unsafe static void qqs(CDlgTransferRead* self, int bShow, uint nStatus)
+	internal unsafe static void TransferReadOnShowWindow(CDlgTransferRead* self, int bShow, uint nStatus)
 	{
-		tnt((CWnd*)self);
+		WndDefault((CWnd*)self);
 	}
 
-	internal unsafe static void qqu(CWnd* self, int bShow, uint nStatus)
+	internal unsafe static void WndOnShowWindow(CWnd* self, int bShow, uint nStatus)
 	{
-		tnt(self);
+		WndDefault(self);
 	}
 
-	internal unsafe static CWnd* qqv()
+	internal unsafe static CWnd* WndGetActiveWindow()
 	{
-		return tsm(GetActiveWindow());
+		return WndFromHandle(GetActiveWindow());
 	}
 
 	/// <summary>
 	/// Restores the dialog state: if the flag at offset 16 is set, control 1184 is hidden;
-	/// otherwise the saved control gets its saved state. Afterwards it calls tqy on the module
+	/// otherwise the saved control gets its saved state. Afterwards it calls CmdTargetEndWaitCursor on the module
 	/// state and moves focus to the saved control.
 	/// </summary>
-	internal unsafe static void qrk(CDlgTRunning* self)
+	internal unsafe static void TRunningRestore(CDlgTRunning* self)
 	{
 		if (*(int*)((nint)self + 16) == 0)
 		{
 			int controlId = *(int*)((nint)self + 8);
 			if (controlId != 0)
 			{
-				trc(trh((CWnd*)(*(sbyte**)self), controlId), *(int*)((nint)self + 12));
+				WndEnableWindow(WndGetDlgItem((CWnd*)(*(sbyte**)self), controlId), *(int*)((nint)self + 12));
 			}
 		}
 		else
 		{
-			trb(trh((CWnd*)(*(sbyte**)self), 1184), 0);
+			WndShowWindow(WndGetDlgItem((CWnd*)(*(sbyte**)self), 1184), 0);
 		}
-		tqy(*(int*)((nint)AfxGetModuleState() + 4));
+		CmdTargetEndWaitCursor(*(int*)((nint)AfxGetModuleState() + 4));
 		int focusId = *(int*)((nint)self + 4);
 		if (focusId != 0)
 		{
-			ttc(trh((CWnd*)(*(sbyte**)self), focusId));
+			WndSetFocus(WndGetDlgItem((CWnd*)(*(sbyte**)self), focusId));
 		}
 	}
 
-	internal unsafe static void qrl(CDlgTRunning* self)
+	internal unsafe static void TRunningSetHideStatus(CDlgTRunning* self)
 	{
 		*(int*)((nint)self + 16) = 1;
 	}
 
-	internal unsafe static void qrq(CDlgTRead* self, powermeter_channel_t Chn)
+	internal unsafe static void TReadStart(CDlgTRead* self, powermeter_channel_t Chn)
 	{
 	}
 
-	internal unsafe static void qrx(CDlgTWrite* self, powermeter_channel_t Chn)
+	internal unsafe static void TWriteStart(CDlgTWrite* self, powermeter_channel_t Chn)
 	{
 	}
 
@@ -335,7 +335,7 @@ internal partial class Module1
 	/// Returns 1 only when all four coordinates are zero; a zero-area rectangle at a non-zero
 	/// position counts as non-empty.
 	/// </summary>
-	internal unsafe static int qrz(CRect* self)
+	internal unsafe static int RectIsNull(CRect* self)
 	{
 		int result;
 		if (*(int*)self == 0 && *(int*)((nint)self + 8) == 0 && *(int*)((nint)self + 4) == 0 && *(int*)((nint)self + 12) == 0)
@@ -352,19 +352,19 @@ internal partial class Module1
 	/// <summary>
 	/// Message 11 toggles redraw for the window; pass 0 before bulk updates and 1 after them.
 	/// </summary>
-	internal unsafe static void qsa(CWnd* self, int bRedraw)
+	internal unsafe static void WndSetRedraw(CWnd* self, int bRedraw)
 	{
 		SendMessageA(*(int*)((nint)self + 32), 11u, (uint)bRedraw, 0);
 	}
 
-	internal unsafe static int qsb(CComboBox* self, uint attr, sbyte* lpszWildCard)
+	internal unsafe static int ComboBoxDir(CComboBox* self, uint attr, sbyte* lpszWildCard)
 	{
 		return SendMessageA(*(int*)((nint)self + 32), 325u, attr, lpszWildCard);
 	}
 
-	internal unsafe static void* qsh(CTransferWrite1* self, uint flags)
+	internal unsafe static void* TransferWrite1DeletingDestruct(CTransferWrite1* self, uint flags)
 	{
-		qru((CDlgTWrite*)self);
+		TWriteDestruct((CDlgTWrite*)self);
 		if ((flags & 1) != 0)
 		{
 			delete((void*)self, 72u);
@@ -372,60 +372,60 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static void qsi(CTransferWrite1* self)
+	internal unsafe static void TransferWrite1Destruct(CTransferWrite1* self)
 	{
-		qru((CDlgTWrite*)self);
+		TWriteDestruct((CDlgTWrite*)self);
 	}
 
-	internal unsafe static void qsj(CDlgTWR1* self, CDataExchange* pDX)
+	internal unsafe static void TWR1DoDataExchange(CDlgTWR1* self, CDataExchange* pDX)
 	{
 	}
 
-	internal unsafe static AFX_MSGMAP* qsk(CDlgTWR1* self)
+	internal unsafe static AFX_MSGMAP* TWR1GetMessageMap(CDlgTWR1* self)
 	{
-		return qsl();
+		return TWR1GetThisMessageMap();
 	}
 
-	internal unsafe static int qsm(CDlgTWR1* self, powermeter_channel_t chn)
+	internal unsafe static int TWR1Create(CDlgTWR1* self, powermeter_channel_t chn)
 	{
 		*(int*)((nint)self + 188) = (int)chn;
-		return opo((CDialog*)self, 1072, null);
+		return DialogCreateByTemplateName((CDialog*)self, 1072, null);
 	}
 
 	/// <summary>
 	/// Same sequence as the read-channel version, using the dialog pointer at offset 16 and the
 	/// flag at offset 20.
 	/// </summary>
-	internal unsafe static int qsu(CTransferWrite1Chn* self, powermeter_channel_t chn)
+	internal unsafe static int TransferWrite1ChnCreate(CTransferWrite1Chn* self, powermeter_channel_t chn)
 	{
 		CDlgTWR1* dialog = (CDlgTWR1*)(*(int*)((nint)self + 16));
 		*(int*)((nint)dialog + 188) = (int)chn;
-		opo((CDialog*)dialog, 1072, null);
-		trb((CWnd*)(*(int*)((nint)self + 16)), 5);
+		DialogCreateByTemplateName((CDialog*)dialog, 1072, null);
+		WndShowWindow((CWnd*)(*(int*)((nint)self + 16)), 5);
 		*(int*)((nint)self + 20) = 1;
 		return 1;
 	}
 
-	internal unsafe static CRuntimeClass* qsx()
+	internal unsafe static CRuntimeClass* TransferWriteGetBaseClass()
 	{
-		return tsy();
+		return PropertyPageGetThisClass();
 	}
 
-	internal unsafe static void qtd(CDlgTransferWrite* self, CDataExchange* pDX)
+	internal unsafe static void TransferWriteDoDataExchange(CDlgTransferWrite* self, CDataExchange* pDX)
 	{
 	}
 
-	internal unsafe static AFX_MSGMAP* qte(CDlgTransferWrite* self)
+	internal unsafe static AFX_MSGMAP* TransferWriteGetMessageMap(CDlgTransferWrite* self)
 	{
-		return qtf();
+		return TransferWriteGetThisMessageMap();
 	}
 
-	internal unsafe static int qth(CDlgTransferWrite* self)
+	internal unsafe static int TransferWriteOnKillActive(CDlgTransferWrite* self)
 	{
 		KillTimer(*(int*)((nint)self + 32), 1u);
-		qto(self, 1);
+		TransferWriteInvalidateSavedRect(self, 1);
 		int result;
-		if (tsk((CPropertyPage*)self) != 0)
+		if (PropertyPageOnKillActive((CPropertyPage*)self) != 0)
 		{
 			result = 1;
 		}
@@ -436,63 +436,63 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void qtk(CDlgTransferWrite* self)
+	internal unsafe static void TransferWriteOnChannelA(CDlgTransferWrite* self)
 	{
-		qtj(self, (powermeter_channel_t)0);
+		TransferWriteStart(self, (powermeter_channel_t)0);
 	}
 
-	internal unsafe static void qtl(CDlgTransferWrite* self)
+	internal unsafe static void TransferWriteOnChannelB(CDlgTransferWrite* self)
 	{
-		qtj(self, (powermeter_channel_t)1);
+		TransferWriteStart(self, (powermeter_channel_t)1);
 	}
 
 	/// <summary>
 	/// Repaints and clears the saved dirty rectangle; force makes it repaint even when the
 	/// rectangle is already empty, and that path passes the empty rectangle to InvalidateRect.
 	/// </summary>
-	internal unsafe static void qto(CDlgTransferWrite* self, int force)
+	internal unsafe static void TransferWriteInvalidateSavedRect(CDlgTransferWrite* self, int force)
 	{
 		int* rect = (int*)((nint)self + 304);
 		if (rect[0] != 0 || rect[2] != 0 || rect[1] != 0 || rect[3] != 0 || force != 0)
 		{
 			InvalidateRect(*(int*)((nint)self + 32), (tagRECT*)rect, 1);
 			SetRectEmpty((tagRECT*)rect);
-			trb(trh((CWnd*)self, 1184), 0);
+			WndShowWindow(WndGetDlgItem((CWnd*)self, 1184), 0);
 		}
 	}
 
-	internal unsafe static void qtu(CDlgTransferWrite* self, CSize size)
+	internal unsafe static void TransferWriteMoveControls(CDlgTransferWrite* self, CSize size)
 	{
-		qtt(self, 1044, size);
-		qtt(self, 1043, size);
-		qtt(self, 1046, size);
-		qtt(self, 1134, size);
-		qtt(self, 1047, size);
-		qtt(self, 1041, size);
-		qtt(self, 1030, size);
-		qtt(self, 1361, size);
-		qtt(self, 1092, size);
-		qtt(self, 1362, size);
-		qtt(self, 1042, size);
-		qtt(self, 1031, size);
-		qtt(self, 1363, size);
-		qtt(self, 1091, size);
-		qtt(self, 1364, size);
-		qtt(self, 1127, size);
-		qtt(self, 1039, size);
-		qtt(self, 1184, size);
-		qtt(self, 1267, size);
-		qtt(self, 1266, size);
+		TransferWriteMoveControl(self, 1044, size);
+		TransferWriteMoveControl(self, 1043, size);
+		TransferWriteMoveControl(self, 1046, size);
+		TransferWriteMoveControl(self, 1134, size);
+		TransferWriteMoveControl(self, 1047, size);
+		TransferWriteMoveControl(self, 1041, size);
+		TransferWriteMoveControl(self, 1030, size);
+		TransferWriteMoveControl(self, 1361, size);
+		TransferWriteMoveControl(self, 1092, size);
+		TransferWriteMoveControl(self, 1362, size);
+		TransferWriteMoveControl(self, 1042, size);
+		TransferWriteMoveControl(self, 1031, size);
+		TransferWriteMoveControl(self, 1363, size);
+		TransferWriteMoveControl(self, 1091, size);
+		TransferWriteMoveControl(self, 1364, size);
+		TransferWriteMoveControl(self, 1127, size);
+		TransferWriteMoveControl(self, 1039, size);
+		TransferWriteMoveControl(self, 1184, size);
+		TransferWriteMoveControl(self, 1267, size);
+		TransferWriteMoveControl(self, 1266, size);
 	}
 
-	internal unsafe static void quc(CChecksum* self, int extendedLength, uint readLen)
+	internal unsafe static void ChecksumInit(CChecksum* self, int extendedLength, uint readLen)
 	{
 		*(int*)((nint)self + 32) = extendedLength;
 		*(int*)((nint)self + 8) = (int)readLen;
 		*(int*)((nint)self + 4) = 0;
 	}
 
-	internal unsafe static CObject* qug()
+	internal unsafe static CObject* EpromDataCreateObject()
 	{
 		CEpromData* ptr = (CEpromData*)@new(40u);
 		bool constructed = false;
@@ -501,7 +501,7 @@ internal partial class Module1
 		{
 			if (ptr != null)
 			{
-				result = qul(ptr);
+				result = EpromDataConstruct(ptr);
 			}
 			else
 			{
@@ -519,9 +519,9 @@ internal partial class Module1
 		return (CObject*)result;
 	}
 
-	internal unsafe static CRuntimeClass* quh()
+	internal unsafe static CRuntimeClass* EpromDataGetBaseClass()
 	{
-		return tok();
+		return ObjectGetThisClass();
 	}
 
 	internal unsafe static int quo(CEpromData* self)
@@ -533,7 +533,7 @@ internal partial class Module1
 	/// Reads a 3-character ASCII-hex value at the internal cursor and advances the cursor past it;
 	/// reads and writes must use the same widths in the same order.
 	/// </summary>
-	internal unsafe static double quy(CEpromData* self)
+	internal unsafe static double EpromDataReadHex3(CEpromData* self)
 	{
 		nint valuePtr = (nint)self + 16;
 		asciihex2val((double*)valuePtr, *(int*)((nint)self + 12), 3, 1);
@@ -545,7 +545,7 @@ internal partial class Module1
 	/// <summary>
 	/// Same as above, but uses the caller's cursor, which is advanced by 3.
 	/// </summary>
-	internal unsafe static double quy(CEpromData* self, byte** DataPtr)
+	internal unsafe static double EpromDataReadHex3(CEpromData* self, byte** DataPtr)
 	{
 		nint valuePtr = (nint)self + 16;
 		asciihex2val((double*)valuePtr, *(int*)DataPtr, 3, 1);
@@ -556,7 +556,7 @@ internal partial class Module1
 	/// <summary>
 	/// A 2-character variant; the caller's cursor advances by 2.
 	/// </summary>
-	internal unsafe static double quz(CEpromData* self, byte** DataPtr)
+	internal unsafe static double EpromDataReadHex2(CEpromData* self, byte** DataPtr)
 	{
 		nint valuePtr = (nint)self + 16;
 		asciihex2val((double*)valuePtr, *(int*)DataPtr, 2, 1);
@@ -568,19 +568,19 @@ internal partial class Module1
 	/// Writes a 3-character ASCII-hex value at the internal cursor and advances it; the buffer must
 	/// have room for 3 more characters.
 	/// </summary>
-	internal unsafe static void qvc(CEpromData* self, double value)
+	internal unsafe static void EpromDataWriteHex3(CEpromData* self, double value)
 	{
 		val2asciihex(*(int*)((nint)self + 12), value, 3, 1);
 		*(int*)((nint)self + 12) = *(int*)((nint)self + 12) + 3;
 	}
 
-	internal unsafe static void qvc(CEpromData* self, byte** DataPtr, double value)
+	internal unsafe static void EpromDataWriteHex3(CEpromData* self, byte** DataPtr, double value)
 	{
 		val2asciihex(*(int*)DataPtr, value, 3, 1);
 		*(int*)DataPtr = *(int*)DataPtr + 3;
 	}
 
-	internal unsafe static void qvd(CEpromData* self, byte** DataPtr, double value)
+	internal unsafe static void EpromDataWriteHex2(CEpromData* self, byte** DataPtr, double value)
 	{
 		val2asciihex(*(int*)DataPtr, value, 2, 1);
 		*(int*)DataPtr = *(int*)DataPtr + 2;
@@ -588,10 +588,10 @@ internal partial class Module1
 
 	internal unsafe static sbyte* strchr(sbyte* _String, int _Ch)
 	{
-		return uar(_String, _Ch);
+		return CrtStrchr(_String, _Ch);
 	}
 
-	internal unsafe static void qvh(CException* self)
+	internal unsafe static void ExceptionDestruct(CException* self)
 	{
 	}
 
@@ -599,7 +599,7 @@ internal partial class Module1
 	/// Bounds-checked element access; an index outside [0, size) throws instead of returning a
 	/// pointer.
 	/// </summary>
-	internal unsafe static byte* qvn(CByteArray* self, int nIndex)
+	internal unsafe static byte* ByteArrayElementAt(CByteArray* self, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *(int*)((nint)self + 8))
 		{
@@ -609,7 +609,7 @@ internal partial class Module1
 		return null;
 	}
 
-	internal unsafe static byte* uas(CByteArray* self, int nIndex)
+	internal unsafe static byte* ByteArrayElementAtConst(CByteArray* self, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *(int*)((nint)self + 8))
 		{
@@ -619,23 +619,23 @@ internal partial class Module1
 		return null;
 	}
 
-	internal unsafe static void qvo(CByteArray* self)
+	internal unsafe static void ByteArrayRemoveAll(CByteArray* self)
 	{
-		tuv(self, 0, -1);
+		ByteArraySetSize(self, 0, -1);
 	}
 
-	internal unsafe static void qvp(CUIntArray* self)
+	internal unsafe static void UIntArrayRemoveAll(CUIntArray* self)
 	{
-		tqn(self, 0, -1);
+		UIntArraySetSize(self, 0, -1);
 	}
 
 	/// <summary>
 	/// Replaces the two characters right after the last backslash (the start of the file name) with
 	/// the first two characters of newHeader; a path with no backslash is changed at index 0.
 	/// </summary>
-	internal unsafe static void qwl(ATL.ce* fNamePath, ATL.ce* newHeader)
+	internal unsafe static void ReplaceFileNameHeader(ATL.ce* fNamePath, ATL.ce* newHeader)
 	{
-		int position = tou(fNamePath, 92);
+		int position = CStringReverseFind(fNamePath, 92);
 		if (position >= 0)
 		{
 			position++;
@@ -644,8 +644,8 @@ internal partial class Module1
 		{
 			position = 0;
 		}
-		tqs((ATL.cd*)fNamePath, position, tux((ATL.cd*)newHeader, 0));
-		tqs((ATL.cd*)fNamePath, position + 1, tux((ATL.cd*)newHeader, 1));
+		CStringSetAt((ATL.cd*)fNamePath, position, CStringItem((ATL.cd*)newHeader, 0));
+		CStringSetAt((ATL.cd*)fNamePath, position + 1, CStringItem((ATL.cd*)newHeader, 1));
 	}
 
 	/// <summary>
@@ -692,7 +692,7 @@ internal partial class Module1
 	/// Maps a value to a pixel offset along axis coor (0 or 1) using the per-axis origin and
 	/// units-per-pixel pair stored 8 bytes apart; the result is truncated toward zero.
 	/// </summary>
-	internal unsafe static int qxb(CFormat* self, double value, int coor)
+	internal unsafe static int FormatValueToPixel(CFormat* self, double value, int coor)
 	{
 		nint offset = (nint)coor * 8 + (nint)self;
 		return (int)((value - *(double*)(offset + 400)) / *(double*)(offset + 432));
@@ -702,7 +702,7 @@ internal partial class Module1
 	/// Invalidates the saved logical rectangle only if it is non-empty; it is converted to device
 	/// units first because InvalidateRect expects client coordinates.
 	/// </summary>
-	internal unsafe static void qxi(CFormat* self, CDC* pDC, CWnd* pWnd)
+	internal unsafe static void FormatInvalidateSavedRect(CFormat* self, CDC* pDC, CWnd* pWnd)
 	{
 		int* rect = (int*)((nint)self + 488);
 		if (rect[0] != 0 || rect[2] != 0 || rect[1] != 0 || rect[3] != 0)
@@ -715,29 +715,29 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void qxm(CFormat* self)
+	internal unsafe static void FormatClearArrays(CFormat* self)
 	{
-		ors((dk*)((nint)self + 56), 0, -1);
-		ors((dk*)((nint)self + 76), 0, -1);
-		ors((dk*)((nint)self + 96), 0, -1);
-		ors((dk*)((nint)self + 116), 0, -1);
+		DoubleArraySetSize((dk*)((nint)self + 56), 0, -1);
+		DoubleArraySetSize((dk*)((nint)self + 76), 0, -1);
+		DoubleArraySetSize((dk*)((nint)self + 96), 0, -1);
+		DoubleArraySetSize((dk*)((nint)self + 116), 0, -1);
 	}
 
 	/// <summary>
 	/// Line height is 1.1 times the font height, or 1.3 on a wide layout or a device with fewer
 	/// than 800 vertical pixels, where more spacing is needed.
 	/// </summary>
-	internal unsafe static int qxs(CFormat* self, CDC* pDC)
+	internal unsafe static int FormatGetLineHeight(CFormat* self, CDC* pDC)
 	{
 		double factor = 1.1;
 		if (*(int*)((nint)self + 32) > 1200 || GetDeviceCaps(*(int*)((nint)pDC + 8), 10) < 800)
 		{
 			factor = 1.3;
 		}
-		return (int)(qzm((CTextDef*)((nint)self + 256)) * factor);
+		return (int)(TextDefGetSize5((CTextDef*)((nint)self + 256)) * factor);
 	}
 
-	internal unsafe static void qxt(CFormat* self, int ScaleMode, int ScaleSteps, double ScaleMin, double ScaleMax, int Norm2MaxExp, int pixlMinOffset)
+	internal unsafe static void FormatSetScaleX(CFormat* self, int ScaleMode, int ScaleSteps, double ScaleMin, double ScaleMax, int Norm2MaxExp, int pixlMinOffset)
 	{
 		*(int*)((nint)self + 148) = ScaleMode;
 		*(int*)((nint)self + 152) = ScaleSteps;
@@ -747,7 +747,7 @@ internal partial class Module1
 		*(int*)((nint)self + 144) = pixlMinOffset;
 	}
 
-	internal unsafe static void qxu(CFormat* self, int ScaleMode, int ScaleSteps, double ScaleMin, double ScaleMax, int Norm2MaxExp, int pixlMinOffset)
+	internal unsafe static void FormatSetScaleY(CFormat* self, int ScaleMode, int ScaleSteps, double ScaleMin, double ScaleMax, int Norm2MaxExp, int pixlMinOffset)
 	{
 		*(int*)((nint)self + 188) = ScaleMode;
 		*(int*)((nint)self + 192) = ScaleSteps;
@@ -761,7 +761,7 @@ internal partial class Module1
 	/// Text is scaled when printing, when scaling is allowed, or when the previous pass was a
 	/// metafile; the metafile flag is read before it is overwritten below.
 	/// </summary>
-	internal unsafe static void qxz(CFormat* self, CDC* pDC, int ScaleAllowed, double addScaling, [MarshalAs(UnmanagedType.U1)] bool metafile)
+	internal unsafe static void FormatSetTextScaling(CFormat* self, CDC* pDC, int ScaleAllowed, double addScaling, [MarshalAs(UnmanagedType.U1)] bool metafile)
 	{
 		int scaled;
 		if (*(int*)((nint)pDC + 12) == 0 && ScaleAllowed == 0 && *(byte*)((nint)self + 224) == 0)
@@ -773,61 +773,61 @@ internal partial class Module1
 			scaled = 1;
 		}
 		CFormat* ptr = (CFormat*)((nint)self + 256);
-		qze((CTextDef*)ptr, scaled);
+		TextDefSetPrinting((CTextDef*)ptr, scaled);
 		*(bool*)((nint)self + 224) = metafile;
 		*(int*)((nint)self + 228) = 16;
 		// For metafiles the sizes are tripled (see the CTextDef getters) and the value at offset
 		// 228 goes from 16 to 48, also three times as large.
 		if (metafile)
 		{
-			qzf((CTextDef*)ptr, 1);
+			TextDefSetMetafile((CTextDef*)ptr, 1);
 			*(int*)((nint)self + 228) = 48;
 		}
 	}
 
-	internal unsafe static void pum(CDC* self, tagPOINT* lpPoints, int nCount)
+	internal unsafe static void DcLPtoDP(CDC* self, tagPOINT* lpPoints, int nCount)
 	{
 		LPtoDP(*(int*)((nint)self + 8), lpPoints, nCount);
 	}
 
-	internal unsafe static int qye(CDC* self)
+	internal unsafe static int DcGetMapMode(CDC* self)
 	{
 		return GetMapMode(*(int*)((nint)self + 8));
 	}
 
-	internal unsafe static int qyf(CBrush* self, int nIndex, uint crColor)
+	internal unsafe static int BrushCreateHatch(CBrush* self, int nIndex, uint crColor)
 	{
-		return tnl((CGdiObject*)self, (void*)CreateHatchBrush(nIndex, crColor));
+		return GdiObjectAttach((CGdiObject*)self, (void*)CreateHatchBrush(nIndex, crColor));
 	}
 
-	internal unsafe static int qyg(CDC* self)
+	internal unsafe static int DcIsPrinting(CDC* self)
 	{
 		return *(int*)((nint)self + 12);
 	}
 
-	internal unsafe static void qyh(CPoint* self, int xOffset, int yOffset)
+	internal unsafe static void PointOffset(CPoint* self, int xOffset, int yOffset)
 	{
 		*(int*)self = *(int*)self + xOffset;
 		*(int*)((nint)self + 4) = *(int*)((nint)self + 4) + yOffset;
 	}
 
-	internal unsafe static CRect* ooy(CRect* self, tagRECT* lpSrcRect)
+	internal unsafe static CRect* RectAssign(CRect* self, tagRECT* lpSrcRect)
 	{
 		CopyRect((tagRECT*)self, lpSrcRect);
 		return self;
 	}
 
-	internal unsafe static int qyi(CDC* self, tagRECT* lpRect)
+	internal unsafe static int DcRectangle(CDC* self, tagRECT* lpRect)
 	{
 		return Rectangle(*(int*)((nint)self + 4), *(int*)lpRect, *(int*)((nint)lpRect + 4), *(int*)((nint)lpRect + 8), *(int*)((nint)lpRect + 12));
 	}
 
-	internal unsafe static int qyj(CDC* self, tagRECT* lpRect)
+	internal unsafe static int DcEllipse(CDC* self, tagRECT* lpRect)
 	{
 		return Ellipse(*(int*)((nint)self + 4), *(int*)lpRect, *(int*)((nint)lpRect + 4), *(int*)((nint)lpRect + 8), *(int*)((nint)lpRect + 12));
 	}
 
-	internal unsafe static void qyl(CRect* self, tagRECT* rect)
+	internal unsafe static void RectOrAssign(CRect* self, tagRECT* rect)
 	{
 		UnionRect((tagRECT*)self, (tagRECT*)self, rect);
 	}
@@ -836,7 +836,7 @@ internal partial class Module1
 	/// Normalizes the rectangle so that left &lt;= right and top &lt;= bottom by swapping the
 	/// coordinates on each axis.
 	/// </summary>
-	internal unsafe static void qym(CRect* self)
+	internal unsafe static void RectNormalize(CRect* self)
 	{
 		int left = *(int*)self;
 		int right = *(int*)((nint)self + 8);
@@ -854,7 +854,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void qyx(CFormatNum* self, CDC* pDC, int noScale)
+	internal unsafe static void FormatNumSetTextScaling(CFormatNum* self, CDC* pDC, int noScale)
 	{
 		int scaled;
 		if (*(int*)((nint)pDC + 12) == 0 && noScale == 0)
@@ -865,34 +865,34 @@ internal partial class Module1
 		{
 			scaled = 1;
 		}
-		qze((CTextDef*)((nint)self + 4), scaled);
+		TextDefSetPrinting((CTextDef*)((nint)self + 4), scaled);
 	}
 
-	internal unsafe static CTextDef* qzb(CTextDef* self)
+	internal unsafe static CTextDef* TextDefConstruct(CTextDef* self)
 	{
 		*(int*)self = 0;
 		*(int*)((nint)self + 4) = 0;
-		qzd(self);
+		TextDefInitSizes(self);
 		return self;
 	}
 
-	internal unsafe static CTextDef* qzb(CTextDef* self, int IsPrinting)
+	internal unsafe static CTextDef* TextDefConstruct(CTextDef* self, int IsPrinting)
 	{
 		*(int*)self = IsPrinting;
-		qzd(self);
+		TextDefInitSizes(self);
 		return self;
 	}
 
-	internal unsafe static void qzc(CTextDef* self)
+	internal unsafe static void TextDefDestruct(CTextDef* self)
 	{
 	}
 
-	internal unsafe static void qze(CTextDef* self, int flag)
+	internal unsafe static void TextDefSetPrinting(CTextDef* self, int flag)
 	{
 		*(int*)self = flag;
 	}
 
-	internal unsafe static void qzf(CTextDef* self, int flag)
+	internal unsafe static void TextDefSetMetafile(CTextDef* self, int flag)
 	{
 		*(int*)((nint)self + 4) = flag;
 	}
@@ -901,7 +901,7 @@ internal partial class Module1
 	/// Each size getter returns the base size times 3 in metafile mode, the printer size when
 	/// printing, and the base size otherwise; the metafile check comes first.
 	/// </summary>
-	internal unsafe static uint qzh(CTextDef* self)
+	internal unsafe static uint TextDefGetSize0(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -919,7 +919,7 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static uint qzi(CTextDef* self)
+	internal unsafe static uint TextDefGetSize1(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -937,7 +937,7 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static uint qzj(CTextDef* self)
+	internal unsafe static uint TextDefGetSize2(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -955,7 +955,7 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static uint qzk(CTextDef* self)
+	internal unsafe static uint TextDefGetSize3(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -973,7 +973,7 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static uint qzl(CTextDef* self)
+	internal unsafe static uint TextDefGetSize4(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -991,7 +991,7 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static uint qzm(CTextDef* self)
+	internal unsafe static uint TextDefGetSize5(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -1009,7 +1009,7 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static uint qzn(CTextDef* self)
+	internal unsafe static uint TextDefGetSize6(CTextDef* self)
 	{
 		if (*(int*)((nint)self + 4) != 0)
 		{
@@ -1028,7 +1028,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// qzo and qzp read the same fields as qzm, so all three return the same size.
+	/// qzo and qzp read the same fields as TextDefGetSize5, so all three return the same size.
 	/// </summary>
 	internal unsafe static uint qzo(CTextDef* self)
 	{
@@ -1066,20 +1066,20 @@ internal partial class Module1
 		return (uint)result;
 	}
 
-	internal unsafe static int qzr(CGpibError* self)
+	internal unsafe static int GpibErrorGetCode(CGpibError* self)
 	{
 		return *(int*)self;
 	}
 
-	internal unsafe static void qzs(CGpibError* self, int x)
+	internal unsafe static void GpibErrorAssign(CGpibError* self, int x)
 	{
 		*(int*)self = x;
 	}
 
 	/// <summary>
-	/// Adds error bits with OR so earlier bits are kept; use qzs to overwrite them.
+	/// Adds error bits with OR so earlier bits are kept; use GpibErrorAssign to overwrite them.
 	/// </summary>
-	internal unsafe static void qzt(CGpibError* self, int x)
+	internal unsafe static void GpibErrorOrAssign(CGpibError* self, int x)
 	{
 		int current = *(int*)self;
 		*(int*)self = current | x;
@@ -1089,7 +1089,7 @@ internal partial class Module1
 	/// Stores the text with its length counted up to the terminating NUL; an empty string stores
 	/// zero characters.
 	/// </summary>
-	internal unsafe static void qzu(CGpibError* self, sbyte* text)
+	internal unsafe static void GpibErrorSetText(CGpibError* self, sbyte* text)
 	{
 		sbyte* ptr = text;
 		if (*text != 0)
@@ -1101,12 +1101,12 @@ internal partial class Module1
 			while (*ptr != 0);
 		}
 		int length = (int)((nint)ptr - (nint)text);
-		owe((std.fn*)((nint)self + 4), text, (uint)length);
+		StringAssign((std.fn*)((nint)self + 4), text, (uint)length);
 	}
 
-	internal unsafe static void rbs(CIconFrame* self)
+	internal unsafe static void IconFrameDestruct(CIconFrame* self)
 	{
-		tnv((CDialog*)self);
+		DialogDestruct((CDialog*)self);
 	}
 
 	internal unsafe static int rce(CNrvd2State* self)
@@ -1125,12 +1125,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Returns 1 only for an error code below 3 when rfu reports 0.
+	/// Returns 1 only for an error code below 3 when NrvdStateGetStatus reports 0.
 	/// </summary>
-	internal unsafe static int rct(CNrvdState* self, int error)
+	internal unsafe static int NrvdStateCheckError(CNrvdState* self, int error)
 	{
 		int result;
-		if (error < 3 && rfu(self) == 0)
+		if (error < 3 && NrvdStateGetStatus(self) == 0)
 		{
 			result = 1;
 		}
@@ -1154,10 +1154,10 @@ internal partial class Module1
 	/// <summary>
 	/// Copies the code, the message text and the value at offset 28 from other.
 	/// </summary>
-	internal unsafe static CGpibError* qzs(CGpibError* self, CGpibError* other)
+	internal unsafe static CGpibError* GpibErrorAssign(CGpibError* self, CGpibError* other)
 	{
 		*(int*)self = *(int*)other;
-		rlf((std.fn*)((nint)self + 4), (std.fn*)((nint)other + 4));
+		StringAssign((std.fn*)((nint)self + 4), (std.fn*)((nint)other + 4));
 		*(int*)((nint)self + 28) = *(int*)((nint)other + 28);
 		return self;
 	}
@@ -1166,7 +1166,7 @@ internal partial class Module1
 	/// Converts a NUL-terminated hex string to bytes; on entry *bufferBinOUTLen is the output
 	/// capacity, on return it is the number of whole bytes written.
 	/// </summary>
-	internal unsafe static void rhe(CNrvdState* self, sbyte* bufferHexIN, sbyte* bufferBinOUT, uint* bufferBinOUTLen)
+	internal unsafe static void NrvdStateHexToBinary(CNrvdState* self, sbyte* bufferHexIN, sbyte* bufferBinOUT, uint* bufferBinOUTLen)
 	{
 		sbyte* ptr = bufferHexIN;
 		if (*bufferHexIN != 0)

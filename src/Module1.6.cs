@@ -3,14 +3,14 @@ using System.Runtime.InteropServices;
 
 partial class Module1
 {
-	internal static unsafe CTerm* sgm(CTerm* self, CTerm* Iterm)
+	internal static unsafe CTerm* TermAssign(CTerm* self, CTerm* Iterm)
 	{
-		tqa((ATL.ce*)((nint)self + 96), (ATL.ce*)((nint)Iterm + 96));
-		tqa((ATL.ce*)((nint)self + 104), (ATL.ce*)((nint)Iterm + 104));
-		tqa((ATL.ce*)((nint)self + 100), (ATL.ce*)((nint)Iterm + 100));
-		tqa((ATL.ce*)((nint)self + 108), (ATL.ce*)((nint)Iterm + 108));
+		CStringAssign((ATL.ce*)((nint)self + 96), (ATL.ce*)((nint)Iterm + 96));
+		CStringAssign((ATL.ce*)((nint)self + 104), (ATL.ce*)((nint)Iterm + 104));
+		CStringAssign((ATL.ce*)((nint)self + 100), (ATL.ce*)((nint)Iterm + 100));
+		CStringAssign((ATL.ce*)((nint)self + 108), (ATL.ce*)((nint)Iterm + 108));
 		*(double*)((nint)self + 120) = (*(double*)((nint)Iterm + 120));
-		tqa((ATL.ce*)((nint)self + 112), (ATL.ce*)((nint)Iterm + 112));
+		CStringAssign((ATL.ce*)((nint)self + 112), (ATL.ce*)((nint)Iterm + 112));
 		*(int*)((nint)self + 128) = (*(int*)((nint)Iterm + 128));
 		*(double*)((nint)self + 136) = 0.0;
 		CTerm* element = (CTerm*)((nint)self + 144);
@@ -27,7 +27,7 @@ partial class Module1
 		return self;
 	}
 
-	internal static int sgo(int nSrcLen, uint dwFlags)
+	internal static int Base64EncodeGetRequiredLength(int nSrcLen, uint dwFlags)
 	{
 		// Base64 output size: 4 chars per 3 input bytes, computed in 64 bits so a large nSrcLen
 		// cannot wrap before the range check.
@@ -74,7 +74,7 @@ partial class Module1
 	/// Maps one Base64 character to its 6-bit value: A-Z 0-25, a-z 26-51, 0-9 52-61, '+' 62, '/'
 	/// 63, and anything else -1.
 	/// </summary>
-	internal static int sgq(uint ch)
+	internal static int DecodeBase64Char(uint ch)
 	{
 		// Unsigned subtraction wraps for chars below 'A', so one compare checks both ends of the
 		// range.
@@ -113,7 +113,7 @@ partial class Module1
 	/// decoded byte count, even when the buffer was too small or null. Returns 1 on success and 0
 	/// on overflow or when szSrc or pnDestLen is null.
 	/// </summary>
-	internal unsafe static int sgr(sbyte* szSrc, int nSrcLen, byte* pbDest, int* pnDestLen)
+	internal unsafe static int Base64Decode(sbyte* szSrc, int nSrcLen, byte* pbDest, int* pnDestLen)
 	{
 		if (szSrc != null && pnDestLen != null)
 		{
@@ -132,7 +132,7 @@ partial class Module1
 					int charCount = 0;
 					while (szSrc < end)
 					{
-						int value = sgq((uint)(*(szSrc++)));
+						int value = DecodeBase64Char((uint)(*(szSrc++)));
 						// Characters outside the alphabet, such as '=' padding or line breaks, are
 						// skipped and not counted toward the 4-char group.
 						if (value == -1)
@@ -201,21 +201,21 @@ partial class Module1
 	/// <summary>
 	/// Fills a WINDOWPLACEMENT with the frame's placement, adds status bar and tool bar visibility
 	/// flags at offsets 44 and 45, and stores a 16-bit byte-sum checksum at 46. On failure the
-	/// length field is set to 0, which sgt reads as invalid.
+	/// length field is set to 0, which WindowInfoIsValid reads as invalid.
 	/// </summary>
-	internal unsafe static CRecalApp.windowInfo_t* sgs(CRecalApp.windowInfo_t* self, CWnd* wnd)
+	internal unsafe static CRecalApp.windowInfo_t* WindowInfoConstruct(CRecalApp.windowInfo_t* self, CWnd* wnd)
 	{
 		*(sbyte*)((nint)self + 44) = 0;
 		*(sbyte*)((nint)self + 45) = 0;
 		*(short*)((nint)self + 46) = 0;
 		*(int*)self = 44;
 		// The length field must hold the structure size before the placement call is made.
-		if (tyf(wnd, (tagWINDOWPLACEMENT*)self) != 0)
+		if (WndGetWindowPlacement(wnd, (tagWINDOWPLACEMENT*)self) != 0)
 		{
 			// 59393 and 59392 are the standard MFC status bar and tool bar IDs; 0x10000000 is
 			// WS_VISIBLE.
-			CWnd* statusBar = smh(*(HWND__**)((nint)wnd + 32), 59393, 0);
-			if (statusBar != null && (tye(statusBar) & 0x10000000) != 0)
+			CWnd* statusBar = WndGetDescendantWindow(*(HWND__**)((nint)wnd + 32), 59393, 0);
+			if (statusBar != null && (WndGetStyle(statusBar) & 0x10000000) != 0)
 			{
 				*(sbyte*)((nint)self + 44) = 1;
 			}
@@ -223,8 +223,8 @@ partial class Module1
 			{
 				*(sbyte*)((nint)self + 44) = 0;
 			}
-			CWnd* toolBar = smh(*(HWND__**)((nint)wnd + 32), 59392, 0);
-			if (toolBar != null && (tye(toolBar) & 0x10000000) != 0)
+			CWnd* toolBar = WndGetDescendantWindow(*(HWND__**)((nint)wnd + 32), 59392, 0);
+			if (toolBar != null && (WndGetStyle(toolBar) & 0x10000000) != 0)
 			{
 				*(sbyte*)((nint)self + 45) = 1;
 			}
@@ -258,37 +258,37 @@ partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool sgt(CRecalApp.windowInfo_t* self)
+	internal unsafe static bool WindowInfoIsValid(CRecalApp.windowInfo_t* self)
 	{
 		return *(int*)self != 0;
 	}
 
-	internal unsafe static void sgw(CAboutDlg* self)
+	internal unsafe static void AboutDlgDestruct(CAboutDlg* self)
 	{
-		tnv((CDialog*)self);
+		DialogDestruct((CDialog*)self);
 	}
 
-	internal unsafe static void sgx(CAboutDlg* self, CDataExchange* pDX)
+	internal unsafe static void AboutDlgDoDataExchange(CAboutDlg* self, CDataExchange* pDX)
 	{
 	}
 
-	internal unsafe static AFX_MSGMAP* sgy(CAboutDlg* self)
+	internal unsafe static AFX_MSGMAP* AboutDlgGetMessageMap(CAboutDlg* self)
 	{
-		return sgz();
+		return AboutDlgGetThisMessageMap();
 	}
 
-	internal unsafe static AFX_MSGMAP* shb(CRecalApp* self)
+	internal unsafe static AFX_MSGMAP* RecalAppGetMessageMap(CRecalApp* self)
 	{
-		return shc();
+		return RecalAppGetThisMessageMap();
 	}
 
 	/// <summary>
 	/// Removes item 32800 from the second-to-last top-level menu, together with the separator just
 	/// above it, so no stray separator is left behind.
 	/// </summary>
-	internal unsafe static void sjb(CRecalApp* self, CMenu* pMenuLine)
+	internal unsafe static void RecalAppRemoveMenuItem32800(CRecalApp* self, CMenu* pMenuLine)
 	{
-		CMenu* menu = tua(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), GetMenuItemCount(*(HMENU__**)((nint)pMenuLine + 4)) - 2));
+		CMenu* menu = MenuFromHandle(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), GetMenuItemCount(*(HMENU__**)((nint)pMenuLine + 4)) - 2));
 		if (menu != null)
 		{
 			int menuItemCount = GetMenuItemCount(*(HMENU__**)((nint)menu + 4));
@@ -313,9 +313,9 @@ partial class Module1
 		}
 	}
 
-	internal unsafe static void sjc(CRecalApp* self, CMenu* pMenuLine)
+	internal unsafe static void RecalAppRemoveMenuItem32824(CRecalApp* self, CMenu* pMenuLine)
 	{
-		CMenu* menu = tua(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), GetMenuItemCount(*(HMENU__**)((nint)pMenuLine + 4)) - 2));
+		CMenu* menu = MenuFromHandle(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), GetMenuItemCount(*(HMENU__**)((nint)pMenuLine + 4)) - 2));
 		if (menu != null)
 		{
 			int menuItemCount = GetMenuItemCount(*(HMENU__**)((nint)menu + 4));
@@ -341,11 +341,11 @@ partial class Module1
 	/// Removes item 32818 from the first menu only while the flag at offset 428 is zero. Unlike the
 	/// other trimmers, it does not check for a null submenu and leaves any separator in place.
 	/// </summary>
-	internal unsafe static void sjd(CRecalApp* self, CMenu* pMenuLine)
+	internal unsafe static void RecalAppRemoveMenuItem32818(CRecalApp* self, CMenu* pMenuLine)
 	{
 		if (*(int*)((nint)self + 428) == 0)
 		{
-			CMenu* menu = tua(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), 0));
+			CMenu* menu = MenuFromHandle(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), 0));
 			int menuItemCount = GetMenuItemCount(*(HMENU__**)((nint)menu + 4));
 			int index = 0;
 			while (index < menuItemCount && GetMenuItemID(*(HMENU__**)((nint)menu + 4), index) != 32818)
@@ -359,9 +359,9 @@ partial class Module1
 		}
 	}
 
-	internal unsafe static void sje(CRecalApp* self, CMenu* pMenuLine)
+	internal unsafe static void RecalAppRemoveMenuItem32826(CRecalApp* self, CMenu* pMenuLine)
 	{
-		CMenu* menu = tua(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), GetMenuItemCount(*(HMENU__**)((nint)pMenuLine + 4)) - 2));
+		CMenu* menu = MenuFromHandle(GetSubMenu(*(HMENU__**)((nint)pMenuLine + 4), GetMenuItemCount(*(HMENU__**)((nint)pMenuLine + 4)) - 2));
 		if (menu != null)
 		{
 			int menuItemCount = GetMenuItemCount(*(HMENU__**)((nint)menu + 4));
@@ -401,9 +401,9 @@ partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool sjm(CRecalApp* self)
+	internal unsafe static bool RecalAppStringsAreSet(CRecalApp* self)
 	{
-		int result = ((!tow((ATL.cd*)((nint)self + 224)) && !tow((ATL.cd*)((nint)self + 228)) && !tow((ATL.cd*)((nint)self + 232))) ? 1 : 0);
+		int result = ((!CStringIsEmpty((ATL.cd*)((nint)self + 224)) && !CStringIsEmpty((ATL.cd*)((nint)self + 228)) && !CStringIsEmpty((ATL.cd*)((nint)self + 232))) ? 1 : 0);
 		return result != 0;
 	}
 
@@ -412,12 +412,12 @@ partial class Module1
 		sjo(self, 0);
 	}
 
-	internal unsafe static CFrameWnd* sjx(CRecalApp* self)
+	internal unsafe static CFrameWnd* RecalAppGetActiveFrame(CRecalApp* self)
 	{
-		return (CFrameWnd*)txv((CMDIFrameWnd*)AfxGetMainWnd(), 0);
+		return (CFrameWnd*)MDIFrameWndMDIGetActive((CMDIFrameWnd*)AfxGetMainWnd(), 0);
 	}
 
-	internal unsafe static int skr(CRecalApp* self, int code, tagMSG* lpMsg)
+	internal unsafe static int RecalAppProcessMessageFilter(CRecalApp* self, int code, tagMSG* lpMsg)
 	{
 		HWND__* hwndDialog = *(HWND__**)((nint)self + 600);
 		if (hwndDialog != null)
@@ -428,7 +428,7 @@ partial class Module1
 				IsChild(hwndDialog, hwndTarget);
 			}
 		}
-		return txo((CWinThread*)self, code, lpMsg);
+		return WinThreadProcessMessageFilter((CWinThread*)self, code, lpMsg);
 	}
 
 	/// <summary>
@@ -445,7 +445,7 @@ partial class Module1
 	/// <summary>
 	/// Debug text goes to the debugger only while the flag at offset 456 is set.
 	/// </summary>
-	internal unsafe static void slb(CRecalApp* self, sbyte* fmttxt)
+	internal unsafe static void RecalAppDebugOutput(CRecalApp* self, sbyte* fmttxt)
 	{
 		if (*(int*)((nint)self + 456) != 0)
 		{
@@ -453,138 +453,138 @@ partial class Module1
 		}
 	}
 
-	internal unsafe static uint slg(CWinApp* self)
+	internal unsafe static uint WinAppGetApplicationRecoveryPingInterval(CWinApp* self)
 	{
 		return 5000u;
 	}
 
-	internal unsafe static void* slh(CWinApp* self)
+	internal unsafe static void* WinAppGetApplicationRecoveryParameter(CWinApp* self)
 	{
 		return (void*)0;
 	}
 
-	internal unsafe static uint sli(CWinApp* self)
+	internal unsafe static uint WinAppGetApplicationRestartFlags(CWinApp* self)
 	{
 		return 0u;
 	}
 
-	internal unsafe static int slj(CWinApp* self)
+	internal unsafe static int WinAppRestoreAutosavedFilesAtRestart(CWinApp* self)
 	{
 		return *(int*)((nint)self + 172) & 0x20;
 	}
 
-	internal unsafe static int slk(CWinApp* self)
+	internal unsafe static int WinAppReopenPreviousFilesAtRestart(CWinApp* self)
 	{
 		return *(int*)((nint)self + 172) & 0x10;
 	}
 
-	internal unsafe static int sll(CWinApp* self)
+	internal unsafe static int WinAppSupportsAutosaveAtInterval(CWinApp* self)
 	{
 		return *(int*)((nint)self + 172) & 8;
 	}
 
-	internal unsafe static int slm(CWinApp* self)
+	internal unsafe static int WinAppSupportsAutosaveAtRestart(CWinApp* self)
 	{
 		return *(int*)((nint)self + 172) & 4;
 	}
 
-	internal unsafe static int sln(CWinApp* self)
+	internal unsafe static int WinAppSupportsApplicationRecovery(CWinApp* self)
 	{
 		return *(int*)((nint)self + 172) & 2;
 	}
 
-	internal unsafe static int slo(CWinApp* self)
+	internal unsafe static int WinAppSupportsRestartManager(CWinApp* self)
 	{
 		return *(int*)((nint)self + 172) & 1;
 	}
 
-	internal unsafe static ATL.ce* slp(CDocument* self)
+	internal unsafe static ATL.ce* DocGetPathName(CDocument* self)
 	{
 		return (ATL.ce*)((nint)self + 36);
 	}
 
-	internal unsafe static void slq(CMDIChildWnd* self)
+	internal unsafe static void MdiChildWndMDIActivate(CMDIChildWnd* self)
 	{
 		// 546 is WM_MDIACTIVATE, sent to the MDI client (this child's parent) so that this child
 		// becomes active.
-		SendMessageA(*(HWND__**)((nint)tsm(GetParent(*(HWND__**)((nint)self + 32))) + 32), 546u, (uint)(*(int*)((nint)self + 32)), 0);
+		SendMessageA(*(HWND__**)((nint)WndFromHandle(GetParent(*(HWND__**)((nint)self + 32))) + 32), 546u, (uint)(*(int*)((nint)self + 32)), 0);
 	}
 
-	internal unsafe static void slr(CMDIFrameWnd* self, CWnd* pWndActivate)
+	internal unsafe static void MDIFrameWndMDIActivate(CMDIFrameWnd* self, CWnd* pWndActivate)
 	{
 		SendMessageA(*(HWND__**)((nint)self + 288), 546u, (uint)(*(int*)((nint)pWndActivate + 32)), 0);
 	}
 
-	internal unsafe static CWnd* sls(CWnd* self, uint nCmd)
+	internal unsafe static CWnd* WndGetWindow(CWnd* self, uint nCmd)
 	{
-		return tsm(GetWindow(*(HWND__**)((nint)self + 32), nCmd));
+		return WndFromHandle(GetWindow(*(HWND__**)((nint)self + 32), nCmd));
 	}
 
-	internal unsafe static int slt(CDC* self, sbyte* lpszDriverName, sbyte* lpszDeviceName, sbyte* lpszOutput, void* lpInitData)
+	internal unsafe static int DcCreateDC(CDC* self, sbyte* lpszDriverName, sbyte* lpszDeviceName, sbyte* lpszOutput, void* lpInitData)
 	{
-		return tuo((CDC*)self, CreateDCA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
+		return DcAttach((CDC*)self, CreateDCA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
 	}
 
-	internal unsafe static int slx(CMenu* self, uint nPosition, uint nFlags, uint nIDNewItem, sbyte* lpszNewItem)
+	internal unsafe static int MenuModifyMenu(CMenu* self, uint nPosition, uint nFlags, uint nIDNewItem, sbyte* lpszNewItem)
 	{
 		return ModifyMenuA(*(HMENU__**)((nint)self + 4), nPosition, nFlags, nIDNewItem, lpszNewItem);
 	}
 
-	internal unsafe static int sly(CMenu* self, uint nIDItem, sbyte* lpString, int nMaxCount, uint nFlags)
+	internal unsafe static int MenuGetMenuString(CMenu* self, uint nIDItem, sbyte* lpString, int nMaxCount, uint nFlags)
 	{
 		return GetMenuStringA(*(HMENU__**)((nint)self + 4), nIDItem, lpString, nMaxCount, nFlags);
 	}
 
-	internal unsafe static uint slz(CMenu* self, int nPos)
+	internal unsafe static uint MenuGetMenuItemID(CMenu* self, int nPos)
 	{
 		return GetMenuItemID(*(HMENU__**)((nint)self + 4), nPos);
 	}
 
-	internal unsafe static int sma(CMenu* self)
+	internal unsafe static int MenuGetMenuItemCount(CMenu* self)
 	{
 		return GetMenuItemCount(*(HMENU__**)((nint)self + 4));
 	}
 
-	internal unsafe static uint smb(CMenu* self, uint nID, uint nFlags)
+	internal unsafe static uint MenuGetMenuState(CMenu* self, uint nID, uint nFlags)
 	{
 		return GetMenuState(*(HMENU__**)((nint)self + 4), nID, nFlags);
 	}
 
-	internal unsafe static int smc(CMenu* self, uint nPosition, uint nFlags)
+	internal unsafe static int MenuRemoveMenu(CMenu* self, uint nPosition, uint nFlags)
 	{
 		return RemoveMenu(*(HMENU__**)((nint)self + 4), nPosition, nFlags);
 	}
 
-	internal unsafe static int smd(CMenu* self, uint nFlags, uint nIDNewItem, sbyte* lpszNewItem)
+	internal unsafe static int MenuAppendMenu(CMenu* self, uint nFlags, uint nIDNewItem, sbyte* lpszNewItem)
 	{
 		return AppendMenuA(*(HMENU__**)((nint)self + 4), nFlags, nIDNewItem, lpszNewItem);
 	}
 
-	internal unsafe static CMenu* sme(CWnd* self, int bRevert)
+	internal unsafe static CMenu* WndGetSystemMenu(CWnd* self, int bRevert)
 	{
-		return tua(GetSystemMenu(*(HWND__**)((nint)self + 32), bRevert));
+		return MenuFromHandle(GetSystemMenu(*(HWND__**)((nint)self + 32), bRevert));
 	}
 
-	internal unsafe static void smf(CWinApp* self, AFX_HELP_TYPE eHelpType)
+	internal unsafe static void WinAppSetHelpMode(CWinApp* self, AFX_HELP_TYPE eHelpType)
 	{
 		*(int*)((nint)self + 112) = (int)eHelpType;
 	}
 
-	internal unsafe static void smg(CWinApp* self)
+	internal unsafe static void WinAppEnableHtmlHelp(CWinApp* self)
 	{
 		*(int*)((nint)self + 112) = 1;
 	}
 
-	internal unsafe static CWnd* smh(CWnd* self, int nID, int bOnlyPerm)
+	internal unsafe static CWnd* WndGetDescendantWindow(CWnd* self, int nID, int bOnlyPerm)
 	{
-		return smh(*(HWND__**)((nint)self + 32), nID, bOnlyPerm);
+		return WndGetDescendantWindow(*(HWND__**)((nint)self + 32), nID, bOnlyPerm);
 	}
 
 	/// <summary>
 	/// Creates a document for MFC dynamic creation. If the constructor throws, the finally block
 	/// frees the raw memory through the unwind delete helper, so nothing leaks.
 	/// </summary>
-	internal unsafe static CObject* smi()
+	internal unsafe static CObject* RecalDocCreateObject()
 	{
 		CRecalDoc* memory = (CRecalDoc*)@new(528u);
 		bool constructed = false;
@@ -593,7 +593,7 @@ partial class Module1
 		{
 			if (memory != null)
 			{
-				document = smo(memory);
+				document = RecalDocConstruct(memory);
 			}
 			else
 			{
@@ -611,23 +611,23 @@ partial class Module1
 		return (CObject*)document;
 	}
 
-	internal unsafe static CRuntimeClass* smj()
+	internal unsafe static CRuntimeClass* RecalDocGetBaseClass()
 	{
-		return tyo();
+		return DocumentGetThisClass();
 	}
 
-	internal unsafe static AFX_MSGMAP* smm(CRecalDoc* self)
+	internal unsafe static AFX_MSGMAP* RecalDocGetMessageMap(CRecalDoc* self)
 	{
-		return smn();
+		return RecalDocGetThisMessageMap();
 	}
 
 	/// <summary>
 	/// Scalar deleting destructor: always destroys the object, but frees the 2672 bytes only when
 	/// bit 0 of flags is set.
 	/// </summary>
-	internal unsafe static void* smr(NRV_DATA* self, uint flags)
+	internal unsafe static void* NrvDataDeletingDestruct(NRV_DATA* self, uint flags)
 	{
-		pdj(self);
+		NrvDataDestruct(self);
 		if ((flags & 1) != 0)
 		{
 			delete(self, 2672u);
@@ -635,9 +635,9 @@ partial class Module1
 		return self;
 	}
 
-	internal unsafe static void* sms(MEAS_DATA* self, uint flags)
+	internal unsafe static void* MeasDataDeletingDestruct(MEAS_DATA* self, uint flags)
 	{
-		oup(self);
+		MeasDataStructDestruct(self);
 		if ((flags & 1) != 0)
 		{
 			delete(self, 544u);
@@ -654,13 +654,13 @@ partial class Module1
 	/// The report number is kept in two fields that must stay equal; set it only through this
 	/// method.
 	/// </summary>
-	internal unsafe static void smz(CRecalDoc* self, int newReport)
+	internal unsafe static void RecalDocSetReportNumber(CRecalDoc* self, int newReport)
 	{
 		*(int*)((nint)self + 516) = newReport;
 		*(int*)((nint)self + 296) = newReport;
 	}
 
-	internal unsafe static int sna(CRecalDoc* self)
+	internal unsafe static int RecalDocGetReportNumber(CRecalDoc* self)
 	{
 		return *(int*)((nint)self + 516);
 	}
@@ -670,44 +670,44 @@ partial class Module1
 		*(int*)((nint)self + 508) = 0;
 	}
 
-	internal unsafe static int soa(dk* self)
+	internal unsafe static int DoubleArrayGetUpperBound(dk* self)
 	{
 		return *(int*)((nint)self + 8) - 1;
 	}
 
-	internal unsafe static void sob()
+	internal unsafe static void RegisterStaticCleanup13()
 	{
-		_atexit_m((delegate*<void>)(&soe));
+		_atexit_m((delegate*<void>)(&StaticCleanup13));
 	}
 
-	internal unsafe static void soc()
+	internal unsafe static void RegisterStaticCleanup14()
 	{
-		_atexit_m((delegate*<void>)(&sod));
+		_atexit_m((delegate*<void>)(&StaticCleanup14));
 	}
 
-	internal static void sod()
-	{
-	}
-
-	internal static void soe()
+	internal static void StaticCleanup14()
 	{
 	}
 
-	internal unsafe static void sof()
-	{
-		_atexit_m((delegate*<void>)(&sog));
-	}
-
-	internal static void sog()
+	internal static void StaticCleanup13()
 	{
 	}
 
-	internal unsafe static void soh()
+	internal unsafe static void RegisterStaticCleanup15()
 	{
-		_atexit_m((delegate*<void>)(&soi));
+		_atexit_m((delegate*<void>)(&StaticCleanup15));
 	}
 
-	internal static void soi()
+	internal static void StaticCleanup15()
+	{
+	}
+
+	internal unsafe static void RegisterStaticCleanup16()
+	{
+		_atexit_m((delegate*<void>)(&StaticCleanup16));
+	}
+
+	internal static void StaticCleanup16()
 	{
 	}
 
@@ -735,33 +735,33 @@ partial class Module1
 	{
 	}
 
-	internal unsafe static void* spe(CDocument.CDocumentAdapter* self)
+	internal unsafe static void* DocumentAdapterGetContainer(CDocument.CDocumentAdapter* self)
 	{
 		return *(void**)((nint)self + 8);
 	}
 
-	internal unsafe static void spi(CWnd* self)
+	internal unsafe static void WndCloseWindow(CWnd* self)
 	{
 		CloseWindow(*(HWND__**)((nint)self + 32));
 	}
 
-	internal unsafe static int spj(CStringArray* self)
+	internal unsafe static int StringArrayGetUpperBound(CStringArray* self)
 	{
 		return *(int*)((nint)self + 8) - 1;
 	}
 
-	internal unsafe static CArchive* spk(CArchive* ar, CObject* pOb)
+	internal unsafe static CArchive* ArchiveWriteObjectPointer(CArchive* ar, CObject* pOb)
 	{
-		tyj(ar, pOb);
+		ArchiveWriteObject(ar, pOb);
 		return ar;
 	}
 
-	internal unsafe static int spl(CDocument* self)
+	internal unsafe static int DocumentIsModified(CDocument* self)
 	{
 		return *(int*)((nint)self + 72);
 	}
 
-	internal unsafe static void spm(CDocument* self, int bModified)
+	internal unsafe static void DocumentSetModifiedFlag(CDocument* self, int bModified)
 	{
 		*(int*)((nint)self + 72) = bModified;
 	}
@@ -771,7 +771,7 @@ partial class Module1
 	/// copy, 22 (EINVAL) for a null pointer and 34 (ERANGE) when the destination is too small.
 	/// Overlapping buffers are allowed.
 	/// </summary>
-	internal unsafe static int spn(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+	internal unsafe static int memmove_s(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
 	{
 		if (_SourceSize == 0)
 		{
@@ -809,12 +809,12 @@ partial class Module1
 		return (dk*)((nint)self + 176);
 	}
 
-	internal unsafe static CRecalDoc* sps(CRecalView* self)
+	internal unsafe static CRecalDoc* RecalViewGetDocument(CRecalView* self)
 	{
 		return *(CRecalDoc**)((nint)self + 128);
 	}
 
-	internal unsafe static CObject* spt()
+	internal unsafe static CObject* RecalViewCreateObject()
 	{
 		CRecalView* memory = (CRecalView*)@new(408u);
 		bool constructed = false;
@@ -823,7 +823,7 @@ partial class Module1
 		{
 			if (memory != null)
 			{
-				view = sqa(memory);
+				view = RecalViewConstruct(memory);
 			}
 			else
 			{
@@ -841,33 +841,33 @@ partial class Module1
 		return (CObject*)view;
 	}
 
-	internal unsafe static CRuntimeClass* spu()
+	internal unsafe static CRuntimeClass* RecalViewGetBaseClass()
 	{
-		return tzd();
+		return ViewGetThisClass();
 	}
 
-	internal unsafe static AFX_MSGMAP* spx(CRecalView* self)
+	internal unsafe static AFX_MSGMAP* RecalViewGetMessageMap(CRecalView* self)
 	{
-		return spy();
+		return RecalViewGetThisMessageMap();
 	}
 
-	internal unsafe static void sqh(INFOBLOCK* self)
+	internal unsafe static void InfoBlockDestruct(INFOBLOCK* self)
 	{
-		tnp((ATL.ce*)((nint)self + 40));
+		CStringDestruct((ATL.ce*)((nint)self + 40));
 	}
 
-	internal unsafe static CRecalDoc* sps(CRecalView* self, NRV_DATA** pDocData)
+	internal unsafe static CRecalDoc* RecalViewGetDocument(CRecalView* self, NRV_DATA** pDocData)
 	{
-		CRecalDoc* document = sps(self);
+		CRecalDoc* document = RecalViewGetDocument(self);
 		*(NRV_DATA**)pDocData = *(NRV_DATA**)((nint)document + 236);
 		return document;
 	}
 
-	internal unsafe static void srr(CRecalView* self, CDC* pDC, CPrintInfo* pInfo)
+	internal unsafe static void RecalViewOnBeginPrinting(CRecalView* self, CDC* pDC, CPrintInfo* pInfo)
 	{
 	}
 
-	internal unsafe static std.fn* sso(std.adb* self)
+	internal unsafe static std.fn* ArrayIteratorDereference(std.adb* self)
 	{
 		return *(std.fn**)self;
 	}
@@ -876,13 +876,13 @@ partial class Module1
 	/// Returns an iterator to the end of the array: 120 bytes past the start, which is 5 elements
 	/// of 24 bytes.
 	/// </summary>
-	internal unsafe static std.adb* ssp(std.adl* self, std.adb* iterator)
+	internal unsafe static std.adb* ArrayEnd(std.adl* self, std.adb* iterator)
 	{
 		*(int*)iterator = (int)((nint)self + 120);
 		return iterator;
 	}
 
-	internal unsafe static std.adb* ssq(std.adl* self, std.adb* iterator)
+	internal unsafe static std.adb* ArrayBegin(std.adl* self, std.adb* iterator)
 	{
 		*(int*)iterator = (int)self;
 		return iterator;
@@ -893,7 +893,7 @@ partial class Module1
 	/// otherwise at the pointer stored there. The length at offset 16 bounds the compare, so
 	/// embedded NULs take part.
 	/// </summary>
-	internal unsafe static int ssr(std.fn* self, std.fn* _Right)
+	internal unsafe static int StringCompare(std.fn* self, std.fn* _Right)
 	{
 		sbyte* rightText = (sbyte*)(nint)_Right;
 		int rightOnHeap;
@@ -923,34 +923,34 @@ partial class Module1
 		{
 			leftText = *(sbyte**)(nint)self;
 		}
-		return ssx(leftText, (uint)(*(int*)((nint)self + 16)), rightText, (uint)(*(int*)((nint)_Right + 16)));
+		return _Traits_compare(leftText, (uint)(*(int*)((nint)self + 16)), rightText, (uint)(*(int*)((nint)_Right + 16)));
 	}
 
-	internal unsafe static std.fn* sss(std.adm* self)
+	internal unsafe static std.fn* ArrayConstIteratorDereference(std.adm* self)
 	{
 		return *(std.fn**)self;
 	}
 
-	internal unsafe static std.adb* sst(std.adb* self, std.fn* _Parg, uint _Off)
+	internal unsafe static std.adb* ArrayIteratorConstruct(std.adb* self, std.fn* _Parg, uint _Off)
 	{
 		*(int*)self = (int)((int)_Off * 24 + (nint)_Parg);
 		return self;
 	}
 
-	internal unsafe static std.adm* ssu(std.adm* self, std.fn* _Parg, uint _Off)
+	internal unsafe static std.adm* ArrayConstIteratorConstruct(std.adm* self, std.fn* _Parg, uint _Off)
 	{
 		*(int*)self = (int)((int)_Off * 24 + (nint)_Parg);
 		return self;
 	}
 
-	internal unsafe static std.adb* ssv(std.adb* self, std.adb _First, std.adb _Last)
+	internal unsafe static std.adb* max_element(std.adb* self, std.adb _First, std.adb _Last)
 	{
 		std.adk _Pred = default(std.adk);
-		ssy(self, _First, _Last, _Pred);
+		max_element(self, _First, _Last, _Pred);
 		return self;
 	}
 
-	internal unsafe static int* ssw(int* _Left, int* _Right)
+	internal unsafe static int* MaxOfInts(int* _Left, int* _Right)
 	{
 		int* result;
 		if (*_Left >= *_Right)
@@ -964,26 +964,26 @@ partial class Module1
 		return result;
 	}
 
-	internal unsafe static std.fn* ssz(std.adb* _It)
+	internal unsafe static std.fn* _Get_unwrapped(std.adb* _It)
 	{
 		return *(std.fn**)_It;
 	}
 
-	internal unsafe static std.fn* sta(std.adb* self)
+	internal unsafe static std.fn* ArrayIteratorUnwrapped(std.adb* self)
 	{
 		return *(std.fn**)self;
 	}
 
-	internal unsafe static std.fn* stb(std.adm* self)
+	internal unsafe static std.fn* ArrayConstIteratorUnwrapped(std.adm* self)
 	{
 		return *(std.fn**)self;
 	}
 
-	internal unsafe static void stc(std.adb* _First, std.adb* _Last)
+	internal unsafe static void _Adl_verify_range(std.adb* _First, std.adb* _Last)
 	{
 	}
 
-	internal static std.adk ste(std.adk _Val)
+	internal static std.adk _Pass_fn(std.adk _Val)
 	{
 		return _Val;
 	}
@@ -992,7 +992,7 @@ partial class Module1
 	/// Returns the first largest element in [_First, _Last), or _Last when the range is empty. Ties
 	/// keep the earlier element because it is replaced only when strictly less.
 	/// </summary>
-	internal unsafe static std.fn* stf(std.fn* _First, std.fn* _Last, std.adk _Pred)
+	internal unsafe static std.fn* _Max_element_unchecked(std.fn* _First, std.fn* _Last, std.adk _Pred)
 	{
 		std.fn* largest = _First;
 		if (_First != _Last)
@@ -1003,7 +1003,7 @@ partial class Module1
 				do
 				{
 					std.fn* result;
-					if ((byte)((ssr(largest, _First) < 0) ? 1 : 0) == 0)
+					if ((byte)((StringCompare(largest, _First) < 0) ? 1 : 0) == 0)
 					{
 						result = largest;
 					}
@@ -1020,64 +1020,64 @@ partial class Module1
 		return largest;
 	}
 
-	internal unsafe static void stg(std.adb* _It, std.fn** _UIt)
+	internal unsafe static void _Seek_wrapped(std.adb* _It, std.fn** _UIt)
 	{
 		*(int*)_It = (int)(*_UIt);
 	}
 
-	internal unsafe static void sth(std.adm* self, std.fn* _It)
+	internal unsafe static void ArrayConstIteratorSeekTo(std.adm* self, std.fn* _It)
 	{
 		*(int*)self = (int)_It;
 	}
 
-	internal unsafe static void sti(std.adb* first, std.adb* last, std.et tag)
+	internal unsafe static void _Adl_verify_range1(std.adb* first, std.adb* last, std.et tag)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool stj(std.adk* self, std.fn* _Left, std.fn* _Right)
+	internal unsafe static bool LessInvoke(std.adk* self, std.fn* _Left, std.fn* _Right)
 	{
-		return ((ssr(_Left, _Right) < 0) ? 1 : 0) != 0;
+		return ((StringCompare(_Left, _Right) < 0) ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool stk(std.fn* _Left, std.fn* _Right)
+	internal unsafe static bool StringLess(std.fn* _Left, std.fn* _Right)
 	{
-		return ((ssr(_Left, _Right) < 0) ? 1 : 0) != 0;
+		return ((StringCompare(_Left, _Right) < 0) ? 1 : 0) != 0;
 	}
 
-	internal unsafe static int stl(CDC* self, HENHMETAFILE__* hEnhMetaFile, tagRECT* lpBounds)
+	internal unsafe static int DcPlayMetaFile(CDC* self, HENHMETAFILE__* hEnhMetaFile, tagRECT* lpBounds)
 	{
 		return PlayEnhMetaFile(*(HDC__**)((nint)self + 4), hEnhMetaFile, lpBounds);
 	}
 
-	internal unsafe static void stn(CWnd* self, uint nChar, uint nRepCnt, uint nFlags)
+	internal unsafe static void WndOnKeyDown(CWnd* self, uint nChar, uint nRepCnt, uint nFlags)
 	{
-		tnt(self);
+		WndDefault(self);
 	}
 
-	internal unsafe static CRect* uat(CRect* self, tagRECT* srcRect)
+	internal unsafe static CRect* RectConstruct(CRect* self, tagRECT* srcRect)
 	{
 		CopyRect((tagRECT*)self, srcRect);
 		return self;
 	}
 
-	internal unsafe static int stt(CWnd* self)
+	internal unsafe static int WndOpenClipboard(CWnd* self)
 	{
 		return OpenClipboard(*(HWND__**)((nint)self + 32));
 	}
 
-	internal unsafe static HENHMETAFILE__* stu(CMetaFileDC* self)
+	internal unsafe static HENHMETAFILE__* MetaFileDcCloseEnhanced(CMetaFileDC* self)
 	{
-		return CloseEnhMetaFile(tun((CDC*)self));
+		return CloseEnhMetaFile(DcDetach((CDC*)self));
 	}
 
-	internal unsafe static int stv(CDC* self, sbyte* lpszDriverName, sbyte* lpszDeviceName, sbyte* lpszOutput, void* lpInitData)
+	internal unsafe static int DcCreateIC(CDC* self, sbyte* lpszDriverName, sbyte* lpszDeviceName, sbyte* lpszOutput, void* lpInitData)
 	{
-		return tuo((CDC*)self, CreateICA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
+		return DcAttach((CDC*)self, CreateICA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
 	}
 
-	internal unsafe static int stw(CMetaFileDC* self, CDC* pDCRef, sbyte* lpszFileName, tagRECT* lpBounds, sbyte* lpszDescription)
+	internal unsafe static int MetaFileDcCreateEnhanced(CMetaFileDC* self, CDC* pDCRef, sbyte* lpszFileName, tagRECT* lpBounds, sbyte* lpszDescription)
 	{
 		HDC__* referenceDC;
 		if (pDCRef == null)
@@ -1088,15 +1088,15 @@ partial class Module1
 		{
 			referenceDC = *(HDC__**)((nint)pDCRef + 4);
 		}
-		return tuo((CDC*)self, CreateEnhMetaFileA(referenceDC, lpszFileName, lpBounds, lpszDescription));
+		return DcAttach((CDC*)self, CreateEnhMetaFileA(referenceDC, lpszFileName, lpBounds, lpszDescription));
 	}
 
-	internal static double sty(double _Left)
+	internal static double MathCos(double _Left)
 	{
 		return Math.Cos(_Left);
 	}
 
-	internal static double stz(double _Left)
+	internal static double MathSin(double _Left)
 	{
 		return Math.Sin(_Left);
 	}
@@ -1104,7 +1104,7 @@ partial class Module1
 	/// <summary>
 	/// Polar to Cartesian: rho 2 and theta pi/2 give (0, 2).
 	/// </summary>
-	internal unsafe static std.vw* sue(std.vw* self, double* _Rho, double* _Theta)
+	internal unsafe static std.vw* polar(std.vw* self, double* _Rho, double* _Theta)
 	{
 		double theta = *_Theta;
 		double rho = *_Rho;
@@ -1113,7 +1113,7 @@ partial class Module1
 		return self;
 	}
 
-	internal unsafe static int suf(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+	internal unsafe static int SafeMemmove2(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
 	{
 		if (_SourceSize == 0)
 		{
@@ -1145,7 +1145,7 @@ partial class Module1
 	/// Creates the frame's DC and DIB helpers. Each allocation frees its own memory if its
 	/// constructor throws. The metafile flag starts cleared.
 	/// </summary>
-	internal unsafe static CRSFrame* suh(CRSFrame* self)
+	internal unsafe static CRSFrame* RSFrameConstruct(CRSFrame* self)
 	{
 		CDC* dcMemory = (CDC*)@new(16u);
 		bool dcConstructed = false;
@@ -1154,7 +1154,7 @@ partial class Module1
 		{
 			if (dcMemory != null)
 			{
-				dc = tup(dcMemory);
+				dc = DcConstruct(dcMemory);
 			}
 			else
 			{
@@ -1177,7 +1177,7 @@ partial class Module1
 		{
 			if (dibMemory != null)
 			{
-				dib = opp(dibMemory);
+				dib = DibConstruct(dibMemory);
 			}
 			else
 			{
@@ -1197,12 +1197,12 @@ partial class Module1
 		return self;
 	}
 
-	internal unsafe static void suk(CRSFrame* self, [MarshalAs(UnmanagedType.U1)] bool set4Metafile)
+	internal unsafe static void RSFrameSetForMetafile(CRSFrame* self, [MarshalAs(UnmanagedType.U1)] bool set4Metafile)
 	{
 		*(sbyte*)((nint)self + 20) = (sbyte)(set4Metafile ? 1 : 0);
 	}
 
-	internal unsafe static int sun(CDC* self, int x, int y, int nWidth, int nHeight, CDC* pSrcDC, int xSrc, int ySrc, int nSrcWidth, int nSrcHeight, uint dwRop)
+	internal unsafe static int DcStretchBlt(CDC* self, int x, int y, int nWidth, int nHeight, CDC* pSrcDC, int xSrc, int ySrc, int nSrcWidth, int nSrcHeight, uint dwRop)
 	{
 		HDC__* sourceDC;
 		if (pSrcDC == null)
@@ -1216,12 +1216,12 @@ partial class Module1
 		return StretchBlt(*(HDC__**)((nint)self + 4), x, y, nWidth, nHeight, sourceDC, xSrc, ySrc, nSrcWidth, nSrcHeight, dwRop);
 	}
 
-	internal unsafe static CBitmap* suq(HBITMAP__* hBitmap)
+	internal unsafe static CBitmap* BitmapFromHandle(HBITMAP__* hBitmap)
 	{
-		return (CBitmap*)tzf(hBitmap);
+		return (CBitmap*)GdiObjectFromHandle(hBitmap);
 	}
 
-	internal unsafe static void suw(CSensorFreqData* self, int freqMax)
+	internal unsafe static void SensorFreqDataSetFreqMax(CSensorFreqData* self, int freqMax)
 	{
 		*(int*)((nint)self + 664) = freqMax;
 		*(int*)((nint)self + 180) = freqMax;
@@ -1229,7 +1229,7 @@ partial class Module1
 
 	internal unsafe static void suz(CSensorFreqData* self, sbyte* dest)
 	{
-		suy(self);
+		SensorFreqDataClear(self);
 	}
 
 	internal unsafe static uint sva(CSensorFreqData* self)
@@ -1247,23 +1247,23 @@ partial class Module1
 		sfu((CReadBase*)self, (sbyte*)((nint)self + 96));
 	}
 
-	internal unsafe static CRuntimeClass* svf()
+	internal unsafe static CRuntimeClass* SheetAinternGetBaseClass()
 	{
-		return tzl();
+		return PropertySheetGetThisClass();
 	}
 
-	internal unsafe static AFX_MSGMAP* svi(CSheetAintern* self)
+	internal unsafe static AFX_MSGMAP* SheetAinternGetMessageMap(CSheetAintern* self)
 	{
-		return svj();
+		return SheetAinternGetThisMessageMap();
 	}
 
 	/// <summary>
 	/// After the base pre-create succeeds, adds 0x20000 (WS_EX_CONTROLPARENT) to the extended style
 	/// so the dialog manager tabs into child windows.
 	/// </summary>
-	internal unsafe static int svn(CSheetAintern* self, tagCREATESTRUCTA* cs)
+	internal unsafe static int SheetAinternPreCreateWindow(CSheetAintern* self, tagCREATESTRUCTA* cs)
 	{
-		if (tzi((CWnd*)self, cs) == 0)
+		if (WndPreCreateWindow((CWnd*)self, cs) == 0)
 		{
 			return 0;
 		}
@@ -1281,27 +1281,27 @@ partial class Module1
 		return 0;
 	}
 
-	internal unsafe static CRuntimeClass* svu()
+	internal unsafe static CRuntimeClass* SheetCinternGetBaseClass()
 	{
-		return tzl();
+		return PropertySheetGetThisClass();
 	}
 
-	internal unsafe static AFX_MSGMAP* svx(CSheetCintern* self)
+	internal unsafe static AFX_MSGMAP* SheetCinternGetMessageMap(CSheetCintern* self)
 	{
-		return svy();
+		return SheetCinternGetThisMessageMap();
 	}
 
 	/// <summary>
 	/// When dlg is non-null, its state is saved first, then the tool fields are reset: list
 	/// cleared, counters 0 and the selection at -1.
 	/// </summary>
-	internal unsafe static void swi(CSheetCTool* self, CPropertyPage* dlg)
+	internal unsafe static void SheetCToolReset(CSheetCTool* self, CPropertyPage* dlg)
 	{
 		if (dlg != null)
 		{
 			rcs((CNrvdState*)((nint)self + 4), (CWnd*)dlg);
 		}
-		tqd((ATL.cd*)((nint)self + 80));
+		CStringEmpty((ATL.cd*)((nint)self + 80));
 		*(int*)((nint)self + 84) = 0;
 		*(int*)((nint)self + 88) = -1;
 		*(int*)((nint)self + 92) = 0;

@@ -5,20 +5,20 @@ using System.Runtime.InteropServices;
 internal unsafe partial class Module1
 {
     /// <summary>
-    /// Enables control 0x43f only when the page is of the runtime class from phe() and at least one
+    /// Enables control 0x43f only when the page is of the runtime class from CalcLevelFreqGetThisClass() and at least one
     /// of buttons 0x42b..0x42d reports a checked state via BM_GETCHECK (0xF0). It then repaints the
     /// page and that control.
     /// </summary>
-    internal static void swm(CSheetCTool* b, CPropertyPage* dlg)
+    internal static void SheetCToolUpdateButton(CSheetCTool* b, CPropertyPage* dlg)
     {
         int num;
         int enable;
 
-        if (tsl((CObject*)dlg, phe()) != 0)
+        if (ObjectIsKindOf((CObject*)dlg, CalcLevelFreqGetThisClass()) != 0)
         {
-            num = SendMessageA(*(HWND__**)((byte*)trh((CWnd*)dlg, 0x42b) + 32), 0xf0u, 0u, 0);
-            num |= SendMessageA(*(HWND__**)((byte*)trh((CWnd*)dlg, 0x42c) + 32), 0xf0u, 0u, 0);
-            num |= SendMessageA(*(HWND__**)((byte*)trh((CWnd*)dlg, 0x42d) + 32), 0xf0u, 0u, 0);
+            num = SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42b) + 32), 0xf0u, 0u, 0);
+            num |= SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42c) + 32), 0xf0u, 0u, 0);
+            num |= SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42d) + 32), 0xf0u, 0u, 0);
             // Any non-zero check state, including indeterminate, counts as enabled.
             enable = num != 0 ? 1 : 0;
         }
@@ -27,29 +27,29 @@ internal unsafe partial class Module1
             enable = 0;
         }
 
-        trc(trh((CWnd*)dlg, 0x43f), enable);
-        ttc((CWnd*)dlg);
-        ttc(trh((CWnd*)dlg, 0x43f));
+        WndEnableWindow(WndGetDlgItem((CWnd*)dlg, 0x43f), enable);
+        WndSetFocus((CWnd*)dlg);
+        WndSetFocus(WndGetDlgItem((CWnd*)dlg, 0x43f));
     }
 
-    internal static CRuntimeClass* swo()
+    internal static CRuntimeClass* SheetDinternGetBaseClass()
     {
-        return tzl();
+        return PropertySheetGetThisClass();
     }
 
-    internal static AFX_MSGMAP* swr(CSheetDintern* b)
+    internal static AFX_MSGMAP* SheetDinternGetMessageMap(CSheetDintern* b)
     {
-        return sws();
+        return SheetDinternGetThisMessageMap();
     }
 
     /// <summary>
     /// After the base PreCreateWindow succeeds, it adds 0x20000 to the style at offset 32 of
     /// CREATESTRUCT. A base failure returns 0 and leaves the style unchanged.
     /// </summary>
-    internal static int sww(CSheetDintern* b, tagCREATESTRUCTA* cs)
+    internal static int SheetDinternPreCreateWindow(CSheetDintern* b, tagCREATESTRUCTA* cs)
     {
         bool flag;
-        flag = tzi((CWnd*)b, cs) != 0;
+        flag = WndPreCreateWindow((CWnd*)b, cs) != 0;
         if (!flag)
         {
             return 0;
@@ -58,14 +58,14 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static CRuntimeClass* sxc()
+    internal static CRuntimeClass* SheetMinternGetBaseClass()
     {
-        return tzl();
+        return PropertySheetGetThisClass();
     }
 
-    internal static AFX_MSGMAP* sxf(CSheetMintern* b)
+    internal static AFX_MSGMAP* SheetMinternGetMessageMap(CSheetMintern* b)
     {
-        return sxg();
+        return SheetMinternGetThisMessageMap();
     }
 
     /// <summary>
@@ -73,53 +73,53 @@ internal unsafe partial class Module1
     /// Escape key-down (WM_KEYDOWN 0x100, VK_ESCAPE 0x1B) goes to the page's own handler. It is
     /// swallowed instead of reaching the sheet, which would otherwise close it.
     /// </summary>
-    internal static int sxo(CSheetMintern* b, tagMSG* pMsg)
+    internal static int SheetMinternPreTranslateMessage(CSheetMintern* b, tagMSG* pMsg)
     {
         CPropertyPage* ptr;
         bool flag;
         bool flag2;
 
-        ptr = tzp((CPropertySheet*)b);
+        ptr = SheetGetActivePage((CPropertySheet*)b);
         if (ptr != null)
         {
-            flag = tsl((CObject*)ptr, ppm()) != 0;
+            flag = ObjectIsKindOf((CObject*)ptr, MeasureFreqGetThisClass()) != 0;
             if (flag && 0 != *(int*)((byte*)ptr + 248) && 0x100 == *(int*)((byte*)pMsg + 4) && *(int*)((byte*)pMsg + 8) == 0x1b)
             {
-                prq((CDlgMeasureFreq*)ptr);
+                MeasureFreqStop((CDlgMeasureFreq*)ptr);
                 return 0;
             }
 
-            flag2 = tsl((CObject*)ptr, pvf()) != 0;
+            flag2 = ObjectIsKindOf((CObject*)ptr, MeasureLevelGetThisClass()) != 0;
             if (flag2 && 0 != *(int*)((byte*)ptr + 248) && 0x100 == *(int*)((byte*)pMsg + 4) && *(int*)((byte*)pMsg + 8) == 0x1b)
             {
-                pwz((CDlgMeasureLevel*)ptr);
+                MeasureLevelStop((CDlgMeasureLevel*)ptr);
                 return 0;
             }
         }
 
         // All other messages take the default property-sheet translation.
-        return tzn((CPropertySheet*)b, pMsg);
+        return SheetPreTranslateMessage((CPropertySheet*)b, pMsg);
     }
 
-    internal static AFX_MSGMAP* sxt(CSheetRDintern* b)
+    internal static AFX_MSGMAP* SheetRDinternGetMessageMap(CSheetRDintern* b)
     {
-        return sxu();
+        return SheetRDinternGetThisMessageMap();
     }
 
-    internal static CRuntimeClass* syd()
+    internal static CRuntimeClass* SheetSinternGetBaseClass()
     {
-        return tzl();
+        return PropertySheetGetThisClass();
     }
 
-    internal static AFX_MSGMAP* syg(CSheetSintern* b)
+    internal static AFX_MSGMAP* SheetSinternGetMessageMap(CSheetSintern* b)
     {
-        return syh();
+        return SheetSinternGetThisMessageMap();
     }
 
-    internal static int syl(CSheetSintern* b, tagCREATESTRUCTA* cs)
+    internal static int SheetSinternPreCreateWindow(CSheetSintern* b, tagCREATESTRUCTA* cs)
     {
         bool flag;
-        flag = tzi((CWnd*)b, cs) != 0;
+        flag = WndPreCreateWindow((CWnd*)b, cs) != 0;
         if (!flag)
         {
             return 0;
@@ -128,15 +128,15 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static AFX_MSGMAP* syq(CSheetTintern* b)
+    internal static AFX_MSGMAP* SheetTinternGetMessageMap(CSheetTintern* b)
     {
-        return syr();
+        return SheetTinternGetThisMessageMap();
     }
 
-    internal static int syv(CSheetTintern* b, tagCREATESTRUCTA* cs)
+    internal static int SheetTinternPreCreateWindow(CSheetTintern* b, tagCREATESTRUCTA* cs)
     {
         bool flag;
-        flag = tzi((CWnd*)b, cs) != 0;
+        flag = WndPreCreateWindow((CWnd*)b, cs) != 0;
         if (!flag)
         {
             return 0;
@@ -150,7 +150,7 @@ internal unsafe partial class Module1
     /// the product, or returns the arithmetic-overflow HRESULT and leaves *piResult untouched.
     /// Example: 70000 * 70000 = 4900000000 exceeds uint.MaxValue, so it fails.
     /// </summary>
-    internal static int sza(uint* piResult, uint iLeft, uint iRight)
+    internal static int AtlMultiply(uint* piResult, uint iLeft, uint iRight)
     {
         ulong mul64;
         mul64 = unchecked(iLeft * (ulong)iRight);
@@ -162,12 +162,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static void szb(uint dwExceptionCode, uint dwExceptionFlags)
+    internal static void _AtlRaiseException(uint dwExceptionCode, uint dwExceptionFlags)
     {
         RaiseException(dwExceptionCode, dwExceptionFlags, 0, 0);
     }
 
-    internal static void szd(ATL.CComCriticalSection* b)
+    internal static void ComCriticalSectionDestruct(ATL.CComCriticalSection* b)
     {
     }
 
@@ -176,7 +176,7 @@ internal unsafe partial class Module1
     /// usual way: positive codes become 0x8007xxxx, and zero or already-negative values pass
     /// through.
     /// </summary>
-    internal static int sze(ATL.CComCriticalSection* b)
+    internal static int ComCriticalSectionInit(ATL.CComCriticalSection* b)
     {
         bool flag;
         uint errCode;
@@ -184,7 +184,7 @@ internal unsafe partial class Module1
         uint flag2;
 
         result = 0;
-        flag = tzq((_RTL_CRITICAL_SECTION*)b, 0, 0) != 0;
+        flag = _AtlInitializeCriticalSectionEx((_RTL_CRITICAL_SECTION*)b, 0, 0) != 0;
         if (!flag)
         {
             errCode = GetLastError();
@@ -203,23 +203,23 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static int szf(ATL.CComCriticalSection* b)
+    internal static int ComCriticalSectionTerm(ATL.CComCriticalSection* b)
     {
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)b);
         return 0;
     }
 
-    internal static HINSTANCE__* szg(ATL.CAtlBaseModule* b)
+    internal static HINSTANCE__* AtlBaseModuleGetModuleInstance(ATL.CAtlBaseModule* b)
     {
         return *(HINSTANCE__**)((byte*)b + 4);
     }
 
-    internal static void* szj(ATL.CWin32Heap* b, uint nBytes)
+    internal static void* Win32HeapAllocate(ATL.CWin32Heap* b, uint nBytes)
     {
         return HeapAlloc(*(void**)((byte*)b + 4), 0, nBytes);
     }
 
-    internal static void szk(ATL.CWin32Heap* b, void* p)
+    internal static void Win32HeapFree(ATL.CWin32Heap* b, void* p)
     {
         if (p != null)
         {
@@ -227,7 +227,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static uint szm(ATL.CWin32Heap* b, void* p)
+    internal static uint Win32HeapGetSize(ATL.CWin32Heap* b, void* p)
     {
         return HeapSize(*(void**)((byte*)b + 4), 0, p);
     }
@@ -238,11 +238,11 @@ internal unsafe partial class Module1
     /// copy.
     /// </summary>
     [SpecialName]
-    internal static ATL.CComBSTR* szr(ATL.CComBSTR* b, ATL.CComBSTR* src)
+    internal static ATL.CComBSTR* ComBSTRCopyConstruct(ATL.CComBSTR* b, ATL.CComBSTR* src)
     {
         char* ptr;
 
-        ptr = szs(src);
+        ptr = ComBSTRCopy(src);
         *(int*)b = (int)ptr;
         if (*(int*)src != 0 && ptr == null)
         {
@@ -251,7 +251,7 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static char* szs(ATL.CComBSTR* b)
+    internal static char* ComBSTRCopy(ATL.CComBSTR* b)
     {
         char* str;
 
@@ -265,7 +265,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool szt(ATL.CComBSTR* b)
+    internal static bool ComBSTRLogicalNot(ATL.CComBSTR* b)
     {
         return *(int*)b == 0;
     }
@@ -275,7 +275,7 @@ internal unsafe partial class Module1
     /// stores VT_ERROR (10) with the HRESULT before raising it.
     /// </summary>
     [SpecialName]
-    internal static ATL.CComVariant* tba(ATL.CComVariant* b, ATL.CComVariant* varSrc)
+    internal static ATL.CComVariant* ComVariantCopyConstruct(ATL.CComVariant* b, ATL.CComVariant* varSrc)
     {
         int num;
 
@@ -291,12 +291,12 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static int tbb(ATL.CComVariant* b, tagVARIANT* pSrc)
+    internal static int ComVariantCopy(ATL.CComVariant* b, tagVARIANT* pSrc)
     {
         return VariantCopy((tagVARIANT*)b, pSrc);
     }
 
-    internal static void tbc(ATL.CComVariant* b, tagVARIANT* pSrc)
+    internal static void ComVariantInternalCopy(ATL.CComVariant* b, tagVARIANT* pSrc)
     {
         int hr;
 
@@ -309,7 +309,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static ATL.CNilStringData* tbe(ATL.CNilStringData* b)
+    internal static ATL.CNilStringData* NilStringDataConstruct(ATL.CNilStringData* b)
     {
         *(int*)b = 0;
         *(int*)((byte*)b + 12) = 2;
@@ -320,13 +320,13 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static void tbf(ATL.CNilStringData* b, ATL.IAtlStringMgr* pMgr)
+    internal static void NilStringDataSetManager(ATL.CNilStringData* b, ATL.IAtlStringMgr* pMgr)
     {
         *(int*)b = (int)pMgr;
     }
 
     [SpecialName]
-    internal static ATL.CFileTimeSpan* tbg(ATL.CFileTimeSpan* b, ATL.CFileTimeSpan* span)
+    internal static ATL.CFileTimeSpan* FileTimeSpanCopyConstruct(ATL.CFileTimeSpan* b, ATL.CFileTimeSpan* span)
     {
         *(long*)b = *(long*)span;
         return b;
@@ -338,14 +338,14 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static CArchive* tbh(CArchive* b, CArchive* arSrc)
+    internal static CArchive* ArchiveCopyConstruct(CArchive* b, CArchive* arSrc)
     {
-        tno((ATL.ce*)((byte*)b + 20));
+        CStringConstruct((ATL.ce*)((byte*)b + 20));
         return b;
     }
 
     [SpecialName]
-    internal static CDumpContext* tbi(CDumpContext* b, CDumpContext* dcSrc)
+    internal static CDumpContext* DumpContextCopyConstruct(CDumpContext* b, CDumpContext* dcSrc)
     {
         return b;
     }
@@ -354,7 +354,7 @@ internal unsafe partial class Module1
     /// Moves ownership of the handle: the source is zeroed so that only the target closes it.
     /// </summary>
     [SpecialName]
-    internal static ATL.CHandle* tbj(ATL.CHandle* b, ATL.CHandle* h)
+    internal static ATL.CHandle* HandleCopyConstruct(ATL.CHandle* b, ATL.CHandle* h)
     {
         void* m_pObject;
 
@@ -364,7 +364,7 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static void tbk(ATL.CHandle* b, void* h)
+    internal static void HandleAttach(ATL.CHandle* b, void* h)
     {
         *(int*)b = (int)h;
     }
@@ -373,7 +373,7 @@ internal unsafe partial class Module1
     /// Detaches the handle and returns it. The caller then owns it and this object will not close
     /// it.
     /// </summary>
-    internal static void* tbl(ATL.CHandle* b)
+    internal static void* HandleDetach(ATL.CHandle* b)
     {
         int result;
 
@@ -382,21 +382,21 @@ internal unsafe partial class Module1
         return (void*)result;
     }
 
-    internal static ATL.CAtlReleaseManagedClassFactories* tbv(ATL.CAtlReleaseManagedClassFactories* b)
+    internal static ATL.CAtlReleaseManagedClassFactories* AtlReleaseManagedClassFactoriesConstruct(ATL.CAtlReleaseManagedClassFactories* b)
     {
         return b;
     }
 
-    internal static void tbx()
+    internal static void RegisterAtlReleaseManagedClassFactoriesCleanup()
     {
-        _atexit_m(&tby);
+        _atexit_m(&AtlReleaseManagedClassFactoriesDestruct);
     }
 
     /// <summary>
     /// Moves all three registry-key fields and zeroes the source, so the key is closed once.
     /// </summary>
     [SpecialName]
-    internal static ATL.CRegKey* tbz(ATL.CRegKey* b, ATL.CRegKey* key)
+    internal static ATL.CRegKey* RegKeyCopyConstruct(ATL.CRegKey* b, ATL.CRegKey* key)
     {
         HKEY__* m_hKey;
         uint m_hkeyPredefined;
@@ -414,7 +414,7 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static HKEY__* tca(ATL.CRegKey* b)
+    internal static HKEY__* RegKeyDetach(ATL.CRegKey* b)
     {
         HKEY__* m_hKey;
 
@@ -425,7 +425,7 @@ internal unsafe partial class Module1
         return m_hKey;
     }
 
-    internal static void tcb(ATL.CRegKey* b, HKEY__* hKey)
+    internal static void RegKeyAttach(ATL.CRegKey* b, HKEY__* hKey)
     {
         *(HKEY__**)b = hKey;
         *(int*)((byte*)b + 4) = 0;
@@ -436,7 +436,7 @@ internal unsafe partial class Module1
     /// Rejects a null module or one whose size field is not 44 with E_INVALIDARG before touching
     /// the lock.
     /// </summary>
-    internal static int tcd(ATL._ATL_WIN_MODULE70* pWinModule)
+    internal static int AtlWinModuleInit(ATL._ATL_WIN_MODULE70* pWinModule)
     {
         if (pWinModule == null)
         {
@@ -447,10 +447,10 @@ internal unsafe partial class Module1
             return -2147024809;
         }
         *(int*)((byte*)pWinModule + 28) = 0;
-        return sze((ATL.CComCriticalSection*)((byte*)pWinModule + 4));
+        return ComCriticalSectionInit((ATL.CComCriticalSection*)((byte*)pWinModule + 4));
     }
 
-    internal static ATL.IAtlStringMgr* tck(ATL.CAtlStringMgr* b)
+    internal static ATL.IAtlStringMgr* AtlStringMgrClone(ATL.CAtlStringMgr* b)
     {
         return (ATL.IAtlStringMgr*)b;
     }
@@ -459,39 +459,39 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static void tco(ATL.CAtlStringMgr* b)
+    internal static void AtlStringMgrDestruct(ATL.CAtlStringMgr* b)
     {
     }
 
-    internal static ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* tcp(ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* b)
+    internal static ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* AtlStringMgrStaticInitializerConstruct(ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* b)
     {
-        tcf();
+        AtlStringMgrGetInstance();
         return b;
     }
 
-    internal static void tcq()
+    internal static void InitAtlStringMgr()
     {
-        tcf();
+        AtlStringMgrGetInstance();
     }
 
     /// <summary>
     /// Bounds-checked element access. An index outside 0..count-1 raises
     /// EXCEPTION_ARRAY_BOUNDS_EXCEEDED (0xC000008C).
     /// </summary>
-    internal static ushort* tcu(ATL.ahj* b, int nIndex)
+    internal static ushort* SimpleArrayItem(ATL.ahj* b, int nIndex)
     {
         if (nIndex >= 0 && nIndex < *(int*)((byte*)b + 4))
         {
             return (ushort*)*(int*)b + nIndex;
         }
-        szb(0xc000008cu, 1u);
+        _AtlRaiseException(0xc000008cu, 1u);
         return null;
     }
 
     /// <summary>
     /// Frees the buffer and resets the count and capacity to zero. It can be called repeatedly.
     /// </summary>
-    internal static void tcv(ATL.ahj* b)
+    internal static void SimpleArrayRemoveAll(ATL.ahj* b)
     {
         void* data;
 
@@ -505,12 +505,12 @@ internal unsafe partial class Module1
         *(int*)((byte*)b + 8) = 0;
     }
 
-    internal static int tcw(ATL.ahj* b)
+    internal static int SimpleArrayGetSize(ATL.ahj* b)
     {
         return *(int*)((byte*)b + 4);
     }
 
-    internal static ATL.ahj* tcx(ATL.ahj* b)
+    internal static ATL.ahj* SimpleArrayConstruct(ATL.ahj* b)
     {
         *(int*)b = 0;
         *(int*)((byte*)b + 4) = 0;
@@ -523,7 +523,7 @@ internal unsafe partial class Module1
     /// sum would pass 0xFFFFFFFF. Example: 0xFFFFFFF0 + 0x20 fails because 0xFFFFFFFF - 0xFFFFFFF0
     /// = 15 &lt; 32.
     /// </summary>
-    internal static int tdf(uint* ptResult, uint tLeft, uint tRight)
+    internal static int AtlAdd(uint* ptResult, uint tLeft, uint tRight)
     {
         if (0xffffffffu - tLeft < tRight)
         {
@@ -533,122 +533,122 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static ATL.ahu* tdg(ATL.ahu* b, sbyte* pszCategoryName)
+    internal static ATL.ahu* TraceCategoryExConstruct(ATL.ahu* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ahw* tdh(ATL.ahw* b, sbyte* pszCategoryName)
+    internal static ATL.ahw* TraceCategoryExConstruct(ATL.ahw* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ahy* tdi(ATL.ahy* b, sbyte* pszCategoryName)
+    internal static ATL.ahy* TraceCategoryExConstruct(ATL.ahy* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aia* tdj(ATL.aia* b, sbyte* pszCategoryName)
+    internal static ATL.aia* TraceCategoryExConstruct(ATL.aia* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aic* tdk(ATL.aic* b, sbyte* pszCategoryName)
+    internal static ATL.aic* TraceCategoryExConstruct(ATL.aic* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aie* tdl(ATL.aie* b, sbyte* pszCategoryName)
+    internal static ATL.aie* TraceCategoryExConstruct(ATL.aie* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aig* tdm(ATL.aig* b, sbyte* pszCategoryName)
+    internal static ATL.aig* TraceCategoryExConstruct(ATL.aig* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aii* tdn(ATL.aii* b, sbyte* pszCategoryName)
+    internal static ATL.aii* TraceCategoryExConstruct(ATL.aii* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aik* tdo(ATL.aik* b, sbyte* pszCategoryName)
+    internal static ATL.aik* TraceCategoryExConstruct(ATL.aik* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aim* tdp(ATL.aim* b, sbyte* pszCategoryName)
+    internal static ATL.aim* TraceCategoryExConstruct(ATL.aim* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aio* tdq(ATL.aio* b, sbyte* pszCategoryName)
+    internal static ATL.aio* TraceCategoryExConstruct(ATL.aio* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aiq* tdr(ATL.aiq* b, sbyte* pszCategoryName)
+    internal static ATL.aiq* TraceCategoryExConstruct(ATL.aiq* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ais* tds(ATL.ais* b, sbyte* pszCategoryName)
+    internal static ATL.ais* TraceCategoryExConstruct(ATL.ais* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aiu* tdt(ATL.aiu* b, sbyte* pszCategoryName)
+    internal static ATL.aiu* TraceCategoryExConstruct(ATL.aiu* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aiw* tdu(ATL.aiw* b, sbyte* pszCategoryName)
+    internal static ATL.aiw* TraceCategoryExConstruct(ATL.aiw* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aiy* tdv(ATL.aiy* b, sbyte* pszCategoryName)
+    internal static ATL.aiy* TraceCategoryExConstruct(ATL.aiy* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aja* tdw(ATL.aja* b, sbyte* pszCategoryName)
+    internal static ATL.aja* TraceCategoryExConstruct(ATL.aja* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ajc* tdx(ATL.ajc* b, sbyte* pszCategoryName)
+    internal static ATL.ajc* TraceCategoryExConstruct(ATL.ajc* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aje* tdy(ATL.aje* b, sbyte* pszCategoryName)
+    internal static ATL.aje* TraceCategoryExConstruct(ATL.aje* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ajg* tdz(ATL.ajg* b, sbyte* pszCategoryName)
+    internal static ATL.ajg* TraceCategoryExConstruct(ATL.ajg* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.aji* tea(ATL.aji* b, sbyte* pszCategoryName)
+    internal static ATL.aji* TraceCategoryExConstruct(ATL.aji* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ajk* teb(ATL.ajk* b, sbyte* pszCategoryName)
+    internal static ATL.ajk* TraceCategoryExConstruct(ATL.ajk* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static ATL.ajm* tec(ATL.ajm* b, sbyte* pszCategoryName)
+    internal static ATL.ajm* TraceCategoryExConstruct(ATL.ajm* b, sbyte* pszCategoryName)
     {
         return b;
     }
 
-    internal static int ted(uint* ptResult, uint tLeft, uint tRight)
+    internal static int AtlAdd2(uint* ptResult, uint tLeft, uint tRight)
     {
         if (0xffffffffu - tLeft < tRight)
         {
@@ -662,7 +662,7 @@ internal unsafe partial class Module1
     /// The check is only correct for non-negative tRight. A negative tRight always passes it, and
     /// the sum can then go below int.MinValue.
     /// </summary>
-    internal static int tee(int* ptResult, int tLeft, int tRight)
+    internal static int AtlAdd(int* ptResult, int tLeft, int tRight)
     {
         if (int.MaxValue - tLeft < tRight)
         {
@@ -672,27 +672,27 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static void tef(ATL.ahj* b)
+    internal static void SimpleArrayDestruct(ATL.ahj* b)
     {
-        tcv(b);
+        SimpleArrayRemoveAll(b);
     }
 
     /// <summary>
     /// Rounds n up to the next multiple of nAlign. This only works when nAlign is a power of two.
     /// Example: n = 13, nAlign = 8 gives (8 + 13 - 1) &amp; ~7 = 16.
     /// </summary>
-    internal static int teg(int n, uint nAlign)
+    internal static int AtlAlignUp(int n, uint nAlign)
     {
         return (int)(nAlign + n - 1) & ~((int)nAlign - 1);
     }
 
-    internal static void tem(CTemp* b, int TempMax, int LevMax)
+    internal static void TempSetSize(CTemp* b, int TempMax, int LevMax)
     {
         *(int*)((byte*)b + 156) = TempMax;
         *(int*)((byte*)b + 160) = LevMax;
     }
 
-    internal static void ten(CTemp* b, int* TempMax, int* LevMax)
+    internal static void TempGetSize(CTemp* b, int* TempMax, int* LevMax)
     {
         *TempMax = *(int*)((byte*)b + 156);
         *LevMax = *(int*)((byte*)b + 160);
@@ -703,7 +703,7 @@ internal unsafe partial class Module1
     /// copied only on the first outer pass. With zero temperatures, nothing but the sizes is
     /// copied.
     /// </summary>
-    internal static void ter(CTemp* dest, CTemp* src)
+    internal static void TempCopy(CTemp* dest, CTemp* src)
     {
         int nLevMax;
         int nTempMax;
@@ -718,7 +718,7 @@ internal unsafe partial class Module1
         {
             do
             {
-                *teo(dest, i) = ubr(src, i);
+                *TempTemperatureAt(dest, i) = TempGetTemperature(src, i);
                 int i2;
                 i2 = 0;
                 if (0 < nLevMax)
@@ -727,9 +727,9 @@ internal unsafe partial class Module1
                     {
                         if (i == 0)
                         {
-                            *tep(dest, i2) = ubs(src, i2);
+                            *TempLevelAt(dest, i2) = TempGetLevel(src, i2);
                         }
-                        *teq(dest, i, i2) = ubt(src, i, i2);
+                        *TempFactorAt(dest, i, i2) = TempGetFactor(src, i, i2);
                         i2++;
                     }
                     while (i2 < nLevMax);
@@ -745,7 +745,7 @@ internal unsafe partial class Module1
     /// Resets every temperature/level correction factor to the neutral value 1.0. The axes are left
     /// unchanged.
     /// </summary>
-    internal static void tes(CTemp* b)
+    internal static void TempResetFactors(CTemp* b)
     {
         int nLevMax;
         int nTempMax;
@@ -768,7 +768,7 @@ internal unsafe partial class Module1
                 do
                 {
                     value = 1.0;
-                    *teq(b, i, i2) = value;
+                    *TempFactorAt(b, i, i2) = value;
                     i2++;
                 }
                 while (i2 < nLevMax);
@@ -779,16 +779,16 @@ internal unsafe partial class Module1
         while (i < nTempMax);
     }
 
-    internal static void tet(CTemp* b)
+    internal static void TempClear(CTemp* b)
     {
-        ors((dk*)((byte*)b + 92), 0, -1);
-        ors((dk*)((byte*)b + 112), 0, -1);
-        ors((dk*)((byte*)b + 132), 0, -1);
+        DoubleArraySetSize((dk*)((byte*)b + 92), 0, -1);
+        DoubleArraySetSize((dk*)((byte*)b + 112), 0, -1);
+        DoubleArraySetSize((dk*)((byte*)b + 132), 0, -1);
     }
 
     internal static void teu(CTemp* b, sbyte* dest)
     {
-        tet(b);
+        TempClear(b);
     }
 
     internal static uint tev(CTemp* b)
@@ -806,16 +806,16 @@ internal unsafe partial class Module1
         sfu((CReadBase*)b, (sbyte*)((byte*)b + 92));
     }
 
-    internal static void tfe(CVar* b)
+    internal static void VarClear(CVar* b)
     {
-        ors((dk*)((byte*)b + 112), 0, -1);
-        ors((dk*)((byte*)b + 92), 0, -1);
-        ors((dk*)((byte*)b + 132), 0, -1);
+        DoubleArraySetSize((dk*)((byte*)b + 112), 0, -1);
+        DoubleArraySetSize((dk*)((byte*)b + 92), 0, -1);
+        DoubleArraySetSize((dk*)((byte*)b + 132), 0, -1);
     }
 
     internal static void tff(CVar* b, sbyte* dest)
     {
-        tfe(b);
+        VarClear(b);
     }
 
     internal static uint tfg(CVar* b)
@@ -833,13 +833,13 @@ internal unsafe partial class Module1
         sfu((CReadBase*)b, (sbyte*)((byte*)b + 92));
     }
 
-    internal static void tfl(CVar* b, int LevMax, int FreqMax)
+    internal static void VarSetSize(CVar* b, int LevMax, int FreqMax)
     {
         *(int*)((byte*)b + 156) = FreqMax;
         *(int*)((byte*)b + 160) = LevMax;
     }
 
-    internal static void tfm(CVar* b, int* LevMax, int* FreqMax)
+    internal static void VarGetSize(CVar* b, int* LevMax, int* FreqMax)
     {
         *FreqMax = *(int*)((byte*)b + 156);
         *LevMax = *(int*)((byte*)b + 160);
@@ -848,7 +848,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Same layout as the temperature copy, but the grid is indexed (level, frequency).
     /// </summary>
-    internal static void tfr(CVar* dest, CVar* src)
+    internal static void VarCopy(CVar* dest, CVar* src)
     {
         int nLevMax;
         int nFreqMax;
@@ -864,7 +864,7 @@ internal unsafe partial class Module1
         {
             do
             {
-                *tfn(dest, i) = ubu(src, i);
+                *VarFrequencyAt(dest, i) = VarGetFrequency(src, i);
                 i2 = 0;
                 if (nLevMax > 0)
                 {
@@ -872,9 +872,9 @@ internal unsafe partial class Module1
                     {
                         if (i == 0)
                         {
-                            *tfo(dest, i2) = ubv(src, i2);
+                            *VarLevelAt(dest, i2) = VarGetLevel(src, i2);
                         }
-                        *tfp(dest, i2, i) = ubw(src, i2, i);
+                        *VarFactorAt(dest, i2, i) = VarGetFactor(src, i2, i);
                         i2++;
                     }
                     while (i2 < nLevMax);
@@ -891,7 +891,7 @@ internal unsafe partial class Module1
     /// same offset, since later entries shift down each time. An out-of-range index is ignored and
     /// a negative index is not checked.
     /// </summary>
-    internal static void tfs(CVar* b, int nIndex)
+    internal static void VarRemoveFrequency(CVar* b, int nIndex)
     {
         int nLevMax;
         int nOfs;
@@ -921,7 +921,7 @@ internal unsafe partial class Module1
     /// Sizes the table from the two axis arrays and copies them. Every grid cell starts at the
     /// neutral factor 1.0. Levels are copied only while filling the first frequency row.
     /// </summary>
-    internal static void tft(CVar* b, dk* Freq, dk* Lev)
+    internal static void VarInitCorrectionTable(CVar* b, dk* Freq, dk* Lev)
     {
         int nj;
         int ni;
@@ -942,7 +942,7 @@ internal unsafe partial class Module1
                 else
                 {
                     pd2 = (double*)*(int*)((byte*)Freq + 4) + ni;
-                    *tfn(b, ni) = *pd2;
+                    *VarFrequencyAt(b, ni) = *pd2;
                     nj = 0;
                     if (0 < *(int*)((byte*)b + 160))
                     {
@@ -956,10 +956,10 @@ internal unsafe partial class Module1
                                     break;
                                 }
                                 pd = (double*)*(int*)((byte*)Lev + 4) + nj;
-                                *tfo(b, nj) = *pd;
+                                *VarLevelAt(b, nj) = *pd;
                             }
 
-                            *tfp(b, nj, ni) = 1.0;
+                            *VarFactorAt(b, nj, ni) = 1.0;
                             nj++;
                         }
                         while (nj < *(int*)((byte*)b + 160));
@@ -972,17 +972,17 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static dk* tfu(CVar* b)
+    internal static dk* VarGetLevelArray(CVar* b)
     {
         return (dk*)((byte*)b + 92);
     }
 
-    internal static dk* tfv(CVar* b)
+    internal static dk* VarGetFrequencyArray(CVar* b)
     {
         return (dk*)((byte*)b + 112);
     }
 
-    internal static dk* tfw(CVar* b)
+    internal static dk* VarGetFactorArray(CVar* b)
     {
         return (dk*)((byte*)b + 132);
     }
@@ -992,7 +992,7 @@ internal unsafe partial class Module1
     /// returns EINVAL (22) and a too-small destination returns ERANGE (34), each after the
     /// invalid-parameter handler runs.
     /// </summary>
-    internal static int tfx(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static int SafeMemmove3(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
@@ -1024,7 +1024,7 @@ internal unsafe partial class Module1
     /// The argument is in seconds and is scaled to milliseconds for Sleep. Values above about
     /// 4294967 seconds overflow the product.
     /// </summary>
-    internal static void tfz(uint sec)
+    internal static void SleepSeconds(uint sec)
     {
         Sleep(sec * 1000);
     }
@@ -1033,7 +1033,7 @@ internal unsafe partial class Module1
     /// Busy-waits for msec milliseconds on GetTickCount. It holds the calling thread at full CPU
     /// and pumps no messages. A zero msec returns at once.
     /// </summary>
-    internal static void tga(uint msec)
+    internal static void BusyWaitMilliseconds(uint msec)
     {
         uint nOldTicks;
         uint nNewTicks;
@@ -1070,12 +1070,12 @@ internal unsafe partial class Module1
     /// Selects the new pen and remembers the previous one's handle so the destructor can restore
     /// it.
     /// </summary>
-    internal static CPenSet* tgb(CPenSet* b, CDC* pDC, CPen* newpen)
+    internal static CPenSet* PenSetConstruct(CPenSet* b, CDC* pDC, CPen* newpen)
     {
         void* m_hObject;
         CPen* ptr;
 
-        ptr = oqf(pDC, newpen);
+        ptr = DcSelectPen(pDC, newpen);
         if (ptr == null)
         {
             m_hObject = null;
@@ -1092,24 +1092,24 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Reselects the remembered pen. The pen returned by that selection, the one set in the
-    /// constructor, is then deleted through tnn.
+    /// constructor, is then deleted through GdiObjectDeleteObject.
     /// </summary>
-    internal static void tgc(CPenSet* b)
+    internal static void PenSetDestruct(CPenSet* b)
     {
         CPen* ptr;
 
-        ptr = (CPen*)tzf(*(void**)((byte*)b + 4));
+        ptr = (CPen*)GdiObjectFromHandle(*(void**)((byte*)b + 4));
         if (ptr != null)
         {
-            ptr = oqf(*(CDC**)b, ptr);
+            ptr = DcSelectPen(*(CDC**)b, ptr);
             if (ptr != null)
             {
-                tnn((CGdiObject*)ptr);
+                GdiObjectDeleteObject((CGdiObject*)ptr);
             }
         }
     }
 
-    internal static HFONT__* tge(CFontSet* b)
+    internal static HFONT__* FontSetGetFontHandle(CFontSet* b)
     {
         return *(HFONT__**)((byte*)b + 76);
     }
@@ -1117,7 +1117,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Starts with zero sums and the valid flag set to 1.
     /// </summary>
-    internal static CChecksumCalc* tgg(CChecksumCalc* b)
+    internal static CChecksumCalc* ChecksumCalcConstruct(CChecksumCalc* b)
     {
         *(int*)b = 0;
         *(int*)((byte*)b + 4) = 0;
@@ -1125,16 +1125,16 @@ internal unsafe partial class Module1
         return b;
     }
 
-    internal static void tgh(CChecksumCalc* b)
+    internal static void ChecksumCalcDestruct(CChecksumCalc* b)
     {
     }
 
-    internal static void tgj(CChecksumCalc* b)
+    internal static void ChecksumCalcSetInvalid(CChecksumCalc* b)
     {
         *(int*)((byte*)b + 8) = 0;
     }
 
-    internal static int tgk(CChecksumCalc* b)
+    internal static int ChecksumCalcIsValid(CChecksumCalc* b)
     {
         return *(int*)((byte*)b + 8);
     }
@@ -1143,12 +1143,12 @@ internal unsafe partial class Module1
     /// The reported checksum is three times the stored sum and wraps in 32 bits. Example:
     /// 0x60000000 * 3 wraps to 0x20000000.
     /// </summary>
-    internal static uint tgl(CChecksumCalc* b)
+    internal static uint ChecksumCalcGetChecksum(CChecksumCalc* b)
     {
         return *(uint*)b * 3;
     }
 
-    internal static double tgm(CChecksumCalc* b)
+    internal static double ChecksumCalcGetChecksumAsDouble(CChecksumCalc* b)
     {
         return (uint)(*(int*)b) * 3.0;
     }
@@ -1157,7 +1157,7 @@ internal unsafe partial class Module1
     /// Returns -1.0 once the calculator has been marked invalid, otherwise the tripled sum as a
     /// double, without wrapping.
     /// </summary>
-    internal static double tgn(CChecksumCalc* b)
+    internal static double ChecksumCalcGetChecksumIfValid(CChecksumCalc* b)
     {
         double result;
 
@@ -1233,62 +1233,62 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static CFont* tgo(HFONT__* hFont)
+    internal static CFont* FontFromHandle(HFONT__* hFont)
     {
-        return (CFont*)tzf(hFont);
+        return (CFont*)GdiObjectFromHandle(hFont);
     }
 
-    internal static CPen* tgp(HPEN__* hPen)
+    internal static CPen* PenFromHandle(HPEN__* hPen)
     {
-        return (CPen*)tzf(hPen);
+        return (CPen*)GdiObjectFromHandle(hPen);
     }
 
-    internal static void tgs(GAMMA_CORR_UNC_DELTA* b)
+    internal static void GammaCorrUncDeltaDestruct(GAMMA_CORR_UNC_DELTA* b)
     {
-        tnp((ATL.ce*)((byte*)b + 20));
+        CStringDestruct((ATL.ce*)((byte*)b + 20));
     }
 
-    internal static void tgv(SWR_VALUE* b)
+    internal static void SwrValueDestruct(SWR_VALUE* b)
     {
-        tnp((ATL.ce*)((byte*)b + 12));
+        CStringDestruct((ATL.ce*)((byte*)b + 12));
     }
 
-    internal static void tgy(UNCERTAINTY_VALUE* b)
+    internal static void UncertaintyValueDestruct(UNCERTAINTY_VALUE* b)
     {
-        tnp((ATL.ce*)((byte*)b + 12));
+        CStringDestruct((ATL.ce*)((byte*)b + 12));
     }
 
-    internal static void thb(UNCERTAINTY_TEMPERATURE_VALUE* b)
+    internal static void UncertaintyTemperatureValueDestruct(UNCERTAINTY_TEMPERATURE_VALUE* b)
     {
-        tnp((ATL.ce*)((byte*)b + 20));
+        CStringDestruct((ATL.ce*)((byte*)b + 20));
     }
 
     internal static CRuntimeClass* thc()
     {
-        return tok();
+        return ObjectGetThisClass();
     }
 
-    internal static SWR_VALUE* thh(SWR_VALUE* b)
+    internal static SWR_VALUE* SwrValueConstruct(SWR_VALUE* b)
     {
-        tno((ATL.ce*)((byte*)b + 12));
+        CStringConstruct((ATL.ce*)((byte*)b + 12));
         return b;
     }
 
-    internal static UNCERTAINTY_VALUE* thi(UNCERTAINTY_VALUE* b)
+    internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* b)
     {
-        tno((ATL.ce*)((byte*)b + 12));
+        CStringConstruct((ATL.ce*)((byte*)b + 12));
         return b;
     }
 
-    internal static UNCERTAINTY_TEMPERATURE_VALUE* thj(UNCERTAINTY_TEMPERATURE_VALUE* b)
+    internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueConstruct(UNCERTAINTY_TEMPERATURE_VALUE* b)
     {
-        tno((ATL.ce*)((byte*)b + 20));
+        CStringConstruct((ATL.ce*)((byte*)b + 20));
         return b;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* thk(GAMMA_CORR_UNC_DELTA* b)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* b)
     {
-        tno((ATL.ce*)((byte*)b + 20));
+        CStringConstruct((ATL.ce*)((byte*)b + 20));
         return b;
     }
 
@@ -1296,96 +1296,96 @@ internal unsafe partial class Module1
     /// Copies the value and flag, then the string member through its own assignment so buffer
     /// ownership is handled by the string type.
     /// </summary>
-    internal static SWR_VALUE* thn(SWR_VALUE* b, SWR_VALUE* A_0)
+    internal static SWR_VALUE* SwrValueAssign(SWR_VALUE* b, SWR_VALUE* A_0)
     {
         *(double*)b = *(double*)A_0;
         *((byte*)b + 8) = *((byte*)A_0 + 8);
-        tqa((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
+        CStringAssign((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
         return b;
     }
 
-    internal static UNCERTAINTY_VALUE* tho(UNCERTAINTY_VALUE* b, UNCERTAINTY_VALUE* A_0)
+    internal static UNCERTAINTY_VALUE* UncertaintyValueAssign(UNCERTAINTY_VALUE* b, UNCERTAINTY_VALUE* A_0)
     {
         *(double*)b = *(double*)A_0;
         *((byte*)b + 8) = *((byte*)A_0 + 8);
-        tqa((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
+        CStringAssign((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
         return b;
     }
 
-    internal static UNCERTAINTY_TEMPERATURE_VALUE* thp(UNCERTAINTY_TEMPERATURE_VALUE* b, UNCERTAINTY_TEMPERATURE_VALUE* A_0)
+    internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueAssign(UNCERTAINTY_TEMPERATURE_VALUE* b, UNCERTAINTY_TEMPERATURE_VALUE* A_0)
     {
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        tqa((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringAssign((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
         return b;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* tht(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaAssign(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
     {
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        tqa((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringAssign((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
         return b;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* ubx(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaAssign2(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
     {
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        tqa((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringAssign((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
         return b;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* thk(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
     {
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        tno((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringConstruct((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
         return b;
     }
 
     [SpecialName]
-    internal static UNCERTAINTY_VALUE* thi(UNCERTAINTY_VALUE* b, UNCERTAINTY_VALUE* A_0)
+    internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* b, UNCERTAINTY_VALUE* A_0)
     {
         *(double*)b = *(double*)A_0;
         *((byte*)b + 8) = *((byte*)A_0 + 8);
-        tno((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
+        CStringConstruct((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
         return b;
     }
 
     internal static CRuntimeClass* tik()
     {
-        return tok();
+        return ObjectGetThisClass();
     }
 
-    internal static iUSED_DEVICE* tip(iUSED_DEVICE* b)
+    internal static iUSED_DEVICE* UsedDeviceConstruct(iUSED_DEVICE* b)
     {
-        tno((ATL.ce*)((byte*)b + 8));
+        CStringConstruct((ATL.ce*)((byte*)b + 8));
         return b;
     }
 
-    internal static void tiq(iUSED_DEVICE* b)
+    internal static void UsedDeviceDestruct(iUSED_DEVICE* b)
     {
-        tnp((ATL.ce*)((byte*)b + 8));
+        CStringDestruct((ATL.ce*)((byte*)b + 8));
     }
 
     /// <summary>
     /// Releases the eight string members and zeroes the six numeric fields at offsets 124..144.
     /// </summary>
-    internal static void tiy(CXpDate* b)
+    internal static void XpDateClear(CXpDate* b)
     {
-        tqd((ATL.cd*)((byte*)b + 92));
-        tqd((ATL.cd*)((byte*)b + 96));
-        tqd((ATL.cd*)((byte*)b + 100));
-        tqd((ATL.cd*)((byte*)b + 104));
-        tqd((ATL.cd*)((byte*)b + 108));
-        tqd((ATL.cd*)((byte*)b + 112));
-        tqd((ATL.cd*)((byte*)b + 116));
-        tqd((ATL.cd*)((byte*)b + 120));
+        CStringEmpty((ATL.cd*)((byte*)b + 92));
+        CStringEmpty((ATL.cd*)((byte*)b + 96));
+        CStringEmpty((ATL.cd*)((byte*)b + 100));
+        CStringEmpty((ATL.cd*)((byte*)b + 104));
+        CStringEmpty((ATL.cd*)((byte*)b + 108));
+        CStringEmpty((ATL.cd*)((byte*)b + 112));
+        CStringEmpty((ATL.cd*)((byte*)b + 116));
+        CStringEmpty((ATL.cd*)((byte*)b + 120));
         *(int*)((byte*)b + 124) = 0;
         *(int*)((byte*)b + 128) = 0;
         *(int*)((byte*)b + 132) = 0;
@@ -1396,7 +1396,7 @@ internal unsafe partial class Module1
 
     internal static void tiz(CXpDate* b, sbyte* dest)
     {
-        tiy(b);
+        XpDateClear(b);
     }
 
     internal static uint tja(CXpDate* b)

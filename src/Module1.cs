@@ -4,7 +4,7 @@ internal partial class Module1
 {
     internal static unsafe void BargraphSetValue(CBargraph* self, uint ActValue)
     {
-        onw(self, ActValue, 0);
+        BargraphSetValue(self, ActValue, 0);
     }
 
     internal static unsafe void BargraphSetMaxValue(CBargraph* self, uint MaxValue)
@@ -58,7 +58,7 @@ internal partial class Module1
 
     internal static unsafe int BrushCreateSolid(CBrush* self, uint crColor)
     {
-        return tnl((CGdiObject*) self, (void*) CreateSolidBrush(crColor));
+        return GdiObjectAttach((CGdiObject*) self, (void*) CreateSolidBrush(crColor));
     }
 
     internal static unsafe tagRECT* RectAsRect(CRect* self)
@@ -115,7 +115,7 @@ internal partial class Module1
 
     internal static unsafe void BasicDialogDestruct(CBasicDialog* self)
     {
-        tnv((CDialog*) self);
+        DialogDestruct((CDialog*) self);
     }
 
     internal static unsafe int BasicDialogCreate(CBasicDialog* self, CWnd* pParent)
@@ -126,7 +126,7 @@ internal partial class Module1
         // The flag is set before creation and cleared again on failure, so a failed create leaves
         // both flags at zero.
         self->m_bDoModal = 1;
-        int result = opo((CDialog*) self, (ushort) self->m_IDD, pParent);
+        int result = DialogCreateByTemplateName((CDialog*) self, (ushort) self->m_IDD, pParent);
         if (result != 0)
             self->m_bCreated = 1;
         else
@@ -142,7 +142,7 @@ internal partial class Module1
         // returns 0 until BasicDialogDestroy clears the flag.
         self->m_bDoModal = 0;
         self->m_bCreated = 1;
-        return tnu((CDialog*) self);
+        return DialogDoModal((CDialog*) self);
     }
 
     internal static unsafe int BasicDialogIsCreated(CBasicDialog* self)
@@ -157,7 +157,7 @@ internal partial class Module1
 
     internal static unsafe void BasicDialogDestroy(CBasicDialog* self)
     {
-        tnr((CWnd*) self);
+        WndDestroyWindow((CWnd*) self);
         self->m_bCreated = 0;
         self->m_bDoModal = 0;
     }
@@ -178,12 +178,12 @@ internal partial class Module1
 
     internal static unsafe void WndDestruct(CWnd* self)
     {
-        tnt(self);
+        WndDefault(self);
     }
 
     internal static unsafe int DialogCreate(CDialog* self, uint nIDTemplate, CWnd* pParentWnd)
     {
-        return opo(self, (ushort) nIDTemplate, pParentWnd);
+        return DialogCreateByTemplateName(self, (ushort) nIDTemplate, pParentWnd);
     }
 
     internal static unsafe int DibGetCompression(CDib* self)
@@ -228,7 +228,7 @@ internal partial class Module1
 
     internal static unsafe int BitmapCreateBitmap(CBitmap* self, int nWidth, int nHeight, uint nPlanes, uint nBitcount, void* lpBits)
     {
-        return tnl((CGdiObject*) self, (void*) CreateBitmap(nWidth, nHeight, nPlanes, nBitcount, lpBits));
+        return GdiObjectAttach((CGdiObject*) self, (void*) CreateBitmap(nWidth, nHeight, nPlanes, nBitcount, lpBits));
     }
 
     internal static unsafe int DcGetDeviceCaps(CDC* self, int nIndex)
@@ -260,12 +260,12 @@ internal partial class Module1
     internal static unsafe CBitmap* DcSelectBitmap(CDC* self, CBitmap* pBitmap)
     {
         void* pObject = pBitmap != null ? pBitmap->m_hObject : (void*) 0;
-        return (CBitmap*) tnx(self->m_hDC, pObject);
+        return (CBitmap*) DcSelectGdiObject(self->m_hDC, pObject);
     }
 
     internal static unsafe int BitmapCreateCompatibleBitmap(CBitmap* self, CDC* pDC, int nWidth, int nHeight)
     {
-        return tnl((CGdiObject*) self, (void*) CreateCompatibleBitmap(pDC->m_hDC, nWidth, nHeight));
+        return GdiObjectAttach((CGdiObject*) self, (void*) CreateCompatibleBitmap(pDC->m_hDC, nWidth, nHeight));
     }
 
     internal static unsafe void* AllocateObject(uint nSize)
@@ -275,17 +275,17 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* ChildFrameGetBaseClass()
     {
-        return tob();
+        return MDIChildWndGetThisClass();
     }
 
     internal static unsafe void MdiChildWndDestruct(CMDIChildWnd* self)
     {
-        tnz((CFrameWnd*) self);
+        FrameWndDestruct((CFrameWnd*) self);
     }
 
     internal static unsafe int ChildFramePreCreateWindow(CChildFrame* self, tagCREATESTRUCTA* cs)
     {
-        return tny((CMDIChildWnd*) self, cs) != 0 ? 1 : 0;
+        return MDIChildWndPreCreateWindow((CMDIChildWnd*) self, cs) != 0 ? 1 : 0;
     }
 
     internal static unsafe int MdiChildWndFalse(CMDIChildWnd* self)
@@ -295,16 +295,16 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* CoeffDataGetBaseClass()
     {
-        return tok();
+        return ObjectGetThisClass();
     }
 
     internal static unsafe void CoeffDataClear(CCoeffData* self)
     {
-        ors(&self->time_offset, 0, -1);
-        ors(&self->current_density, 0, -1);
-        ors(&self->temperature, 0, -1);
-        ors(&self->pressure, 0, -1);
-        ors(&self->impedance, 0, -1);
+        DoubleArraySetSize(&self->time_offset, 0, -1);
+        DoubleArraySetSize(&self->current_density, 0, -1);
+        DoubleArraySetSize(&self->temperature, 0, -1);
+        DoubleArraySetSize(&self->pressure, 0, -1);
+        DoubleArraySetSize(&self->impedance, 0, -1);
         // A cleared object has a repeat count of -1, so assigning from it also empties the
         // target's impedance.
         self->last_dc_offset = double.NegativeInfinity;
@@ -323,7 +323,7 @@ internal partial class Module1
         if (coeff->last_waveform_repeat_count == 2)
             DoubleArrayCopy(&self->impedance, &coeff->impedance);
         else
-            ors(&self->impedance, 0, -1);
+            DoubleArraySetSize(&self->impedance, 0, -1);
         self->last_dc_offset = coeff->last_dc_offset;
         self->last_waveform_repeat_count = coeff->last_waveform_repeat_count;
         return self;
@@ -336,7 +336,7 @@ internal partial class Module1
 
     internal static unsafe void DoubleArrayRemoveAll(dk* self)
     {
-        ors(self, 0, -1);
+        DoubleArraySetSize(self, 0, -1);
     }
 
     internal static unsafe void DoubleArrayCopy(dk* self, dk* src)
@@ -344,7 +344,7 @@ internal partial class Module1
         // Self-assignment returns before the resize, which would otherwise also act on the source.
         if (self == src)
             return;
-        ors(self, src->count, -1);
+        DoubleArraySetSize(self, src->count, -1);
         double* source = src->data;
         // The data pointer is read after the resize so that it refers to the resized buffer.
         double* data = self->data;
@@ -362,9 +362,9 @@ internal partial class Module1
         // first and the array is resized to it, so SerializeDoubles always works with the final
         // count. The file layout depends on this order.
         if ((archive->m_nMode & 1) == 0)
-            tog(archive, (uint) self->count);
+            ArchiveWriteCount(archive, (uint) self->count);
         else
-            ors(self, (int) tof(archive), -1);
+            DoubleArraySetSize(self, (int) ArchiveReadCount(archive), -1);
         SerializeDoubles(archive, self->data, self->count);
     }
 
@@ -401,7 +401,7 @@ internal partial class Module1
                     // example, 600000000 elements go out as chunks of 268435455, 268435455 and
                     // 63089090.
                     uint chunk = remaining >= 268435455U ? 268435455U : remaining;
-                    tod(ar, cursor, chunk * 8U);
+                    ArchiveWrite(ar, cursor, chunk * 8U);
                     remaining -= chunk;
                     cursor += chunk;
                 }
@@ -420,7 +420,7 @@ internal partial class Module1
                     uint byteCount = chunk * 8U;
                     // A short read throws rather than leaving the rest of the array with stale
                     // values.
-                    if (toc(ar, cursor, byteCount) != byteCount)
+                    if (ArchiveRead(ar, cursor, byteCount) != byteCount)
                         AfxThrowArchiveException(3, 0);
                     remaining -= chunk;
                     cursor += chunk;
@@ -432,7 +432,7 @@ internal partial class Module1
 
     internal static unsafe void ArchiveEnsureRead(CArchive* self, void* lpBuf, uint nCount)
     {
-        if (toc(self, lpBuf, nCount) != nCount)
+        if (ArchiveRead(self, lpBuf, nCount) != nCount)
             AfxThrowArchiveException(3, 0);
     }
 
@@ -464,7 +464,7 @@ internal partial class Module1
     internal static unsafe void CopyMemoryChecked(void* _S1, uint _S1max, void* _S2, uint _N)
     {
         // Result codes are mapped the same way as in AfxCrtErrorCheck.
-        switch (orw(_S1, _S1max, _S2, _N))
+        switch (memcpy_s(_S1, _S1max, _S2, _N))
         {
             case 0:
             case 80:
@@ -627,7 +627,7 @@ internal partial class Module1
         {
             if (pData != null)
             {
-                result = otx(pData);
+                result = MeasDataConstruct(pData);
                 constructed = true;
             }
             else
@@ -647,15 +647,15 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* MeasDataGetBaseClass()
     {
-        return tok();
+        return ObjectGetThisClass();
     }
 
     internal static unsafe void StringStreamDestructBase(std.fw* self)
     {
         // The virtual base lies 80 bytes into the object.
         std.fw* virtualBase = (std.fw*) ((byte*) self + 80);
-        ouz(virtualBase);
-        tos((std.gv*) virtualBase);
+        StringStreamDestruct(virtualBase);
+        IosDestruct((std.gv*) virtualBase);
     }
 
     internal static unsafe sbyte* StringCStr(std.fn* self)
@@ -675,17 +675,17 @@ internal partial class Module1
 
     internal static unsafe int StringBufPBackFail(std.gp* self, int _Meta)
     {
-        sbyte* next = tpf((std.gu*) self);
+        sbyte* next = StreamBufGptr((std.gu*) self);
         // Put-back needs a character before the read position. In addition, the value must be EOF,
         // or equal the previous character, or bit 2 of _Mystate must be clear.
-        if (next != null && next > tpg((std.gu*) self))
+        if (next != null && next > StreamBufEback((std.gu*) self))
         {
             if (-1 == _Meta || (sbyte) _Meta == next[-1] || (self->_Mystate & 2) == 0)
             {
-                tpc((std.gu*) self, -1);
+                StreamBufGbump((std.gu*) self, -1);
                 // EOF only steps back; any other value also overwrites the previous character.
                 if (-1 != _Meta)
-                    *tpf((std.gu*) self) = (sbyte) _Meta;
+                    *StreamBufGptr((std.gu*) self) = (sbyte) _Meta;
                 int result;
                 // A successful put-back of EOF reports 0, so it is not mistaken for the -1 failure
                 // result.
@@ -818,18 +818,18 @@ internal partial class Module1
 
         // The length runs up to the first terminator; an empty string assigns 0 characters.
         int length = (int) (end - _Ptr);
-        return owe(self, _Ptr, (uint) length);
+        return StringAssign(self, _Ptr, (uint) length);
     }
 
     internal static unsafe void StringBufInit(std.gp* self, std.fn* _Newstr)
     {
-        owi(self);
+        StringBufTidy(self);
         uint size = _Newstr->_Mysize;
         sbyte* text = (sbyte*) _Newstr;
         // The inline or heap text is chosen by the same capacity rule as in StringCStr.
         if (16U <= _Newstr->_Myres)
             text = _Newstr->_Bx._Ptr;
-        owv(self, text, size, (int) self->_Mystate);
+        StringBufInitBuffer(self, text, size, (int) self->_Mystate);
     }
 
     internal static unsafe sbyte* AllocateChars(std.hl* self, uint _Count)
@@ -933,8 +933,8 @@ internal partial class Module1
     internal static unsafe CArchive* ArchiveWriteString(CArchive* self, ATL.ce* str)
     {
         // The length prefix is written before the characters, so a reader must read it first.
-        AfxWriteStringLength(self, (uint) tnj((ATL.cd*) str), 0);
-        tod(self, (void*) tnq((ATL.cd*) str), (uint) tnj((ATL.cd*) str));
+        AfxWriteStringLength(self, (uint) CStringGetLength((ATL.cd*) str), 0);
+        ArchiveWrite(self, (void*) CStringGetString((ATL.cd*) str), (uint) CStringGetLength((ATL.cd*) str));
         return self;
     }
 

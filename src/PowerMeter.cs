@@ -9,7 +9,7 @@ internal unsafe partial class Module1
         (uint) chn <= 1 ? (byte*) self + 8 + (int) chn * 24 : null;
 
     // CNrvdState: set the measurement frequency of channel chn (MeasureBaseSetFrequency).
-    internal static bool rga(CNrvdState* self, powermeter_channel_t chn, double freq)
+    internal static bool NrvdStateSetFrequency(CNrvdState* self, powermeter_channel_t chn, double freq)
     {
         byte* channel = NrvdChannel(self, chn);
         if (channel == null)
@@ -19,7 +19,7 @@ internal unsafe partial class Module1
     }
 
     // CNrvdState: set aperture and averaging count of channel chn (MeasureBaseSetAperture).
-    internal static bool rgm(CNrvdState* self, powermeter_channel_t chn, double aperture, int averaging)
+    internal static bool NrvdStateSetAperture(CNrvdState* self, powermeter_channel_t chn, double aperture, int averaging)
     {
         byte* channel = NrvdChannel(self, chn);
         if (channel == null)
@@ -30,7 +30,7 @@ internal unsafe partial class Module1
     }
 
     // CNrvdState: set the filter number of channel chn (MeasureBaseSetFilter); nonzero = success.
-    internal static int rgg(CNrvdState* self, powermeter_channel_t chn, int filterNr)
+    internal static int NrvdStateSetFilter(CNrvdState* self, powermeter_channel_t chn, int filterNr)
     {
         byte* channel = NrvdChannel(self, chn);
         if (channel == null)
@@ -39,12 +39,12 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    // CNrvdState: 0 while the meter is usable (rct), else the fault state kept at +56.
-    internal static int rfu(CNrvdState* self) => *(int*) ((byte*) self + 56);
+    // CNrvdState: 0 while the meter is usable (NrvdStateCheckError), else the fault state kept at +56.
+    internal static int NrvdStateGetStatus(CNrvdState* self) => *(int*) ((byte*) self + 56);
 
     // CNrvdState: the status rdi passes back for a window: 1 while the meter is usable. The two
     // other arguments (1 and 0) are not shown to mean anything and are left unused.
-    internal static int rcz(CNrvdState* self, CWnd* window, int a, int b) => rfu(self) == 0 ? 1 : 0;
+    internal static int rcz(CNrvdState* self, CWnd* window, int a, int b) => NrvdStateGetStatus(self) == 0 ? 1 : 0;
 
     // CNrvdState: what it takes from the page (CSheetCTool's reset) is not shown.
     internal static void rcs(CNrvdState* self, CWnd* dlg)

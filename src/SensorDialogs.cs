@@ -21,7 +21,7 @@ internal unsafe partial class Module1
 
     // ---- CDlgNrpSensorService: a 15216-byte page; the edit 1443 at +15080, its text at +15208 ----
 
-    internal static CDlgNrpSensorService* qdj(CDlgNrpSensorService* self)
+    internal static CDlgNrpSensorService* NrpSensorService_Construct(CDlgNrpSensorService* self)
     {
         PropertyPageConstruct((CPropertyPage*) self, NrpSensorServiceIDD);
         *(int*) self = (int) ClassRecord(ref classNrpSensorService, "CDlgNrpSensorService", 15216, NrpSensorService_GetBaseClass(),
@@ -36,38 +36,38 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* qdp() => MessageMap(ref mapNrpSensorService, PropertyPageGetThisMessageMap());
+    internal static AFX_MSGMAP* NrpSensorService_GetThisMessageMap() => MessageMap(ref mapNrpSensorService, PropertyPageGetThisMessageMap());
 
     // The last step of OnSetActive, after the repaint and UpdateData(FALSE); nothing it does is shown, and its argument (always 0) is unused.
-    internal static void qdm(CDlgNrpSensorService* self, int n)
+    internal static void NrpSensorService_FinishSetActive(CDlgNrpSensorService* self, int n)
     {
     }
 
     // The first step of OnStart, before the controls are shown and timer 1 starts; nothing it prepares is shown.
-    internal static void qdv(CDlgNrpSensorService* self)
+    internal static void NrpSensorService_PrepareStart(CDlgNrpSensorService* self)
     {
     }
 
     // Selects the working channel, already stored at +15064 by OnSetActive; the test page's SetChannel is empty too, so the channel is unused.
-    internal static void qeh(CDlgNrpSensorService* self, powermeter_channel_t chn)
+    internal static void NrpSensorService_SetChannel(CDlgNrpSensorService* self, powermeter_channel_t chn)
     {
     }
 
     // Refresh for the current channel (+15064): the data goes to the controls and the page is repainted.
-    internal static void qei(CDlgNrpSensorService* self)
+    internal static void NrpSensorService_RefreshChannel(CDlgNrpSensorService* self)
     {
-        tra((CWnd*) self, 0);
+        WndUpdateData((CWnd*) self, 0);
         InvalidateRect(((CWnd*) self)->hWnd, null, 1);
     }
 
     // An OnStart step after +1576/+1580/+1280 are cleared, before 1450 is shown; nothing more of it is shown.
-    internal static void qev(CDlgNrpSensorService* self)
+    internal static void NrpSensorService_StartRun(CDlgNrpSensorService* self)
     {
     }
 
     // ---- CDlgNrpSensorTest: a 1664-byte page; running byte +1441, item/set +1640/+1644, previous +1648/+1652 ----
 
-    internal static CDlgNrpSensorTest* qfp(CDlgNrpSensorTest* self)
+    internal static CDlgNrpSensorTest* NrpSensorTest_Construct(CDlgNrpSensorTest* self)
     {
         PropertyPageConstruct((CPropertyPage*) self, NrpSensorTestIDD);
         *(int*) self = (int) ClassRecord(ref classNrpSensorTest, "CDlgNrpSensorTest", 1664, NrpSensorTest_GetBaseClass(),
@@ -80,17 +80,17 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* qfu() => MessageMap(ref mapNrpSensorTest, PropertyPageGetThisMessageMap());
+    internal static AFX_MSGMAP* NrpSensorTest_GetThisMessageMap() => MessageMap(ref mapNrpSensorTest, PropertyPageGetThisMessageMap());
 
-    // The first step of OnStart (as qdv on the service page); no per-run field of the page is shown, so there is nothing to reset.
-    internal static void qgb(CDlgNrpSensorTest* page)
+    // The first step of OnStart (as NrpSensorService_PrepareStart on the service page); no per-run field of the page is shown, so there is nothing to reset.
+    internal static void NrpSensorTest_PrepareStart(CDlgNrpSensorTest* page)
     {
     }
 
     // Refresh after a selection (item +1640, set +1644): the data goes to the controls and the page is repainted.
-    internal static void qgt(CDlgNrpSensorTest* page)
+    internal static void NrpSensorTest_RefreshSelection(CDlgNrpSensorTest* page)
     {
-        tra((CWnd*) page, 0);
+        WndUpdateData((CWnd*) page, 0);
         InvalidateRect(((CWnd*) page)->hWnd, null, 1);
     }
 
@@ -99,34 +99,34 @@ internal unsafe partial class Module1
     internal static CDlgNrvd* Nrvd_Construct(CDlgNrvd* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, NrvdIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classNrvd, "CDlgNrvd", 716, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classNrvd, "CDlgNrvd", 716, DialogGetThisClass(), null,
             (delegate*<CDlgNrvd*, CDataExchange*, void>) &Nrvd_DoDataExchange);
         ControlMembers(self, 192, 320, 448, 576);
         DialogTemplate(NrvdIDD, (1128, WcStatic), (1399, WcStatic), (1023, WcScroll), (1022, WcScroll), (1018, WcEdit), (1021, WcEdit));
         return self;
     }
 
-    internal static AFX_MSGMAP* qhb() => MessageMap(ref mapNrvd, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* Nrvd_GetThisMessageMap() => MessageMap(ref mapNrvd, DialogGetThisMessageMap());
 
     // ---- CDlgOptDr: four texts +168..+180 ----
 
     internal static CDlgOptDr* OptDr_Construct(CDlgOptDr* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, OptDrIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classOptDr, "CDlgOptDr", 184, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classOptDr, "CDlgOptDr", 184, DialogGetThisClass(), null,
             (delegate*<CDlgOptDr*, CDataExchange*, void>) &OptDr_DoDataExchange);
         DialogTemplate(OptDrIDD, (1012, WcEdit), (1015, WcEdit), (1011, WcEdit), (1017, WcEdit));
         return self;
     }
 
-    internal static AFX_MSGMAP* qid() => MessageMap(ref mapOptDr, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* OptDr_GetThisMessageMap() => MessageMap(ref mapOptDr, DialogGetThisMessageMap());
 
     // ---- CDlgOptLb: texts +168..+184, the combo box 1006 at +192, the field-2 flag at +320 ----
 
     internal static CDlgOptLb* OptLb_Construct(CDlgOptLb* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, OptLbIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classOptLb, "CDlgOptLb", 324, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classOptLb, "CDlgOptLb", 324, DialogGetThisClass(), null,
             (delegate*<CDlgOptLb*, CDataExchange*, void>) &OptLb_DoDataExchange);
         ControlMembers(self, 192);
         DialogTemplate(OptLbIDD, (1006, WcCombo), (1005, WcEdit), (1007, WcEdit), (1008, WcEdit), (1009, WcEdit),
@@ -134,30 +134,30 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* qiu() => MessageMap(ref mapOptLb, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* OptLb_GetThisMessageMap() => MessageMap(ref mapOptLb, DialogGetThisMessageMap());
 
     // Field 1 got the focus: 1103 is shown and the texts pushed before it; nothing more of the action is shown.
-    internal static void qji(CDlgOptLb* dialog)
+    internal static void OptLb_FocusField1(CDlgOptLb* dialog)
     {
     }
 
     // Field 2 got the focus: 1104 is shown, +320 set and the texts pushed before it; nothing more of the action is shown.
-    internal static void qjj(CDlgOptLb* dialog)
+    internal static void OptLb_FocusField2(CDlgOptLb* dialog)
     {
     }
 
     // Field 3 got the focus: 1105 is shown and the texts pushed before it; nothing more of the action is shown.
-    internal static void qjp(CDlgOptLb* dialog)
+    internal static void OptLb_FocusField3(CDlgOptLb* dialog)
     {
     }
 
     // Field 4 got the focus: 1106 is shown and the texts pushed before it; nothing more of the action is shown.
-    internal static void qjq(CDlgOptLb* dialog)
+    internal static void OptLb_FocusField4(CDlgOptLb* dialog)
     {
     }
 
     // Field 5 got the focus: 1107 is shown and the texts pushed before it; nothing more of the action is shown.
-    internal static void qjr(CDlgOptLb* dialog)
+    internal static void OptLb_FocusField5(CDlgOptLb* dialog)
     {
     }
 
@@ -167,7 +167,7 @@ internal unsafe partial class Module1
     internal static CDlgRecord* Record_Construct(CDlgRecord* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, RecordIDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classRecord, "CDlgRecord", 604, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classRecord, "CDlgRecord", 604, DialogGetThisClass(), null,
             (delegate*<CDlgRecord*, CDataExchange*, void>) &Record_DoDataExchange);
         ControlMembers(self, 168, 296, 424);
         DialogTemplate(RecordIDD, (1400, WcCheck), (1373, WcCheck), (1307, WcCheck), (1057, WcRadioFirst), (1058, WcRadio),
@@ -175,12 +175,12 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* qkm() => MessageMap(ref mapRecord, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* Record_GetThisMessageMap() => MessageMap(ref mapRecord, DialogGetThisMessageMap());
 
     // The refresh behind Record_OnRefresh: the members go to the controls and the dialog is repainted.
-    internal static void qks(CDlgRecord* dialog)
+    internal static void Record_Refresh(CDlgRecord* dialog)
     {
-        tra((CWnd*) dialog, 0);
+        WndUpdateData((CWnd*) dialog, 0);
         InvalidateRect(((CWnd*) dialog)->hWnd, null, 1);
     }
 
@@ -189,14 +189,14 @@ internal unsafe partial class Module1
     internal static CDlgSm3* Sm3_Construct(CDlgSm3* self, CWnd* pParent)
     {
         DialogConstruct((CDialog*) self, Sm3IDD, pParent);
-        *(int*) self = (int) ClassRecord(ref classSm3, "CDlgSm3", 456, tti(), null,
+        *(int*) self = (int) ClassRecord(ref classSm3, "CDlgSm3", 456, DialogGetThisClass(), null,
             (delegate*<CDlgSm3*, CDataExchange*, void>) &Sm3_DoDataExchange);
         ControlMembers(self, 192, 320);
         DialogTemplate(Sm3IDD, (1025, WcScroll), (1024, WcScroll), (1029, WcEdit), (1031, WcEdit));
         return self;
     }
 
-    internal static AFX_MSGMAP* qlt() => MessageMap(ref mapSm3, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* Sm3_GetThisMessageMap() => MessageMap(ref mapSm3, DialogGetThisMessageMap());
 
     // ---- CDlgSpdtSwitch: brushes +168/+176/+184/+192, the switch position at +200 ----
 
@@ -210,10 +210,10 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* qmt() => MessageMap(ref mapSpdtSwitch, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* SpdtSwitch_GetThisMessageMap() => MessageMap(ref mapSpdtSwitch, DialogGetThisMessageMap());
 
     // Shows switch position -1 (none), 1 or 2: it is kept at +200 and the dialog repainted with the matching brush.
-    internal static void qmv(CDlgSpdtSwitch* dialog, int position)
+    internal static void SpdtSwitch_ShowPosition(CDlgSpdtSwitch* dialog, int position)
     {
         *(int*) ((byte*) dialog + 200) = position;
         InvalidateRect(((CWnd*) dialog)->hWnd, null, 1);
@@ -230,7 +230,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* qni() => MessageMap(ref mapTdcHelp, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* TdcHelp_GetThisMessageMap() => MessageMap(ref mapTdcHelp, DialogGetThisMessageMap());
 
     // ---- CDlgDDHelp (Module1.3.cs): texts +168/+172 shown in 1129/1458, brushes +176..+200 ----
 
@@ -244,5 +244,5 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static AFX_MSGMAP* pji() => MessageMap(ref mapDDHelp, DialogGetThisMessageMap());
+    internal static AFX_MSGMAP* DDHelpGetThisMessageMap() => MessageMap(ref mapDDHelp, DialogGetThisMessageMap());
 }

@@ -4,15 +4,15 @@ internal unsafe partial class Module1
 {
     private static CRuntimeClass* classSheetMintern, classSheetSintern;
 
-    internal static CRuntimeClass* sxd() => ClassRecord(ref classSheetMintern, "CSheetMintern", 236, sxc());
+    internal static CRuntimeClass* SheetMinternGetThisClass() => ClassRecord(ref classSheetMintern, "CSheetMintern", 236, SheetMinternGetBaseClass());
 
-    internal static CRuntimeClass* sye() => ClassRecord(ref classSheetSintern, "CSheetSintern", 236, syd(),
-        preCreateWindow: (delegate*<CSheetSintern*, tagCREATESTRUCTA*, int>) &syl);
+    internal static CRuntimeClass* SheetSinternGetThisClass() => ClassRecord(ref classSheetSintern, "CSheetSintern", 236, SheetSinternGetBaseClass(),
+        preCreateWindow: (delegate*<CSheetSintern*, tagCREATESTRUCTA*, int>) &SheetSinternPreCreateWindow);
 
     // The power-meter channel the pages take is at +224; the sheet is busy while +232 is set.
-    internal static CSheetMintern* SheetMinternConstruct(CSheetMintern* self) => (CSheetMintern*) SheetOfClass((CPropertySheet*) self, sxd());
+    internal static CSheetMintern* SheetMinternConstruct(CSheetMintern* self) => (CSheetMintern*) SheetOfClass((CPropertySheet*) self, SheetMinternGetThisClass());
 
-    internal static CSheetSintern* SheetSinternConstruct(CSheetSintern* self) => (CSheetSintern*) SheetOfClass((CPropertySheet*) self, sye());
+    internal static CSheetSintern* SheetSinternConstruct(CSheetSintern* self) => (CSheetSintern*) SheetOfClass((CPropertySheet*) self, SheetSinternGetThisClass());
 
     // The CPropertySheet base part, then the derived class's record.
     internal static CPropertySheet* SheetOfClass(CPropertySheet* self, CRuntimeClass* c)
@@ -22,5 +22,5 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static int sxn(CSheetMintern* self) => *(int*) ((byte*) self + 232);
+    internal static int SheetMinternIsBusy(CSheetMintern* self) => *(int*) ((byte*) self + 232);
 }

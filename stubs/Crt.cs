@@ -102,7 +102,7 @@ internal unsafe partial class Module1
     }
 
     // memcpy_s: the destination is cleared when the source is null or too long.
-    internal static int orw(void* dst, uint dstSize, void* src, uint count)
+    internal static int memcpy_s(void* dst, uint dstSize, void* src, uint count)
     {
         if (count == 0)
             return 0;
@@ -189,7 +189,7 @@ internal unsafe partial class Module1
     internal static int isxdigit(int c) => isdigit(c) != 0 || (c >= 'A' && c <= 'F') || (c >= 'a' && c <= 'f') ? 1 : 0;
 
     // strstr
-    internal static sbyte* uan(sbyte* s, sbyte* sub)
+    internal static sbyte* CrtStrstr(sbyte* s, sbyte* sub)
     {
         for (; ; s++)
         {
@@ -204,7 +204,7 @@ internal unsafe partial class Module1
     }
 
     // strchr
-    internal static sbyte* uar(sbyte* s, int ch)
+    internal static sbyte* CrtStrchr(sbyte* s, int ch)
     {
         for (; ; s++)
         {

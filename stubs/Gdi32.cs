@@ -195,7 +195,7 @@ internal unsafe partial class Module1
         return (HBRUSH__*) (nint) GdiAdd(new GdiObject { Kind = ObjBrush, Style = 2, Hatch = iHatch, Color = color & 0xFFFFFF });
     }
 
-    // Not called by the files; lets a CPenSet (tgb/tgc) be given a pen.
+    // Not called by the files; lets a CPenSet (PenSetConstruct/PenSetDestruct) be given a pen.
     internal static HPEN__* CreatePen(int iStyle, int cWidth, uint color) =>
         (HPEN__*) (nint) GdiAdd(new GdiObject { Kind = ObjPen, Style = iStyle, PenWidth = cWidth, Color = color & 0xFFFFFF });
 
@@ -486,8 +486,8 @@ internal unsafe partial class Module1
 
     // ---- MFC CGdiObject / CDC wrappers (m_hObject +4; CDC m_hDC +4, m_hAttribDC +8, m_bPrinting +12) ----
 
-    // CGdiObject::Attach: maps the handle to this object for tzf.
-    internal static int tnl(CGdiObject* obj, void* hObject)
+    // CGdiObject::Attach: maps the handle to this object for GdiObjectFromHandle.
+    internal static int GdiObjectAttach(CGdiObject* obj, void* hObject)
     {
         int h = H(hObject);
         if (h == 0)
@@ -499,7 +499,7 @@ internal unsafe partial class Module1
     }
 
     // CGdiObject::DeleteObject.
-    internal static int tnn(CGdiObject* obj)
+    internal static int GdiObjectDeleteObject(CGdiObject* obj)
     {
         int h = *(int*) ((nint) obj + 4);
         if (h == 0)
@@ -510,7 +510,7 @@ internal unsafe partial class Module1
     }
 
     // CGdiObject::FromHandle: the attached object, else a temporary one kept until the handle is deleted.
-    internal static CGdiObject* tzf(void* h)
+    internal static CGdiObject* GdiObjectFromHandle(void* h)
     {
         int k = H(h);
         if (k == 0)
@@ -527,10 +527,10 @@ internal unsafe partial class Module1
     }
 
     // CDC::SelectGdiObject.
-    internal static CGdiObject* tnx(HDC__* hDC, void* h) => tzf(SelectObject(hDC, h));
+    internal static CGdiObject* DcSelectGdiObject(HDC__* hDC, void* h) => GdiObjectFromHandle(SelectObject(hDC, h));
 
-    // CDC::SelectObject(CPen*). self is masked too: tgc passes a CDC* read as 8 bytes.
-    internal static CPen* oqf(CDC* self, CPen* pPen)
+    // CDC::SelectObject(CPen*). self is masked too: PenSetDestruct passes a CDC* read as 8 bytes.
+    internal static CPen* DcSelectPen(CDC* self, CPen* pPen)
     {
         self = (CDC*) (nint) H(self);
         pPen = (CPen*) (nint) H(pPen);
@@ -541,11 +541,11 @@ internal unsafe partial class Module1
             old = SelectObject((HDC__*) (nint) dc, h);
         if (attrib != 0)
             old = SelectObject((HDC__*) (nint) attrib, h);
-        return (CPen*) tzf(old);
+        return (CPen*) GdiObjectFromHandle(old);
     }
 
     // CDC::CDC (the class record at +0 is left to the MFC stand-in).
-    internal static CDC* tup(CDC* self)
+    internal static CDC* DcConstruct(CDC* self)
     {
         *(int*) ((nint) self + 4) = 0;
         *(int*) ((nint) self + 8) = 0;
@@ -554,7 +554,7 @@ internal unsafe partial class Module1
     }
 
     // CDC::Detach.
-    internal static HDC__* tun(CDC* self)
+    internal static HDC__* DcDetach(CDC* self)
     {
         int h = *(int*) ((nint) self + 4);
         *(int*) ((nint) self + 4) = 0;
@@ -565,7 +565,7 @@ internal unsafe partial class Module1
     }
 
     // CDC::Attach.
-    internal static int tuo(CDC* self, HDC__* hDC)
+    internal static int DcAttach(CDC* self, HDC__* hDC)
     {
         int h = H(hDC);
         if (h == 0)

@@ -105,28 +105,28 @@ internal unsafe partial class Module1
     private static CRuntimeClass* classObject, classCmdTarget, classWnd, classDialog, classPropertyPage, classPropertySheet;
     private static CRuntimeClass* classFrameWnd, classMDIChildWnd, classDocument, classView;
 
-    internal static CRuntimeClass* tok() => ClassRecord(ref classObject, "CObject", 4, null);
+    internal static CRuntimeClass* ObjectGetThisClass() => ClassRecord(ref classObject, "CObject", 4, null);
 
-    internal static CRuntimeClass* CmdTargetGetThisClass() => ClassRecord(ref classCmdTarget, "CCmdTarget", 32, tok());
+    internal static CRuntimeClass* CmdTargetGetThisClass() => ClassRecord(ref classCmdTarget, "CCmdTarget", 32, ObjectGetThisClass());
 
     internal static CRuntimeClass* WndGetThisClass() => ClassRecord(ref classWnd, "CWnd", 64, CmdTargetGetThisClass(), null,
-        (delegate*<CWnd*, CDataExchange*, void>) &WndDoDataExchange, preCreateWindow: (delegate*<CWnd*, tagCREATESTRUCTA*, int>) &tzi);
+        (delegate*<CWnd*, CDataExchange*, void>) &WndDoDataExchange, preCreateWindow: (delegate*<CWnd*, tagCREATESTRUCTA*, int>) &WndPreCreateWindow);
 
-    internal static CRuntimeClass* tti() => ClassRecord(ref classDialog, "CDialog", 168, WndGetThisClass(), null, null, (delegate*<CDialog*, int>) &trj);
+    internal static CRuntimeClass* DialogGetThisClass() => ClassRecord(ref classDialog, "CDialog", 168, WndGetThisClass(), null, null, (delegate*<CDialog*, int>) &DialogOnInitDialog);
 
-    internal static CRuntimeClass* tsy() =>
-        ClassRecord(ref classPropertyPage, "CPropertyPage", 192, tti(), null, null, null, (delegate*<CPropertyPage*, int>) &tsn, (delegate*<CPropertyPage*, int>) &tsk);
+    internal static CRuntimeClass* PropertyPageGetThisClass() =>
+        ClassRecord(ref classPropertyPage, "CPropertyPage", 192, DialogGetThisClass(), null, null, null, (delegate*<CPropertyPage*, int>) &PropertyPageOnSetActive, (delegate*<CPropertyPage*, int>) &PropertyPageOnKillActive);
 
-    internal static CRuntimeClass* tzl() => ClassRecord(ref classPropertySheet, "CPropertySheet", 224, WndGetThisClass());
+    internal static CRuntimeClass* PropertySheetGetThisClass() => ClassRecord(ref classPropertySheet, "CPropertySheet", 224, WndGetThisClass());
 
     internal static CRuntimeClass* FrameWndGetThisClass() => ClassRecord(ref classFrameWnd, "CFrameWnd", 224, WndGetThisClass());
 
-    internal static CRuntimeClass* tob() => ClassRecord(ref classMDIChildWnd, "CMDIChildWnd", 228, FrameWndGetThisClass(),
-        preCreateWindow: (delegate*<CMDIChildWnd*, tagCREATESTRUCTA*, int>) &tny);
+    internal static CRuntimeClass* MDIChildWndGetThisClass() => ClassRecord(ref classMDIChildWnd, "CMDIChildWnd", 228, FrameWndGetThisClass(),
+        preCreateWindow: (delegate*<CMDIChildWnd*, tagCREATESTRUCTA*, int>) &MDIChildWndPreCreateWindow);
 
-    internal static CRuntimeClass* tyo() => ClassRecord(ref classDocument, "CDocument", 128, CmdTargetGetThisClass());
+    internal static CRuntimeClass* DocumentGetThisClass() => ClassRecord(ref classDocument, "CDocument", 128, CmdTargetGetThisClass());
 
-    internal static CRuntimeClass* tzd() => ClassRecord(ref classView, "CView", 128, WndGetThisClass());
+    internal static CRuntimeClass* ViewGetThisClass() => ClassRecord(ref classView, "CView", 128, WndGetThisClass());
 
     private static CRuntimeClass* classMDIFrameWnd;
 
@@ -153,7 +153,7 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* ViewGetThisMessageMap() => MessageMap(ref mapView, WndGetThisMessageMap());
 
     // CObject::IsKindOf: walks the object's class and its bases.
-    internal static int tsl(CObject* obj, CRuntimeClass* pClass)
+    internal static int ObjectIsKindOf(CObject* obj, CRuntimeClass* pClass)
     {
         if (obj == null)
             return 0;
@@ -163,7 +163,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static int tsl(int obj, CRuntimeClass* pClass) => tsl((CObject*) obj, pClass);
+    internal static int ObjectIsKindOf(int obj, CRuntimeClass* pClass) => ObjectIsKindOf((CObject*) obj, pClass);
 
     // ---- module state and exceptions ----
 
@@ -229,7 +229,7 @@ internal unsafe partial class Module1
     // CDialog::CDialog(UINT, CWnd*): the template id at +64, the parent at +72.
     internal static CDialog* DialogConstruct(CDialog* self, uint nIDTemplate, CWnd* pParentWnd)
     {
-        *(int*) self = (int) tti();
+        *(int*) self = (int) DialogGetThisClass();
         *(int*) ((byte*) self + 64) = (int) nIDTemplate;
         *(int*) ((byte*) self + 72) = (int) pParentWnd;
         return self;
@@ -239,7 +239,7 @@ internal unsafe partial class Module1
     internal static CPropertyPage* PropertyPageConstruct(CPropertyPage* self, uint nIDTemplate)
     {
         DialogConstruct((CDialog*) self, nIDTemplate, null);
-        *(int*) self = (int) tsy();
+        *(int*) self = (int) PropertyPageGetThisClass();
         *(int*) ((byte*) self + 168) = 1;
         return self;
     }
@@ -270,7 +270,7 @@ internal unsafe partial class Module1
     }
 
     // CDialog::Create
-    internal static int opo(CDialog* self, uint nIDTemplate, CWnd* pParentWnd)
+    internal static int DialogCreateByTemplateName(CDialog* self, uint nIDTemplate, CWnd* pParentWnd)
     {
         CWnd* parent = (CWnd*) (uint) (nint) pParentWnd;
         if (DialogWindowCreate((CWnd*) self, (int) nIDTemplate, parent != null ? parent->hWnd : 0) == 0)
@@ -281,7 +281,7 @@ internal unsafe partial class Module1
     }
 
     // CDialog::DoModal: no user is there, so the dialog ends with IDCANCEL unless its own code ended it.
-    internal static int tnu(CDialog* self)
+    internal static int DialogDoModal(CDialog* self)
     {
         CWnd* parent = (CWnd*) *(int*) ((byte*) self + 72);
         int h = DialogWindowCreate((CWnd*) self, *(int*) ((byte*) self + 64), parent != null ? parent->hWnd : 0);
@@ -289,12 +289,12 @@ internal unsafe partial class Module1
             return -1;
         CallVirtual(self, 56);
         int result = Wnd(h) != null && Wnd(h).ModalResult >= 0 ? Wnd(h).ModalResult : 2;
-        tnr((CWnd*) self);
+        WndDestroyWindow((CWnd*) self);
         return result;
     }
 
     // CDialog::EndDialog
-    internal static void ttm(CDialog* self, int nResult)
+    internal static void DialogEndDialog(CDialog* self, int nResult)
     {
         Window w = Wnd(((CWnd*) self)->hWnd);
         if (w != null)
@@ -305,21 +305,21 @@ internal unsafe partial class Module1
     }
 
     // CDialog::OnInitDialog
-    internal static int trj(CDialog* self)
+    internal static int DialogOnInitDialog(CDialog* self)
     {
-        tra((CWnd*) self, 0);
+        WndUpdateData((CWnd*) self, 0);
         return 1;
     }
 
-    internal static void ttj(CDialog* self, CFont* pFont)
+    internal static void DialogOnSetFont(CDialog* self, CFont* pFont)
     {
     }
 
     // CDialog::~CDialog
-    internal static void tnv(CDialog* self) => tnr((CWnd*) self);
+    internal static void DialogDestruct(CDialog* self) => WndDestroyWindow((CWnd*) self);
 
     // CWnd::DestroyWindow
-    internal static int tnr(CWnd* self)
+    internal static int WndDestroyWindow(CWnd* self)
     {
         if (self->hWnd == 0)
             return 0;
@@ -329,10 +329,10 @@ internal unsafe partial class Module1
     }
 
     // CWnd::Default: the default window procedure does nothing here.
-    internal static int tnt(CWnd* self) => 0;
+    internal static int WndDefault(CWnd* self) => 0;
 
     // CWnd::FromHandle: the attached object, else a temporary CWnd kept with the window.
-    internal static CWnd* tsm(int hWnd)
+    internal static CWnd* WndFromHandle(int hWnd)
     {
         Window w = Wnd(hWnd);
         if (w == null)
@@ -349,34 +349,34 @@ internal unsafe partial class Module1
         return (CWnd*) w.Temp;
     }
 
-    internal static CWnd* tsm(HWND__* hWnd) => tsm((int) (nint) hWnd);
+    internal static CWnd* WndFromHandle(HWND__* hWnd) => WndFromHandle((int) (nint) hWnd);
 
     // CWnd::GetDlgItem
-    internal static CWnd* trh(CWnd* self, int nID)
+    internal static CWnd* WndGetDlgItem(CWnd* self, int nID)
     {
         self = Low(self);
         Window w = DlgItem(self->hWnd, nID);
-        return w != null ? tsm(w.Handle) : null;
+        return w != null ? WndFromHandle(w.Handle) : null;
     }
 
     // The low 32 bits of an object pointer the files may have read 8 bytes wide.
     internal static CWnd* Low(CWnd* p) => (CWnd*) (uint) (nint) p;
 
     // CWnd::IsWindowEnabled
-    internal static int tqx(CWnd* self)
+    internal static int WndIsWindowEnabled(CWnd* self)
     {
         Window w = Low(self) != null ? Wnd(Low(self)->hWnd) : null;
         return w != null && (w.Style & 0x08000000) == 0 ? 1 : 0;
     }
 
     // CWnd::EnableWindow
-    internal static int trc(CWnd* self, int bEnable) => Low(self) != null ? EnableWindow((HWND__*) Low(self)->hWnd, bEnable) : 0;
+    internal static int WndEnableWindow(CWnd* self, int bEnable) => Low(self) != null ? EnableWindow((HWND__*) Low(self)->hWnd, bEnable) : 0;
 
     // CWnd::ShowWindow
-    internal static int trb(CWnd* self, int nCmdShow) => Low(self) != null ? ShowWindow(Low(self)->hWnd, nCmdShow) : 0;
+    internal static int WndShowWindow(CWnd* self, int nCmdShow) => Low(self) != null ? ShowWindow(Low(self)->hWnd, nCmdShow) : 0;
 
     // CWnd::SetWindowText
-    internal static void trd(CWnd* self, sbyte* text)
+    internal static void WndSetWindowText(CWnd* self, sbyte* text)
     {
         Window w = Wnd(self->hWnd);
         if (w != null)
@@ -384,23 +384,23 @@ internal unsafe partial class Module1
     }
 
     // CWnd::SetFocus
-    internal static CWnd* ttc(CWnd* self)
+    internal static CWnd* WndSetFocus(CWnd* self)
     {
         int previous = FocusWindow;
         self = Low(self);
         if (self != null && Wnd(self->hWnd) != null)
             FocusWindow = self->hWnd;
-        return tsm(previous);
+        return WndFromHandle(previous);
     }
 
     // CWnd::MoveWindow
-    internal static void pcw(CWnd* self, int x, int y, int nWidth, int nHeight, int bRepaint) =>
+    internal static void WndMoveWindow(CWnd* self, int x, int y, int nWidth, int nHeight, int bRepaint) =>
         MoveWindow(self->hWnd, x, y, nWidth, nHeight, bRepaint);
 
     private static sbyte* defaultClassName;
 
     // CWnd::PreCreateWindow: a default class name at +40.
-    internal static int tzi(CWnd* self, tagCREATESTRUCTA* cs)
+    internal static int WndPreCreateWindow(CWnd* self, tagCREATESTRUCTA* cs)
     {
         if (*(int*) ((byte*) cs + 40) == 0)
         {
@@ -415,17 +415,17 @@ internal unsafe partial class Module1
     }
 
     // CMDIChildWnd::PreCreateWindow: the default frame class name, WS_CHILD kept.
-    internal static int tny(CMDIChildWnd* self, tagCREATESTRUCTA* cs)
+    internal static int MDIChildWndPreCreateWindow(CMDIChildWnd* self, tagCREATESTRUCTA* cs)
     {
         *(int*) ((byte*) cs + 32) |= 0x40000000;
-        return tzi((CWnd*) self, cs);
+        return WndPreCreateWindow((CWnd*) self, cs);
     }
 
     // CFrameWnd::~CFrameWnd
-    internal static void tnz(CFrameWnd* self) => tnr((CWnd*) self);
+    internal static void FrameWndDestruct(CFrameWnd* self) => WndDestroyWindow((CWnd*) self);
 
     // CWnd::CenterWindow: over the owner, else over the 1280x1024 screen.
-    internal static void tri(CWnd* self, int pAlternateOwner)
+    internal static void WndCenterWindow(CWnd* self, int pAlternateOwner)
     {
         Window w = Wnd(self->hWnd);
         if (w == null)
@@ -437,7 +437,7 @@ internal unsafe partial class Module1
     }
 
     // CComboBox::GetLBText
-    internal static void tsg(CComboBox* self, int nIndex, ATL.ce* rString)
+    internal static void ComboBoxGetLBText(CComboBox* self, int nIndex, ATL.ce* rString)
     {
         Window w = Wnd(((CWnd*) self)->hWnd);
         CStringSet(rString, w != null && nIndex >= 0 && nIndex < w.Items.Count ? w.Items[nIndex] : "");
@@ -446,7 +446,7 @@ internal unsafe partial class Module1
     private static int dialogBrush;
 
     // CPropertyPage::OnCtlColor: the dialog background brush.
-    internal static HBRUSH__* ttb(CPropertyPage* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+    internal static HBRUSH__* PropertyPageOnCtlColor(CPropertyPage* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
     {
         if (dialogBrush == 0)
             dialogBrush = (int) (nint) CreateSolidBrush(0xF0F0F0);
@@ -480,24 +480,24 @@ internal unsafe partial class Module1
     }
 
     // CMDIFrameWnd::MDIGetActive
-    internal static CMDIChildWnd* txv(CMDIFrameWnd* self, int pbMaximized) =>
-        (CMDIChildWnd*) tsm(SendMessageA(*(int*) ((byte*) self + 288), 0x229, 0, 0));
+    internal static CMDIChildWnd* MDIFrameWndMDIGetActive(CMDIFrameWnd* self, int pbMaximized) =>
+        (CMDIChildWnd*) WndFromHandle(SendMessageA(*(int*) ((byte*) self + 288), 0x229, 0, 0));
 
     // CWinThread::ProcessMessageFilter: nothing is filtered.
-    internal static int txo(CWinThread* self, int code, tagMSG* lpMsg) => 0;
+    internal static int WinThreadProcessMessageFilter(CWinThread* self, int code, tagMSG* lpMsg) => 0;
 
     // CCmdTarget::EndWaitCursor on the app: one wait fewer (count at +608).
-    internal static void tqy(int pApp)
+    internal static void CmdTargetEndWaitCursor(int pApp)
     {
         if (*(int*) (pApp + 608) > 0)
             (*(int*) (pApp + 608))--;
     }
 
     // CWnd::GetStyle
-    internal static uint tye(CWnd* self) => (uint) (Wnd(self->hWnd)?.Style ?? 0);
+    internal static uint WndGetStyle(CWnd* self) => (uint) (Wnd(self->hWnd)?.Style ?? 0);
 
     // CWnd::GetWindowPlacement: flags +4, showCmd +8, min and max points +12/+20, normal rect +28.
-    internal static int tyf(CWnd* self, tagWINDOWPLACEMENT* lpwndpl)
+    internal static int WndGetWindowPlacement(CWnd* self, tagWINDOWPLACEMENT* lpwndpl)
     {
         Window w = Wnd(self->hWnd);
         if (w == null)
@@ -511,13 +511,13 @@ internal unsafe partial class Module1
     }
 
     // CWnd::GetDescendantWindow: a child with the id, searched depth-first.
-    internal static CWnd* smh(HWND__* hWnd, int nID, int bOnlyPerm)
+    internal static CWnd* WndGetDescendantWindow(HWND__* hWnd, int nID, int bOnlyPerm)
     {
         foreach (Window child in Children((int) (nint) hWnd))
         {
             if (child.Id == nID && (bOnlyPerm == 0 || child.Object != 0))
-                return tsm(child.Handle);
-            CWnd* found = smh((HWND__*) child.Handle, nID, bOnlyPerm);
+                return WndFromHandle(child.Handle);
+            CWnd* found = WndGetDescendantWindow((HWND__*) child.Handle, nID, bOnlyPerm);
             if (found != null)
                 return found;
         }
@@ -527,7 +527,7 @@ internal unsafe partial class Module1
     private static readonly Dictionary<int, int> tempMenus = new Dictionary<int, int>();
 
     // CMenu::FromHandle: a CMenu with the handle at +4, null for a null handle.
-    internal static CMenu* tua(HMENU__* hMenu)
+    internal static CMenu* MenuFromHandle(HMENU__* hMenu)
     {
         int h = (int) (nint) hMenu;
         if (h == 0)
@@ -545,7 +545,7 @@ internal unsafe partial class Module1
     internal static string LastDdvMessage;
 
     // CWnd::UpdateData: CDataExchange {save +0, dialog +4, last control +8, edit flag +12}.
-    internal static int tra(CWnd* self, int bSaveAndValidate)
+    internal static int WndUpdateData(CWnd* self, int bSaveAndValidate)
     {
         int* dx = (int*) malloc(16);
         dx[0] = bSaveAndValidate;
@@ -659,7 +659,7 @@ internal unsafe partial class Module1
         {
             CStringSet(value, w.Kind == WcDropList ? (w.CurSel >= 0 ? w.Items[w.CurSel] : "") : w.Text);
         }
-        else if (SendMessageA(w.Handle, 333, uint.MaxValue, (int) tnq((ATL.cd*) value)) < 0)
+        else if (SendMessageA(w.Handle, 333, uint.MaxValue, (int) CStringGetString((ATL.cd*) value)) < 0)
         {
             w.Text = CStringGet(value);
         }
@@ -675,7 +675,7 @@ internal unsafe partial class Module1
     {
         if (DdxSaving(pDX))
         {
-            if (tnj((ATL.cd*) value) > nChars)
+            if (CStringGetLength((ATL.cd*) value) > nChars)
                 DdxFail(pDX, "Enter no more than " + nChars + " characters.");
         }
         else
@@ -720,7 +720,7 @@ internal unsafe partial class Module1
     // CPropertySheet::CPropertySheet
     internal static CPropertySheet* SheetConstruct(CPropertySheet* self)
     {
-        *(int*) self = (int) tzl();
+        *(int*) self = (int) PropertySheetGetThisClass();
         return self;
     }
 
@@ -751,7 +751,7 @@ internal unsafe partial class Module1
     internal static int SheetSetActivePage(CPropertySheet* self, int nPage)
     {
         Sheet sheet = SheetOf(self);
-        if (nPage < 0 || nPage >= sheet.Pages.Count || CallVirtual(tzp(self), 72) == 0)
+        if (nPage < 0 || nPage >= sheet.Pages.Count || CallVirtual(SheetGetActivePage(self), 72) == 0)
             return 0;
         sheet.Active = nPage;
         CallVirtual((void*) sheet.Pages[nPage], 64);
@@ -759,27 +759,27 @@ internal unsafe partial class Module1
     }
 
     // CPropertySheet::GetActivePage
-    internal static CPropertyPage* tzp(CPropertySheet* self)
+    internal static CPropertyPage* SheetGetActivePage(CPropertySheet* self)
     {
         Sheet s = SheetOf(self);
         return s.Active < s.Pages.Count ? (CPropertyPage*) s.Pages[s.Active] : null;
     }
 
     // CPropertySheet::PreTranslateMessage: no page switching keys are modelled.
-    internal static int tzn(CPropertySheet* self, tagMSG* pMsg) => 0;
+    internal static int SheetPreTranslateMessage(CPropertySheet* self, tagMSG* pMsg) => 0;
 
     // CPropertyPage::OnSetActive
-    internal static int tsn(CPropertyPage* self)
+    internal static int PropertyPageOnSetActive(CPropertyPage* self)
     {
         if (*(int*) ((byte*) self + 168) != 0)
             *(int*) ((byte*) self + 168) = 0;
         else
-            tra((CWnd*) self, 0);
+            WndUpdateData((CWnd*) self, 0);
         return 1;
     }
 
     // CPropertyPage::OnKillActive
-    internal static int tsk(CPropertyPage* self) => tra((CWnd*) self, 1);
+    internal static int PropertyPageOnKillActive(CPropertyPage* self) => WndUpdateData((CWnd*) self, 1);
 
     // ---- CString: the char pointer at +0, a header {manager, length, allocated, refs} before it ----
 
@@ -793,10 +793,10 @@ internal unsafe partial class Module1
     private static sbyte* nilString;
 
     // CSimpleStringT::GetLength
-    internal static int tnj(ATL.cd* str) => *(int*) str == 0 ? 0 : *(int*) (*(int*) str - 12);
+    internal static int CStringGetLength(ATL.cd* str) => *(int*) str == 0 ? 0 : *(int*) (*(int*) str - 12);
 
     // CSimpleStringT::GetString
-    internal static sbyte* tnq(ATL.cd* str) => *(int*) str == 0 ? EmptyChars() : (sbyte*) *(int*) str;
+    internal static sbyte* CStringGetString(ATL.cd* str) => *(int*) str == 0 ? EmptyChars() : (sbyte*) *(int*) str;
 
     internal static void CStringSetChars(ATL.ce* str, sbyte* chars, int length)
     {
@@ -805,7 +805,7 @@ internal unsafe partial class Module1
         if (length > 0)
         {
             block = (int) malloc((uint) length + 17) + 16;
-            *(int*) (block - 16) = (int) tcf();
+            *(int*) (block - 16) = (int) AtlStringMgrGetInstance();
             *(int*) (block - 12) = length;
             *(int*) (block - 8) = length;
             *(int*) (block - 4) = 1;
@@ -823,34 +823,34 @@ internal unsafe partial class Module1
         CStringSetChars(str, chars, text.Length);
     }
 
-    internal static string CStringGet(ATL.ce* str) => new string(tnq((ATL.cd*) str), 0, tnj((ATL.cd*) str));
+    internal static string CStringGet(ATL.ce* str) => new string(CStringGetString((ATL.cd*) str), 0, CStringGetLength((ATL.cd*) str));
 
-    internal static ATL.ce* tno(ATL.ce* str)
+    internal static ATL.ce* CStringConstruct(ATL.ce* str)
     {
         *(int*) str = 0;
         return str;
     }
 
-    internal static ATL.ce* tno(ATL.ce* dst, ATL.ce* src)
+    internal static ATL.ce* CStringConstruct(ATL.ce* dst, ATL.ce* src)
     {
         *(int*) dst = 0;
-        CStringSetChars(dst, tnq((ATL.cd*) src), tnj((ATL.cd*) src));
+        CStringSetChars(dst, CStringGetString((ATL.cd*) src), CStringGetLength((ATL.cd*) src));
         return dst;
     }
 
-    internal static void tnp(ATL.ce* str) => CStringSetChars(str, null, 0);
+    internal static void CStringDestruct(ATL.ce* str) => CStringSetChars(str, null, 0);
 
-    internal static ATL.ce* tqa(ATL.ce* dst, ATL.ce* src)
+    internal static ATL.ce* CStringAssign(ATL.ce* dst, ATL.ce* src)
     {
         if (dst != src)
-            CStringSetChars(dst, tnq((ATL.cd*) src), tnj((ATL.cd*) src));
+            CStringSetChars(dst, CStringGetString((ATL.cd*) src), CStringGetLength((ATL.cd*) src));
         return dst;
     }
 
     // CStringT::Compare: byte-wise, as strcmp.
-    internal static int tpz(ATL.ce* str, sbyte* psz)
+    internal static int CStringCompare(ATL.ce* str, sbyte* psz)
     {
-        byte* a = (byte*) tnq((ATL.cd*) str);
+        byte* a = (byte*) CStringGetString((ATL.cd*) str);
         byte* b = (byte*) psz;
         while (*a != 0 && *a == *b)
         {
@@ -861,38 +861,38 @@ internal unsafe partial class Module1
     }
 
     // CSimpleStringT::GetAt and operator[]: 0..length, else E_INVALIDARG.
-    internal static sbyte tqt(ATL.cd* str, int iChar)
+    internal static sbyte CStringGetAt(ATL.cd* str, int iChar)
     {
-        if (iChar < 0 || iChar > tnj(str))
+        if (iChar < 0 || iChar > CStringGetLength(str))
             AfxThrowInvalidArgException();
-        return tnq(str)[iChar];
+        return CStringGetString(str)[iChar];
     }
 
-    internal static sbyte tux(ATL.cd* str, int iChar) => tqt(str, iChar);
+    internal static sbyte CStringItem(ATL.cd* str, int iChar) => CStringGetAt(str, iChar);
 
     // CSimpleStringT::SetAt
-    internal static void tqs(ATL.cd* str, int iChar, sbyte ch)
+    internal static void CStringSetAt(ATL.cd* str, int iChar, sbyte ch)
     {
-        if (iChar < 0 || iChar >= tnj(str))
+        if (iChar < 0 || iChar >= CStringGetLength(str))
             AfxThrowInvalidArgException();
-        tnq(str)[iChar] = ch;
+        CStringGetString(str)[iChar] = ch;
     }
 
-    internal static ATL.IAtlStringMgr* AfxGetStringManager() => tcf();
+    internal static ATL.IAtlStringMgr* AfxGetStringManager() => AtlStringMgrGetInstance();
 
     // CStringT::ReverseFind
-    internal static int tou(ATL.ce* str, int ch)
+    internal static int CStringReverseFind(ATL.ce* str, int ch)
     {
-        sbyte* chars = tnq((ATL.cd*) str);
-        for (int i = tnj((ATL.cd*) str) - 1; i >= 0; i--)
+        sbyte* chars = CStringGetString((ATL.cd*) str);
+        for (int i = CStringGetLength((ATL.cd*) str) - 1; i >= 0; i--)
             if (chars[i] == (sbyte) ch)
                 return i;
         return -1;
     }
 
-    internal static void tqd(ATL.cd* str) => CStringSetChars((ATL.ce*) str, null, 0);
+    internal static void CStringEmpty(ATL.cd* str) => CStringSetChars((ATL.ce*) str, null, 0);
 
-    internal static bool tow(ATL.cd* str) => tnj(str) == 0;
+    internal static bool CStringIsEmpty(ATL.cd* str) => CStringGetLength(str) == 0;
 
     // ---- CArray family: data +4, size +8, max +12, grow-by +16 ----
 
@@ -904,7 +904,7 @@ internal unsafe partial class Module1
             a[4] = nGrowBy;
         if (strings)
             for (int i = nNewSize; i < a[2]; i++)
-                tnp((ATL.ce*) (a[1] + i * 4));
+                CStringDestruct((ATL.ce*) (a[1] + i * 4));
         if (nNewSize == 0)
         {
             free((void*) a[1]);
@@ -934,32 +934,32 @@ internal unsafe partial class Module1
     }
 
     // CArray<double,double>::SetSize
-    internal static void ors(dk* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 8, false);
+    internal static void DoubleArraySetSize(dk* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 8, false);
 
     // CStringArray::SetSize
-    internal static void tqe(CStringArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, true);
+    internal static void StringArraySetSize(CStringArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, true);
 
     // CUIntArray::SetSize
-    internal static void tqn(CUIntArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, false);
+    internal static void UIntArraySetSize(CUIntArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, false);
 
     // CByteArray::SetSize
-    internal static void tuv(CByteArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 1, false);
+    internal static void ByteArraySetSize(CByteArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 1, false);
 
     // CArray SetSize of the measure page's result arrays (only emptied).
-    internal static void ptn(qp* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, false);
+    internal static void ResultArraySetSize(qp* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, false);
 
     // CStringArray::SetAtGrow
-    internal static void tpy(CStringArray* self, int nIndex, sbyte* s)
+    internal static void StringArraySetAtGrow(CStringArray* self, int nIndex, sbyte* s)
     {
         if (nIndex < 0)
             AfxThrowInvalidArgException();
         if (nIndex >= *(int*) ((byte*) self + 8))
-            tqe(self, nIndex + 1, -1);
+            StringArraySetSize(self, nIndex + 1, -1);
         ATL.ce* element = (ATL.ce*) (*(int*) ((byte*) self + 4) + nIndex * 4);
         CStringSetChars(element, s, (int) CharTraitsLength(s));
     }
 
-    internal static void tpy(CStringArray* self, int nIndex, ATL.ce* s) => tpy(self, nIndex, tnq((ATL.cd*) s));
+    internal static void StringArraySetAtGrow(CStringArray* self, int nIndex, ATL.ce* s) => StringArraySetAtGrow(self, nIndex, CStringGetString((ATL.cd*) s));
 
     // ---- CFile and CArchive: the mode at +24 (bit 0 = loading), the CFile at +36, its name at +20 ----
 
@@ -987,7 +987,7 @@ internal unsafe partial class Module1
     {
         if (Files.Remove((int) file, out FileStream stream))
             stream.Dispose();
-        tnp((ATL.ce*) ((byte*) file + 8));
+        CStringDestruct((ATL.ce*) ((byte*) file + 8));
         free(file);
     }
 
@@ -997,7 +997,7 @@ internal unsafe partial class Module1
         archiveMaps.Remove((int) self);
         self->m_nMode = (int) nMode;
         *(int*) ((byte*) self + 36) = (int) file;
-        tno((ATL.ce*) ((byte*) self + 20), (ATL.ce*) ((byte*) file + 8));
+        CStringConstruct((ATL.ce*) ((byte*) self + 20), (ATL.ce*) ((byte*) file + 8));
         return self;
     }
 
@@ -1005,13 +1005,13 @@ internal unsafe partial class Module1
     internal static void ArchiveClose(CArchive* self)
     {
         Files[*(int*) ((byte*) self + 36)].Flush();
-        tnp((ATL.ce*) ((byte*) self + 20));
+        CStringDestruct((ATL.ce*) ((byte*) self + 20));
     }
 
     private static FileStream ArchiveStream(CArchive* ar) => Files[*(int*) ((byte*) (uint) (nint) ar + 36)];
 
     // CArchive::Read: fewer bytes at the end of the file; a storing archive is write only (4).
-    internal static uint toc(CArchive* ar, void* lpBuf, uint nMax)
+    internal static uint ArchiveRead(CArchive* ar, void* lpBuf, uint nMax)
     {
         if ((((CArchive*) (uint) (nint) ar)->m_nMode & 1) == 0)
             AfxThrowArchiveException(4, 0);
@@ -1028,7 +1028,7 @@ internal unsafe partial class Module1
     }
 
     // CArchive::Write
-    internal static void tod(CArchive* ar, void* lpBuf, uint nMax)
+    internal static void ArchiveWrite(CArchive* ar, void* lpBuf, uint nMax)
     {
         if ((ar->m_nMode & 1) != 0)
             AfxThrowArchiveException(2, 0);
@@ -1037,12 +1037,12 @@ internal unsafe partial class Module1
 
     private static void ArchiveReadExact(CArchive* ar, void* buffer, uint count)
     {
-        if (toc(ar, buffer, count) != count)
+        if (ArchiveRead(ar, buffer, count) != count)
             AfxThrowArchiveException(3, 0);
     }
 
     // CArchive::ReadCount: a WORD, or 0xFFFF and a DWORD.
-    internal static uint tof(CArchive* ar)
+    internal static uint ArchiveReadCount(CArchive* ar)
     {
         ushort word;
         ArchiveReadExact(ar, &word, 2);
@@ -1054,30 +1054,30 @@ internal unsafe partial class Module1
     }
 
     // CArchive::WriteCount
-    internal static void tog(CArchive* ar, uint count)
+    internal static void ArchiveWriteCount(CArchive* ar, uint count)
     {
         if (count < 0xFFFF)
         {
             ushort word = (ushort) count;
-            tod(ar, &word, 2);
+            ArchiveWrite(ar, &word, 2);
             return;
         }
         ushort tag = 0xFFFF;
-        tod(ar, &tag, 2);
-        tod(ar, &count, 4);
+        ArchiveWrite(ar, &tag, 2);
+        ArchiveWrite(ar, &count, 4);
     }
 
     // CArchive::operator>>(LONG&)
-    internal static CArchive* ory(CArchive* ar, int* i)
+    internal static CArchive* ArchiveReadLong(CArchive* ar, int* i)
     {
         ArchiveReadExact(ar, i, 4);
         return ar;
     }
 
     // CArchive::operator<<(LONG)
-    internal static CArchive* osa(CArchive* ar, int i)
+    internal static CArchive* ArchiveWriteLong(CArchive* ar, int i)
     {
-        tod(ar, &i, 4);
+        ArchiveWrite(ar, &i, 4);
         return ar;
     }
 
@@ -1088,32 +1088,32 @@ internal unsafe partial class Module1
         ushort word = 0xFFFE;
         if (bUnicode != 0)
         {
-            tod(ar, &tag, 1);
-            tod(ar, &word, 2);
+            ArchiveWrite(ar, &tag, 1);
+            ArchiveWrite(ar, &word, 2);
         }
         if (nLength < 255)
         {
             byte b = (byte) nLength;
-            tod(ar, &b, 1);
+            ArchiveWrite(ar, &b, 1);
             return;
         }
-        tod(ar, &tag, 1);
+        ArchiveWrite(ar, &tag, 1);
         word = nLength < 0xFFFE ? (ushort) nLength : (ushort) 0xFFFF;
-        tod(ar, &word, 2);
+        ArchiveWrite(ar, &word, 2);
         if (nLength >= 0xFFFE)
-            tod(ar, &nLength, 4);
+            ArchiveWrite(ar, &nLength, 4);
     }
 
     private static readonly Dictionary<int, Dictionary<int, int>> archiveMaps = new Dictionary<int, Dictionary<int, int>>();
 
     // CArchive::WriteObject: 0 for null, the index of an object already stored, else the class
     // (0xFFFF, schema, name length, name, or 0x8000 | its index) followed by the object's Serialize.
-    internal static void tyj(CArchive* ar, CObject* pOb)
+    internal static void ArchiveWriteObject(CArchive* ar, CObject* pOb)
     {
         ushort tag = 0;
         if (pOb == null)
         {
-            tod(ar, &tag, 2);
+            ArchiveWrite(ar, &tag, 2);
             return;
         }
         if (!archiveMaps.TryGetValue((int) ar, out Dictionary<int, int> map))
@@ -1121,24 +1121,24 @@ internal unsafe partial class Module1
         if (map.TryGetValue((int) pOb, out int index))
         {
             tag = (ushort) index;
-            tod(ar, &tag, 2);
+            ArchiveWrite(ar, &tag, 2);
             return;
         }
         CRuntimeClass* c = (CRuntimeClass*) *(int*) pOb;
         if (map.TryGetValue((int) c, out index))
         {
             tag = (ushort) (0x8000 | index);
-            tod(ar, &tag, 2);
+            ArchiveWrite(ar, &tag, 2);
         }
         else
         {
             tag = 0xFFFF;
-            tod(ar, &tag, 2);
+            ArchiveWrite(ar, &tag, 2);
             ushort schema = (ushort) c->m_wSchema;
-            tod(ar, &schema, 2);
+            ArchiveWrite(ar, &schema, 2);
             ushort length = (ushort) AnsiText((sbyte*) c->m_lpszClassName).Length;
-            tod(ar, &length, 2);
-            tod(ar, (void*) c->m_lpszClassName, length);
+            ArchiveWrite(ar, &length, 2);
+            ArchiveWrite(ar, (void*) c->m_lpszClassName, length);
             map[(int) c] = map.Count + 1;
         }
         map[(int) pOb] = map.Count + 1;

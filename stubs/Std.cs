@@ -18,7 +18,7 @@ internal unsafe partial class Module1
 
     // basic_string::assign(ptr, count). Text inline at +0 while _Myres (+20) < 16, else the pointer
     // at +0 (written with zeros above it, as the files read it 8 bytes wide); _Mysize at +16.
-    internal static std.fn* owe(std.fn* self, sbyte* ptr, uint count)
+    internal static std.fn* StringAssign(std.fn* self, sbyte* ptr, uint count)
     {
         byte* s = (byte*) (uint) (nint) self;
         ptr = (sbyte*) (uint) (nint) ptr;
@@ -54,17 +54,17 @@ internal unsafe partial class Module1
     }
 
     // basic_string copy assignment; self-assignment leaves the string as it is.
-    internal static std.fn* rlf(std.fn* self, std.fn* right)
+    internal static std.fn* StringAssign(std.fn* self, std.fn* right)
     {
         self = (std.fn*) (uint) (nint) self;
         right = (std.fn*) (uint) (nint) right;
         if (self != right)
-            owe(self, StringCStr(right), right->_Mysize);
+            StringAssign(self, StringCStr(right), right->_Mysize);
         return self;
     }
 
     // char_traits compare: unsigned bytes over the shorter length, then the lengths decide.
-    internal static int ssx(sbyte* left, uint leftSize, sbyte* right, uint rightSize)
+    internal static int _Traits_compare(sbyte* left, uint leftSize, sbyte* right, uint rightSize)
     {
         byte* l = (byte*) (uint) (nint) left, r = (byte*) (uint) (nint) right;
         uint n = Math.Min(leftSize, rightSize);
@@ -75,11 +75,11 @@ internal unsafe partial class Module1
     }
 
     // max_element over 24-byte strings (the iterators hold the element pointer as int at +0): the
-    // fragment's stf finds the first largest, or gives last for an empty range.
-    internal static std.adb* ssy(std.adb* result, std.adb _First, std.adb _Last, std.adk _Pred)
+    // fragment's _Max_element_unchecked finds the first largest, or gives last for an empty range.
+    internal static std.adb* max_element(std.adb* result, std.adb _First, std.adb _Last, std.adk _Pred)
     {
         result = (std.adb*) (uint) (nint) result;
-        *(int*) result = (int) stf((std.fn*) (uint) _First.ptr, (std.fn*) (uint) _Last.ptr, _Pred);
+        *(int*) result = (int) _Max_element_unchecked((std.fn*) (uint) _First.ptr, (std.fn*) (uint) _Last.ptr, _Pred);
         return result;
     }
 
@@ -114,7 +114,7 @@ internal unsafe partial class Module1
     }
 
     // basic_stringbuf::_Tidy: frees an owned buffer (eback .. _Seekhigh) and empties both areas.
-    internal static void owi(std.gp* self)
+    internal static void StringBufTidy(std.gp* self)
     {
         byte* s = (byte*) (uint) (nint) self;
         if ((*(int*) (s + 60) & 1) != 0)
@@ -130,7 +130,7 @@ internal unsafe partial class Module1
 
     // basic_stringbuf::_Init: copies the text into an owned buffer unless the mode is both
     // _Noread (4) and _Constant (2); _Atend (16) puts the write position at the end.
-    internal static void owv(std.gp* self, sbyte* ptr, uint count, int state)
+    internal static void StringBufInitBuffer(std.gp* self, sbyte* ptr, uint count, int state)
     {
         byte* s = (byte*) (uint) (nint) self;
         *(int*) (s + 56) = 0;
@@ -153,21 +153,21 @@ internal unsafe partial class Module1
     }
 
     // ~basic_ostringstream from its basic_ios vbase: the stringbuf sits 76 bytes before it.
-    internal static void ouz(std.fw* vbase)
+    internal static void StringStreamDestruct(std.fw* vbase)
     {
         byte* sb = (byte*) (uint) (nint) vbase - 76;
-        owi((std.gp*) sb);
+        StringBufTidy((std.gp*) sb);
         *(int*) (sb + 52) = 0;
     }
 
     // ~basic_ios / ~ios_base: nothing in the port gives ios_base a locale, callbacks or word
     // arrays, so there is nothing to free.
-    internal static void tos(std.gv* self)
+    internal static void IosDestruct(std.gv* self)
     {
     }
 
     // gbump(n): *_IGnext += n, *_IGcount -= n.
-    internal static void tpc(std.gu* self, int n)
+    internal static void StreamBufGbump(std.gu* self, int n)
     {
         byte* s = (byte*) (uint) (nint) self;
         *(int*) (uint) *(int*) (s + 28) += n;
@@ -175,21 +175,21 @@ internal unsafe partial class Module1
     }
 
     // gptr(): *_IGnext, null without a get area.
-    internal static sbyte* tpf(std.gu* self)
+    internal static sbyte* StreamBufGptr(std.gu* self)
     {
         int next = *(int*) ((uint) (nint) self + 28);
         return next == 0 ? null : (sbyte*) (uint) *(int*) (uint) next;
     }
 
     // eback(): *_IGfirst, null without a get area.
-    internal static sbyte* tpg(std.gu* self)
+    internal static sbyte* StreamBufEback(std.gu* self)
     {
         int first = *(int*) ((uint) (nint) self + 12);
         return first == 0 ? null : (sbyte*) (uint) *(int*) (uint) first;
     }
 
     // complex<double> *= (re +0, im +8).
-    internal static void pss(vz* self, vw* right)
+    internal static void ComplexBaseMul(vz* self, vw* right)
     {
         double* x = (double*) (uint) (nint) self, y = (double*) (uint) (nint) right;
         double a = x[0], b = x[1], c = y[0], d = y[1];
@@ -198,7 +198,7 @@ internal unsafe partial class Module1
     }
 
     // complex<double> /= by Smith's method; NaN both parts for a NaN or zero divisor.
-    internal static void pst(vz* self, vw* right)
+    internal static void ComplexBaseDiv(vz* self, vw* right)
     {
         double* x = (double*) (uint) (nint) self, y = (double*) (uint) (nint) right;
         double a = x[0], b = x[1], c = y[0], d = y[1];
@@ -245,7 +245,7 @@ internal unsafe partial class Module1
     }
 
     // ATL's /clr class-factory release at exit: nothing to release in the port.
-    internal static void tby()
+    internal static void AtlReleaseManagedClassFactoriesDestruct()
     {
     }
 
@@ -253,15 +253,15 @@ internal unsafe partial class Module1
 
     // CAtlStringMgr::GetInstance: one manager for the process. Layout: +4 its memory manager (the
     // CWin32Heap at +28 of the same block, heap handle 1 at its +4), +8 the nil string data.
-    internal static ATL.IAtlStringMgr* tcf()
+    internal static ATL.IAtlStringMgr* AtlStringMgrGetInstance()
     {
         if (atlStringMgr == 0)
         {
             byte* m = (byte*) malloc(40);
             *(int*) (m + 4) = (int) (m + 28);
             *(int*) (m + 32) = 1;
-            tbe((ATL.CNilStringData*) (m + 8));
-            tbf((ATL.CNilStringData*) (m + 8), (ATL.IAtlStringMgr*) m);
+            NilStringDataConstruct((ATL.CNilStringData*) (m + 8));
+            NilStringDataSetManager((ATL.CNilStringData*) (m + 8), (ATL.IAtlStringMgr*) m);
             atlStringMgr = (int) m;
         }
         return (ATL.IAtlStringMgr*) (uint) atlStringMgr;
@@ -270,7 +270,7 @@ internal unsafe partial class Module1
     private static readonly Dictionary<uint, object> criticalSections = new Dictionary<uint, object>();
 
     // _AtlInitializeCriticalSectionEx: ties a lock to the section's address; always succeeds.
-    internal static int tzq(_RTL_CRITICAL_SECTION* cs, uint dwSpinCount, uint flags)
+    internal static int _AtlInitializeCriticalSectionEx(_RTL_CRITICAL_SECTION* cs, uint dwSpinCount, uint flags)
     {
         lock (criticalSections)
             criticalSections[(uint) (nint) cs] = new object();

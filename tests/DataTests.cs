@@ -10,7 +10,7 @@ public unsafe class DataTests
     internal static dk* Doubles(params double[] values)
     {
         dk* a = New<dk>(20);
-        Module1.ors(a, values.Length, -1);
+        Module1.DoubleArraySetSize(a, values.Length, -1);
         for (int i = 0; i < values.Length; i++)
             *Module1.DoubleArrayElementAt(a, i) = values[i];
         return a;
@@ -37,9 +37,9 @@ public unsafe class DataTests
         double* copy = stackalloc double[4];
         Module1.CopyDoubles(copy, a->data, 4);
         Assert.Equal(4.0, copy[3]);
-        Assert.Equal(3, Module1.soa(a));
+        Assert.Equal(3, Module1.DoubleArrayGetUpperBound(a));
         Module1.DoubleArrayRemoveAll(b);
-        Assert.Equal((0, -1), (Module1.DoubleArrayGetSize(b), Module1.soa(b)));
+        Assert.Equal((0, -1), (Module1.DoubleArrayGetSize(b), Module1.DoubleArrayGetUpperBound(b)));
     }
 
     [Fact]
@@ -70,7 +70,7 @@ public unsafe class DataTests
         Module1.CoeffDataClear(source);
         Assert.Empty(Values(&source->time_offset));
         Assert.Equal(-1, source->last_waveform_repeat_count);
-        Assert.True(Module1.CoeffDataGetBaseClass() == Module1.tok());
+        Assert.True(Module1.CoeffDataGetBaseClass() == Module1.ObjectGetThisClass());
     }
 
     internal static CArchive* OpenArchive(string path, bool load)
@@ -97,14 +97,14 @@ public unsafe class DataTests
         ATL.ce* text = New<ATL.ce>(4);
         Module1.CStringSet(text, "abc");
         Module1.ArchiveWriteString(ar, text);
-        CObject* ob = Module1.qug();
-        Module1.spk(Module1.spk(ar, ob), ob);
+        CObject* ob = Module1.EpromDataCreateObject();
+        Module1.ArchiveWriteObjectPointer(Module1.ArchiveWriteObjectPointer(ar, ob), ob);
         Assert.True(Module1.ArchiveGetFile(ar) == (CFile*) *(int*) ((byte*) ar + 36));
         CloseArchive(ar);
         // A new archive at the same address has written nothing yet, and a storing one cannot read.
         string second = Path.GetTempFileName();
         Module1.ArchiveConstruct(ar, Module1.FileOpen(second, true), 0);
-        Module1.spk(ar, ob);
+        Module1.ArchiveWriteObjectPointer(ar, ob);
         Assert.Equal(4, Assert.Throws<ArchiveException>(() => Module1.ArchiveEnsureRead(ar, New<byte>(4), 1)).m_cause);
         CloseArchive(ar);
         Assert.Equal(new byte[] { 0xFF, 0xFF }, File.ReadAllBytes(second)[..2]);
@@ -112,7 +112,7 @@ public unsafe class DataTests
 
         ar = OpenArchive(path, true);
         Assert.Equal(1, Module1.ArchiveIsLoading(ar));
-        CArchive* copy = Module1.tbh(New<CArchive>(48), ar);
+        CArchive* copy = Module1.ArchiveCopyConstruct(New<CArchive>(48), ar);
         Assert.Equal("", Module1.CStringGet((ATL.ce*) ((byte*) copy + 20)));
         dk* loaded = New<dk>(20);
         Module1.DoubleArraySerialize(loaded, ar);
@@ -153,43 +153,43 @@ public unsafe class DataTests
         CTemp* temp = New<CTemp>(168);
         Module1.InitCorrectionTable(null, temp, Doubles(20, 30), Doubles(-10, 0, 10));
         int tempMax, levMax;
-        Module1.ten(temp, &tempMax, &levMax);
+        Module1.TempGetSize(temp, &tempMax, &levMax);
         Assert.Equal((2, 3), (tempMax, levMax));
-        *Module1.teq(temp, 1, 2) = 0.9;
+        *Module1.TempFactorAt(temp, 1, 2) = 0.9;
         CTemp* copy = New<CTemp>(168);
-        Module1.ter(copy, temp);
-        Assert.Equal(30.0, Module1.ubr(copy, 1));
-        Assert.Equal(10.0, Module1.ubs(copy, 2));
-        Assert.Equal(0.9, Module1.ubt(copy, 1, 2));
-        Module1.tes(copy);
-        Assert.Equal(1.0, Module1.ubt(copy, 1, 2));
+        Module1.TempCopy(copy, temp);
+        Assert.Equal(30.0, Module1.TempGetTemperature(copy, 1));
+        Assert.Equal(10.0, Module1.TempGetLevel(copy, 2));
+        Assert.Equal(0.9, Module1.TempGetFactor(copy, 1, 2));
+        Module1.TempResetFactors(copy);
+        Assert.Equal(1.0, Module1.TempGetFactor(copy, 1, 2));
         Module1.teu(copy, null);
         Assert.Equal(0, Module1.DoubleArrayGetSize((dk*) ((byte*) copy + 132)));
 
         CVar* var = New<CVar>(168);
-        Module1.tft(var, Doubles(1e6, 2e6, 3e6), Doubles(-20, 0));
-        *Module1.tfp(var, 1, 2) = 1.1;
+        Module1.VarInitCorrectionTable(var, Doubles(1e6, 2e6, 3e6), Doubles(-20, 0));
+        *Module1.VarFactorAt(var, 1, 2) = 1.1;
         CVar* varCopy = New<CVar>(168);
-        Module1.tfr(varCopy, var);
-        Module1.tfs(varCopy, 0);
+        Module1.VarCopy(varCopy, var);
+        Module1.VarRemoveFrequency(varCopy, 0);
         int freqMax;
-        Module1.tfm(varCopy, &levMax, &freqMax);
+        Module1.VarGetSize(varCopy, &levMax, &freqMax);
         Assert.Equal((2, 2), (levMax, freqMax));
-        Assert.Equal(new double[] { 2e6, 3e6 }, Values(Module1.tfv(varCopy)));
-        Assert.Equal(new double[] { -20, 0 }, Values(Module1.tfu(varCopy)));
-        Assert.Equal(new double[] { 1, 1, 1, 1.1 }, Values(Module1.tfw(varCopy)));
+        Assert.Equal(new double[] { 2e6, 3e6 }, Values(Module1.VarGetFrequencyArray(varCopy)));
+        Assert.Equal(new double[] { -20, 0 }, Values(Module1.VarGetLevelArray(varCopy)));
+        Assert.Equal(new double[] { 1, 1, 1, 1.1 }, Values(Module1.VarGetFactorArray(varCopy)));
         Module1.tff(varCopy, null);
-        Assert.Empty(Values(Module1.tfw(varCopy)));
+        Assert.Empty(Values(Module1.VarGetFactorArray(varCopy)));
     }
 
     [Fact]
     public void CorrectionTableOf2000CellsIsRefused()
     {
         CTemp* temp = New<CTemp>(168);
-        Module1.tem(temp, 7, 7);
+        Module1.TempSetSize(temp, 7, 7);
         Module1.InitCorrectionTable(null, temp, Doubles(new double[40]), Doubles(new double[50]));
         int tempMax, levMax;
-        Module1.ten(temp, &tempMax, &levMax);
+        Module1.TempGetSize(temp, &tempMax, &levMax);
         Assert.Equal((7, 7), (tempMax, levMax));
         Module1.InitCorrectionTable(null, temp, Doubles(new double[40]), Doubles(new double[49]));
         Assert.Equal(1960, Module1.DoubleArrayGetSize((dk*) ((byte*) temp + 132)));
@@ -199,12 +199,12 @@ public unsafe class DataTests
     public void RemovingAFrequencyRowPastTheEndIsIgnored()
     {
         CVar* var = New<CVar>(168);
-        Module1.tft(var, Doubles(1, 2), Doubles(5));
-        Module1.tfs(var, 2);
-        Assert.Equal(new double[] { 1, 2 }, Values(Module1.tfv(var)));
-        Module1.tfs(var, 1);
-        Assert.Equal(new double[] { 1 }, Values(Module1.tfv(var)));
-        Assert.Single(Values(Module1.tfw(var)));
+        Module1.VarInitCorrectionTable(var, Doubles(1, 2), Doubles(5));
+        Module1.VarRemoveFrequency(var, 2);
+        Assert.Equal(new double[] { 1, 2 }, Values(Module1.VarGetFrequencyArray(var)));
+        Module1.VarRemoveFrequency(var, 1);
+        Assert.Equal(new double[] { 1 }, Values(Module1.VarGetFrequencyArray(var)));
+        Assert.Single(Values(Module1.VarGetFactorArray(var)));
     }
 
     [Fact]
@@ -217,7 +217,7 @@ public unsafe class DataTests
         byte* b = stackalloc byte[8];
         b[0] = 9;
         Assert.Equal(0, Module1.SafeMemmove(a, 8, b, 8));
-        Assert.Equal(22, Module1.tfx(null, 8, b, 8));
+        Assert.Equal(22, Module1.SafeMemmove3(null, 8, b, 8));
         Assert.Equal(34, Module1.SafeMemmove(a, 4, b, 8));
         Assert.Equal(34, *Module1._errno());
         Module1.CopyMemoryChecked(a, 8, b, 8);
@@ -226,13 +226,13 @@ public unsafe class DataTests
         uint r;
         Assert.Equal(0, Module1.MultiplyChecked(&r, 70000, 2));
         Assert.Equal(140000u, r);
-        Assert.NotEqual(0, Module1.sza(&r, 70000, 70000));
+        Assert.NotEqual(0, Module1.AtlMultiply(&r, 70000, 70000));
         Assert.Throws<OleException>(() => Module1.MultiplyOrThrow(0x80000000, 2));
-        Assert.NotEqual(0, Module1.tdf(&r, 0xFFFFFFF0, 0x20));
-        Assert.Equal(0, Module1.ted(&r, 1, 2));
+        Assert.NotEqual(0, Module1.AtlAdd(&r, 0xFFFFFFF0, 0x20));
+        Assert.Equal(0, Module1.AtlAdd2(&r, 1, 2));
         int s;
-        Assert.NotEqual(0, Module1.tee(&s, int.MaxValue, 1));
-        Assert.Equal(16, Module1.teg(13, 8));
+        Assert.NotEqual(0, Module1.AtlAdd(&s, int.MaxValue, 1));
+        Assert.Equal(16, Module1.AtlAlignUp(13, 8));
         Assert.Throws<MemoryException>(() => Module1.ThrowHResult(-2147024882));
         void* aligned = Module1.AllocateAligned(5000);
         Assert.Equal(0, (int) (nint) aligned & 31);
@@ -242,14 +242,14 @@ public unsafe class DataTests
         sbyte* sub = stackalloc sbyte[] { (sbyte) 'b', 0 };
         Assert.True(Module1.strstr(text, sub) == text + 1);
         Assert.True(Module1.strchr(text, 'c') == text + 2 && Module1.strchr(text, 'z') == null);
-        Assert.Equal((0, 22, 34), (Module1.spn(a, 8, b, 8), Module1.spn(a, 8, null, 8), Module1.suf(a, 4, b, 8)));
+        Assert.Equal((0, 22, 34), (Module1.memmove_s(a, 8, b, 8), Module1.memmove_s(a, 8, null, 8), Module1.SafeMemmove2(a, 4, b, 8)));
         int exits = Module1.exitFunctions.Count;
-        Module1.tbx();
+        Module1.RegisterAtlReleaseManagedClassFactoriesCleanup();
         Module1.RegisterStaticCleanup1();
-        Module1.sob();
-        Module1.soc();
-        Module1.sof();
-        Module1.soh();
+        Module1.RegisterStaticCleanup13();
+        Module1.RegisterStaticCleanup14();
+        Module1.RegisterStaticCleanup15();
+        Module1.RegisterStaticCleanup16();
         Assert.Equal(exits + 6, Module1.exitFunctions.Count);
     }
 

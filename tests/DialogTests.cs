@@ -53,17 +53,17 @@ public unsafe class DialogTests
         CDlgAdd* dialog = OpenDlgAdd();
         Control(dialog, 1232).Text = "first";
         Control(dialog, 1241).Text = "last";
-        Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Equal(("first", "last"), (Text(dialog, 168), Text(dialog, 276)));
 
         Module1.CStringSet((ATL.ce*) ((byte*) dialog + 280), "saved");
         Module1.DlgAddRestoreFirst(dialog);
         Assert.Equal("saved", Control(dialog, 1236).Text);
-        Assert.Equal(0, Module1.tqx(Module1.trh((CWnd*) dialog, 1303)));
+        Assert.Equal(0, Module1.WndIsWindowEnabled(Module1.WndGetDlgItem((CWnd*) dialog, 1303)));
         Module1.CStringSet((ATL.ce*) ((byte*) dialog + 328), "again");
         Module1.DlgAddRestoreSecond(dialog);
         Assert.Equal("again", Control(dialog, 1234).Text);
-        Assert.Equal(0, Module1.tqx(Module1.trh((CWnd*) dialog, 1304)));
+        Assert.Equal(0, Module1.WndIsWindowEnabled(Module1.WndGetDlgItem((CWnd*) dialog, 1304)));
     }
 
     [Fact]
@@ -71,11 +71,11 @@ public unsafe class DialogTests
     {
         CDlgAdd* dialog = OpenDlgAdd();
         Control(dialog, 1300).Text = new string('x', 31);
-        Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Control(dialog, 1129).Text = new string('x', 31);
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Equal(Control(dialog, 1129).Handle, Module1.FocusWindow);
-        Module1.tra((CWnd*) dialog, 0);
+        Module1.WndUpdateData((CWnd*) dialog, 0);
         Assert.Equal(30, Control(dialog, 1232).LimitText);
     }
 
@@ -92,14 +92,14 @@ public unsafe class DialogTests
         CDCCorrection* dialog = OpenDCCorrection();
         foreach ((int id, string text) in new[] { (1133, "0.25"), (1134, "-0.1"), (1135, "0.02"), (1136, "0") })
             Control(dialog, id).Text = text;
-        Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Equal(-0.1, *(double*) ((byte*) dialog + 176));
         *(double*) ((byte*) dialog + 192) = -0.025;
         Module1.OnDCCorrectionMode2(dialog);
         Assert.Equal(2, *(int*) ((byte*) dialog + 200));
         Assert.Equal("-0.025", Control(dialog, 1136).Text);
 
-        Module1.trc(Module1.trh((CWnd*) dialog, 1316), 0);
+        Module1.WndEnableWindow(Module1.WndGetDlgItem((CWnd*) dialog, 1316), 0);
         Module1.DCCorrectionNotifyFirst(dialog);
         Module1.DCCorrectionNotifySecond(dialog);
         Assert.True(Module1.DCCorrectionGetMessageMap(dialog) != null);
@@ -112,12 +112,12 @@ public unsafe class DialogTests
         string[] values = { "0.3", "0", "0", "0" };
         foreach ((int id, string text) in new[] { 1133, 1134, 1135, 1136 }.Zip(values))
             Control(dialog, id).Text = text;
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Contains("0.25", Module1.LastDdvMessage);
         Control(dialog, 1133).Text = "abc";
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
         Control(dialog, 1133).Text = "0";
         Control(dialog, 1136).Text = "-0.03";
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
     }
 }

@@ -39,9 +39,9 @@ public unsafe class MeasureDialogTests
     {
         CDlgAtt* dialog = OpenAtt();
         Control(dialog, 1211).Text = new string('9', 10);
-        Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Control(dialog, 1211).Text = new string('9', 11);
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Contains("10", Module1.LastDdvMessage);
     }
 
@@ -63,7 +63,7 @@ public unsafe class MeasureDialogTests
         Module1.DlgAnalyzerSyncScroll(page);
         Assert.Equal((12, 1), (Int(page, 1696), Int(page, 376)));
         Assert.Equal((12, 0), (Control(page, 1022).ScrollPos, Control(page, 1022).Arrows));
-        Module1.DlgAnalyzerUpdateScrollArrows(page, 1, (CScrollBar*) Module1.trh((CWnd*) page, 1022));
+        Module1.DlgAnalyzerUpdateScrollArrows(page, 1, (CScrollBar*) Module1.WndGetDlgItem((CWnd*) page, 1022));
         Assert.Equal(1, Control(page, 1022).Arrows);
 
         Module1.SetAnalyzerControlsMode(page, 0);
@@ -80,7 +80,7 @@ public unsafe class MeasureDialogTests
         Module1.DlgAnalyzerSyncScroll(page);
         Assert.Equal((30, 2), (Control(page, 1022).ScrollPos, Control(page, 1022).Arrows));
         Control(page, 1018).Text = "0";
-        Assert.Equal(0, Module1.tra((CWnd*) page, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) page, 1));
         Assert.Contains("1 and 30", Module1.LastDdvMessage);
     }
 
@@ -97,7 +97,7 @@ public unsafe class MeasureDialogTests
         Assert.Equal("trace 1", Control(dialog, 1350).Text);
         Assert.True(Module1.Wnd(((CWnd*) dialog)->hWnd).Invalid);
         Control(dialog, 1350).Text = new string('x', 1001);
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
     }
 
     [Fact]
@@ -130,7 +130,7 @@ public unsafe class MeasureDialogTests
         Assert.Equal("weekly", Text(dialog, 168));
         Control(dialog, 1270).Text = "monthly";
         (Control(dialog, 1240).Check, Control(dialog, 1241).Check) = (0, 1);
-        Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Equal(("monthly", 1), (Text(dialog, 168), Int(dialog, 172)));
 
         CDlgLRpt* other = Module1.LRptConstruct(New<CDlgLRpt>(180), null);
@@ -152,16 +152,16 @@ public unsafe class MeasureDialogTests
         Open(info, Module1.InfoIDD);
         Assert.Equal(Control(info, 1129).Handle, ((CWnd*) ((byte*) info + 168))->hWnd);
         Control(info, 1129).Text = "info";
-        Assert.Equal(1, Module1.tra((CWnd*) info, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) info, 1));
         Assert.Equal("info", Text(info, 296));
         Control(info, 1129).Text = new string('i', 201);
-        Assert.Equal(0, Module1.tra((CWnd*) info, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) info, 1));
 
         CDlgHexConvert* hex = Module1.HexConvertConstruct(New<CDlgHexConvert>(172), null);
         Open(hex, Module1.HexConvertIDD);
         (Control(hex, 1314).Check, Control(hex, 1315).Check) = (0, 1);
         Module1.HexConvertOnChange(hex);
-        Assert.Equal(1, Module1.tra((CWnd*) hex, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) hex, 1));
         Assert.Equal(1, Int(hex, 168));
 
         CDlgAvgFactor* avg = Module1.AvgFactorConstruct(New<CDlgAvgFactor>(232), null);
@@ -216,16 +216,16 @@ public unsafe class MeasureDialogTests
         Open(page, Module1.MeasureFreqIDD);
         Control(page, 1057).Check = 0;
         Control(page, 1058).Check = 1;
-        Assert.Equal(1, Module1.tra((CWnd*) page, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) page, 1));
         Assert.Equal(1, Int(page, 424));
         Int(page, 248) = 1;
         Control(page, 1058).Check = 0;
-        Module1.tra((CWnd*) page, 1);
+        Module1.WndUpdateData((CWnd*) page, 1);
         Assert.Equal(1, Int(page, 424));
         Int(page, 248) = 0;
 
-        Module1.ors((dk*) ((byte*) page + 1544), 3, -1);
-        Module1.ptn((qp*) ((byte*) page + 2144), 5, -1);
+        Module1.DoubleArraySetSize((dk*) ((byte*) page + 1544), 3, -1);
+        Module1.ResultArraySetSize((qp*) ((byte*) page + 2144), 5, -1);
         (Int(page, 1312), Int(page, 1284), Int(page, 1328)) = (4, 1, 9);
         int iMax, kMax;
         Module1.MeasureFreqGetRange(page, &iMax, &kMax, 2);
@@ -282,11 +282,11 @@ public unsafe class MeasureDialogTests
         Assert.Equal((1, 1, 0), (Int(page, 196), Int(page, 208), Int(page, 212)));
         Assert.Equal(1, Int((void*) Int(Module1.AfxGetModuleState(), 4), 604));
 
-        Module1.tra((CWnd*) page, 0);
+        Module1.WndUpdateData((CWnd*) page, 0);
         Assert.Equal(1, Control(page, 1074).Check);
         Control(page, 1073).Check = 1;
         Control(page, 1074).Check = 0;
-        Assert.Equal(1, Module1.tra((CWnd*) page, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) page, 1));
         Assert.Equal(0, Int(page, 204));
         Assert.True(Module1.CalcLevelFreqOnCtlColor(page, null, null, 6) != null);
     }

@@ -56,13 +56,13 @@ public unsafe class SensorDialogTests
         CDlgSm3* dialog = Open(Module1.Sm3_Construct(New<CDlgSm3>(456), null), Module1.Sm3IDD);
         Control(dialog, 1029).Text = "3";
         Control(dialog, 1031).Text = "30";
-        Assert.Equal(1, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Equal((3, 30), (Int(dialog, 448), Int(dialog, 452)));
         Int(dialog, 448) = 7;
-        Module1.tra((CWnd*) dialog, 0);
+        Module1.WndUpdateData((CWnd*) dialog, 0);
         Assert.Equal("7", Control(dialog, 1029).Text);
 
-        CScrollBar* first = (CScrollBar*) Module1.trh((CWnd*) dialog, 1025), second = (CScrollBar*) Module1.trh((CWnd*) dialog, 1024);
+        CScrollBar* first = (CScrollBar*) Module1.WndGetDlgItem((CWnd*) dialog, 1025), second = (CScrollBar*) Module1.WndGetDlgItem((CWnd*) dialog, 1024);
         Module1.Sm3_UpdateScrollArrows(dialog, 1, first);
         Module1.Sm3_UpdateScrollArrows(dialog, 30, second);
         Assert.Equal((1, 2), (Control(dialog, 1025).Arrows, Control(dialog, 1024).Arrows));
@@ -70,7 +70,7 @@ public unsafe class SensorDialogTests
         Assert.Equal(0, Control(dialog, 1025).Arrows);
 
         Control(dialog, 1031).Text = "0";
-        Assert.Equal(0, Module1.tra((CWnd*) dialog, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) dialog, 1));
     }
 
     [Fact]
@@ -124,7 +124,7 @@ public unsafe class SensorDialogTests
         CDlgOptLb* lb = Open(Module1.OptLb_Construct(New<CDlgOptLb>(324), null), Module1.OptLbIDD);
         Control(lb, 1005).Text = "label";
         Control(lb, 1006).Text = "COM1";
-        Assert.Equal(1, Module1.tra((CWnd*) lb, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) lb, 1));
         Assert.Equal(("label", "COM1"), (Text(lb, 168), Text(lb, 184)));
         Assert.Equal(40, Control(lb, 1007).LimitText);
 
@@ -141,11 +141,11 @@ public unsafe class SensorDialogTests
         Module1.OptLb_HideDropDown(lb);
         Assert.False(Control(lb, 1006).DroppedDown);
         Control(lb, 1005).Text = new string('x', 21);
-        Assert.Equal(0, Module1.tra((CWnd*) lb, 1));
+        Assert.Equal(0, Module1.WndUpdateData((CWnd*) lb, 1));
 
         CDlgOptDr* dr = Open(Module1.OptDr_Construct(New<CDlgOptDr>(184), null), Module1.OptDrIDD);
         Control(dr, 1012).Text = "first";
-        Assert.Equal(1, Module1.tra((CWnd*) dr, 1));
+        Assert.Equal(1, Module1.WndUpdateData((CWnd*) dr, 1));
         Assert.Equal("first", Text(dr, 168));
     }
 
@@ -262,7 +262,7 @@ public unsafe class SensorDialogTests
         foreach ((string text, int expected) in new[] { ("1", 1), ("30", 1), ("0", 0), ("31", 0), ("-1", 0) })
         {
             Control(dialog, 1018).Text = text;
-            Assert.Equal(expected, Module1.tra((CWnd*) dialog, 1));
+            Assert.Equal(expected, Module1.WndUpdateData((CWnd*) dialog, 1));
         }
     }
 
