@@ -6,7 +6,7 @@ internal unsafe partial class Module1
     // filled after only their sizes (+156, +160) were set.
     private static double* TableElement(void* table, int offset, int index)
     {
-        dk* array = (dk*) ((byte*) table + offset);
+        CArray<double, double>* array = (CArray<double, double>*) ((byte*) table + offset);
         if (index >= array->count)
             DoubleArraySetSize(array, index + 1, -1);
         return DoubleArrayElementAt(array, index);
@@ -20,11 +20,11 @@ internal unsafe partial class Module1
 
     internal static double* TempFactorAt(CTemp* self, int i, int j) => TableElement(self, 132, i * *(int*) ((byte*) self + 160) + j);
 
-    internal static double TempGetTemperature(CTemp* self, int i) => *DoubleArrayGetAt((dk*) ((byte*) self + 112), i);
+    internal static double TempGetTemperature(CTemp* self, int i) => *DoubleArrayGetAt((CArray<double, double>*) ((byte*) self + 112), i);
 
-    internal static double TempGetLevel(CTemp* self, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 92), j);
+    internal static double TempGetLevel(CTemp* self, int j) => *DoubleArrayGetAt((CArray<double, double>*) ((byte*) self + 92), j);
 
-    internal static double TempGetFactor(CTemp* self, int i, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 132), i * *(int*) ((byte*) self + 160) + j);
+    internal static double TempGetFactor(CTemp* self, int i, int j) => *DoubleArrayGetAt((CArray<double, double>*) ((byte*) self + 132), i * *(int*) ((byte*) self + 160) + j);
 
     // CVar: frequency axis +112, level axis +92, grid +132 frequency-major (FreqMax +156, LevMax +160).
     internal static double* VarFrequencyAt(CVar* self, int i) => TableElement(self, 112, i);
@@ -33,11 +33,11 @@ internal unsafe partial class Module1
 
     internal static double* VarFactorAt(CVar* self, int lev, int freq) => TableElement(self, 132, freq * *(int*) ((byte*) self + 160) + lev);
 
-    internal static double VarGetFrequency(CVar* self, int i) => *DoubleArrayGetAt((dk*) ((byte*) self + 112), i);
+    internal static double VarGetFrequency(CVar* self, int i) => *DoubleArrayGetAt((CArray<double, double>*) ((byte*) self + 112), i);
 
-    internal static double VarGetLevel(CVar* self, int j) => *DoubleArrayGetAt((dk*) ((byte*) self + 92), j);
+    internal static double VarGetLevel(CVar* self, int j) => *DoubleArrayGetAt((CArray<double, double>*) ((byte*) self + 92), j);
 
-    internal static double VarGetFactor(CVar* self, int lev, int freq) => *DoubleArrayGetAt((dk*) ((byte*) self + 132), freq * *(int*) ((byte*) self + 160) + lev);
+    internal static double VarGetFactor(CVar* self, int lev, int freq) => *DoubleArrayGetAt((CArray<double, double>*) ((byte*) self + 132), freq * *(int*) ((byte*) self + 160) + lev);
 
     // CReadBase's handling of the derived class's data block: nothing of it is shown.
     internal static void sfu(CReadBase* self, sbyte* data)

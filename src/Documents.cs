@@ -84,7 +84,7 @@ internal unsafe partial class Module1
     internal static void SensorFreqDataClear(CSensorFreqData* self)
     {
         for (int offset = 96; offset < 176; offset += 20)
-            DoubleArraySetSize((dk*) ((byte*) self + offset), 0, -1);
+            DoubleArraySetSize((CArray<double, double>*) ((byte*) self + offset), 0, -1);
     }
 
     internal static AFX_MSGMAP* SheetAinternGetThisMessageMap() => MessageMap(ref mapSheetA, PropertySheetGetThisMessageMap());

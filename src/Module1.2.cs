@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 
-    internal static unsafe double* DoubleArrayGetAt(dk* b, int nIndex)
+    internal static unsafe double* DoubleArrayGetAt(CArray<double, double>* b, int nIndex)
     {
         if (nIndex < 0 || nIndex >= *(int*)((byte*)(b) + 8))
         {
@@ -13,7 +13,7 @@ internal partial class Module1
         return ((double*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 8)));
     }
 
-    internal static unsafe std.hl* ForwardNode(std.hl* _Arg)
+    internal static unsafe std.allocator* ForwardNode(std.allocator* _Arg)
     {
         return _Arg;
     }
@@ -51,12 +51,12 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe std.hl* MoveNode(std.hl* _Arg)
+    internal static unsafe std.allocator* MoveNode(std.allocator* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe void AllocateAnsiHeap(ATL.ig* b, uint nBytes)
+    internal static unsafe void AllocateAnsiHeap(ATL.CTempBuffer<sbyte>* b, uint nBytes)
     {
         sbyte* buffer = (sbyte*)malloc(nBytes);
         if (buffer == null)
@@ -64,7 +64,7 @@ internal partial class Module1
         *(int*)((byte*)(b)) = (int)buffer;
     }
 
-    internal static unsafe sbyte* AllocateAnsiBytes(ATL.ig* b, uint nBytes)
+    internal static unsafe sbyte* AllocateAnsiBytes(ATL.CTempBuffer<sbyte>* b, uint nBytes)
     {
         // Requests of up to 128 bytes use the inline buffer that begins 4 bytes into the object.
         // The first field then points back into the object itself, and FreeAnsiBuffer relies on
@@ -76,7 +76,7 @@ internal partial class Module1
         return (sbyte*)*(int*)(b);
     }
 
-    internal static unsafe sbyte* AllocateAnsi(ATL.ig* b, uint nElements)
+    internal static unsafe sbyte* AllocateAnsi(ATL.CTempBuffer<sbyte>* b, uint nElements)
     {
         // The size is routed through the overflow-checked multiply even for 1-byte elements, so
         // the ANSI and wide paths fail the same way on huge counts.
@@ -93,7 +93,7 @@ internal partial class Module1
         return malloc(nBytes);
     }
 
-    internal static unsafe void AllocateWideHeap(ATL.ie* b, uint nBytes)
+    internal static unsafe void AllocateWideHeap(ATL.CTempBuffer<char>* b, uint nBytes)
     {
         char* buffer = (char*)malloc(nBytes);
         if (buffer == null)
@@ -101,7 +101,7 @@ internal partial class Module1
         *(int*)((byte*)(b)) = (int)buffer;
     }
 
-    internal static unsafe char* AllocateWideBytes(ATL.ie* b, uint nBytes)
+    internal static unsafe char* AllocateWideBytes(ATL.CTempBuffer<char>* b, uint nBytes)
     {
         if (nBytes > 128)
             AllocateWideHeap(b, nBytes);
@@ -145,7 +145,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe char* AllocateWide(ATL.ie* b, uint nElements)
+    internal static unsafe char* AllocateWide(ATL.CTempBuffer<char>* b, uint nElements)
     {
         // Wide characters take 2 bytes, so 64 characters still fit the 128-byte inline buffer, and
         // 65 characters (130 bytes) go to the heap.
@@ -157,17 +157,17 @@ internal partial class Module1
         return (char*)*(int*)(b);
     }
 
-    internal static unsafe char* GetWideBuffer(ATL.ie* b)
+    internal static unsafe char* GetWideBuffer(ATL.CTempBuffer<char>* b)
     {
         return (char*)*(int*)(b);
     }
 
-    internal static unsafe void FreeWideHeap(ATL.ie* b)
+    internal static unsafe void FreeWideHeap(ATL.CTempBuffer<char>* b)
     {
         free((void*)(*(int*)(b)));
     }
 
-    internal static unsafe void FreeWideBuffer(ATL.ie* b)
+    internal static unsafe void FreeWideBuffer(ATL.CTempBuffer<char>* b)
     {
         // Only a heap pointer is freed. A pointer equal to the inline buffer address must never
         // reach free().
@@ -175,7 +175,7 @@ internal partial class Module1
             FreeWideHeap(b);
     }
 
-    internal static unsafe sbyte* GetAnsiBuffer(ATL.ig* b)
+    internal static unsafe sbyte* GetAnsiBuffer(ATL.CTempBuffer<sbyte>* b)
     {
         return (sbyte*)*(int*)(b);
     }
@@ -185,12 +185,12 @@ internal partial class Module1
         free(p);
     }
 
-    internal static unsafe void FreeAnsiHeap(ATL.ig* b)
+    internal static unsafe void FreeAnsiHeap(ATL.CTempBuffer<sbyte>* b)
     {
         free((void*)(*(int*)(b)));
     }
 
-    internal static unsafe void FreeAnsiBuffer(ATL.ig* b)
+    internal static unsafe void FreeAnsiBuffer(ATL.CTempBuffer<sbyte>* b)
     {
         if (*(int*)(b) != (int)((byte*)(b) + 4))
             FreeAnsiHeap(b);
@@ -208,24 +208,24 @@ internal partial class Module1
         return (CWinApp*)(*(int*)((byte*)(AfxGetModuleState()) + 4));
     }
 
-    internal static unsafe ATL.ce* StringArrayElementAt(CStringArray* b, int nIndex)
+    internal static unsafe ATL.CStringT* StringArrayElementAt(CStringArray* b, int nIndex)
     {
         if (nIndex < 0 || nIndex >= *(int*)((byte*)(b) + 8))
         {
             AfxThrowInvalidArgException();
             return null;
         }
-        return (ATL.ce*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
+        return (ATL.CStringT*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
     }
 
-    internal static unsafe ATL.ce* StringArrayGetAt(CStringArray* b, int nIndex)
+    internal static unsafe ATL.CStringT* StringArrayGetAt(CStringArray* b, int nIndex)
     {
         if (nIndex < 0 || nIndex >= *(int*)((byte*)(b) + 8))
         {
             AfxThrowInvalidArgException();
             return null;
         }
-        return (ATL.ce*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
+        return (ATL.CStringT*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
     }
 
     internal static unsafe int StringArrayGetSize(CStringArray* b)
@@ -233,24 +233,24 @@ internal partial class Module1
         return *(int*)((byte*)(b) + 8);
     }
 
-    internal static unsafe ATL.ce* StringArrayItem(CStringArray* b, int nIndex)
+    internal static unsafe ATL.CStringT* StringArrayItem(CStringArray* b, int nIndex)
     {
         if (nIndex < 0 || nIndex >= *(int*)((byte*)(b) + 8))
         {
             AfxThrowInvalidArgException();
             return null;
         }
-        return (ATL.ce*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
+        return (ATL.CStringT*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
     }
 
-    internal static unsafe ATL.ce* StringArrayItemConst(CStringArray* b, int nIndex)
+    internal static unsafe ATL.CStringT* StringArrayItemConst(CStringArray* b, int nIndex)
     {
         if (nIndex < 0 || nIndex >= *(int*)((byte*)(b) + 8))
         {
             AfxThrowInvalidArgException();
             return null;
         }
-        return (ATL.ce*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
+        return (ATL.CStringT*)((byte*)((*(int*)((byte*)(b) + 4))) + (nIndex * 4));
     }
 
     internal static unsafe void ExceptionLinkCleanup(AFX_EXCEPTION_LINK* b)
@@ -287,7 +287,7 @@ internal partial class Module1
         AfxThrowOleException(hr);
     }
 
-    internal static unsafe void InitCorrectionTable(CConfigRead* b, CTemp* TKF, dk* t_, dk* l_)
+    internal static unsafe void InitCorrectionTable(CConfigRead* b, CTemp* TKF, CArray<double, double>* t_, CArray<double, double>* l_)
     {
         int rowCount = *(int*)((byte*)(t_) + 8);
         int columnCount = *(int*)((byte*)(l_) + 8);
@@ -315,12 +315,12 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringNotEqual(ATL.ce* str1, ATL.ce* str2)
+    internal static unsafe bool StringNotEqual(ATL.CStringT* str1, ATL.CStringT* str2)
     {
-        return CStringCompare(str1, CStringGetString((ATL.cd*)str2)) != 0;
+        return CStringCompare(str1, CStringGetString((ATL.CSimpleStringT*)str2)) != 0;
     }
 
-    internal static unsafe void DoubleArrayRemoveAt(dk* b, int nIndex, int nCount)
+    internal static unsafe void DoubleArrayRemoveAt(CArray<double, double>* b, int nIndex, int nCount)
     {
         int upperBound = nIndex + nCount;
         // The range must have non-negative start and count, end within size, and nIndex + nCount
@@ -495,7 +495,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringNotEqual(ATL.ce* str1, sbyte* psz2)
+    internal static unsafe bool StringNotEqual(ATL.CStringT* str1, sbyte* psz2)
     {
         return CStringCompare(str1, psz2) != 0;
     }
@@ -536,62 +536,62 @@ internal partial class Module1
     {
         // Every string field is capped at 30 or 31 characters. Each control ID is bound to a fixed
         // offset, so reordering these calls changes which member a control reads and writes.
-        DDX_Text(pDX, 1232, (ATL.ce*)((byte*)(b) + 168));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 168), 30);
-        DDX_Text(pDX, 1129, (ATL.ce*)((byte*)(b) + 172));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 172), 30);
-        DDX_Text(pDX, 1300, (ATL.ce*)((byte*)(b) + 176));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 176), 31);
-        DDX_Text(pDX, 1236, (ATL.ce*)((byte*)(b) + 184));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 184), 30);
-        DDX_Text(pDX, 1420, (ATL.ce*)((byte*)(b) + 180));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 180), 30);
-        DDX_Text(pDX, 1131, (ATL.ce*)((byte*)(b) + 188));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 188), 31);
-        DDX_Text(pDX, 1137, (ATL.ce*)((byte*)(b) + 192));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 192), 30);
-        DDX_Text(pDX, 1234, (ATL.ce*)((byte*)(b) + 196));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 196), 30);
-        DDX_Text(pDX, 1132, (ATL.ce*)((byte*)(b) + 200));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 200), 31);
-        DDX_Text(pDX, 1141, (ATL.ce*)((byte*)(b) + 204));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 204), 30);
-        DDX_Text(pDX, 1244, (ATL.ce*)((byte*)(b) + 208));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 208), 30);
-        DDX_Text(pDX, 1140, (ATL.ce*)((byte*)(b) + 212));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 212), 31);
-        DDX_Text(pDX, 1136, (ATL.ce*)((byte*)(b) + 216));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 216), 30);
-        DDX_Text(pDX, 1243, (ATL.ce*)((byte*)(b) + 220));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 220), 30);
-        DDX_Text(pDX, 1135, (ATL.ce*)((byte*)(b) + 224));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 224), 31);
-        DDX_Text(pDX, 1138, (ATL.ce*)((byte*)(b) + 228));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 228), 30);
-        DDX_Text(pDX, 1240, (ATL.ce*)((byte*)(b) + 232));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 232), 30);
-        DDX_Text(pDX, 1133, (ATL.ce*)((byte*)(b) + 236));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 236), 31);
-        DDX_Text(pDX, 1139, (ATL.ce*)((byte*)(b) + 240));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 240), 30);
-        DDX_Text(pDX, 1242, (ATL.ce*)((byte*)(b) + 244));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 244), 30);
-        DDX_Text(pDX, 1134, (ATL.ce*)((byte*)(b) + 248));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 248), 31);
-        DDX_Text(pDX, 1143, (ATL.ce*)((byte*)(b) + 252));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 252), 30);
-        DDX_Text(pDX, 1245, (ATL.ce*)((byte*)(b) + 256));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 256), 30);
-        DDX_Text(pDX, 1142, (ATL.ce*)((byte*)(b) + 260));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 260), 31);
-        DDX_Text(pDX, 1145, (ATL.ce*)((byte*)(b) + 264));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 264), 30);
-        DDX_Text(pDX, 1246, (ATL.ce*)((byte*)(b) + 268));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 268), 30);
-        DDX_Text(pDX, 1144, (ATL.ce*)((byte*)(b) + 272));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 272), 31);
-        DDX_Text(pDX, 1241, (ATL.ce*)((byte*)(b) + 276));
-        DDV_MaxChars(pDX, (ATL.ce*)((byte*)(b) + 276), 30);
+        DDX_Text(pDX, 1232, (ATL.CStringT*)((byte*)(b) + 168));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 168), 30);
+        DDX_Text(pDX, 1129, (ATL.CStringT*)((byte*)(b) + 172));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 172), 30);
+        DDX_Text(pDX, 1300, (ATL.CStringT*)((byte*)(b) + 176));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 176), 31);
+        DDX_Text(pDX, 1236, (ATL.CStringT*)((byte*)(b) + 184));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 184), 30);
+        DDX_Text(pDX, 1420, (ATL.CStringT*)((byte*)(b) + 180));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 180), 30);
+        DDX_Text(pDX, 1131, (ATL.CStringT*)((byte*)(b) + 188));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 188), 31);
+        DDX_Text(pDX, 1137, (ATL.CStringT*)((byte*)(b) + 192));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 192), 30);
+        DDX_Text(pDX, 1234, (ATL.CStringT*)((byte*)(b) + 196));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 196), 30);
+        DDX_Text(pDX, 1132, (ATL.CStringT*)((byte*)(b) + 200));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 200), 31);
+        DDX_Text(pDX, 1141, (ATL.CStringT*)((byte*)(b) + 204));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 204), 30);
+        DDX_Text(pDX, 1244, (ATL.CStringT*)((byte*)(b) + 208));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 208), 30);
+        DDX_Text(pDX, 1140, (ATL.CStringT*)((byte*)(b) + 212));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 212), 31);
+        DDX_Text(pDX, 1136, (ATL.CStringT*)((byte*)(b) + 216));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 216), 30);
+        DDX_Text(pDX, 1243, (ATL.CStringT*)((byte*)(b) + 220));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 220), 30);
+        DDX_Text(pDX, 1135, (ATL.CStringT*)((byte*)(b) + 224));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 224), 31);
+        DDX_Text(pDX, 1138, (ATL.CStringT*)((byte*)(b) + 228));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 228), 30);
+        DDX_Text(pDX, 1240, (ATL.CStringT*)((byte*)(b) + 232));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 232), 30);
+        DDX_Text(pDX, 1133, (ATL.CStringT*)((byte*)(b) + 236));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 236), 31);
+        DDX_Text(pDX, 1139, (ATL.CStringT*)((byte*)(b) + 240));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 240), 30);
+        DDX_Text(pDX, 1242, (ATL.CStringT*)((byte*)(b) + 244));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 244), 30);
+        DDX_Text(pDX, 1134, (ATL.CStringT*)((byte*)(b) + 248));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 248), 31);
+        DDX_Text(pDX, 1143, (ATL.CStringT*)((byte*)(b) + 252));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 252), 30);
+        DDX_Text(pDX, 1245, (ATL.CStringT*)((byte*)(b) + 256));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 256), 30);
+        DDX_Text(pDX, 1142, (ATL.CStringT*)((byte*)(b) + 260));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 260), 31);
+        DDX_Text(pDX, 1145, (ATL.CStringT*)((byte*)(b) + 264));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 264), 30);
+        DDX_Text(pDX, 1246, (ATL.CStringT*)((byte*)(b) + 268));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 268), 30);
+        DDX_Text(pDX, 1144, (ATL.CStringT*)((byte*)(b) + 272));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 272), 31);
+        DDX_Text(pDX, 1241, (ATL.CStringT*)((byte*)(b) + 276));
+        DDV_MaxChars(pDX, (ATL.CStringT*)((byte*)(b) + 276), 30);
     }
 
     internal static unsafe AFX_MSGMAP* DlgAddGetMessageMap(CDlgAdd* b)
@@ -603,18 +603,18 @@ internal partial class Module1
     {
         // Each edited field is copied from its saved counterpart before the dialog data is pushed
         // back to the controls.
-        CStringAssign((ATL.ce*)((byte*)(b) + 184), (ATL.ce*)((byte*)(b) + 280));
-        CStringAssign((ATL.ce*)((byte*)(b) + 188), (ATL.ce*)((byte*)(b) + 284));
-        CStringAssign((ATL.ce*)((byte*)(b) + 180), (ATL.ce*)((byte*)(b) + 288));
+        CStringAssign((ATL.CStringT*)((byte*)(b) + 184), (ATL.CStringT*)((byte*)(b) + 280));
+        CStringAssign((ATL.CStringT*)((byte*)(b) + 188), (ATL.CStringT*)((byte*)(b) + 284));
+        CStringAssign((ATL.CStringT*)((byte*)(b) + 180), (ATL.CStringT*)((byte*)(b) + 288));
         WndUpdateData((CWnd*)b, 0);
         WndEnableWindow(WndGetDlgItem((CWnd*)b, 1303), 0);
     }
 
     internal static unsafe void DlgAddRestoreSecond(CDlgAdd* b)
     {
-        CStringAssign((ATL.ce*)((byte*)(b) + 196), (ATL.ce*)((byte*)(b) + 328));
-        CStringAssign((ATL.ce*)((byte*)(b) + 200), (ATL.ce*)((byte*)(b) + 332));
-        CStringAssign((ATL.ce*)((byte*)(b) + 192), (ATL.ce*)((byte*)(b) + 336));
+        CStringAssign((ATL.CStringT*)((byte*)(b) + 196), (ATL.CStringT*)((byte*)(b) + 328));
+        CStringAssign((ATL.CStringT*)((byte*)(b) + 200), (ATL.CStringT*)((byte*)(b) + 332));
+        CStringAssign((ATL.CStringT*)((byte*)(b) + 192), (ATL.CStringT*)((byte*)(b) + 336));
         WndUpdateData((CWnd*)b, 0);
         WndEnableWindow(WndGetDlgItem((CWnd*)b, 1304), 0);
     }
@@ -703,11 +703,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void DlgAnalyzerFormatDataSet(CDlgAnalyzer* b, ATL.ce* @string, int nDataSet, int i_)
+    internal static unsafe void DlgAnalyzerFormatDataSet(CDlgAnalyzer* b, ATL.CStringT* @string, int nDataSet, int i_)
     {
     }
 
-    internal static unsafe void DlgAnalyzerFormatRow(CDlgAnalyzer* b, ATL.ce* @string, int i_)
+    internal static unsafe void DlgAnalyzerFormatRow(CDlgAnalyzer* b, ATL.CStringT* @string, int i_)
     {
     }
 

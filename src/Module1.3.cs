@@ -32,7 +32,7 @@ internal unsafe partial class Module1 {
         return;
     }
 
-    internal static void TextEntryDestroy(nm* entry) {
+    internal static void TextEntryDestroy(TextEntry* entry) {
         return;
     }
 
@@ -40,7 +40,7 @@ internal unsafe partial class Module1 {
     /// Only the pointer is stored in the entry's first field and the text is not copied, so txt
     /// must outlive the entry.
     /// </summary>
-    internal static nm* TextEntryInit(nm* entry, sbyte* txt) {
+    internal static TextEntry* TextEntryInit(TextEntry* entry, sbyte* txt) {
         *(int*)entry = (int)txt;
         return entry;
     }
@@ -96,7 +96,7 @@ internal unsafe partial class Module1 {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool StringEquals(ce* str1, sbyte* psz2) {
+    internal static bool StringEquals(CStringT* str1, sbyte* psz2) {
         return CStringCompare(str1, psz2) == 0;
     }
 
@@ -187,23 +187,23 @@ internal unsafe partial class Module1 {
         CDlgAtt* editText1;
         CDlgAtt* comboText;
         comboText = (CDlgAtt*)((nint)dlg + 172);
-        DDX_CBString(pDX, 1188, (ce*)comboText);
-        DDV_MaxChars(pDX, (ce*)comboText, 40);
+        DDX_CBString(pDX, 1188, (CStringT*)comboText);
+        DDV_MaxChars(pDX, (CStringT*)comboText, 40);
         editText1 = (CDlgAtt*)((nint)dlg + 176);
-        DDX_Text(pDX, 1207, (ce*)editText1);
-        DDV_MaxChars(pDX, (ce*)editText1, 20);
+        DDX_Text(pDX, 1207, (CStringT*)editText1);
+        DDV_MaxChars(pDX, (CStringT*)editText1, 20);
         editText2 = (CDlgAtt*)((nint)dlg + 180);
-        DDX_Text(pDX, 1211, (ce*)editText2);
-        DDV_MaxChars(pDX, (ce*)editText2, 10);
+        DDX_Text(pDX, 1211, (CStringT*)editText2);
+        DDV_MaxChars(pDX, (CStringT*)editText2, 10);
         editText3 = (CDlgAtt*)((nint)dlg + 184);
-        DDX_Text(pDX, 1208, (ce*)editText3);
-        DDV_MaxChars(pDX, (ce*)editText3, 20);
+        DDX_Text(pDX, 1208, (CStringT*)editText3);
+        DDV_MaxChars(pDX, (CStringT*)editText3, 20);
         editText4 = (CDlgAtt*)((nint)dlg + 188);
-        DDX_Text(pDX, 1304, (ce*)editText4);
-        DDV_MaxChars(pDX, (ce*)editText4, 20);
+        DDX_Text(pDX, 1304, (CStringT*)editText4);
+        DDV_MaxChars(pDX, (CStringT*)editText4, 20);
         editText5 = (CDlgAtt*)((nint)dlg + 192);
-        DDX_Text(pDX, 1210, (ce*)editText5);
-        DDV_MaxChars(pDX, (ce*)editText5, 31);
+        DDX_Text(pDX, 1210, (CStringT*)editText5);
+        DDV_MaxChars(pDX, (CStringT*)editText5, 31);
         return;
     }
 
@@ -284,11 +284,11 @@ internal unsafe partial class Module1 {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool StringEquals(ce* str1, sbyte ch2) {
+    internal static bool StringEquals(CStringT* str1, sbyte ch2) {
         int equal;
         // This is true only for a string of exactly one character equal to ch2. An empty string or
         // a longer string is always false.
-        if (CStringGetLength((cd*)str1) == 1 && CStringGetAt((cd*)str1, 0) == ch2) equal = 1; else equal = 0;
+        if (CStringGetLength((CSimpleStringT*)str1) == 1 && CStringGetAt((CSimpleStringT*)str1, 0) == ch2) equal = 1; else equal = 0;
         return equal != 0;
     }
 
@@ -332,8 +332,8 @@ internal unsafe partial class Module1 {
         return SendMessageA(*(int*)((nint)button + 32), 240, 0, 0);
     }
 
-    internal static ce* DocGetTitle(CDocument* doc) {
-        return (ce*)((nint)doc + 32);
+    internal static CStringT* DocGetTitle(CDocument* doc) {
+        return (CStringT*)((nint)doc + 32);
     }
 
     internal static int ListBoxFindString(CListBox* list, int nStartAfter, sbyte* lpszItem) {
@@ -355,8 +355,8 @@ internal unsafe partial class Module1 {
     internal static void DbgDoDataExchange(CDlgDbg* dlg, CDataExchange* pDX) {
         CDlgDbg* text;
         text = (CDlgDbg*)((nint)dlg + 168);
-        DDX_Text(pDX, 1350, (ce*)text);
-        DDV_MaxChars(pDX, (ce*)text, 1000);
+        DDX_Text(pDX, 1350, (CStringT*)text);
+        DDV_MaxChars(pDX, (CStringT*)text, 1000);
         return;
     }
 
@@ -395,8 +395,8 @@ internal unsafe partial class Module1 {
         GdiObjectAttach((CGdiObject*)((nint)dlg + 184), (void*)CreateSolidBrush(65280));
         GdiObjectAttach((CGdiObject*)((nint)dlg + 192), (void*)CreateSolidBrush(255));
         GdiObjectAttach((CGdiObject*)((nint)dlg + 200), (void*)CreateSolidBrush(16744576));
-        WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1129), CStringGetString((cd*)((nint)dlg + 168)));
-        WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1458), CStringGetString((cd*)((nint)dlg + 172)));
+        WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1129), CStringGetString((CSimpleStringT*)((nint)dlg + 168)));
+        WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1458), CStringGetString((CSimpleStringT*)((nint)dlg + 172)));
         return 1;
     }
 
@@ -457,8 +457,8 @@ internal unsafe partial class Module1 {
         CDlgInfo* text;
         DDX_Control(pDX, 1129, (CWnd*)((nint)dlg + 168));
         text = (CDlgInfo*)((nint)dlg + 296);
-        DDX_Text(pDX, 1129, (ce*)text);
-        DDV_MaxChars(pDX, (ce*)text, 200);
+        DDX_Text(pDX, 1129, (CStringT*)text);
+        DDV_MaxChars(pDX, (CStringT*)text, 200);
         return;
     }
 
@@ -490,8 +490,8 @@ internal unsafe partial class Module1 {
     internal static void LRptDoDataExchange(CDlgLRpt* dlg, CDataExchange* pDX) {
         CDlgLRpt* comboText;
         comboText = (CDlgLRpt*)((nint)dlg + 168);
-        DDX_CBString(pDX, 1270, (ce*)comboText);
-        DDV_MaxChars(pDX, (ce*)comboText, 40);
+        DDX_CBString(pDX, 1270, (CStringT*)comboText);
+        DDV_MaxChars(pDX, (CStringT*)comboText, 40);
         DDX_Radio(pDX, 1240, (int*)((nint)dlg + 172));
         return;
     }
@@ -516,7 +516,7 @@ internal unsafe partial class Module1 {
             // The current selection, if there is one, gives the stored combo text.
             int selection = SendMessageA(*(int*)((nint)combo + 32), 327, 0, 0);
             if (selection != -1) {
-                ComboBoxGetLBText(combo, selection, (ce*)((nint)dlg + 168));
+                ComboBoxGetLBText(combo, selection, (CStringT*)((nint)dlg + 168));
             }
         } else {
             WndShowWindow((CWnd*)combo, 0);
@@ -532,7 +532,7 @@ internal unsafe partial class Module1 {
         combo = (CComboBox*)WndGetDlgItem((CWnd*)dlg, 1270);
         selection = SendMessageA(*(int*)((nint)combo + 32), 327, 0, 0);
         // If nothing is selected (-1), the stored combo text keeps its previous value.
-        if (selection != -1) ComboBoxGetLBText(combo, selection, (ce*)((nint)dlg + 168));
+        if (selection != -1) ComboBoxGetLBText(combo, selection, (CStringT*)((nint)dlg + 168));
         return;
     }
 
@@ -554,12 +554,12 @@ internal unsafe partial class Module1 {
     }
 
     internal static SCALE_DEF* ScaleDefInit(SCALE_DEF* scale) {
-        CStringConstruct((ce*)((nint)scale + 32));
+        CStringConstruct((CStringT*)((nint)scale + 32));
         return scale;
     }
 
     internal static void ScaleDefDestroy(SCALE_DEF* scale) {
-        CStringDestruct((ce*)((nint)scale + 32));
+        CStringDestruct((CStringT*)((nint)scale + 32));
         return;
     }
 
@@ -755,8 +755,8 @@ internal unsafe partial class Module1 {
     internal static void MessageDoDataExchange(CDlgMessage* dlg, CDataExchange* pDX) {
         CDlgMessage* text;
         text = (CDlgMessage*)((nint)dlg + 184);
-        DDX_Text(pDX, 1370, (ce*)text);
-        DDV_MaxChars(pDX, (ce*)text, 1000);
+        DDX_Text(pDX, 1370, (CStringT*)text);
+        DDV_MaxChars(pDX, (CStringT*)text, 1000);
         return;
     }
 
@@ -804,25 +804,25 @@ internal unsafe partial class Module1 {
         return System.Math.Sqrt(_Left);
     }
 
-    internal static vw* ComplexInit(vw* value, double* _Realval, double* _Imagval) {
+    internal static complex* ComplexInit(complex* value, double* _Realval, double* _Imagval) {
         *(double*)value = *_Realval;
         *(double*)((nint)value + 8) = *_Imagval;
         return value;
     }
 
-    internal static vw* ComplexAddAssign(vw* value, vw* _Right) {
+    internal static complex* ComplexAddAssign(complex* value, complex* _Right) {
         *(double*)value = *(double*)_Right + *(double*)value;
         *(double*)((nint)value + 8) = *(double*)((nint)_Right + 8) + *(double*)((nint)value + 8);
         return value;
     }
 
-    internal static vw* ComplexMultiplyAssign(vw* value, vw* _Right) {
-        ComplexBaseMul((vz*)value, _Right);
+    internal static complex* ComplexMultiplyAssign(complex* value, complex* _Right) {
+        ComplexBaseMul((_Complex_base*)value, _Right);
         return value;
     }
 
-    internal static vw* ComplexDivideAssign(vw* value, vw* _Right) {
-        ComplexBaseDiv((vz*)value, _Right);
+    internal static complex* ComplexDivideAssign(complex* value, complex* _Right) {
+        ComplexBaseDiv((_Complex_base*)value, _Right);
         return value;
     }
 
@@ -852,15 +852,15 @@ internal unsafe partial class Module1 {
         // nothing.
         if (*(int*)((nint)dlg + 1224) == 0) {
             MeasureBaseClearResults((CDlgMeasureBase*)((nint)dlg + 240), (CPropertyPage*)dlg, chn);
-            DoubleArraySetSize((dk*)((nint)dlg + 1544), 0, -1);
+            DoubleArraySetSize((CArray<double, double>*)((nint)dlg + 1544), 0, -1);
             entry = (CDlgMeasureFreq*)((nint)dlg + 2104);
             // There are three blocks 20 bytes apart, and each has three lists at -60, 0 and +100
             // relative to the current entry.
             remaining = 3;
             do {
-                DoubleArraySetSize((dk*)((nint)entry - 60), 0, -1);
+                DoubleArraySetSize((CArray<double, double>*)((nint)entry - 60), 0, -1);
                 ResultArraySetSize((qp*)entry, 0, -1);
-                DoubleArraySetSize((dk*)((nint)entry + 100), 0, -1);
+                DoubleArraySetSize((CArray<double, double>*)((nint)entry + 100), 0, -1);
                 entry = (CDlgMeasureFreq*)((nint)entry + 20);
                 remaining = remaining - 1;
             } while (remaining > 0);

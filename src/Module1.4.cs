@@ -69,7 +69,7 @@ unsafe partial class Module1
 		// The edit control bound here (1443) is the same control whose text is stored at offset
 		// 15208 and capped at 20 characters.
 		DDX_Control(pDX, 1443, (CWnd*)((byte*)page + 15080));
-		ATL.ce* text = (ATL.ce*)((byte*)page + 15208);
+		ATL.CStringT* text = (ATL.CStringT*)((byte*)page + 15208);
 		DDX_Text(pDX, 1443, text);
 		DDV_MaxChars(pDX, text, 20);
 	}
@@ -87,11 +87,11 @@ unsafe partial class Module1
 	{
 	}
 
-	internal static void NrpSensorService_GetDataSetLine(CDlgNrpSensorService* page, ATL.ce* @string, int nDataSet, int i_)
+	internal static void NrpSensorService_GetDataSetLine(CDlgNrpSensorService* page, ATL.CStringT* @string, int nDataSet, int i_)
 	{
 	}
 
-	internal static void NrpSensorService_GetHeaderLine(CDlgNrpSensorService* page, ATL.ce* @string, int i_)
+	internal static void NrpSensorService_GetHeaderLine(CDlgNrpSensorService* page, ATL.CStringT* @string, int i_)
 	{
 	}
 
@@ -136,7 +136,7 @@ unsafe partial class Module1
 		// Mode 0 hides the service controls until a run starts; OnStart shows them again with mode
 		// 5.
 		NrpSensorService_ShowControls(page, 0u);
-		ATL.cd* message = (ATL.cd*)((byte*)page + 1572);
+		ATL.CSimpleStringT* message = (ATL.CSimpleStringT*)((byte*)page + 1572);
 		CStringEmpty(message);
 		*IntField(page, 1568) = -1;
 		CEdit* edit = (CEdit*)WndGetDlgItem((CWnd*)page, 1129);
@@ -186,8 +186,8 @@ unsafe partial class Module1
 		SetTimer(HandleOf(page), 1u, 2000u, null);
 		*IntField(page, 1444) = 1;
 		WndEnableWindow(WndGetDlgItem((CWnd*)page, 1438), 0);
-		CStringEmpty((ATL.cd*)((byte*)page + 1576));
-		CStringEmpty((ATL.cd*)((byte*)page + 1580));
+		CStringEmpty((ATL.CSimpleStringT*)((byte*)page + 1576));
+		CStringEmpty((ATL.CSimpleStringT*)((byte*)page + 1580));
 		*IntField(page, 1280) = 0;
 		NrpSensorService_StartRun(page);
 		WndShowWindow(WndGetDlgItem((CWnd*)page, 1450), 5);
@@ -221,7 +221,7 @@ unsafe partial class Module1
 		*IntField(page, 15064) = 0;
 		*IntField(page, 1280) = 0;
 		*IntField(page, 15072) = 0;
-		CStringEmpty((ATL.cd*)((byte*)page + 15208));
+		CStringEmpty((ATL.CSimpleStringT*)((byte*)page + 15208));
 		CWnd* parent = WndFromHandle(GetParent(HandleOf(page)));
 		// Both sheet types are checked on their own, not as else-if, so the new channel is written
 		// back to whichever sheet holds the page.
@@ -250,7 +250,7 @@ unsafe partial class Module1
 		*IntField(page, 15064) = 1;
 		*IntField(page, 1280) = 0;
 		*IntField(page, 15072) = 0;
-		CStringEmpty((ATL.cd*)((byte*)page + 15208));
+		CStringEmpty((ATL.CSimpleStringT*)((byte*)page + 15208));
 		CWnd* parent = WndFromHandle(GetParent(HandleOf(page)));
 		if (ObjectIsKindOf((CObject*)parent, SheetSinternGetThisClass()) != 0)
 		{
@@ -293,7 +293,7 @@ unsafe partial class Module1
 	internal static void NrpSensorService_OnChangeText(CDlgNrpSensorService* page)
 	{
 		WndUpdateData((CWnd*)page, 1);
-		if (CStringGetLength((ATL.cd*)((byte*)page + 15208)) >= 6)
+		if (CStringGetLength((ATL.CSimpleStringT*)((byte*)page + 15208)) >= 6)
 		{
 			WndEnableWindow(WndGetDlgItem((CWnd*)page, 1438), 1);
 		}
@@ -318,9 +318,9 @@ unsafe partial class Module1
 	/// The device context handle used here is the one at offset 8. The print helpers below use the
 	/// one at offset 4 instead.
 	/// </summary>
-	internal static CSize* DC_GetTabbedTextExtent(CDC* dc, CSize* size, ATL.ce* str, int nTabPositions, int* lpnTabStopPositions)
+	internal static CSize* DC_GetTabbedTextExtent(CDC* dc, CSize* size, ATL.CStringT* str, int nTabPositions, int* lpnTabStopPositions)
 	{
-		uint extent = GetTabbedTextExtentA(*IntField(dc, 8), CStringGetString((ATL.cd*)str), CStringGetLength((ATL.cd*)str), nTabPositions, lpnTabStopPositions);
+		uint extent = GetTabbedTextExtentA(*IntField(dc, 8), CStringGetString((ATL.CSimpleStringT*)str), CStringGetLength((ATL.CSimpleStringT*)str), nTabPositions, lpnTabStopPositions);
 		*(int*)size = (short)extent;
 		*(int*)((byte*)size + 4) = (short)(extent >> 16);
 		return size;
@@ -367,11 +367,11 @@ unsafe partial class Module1
 	{
 	}
 
-	internal static void NrpSensorTest_GetDataSetLine(CDlgNrpSensorTest* page, ATL.ce* @string, int nDataSet, int i_)
+	internal static void NrpSensorTest_GetDataSetLine(CDlgNrpSensorTest* page, ATL.CStringT* @string, int nDataSet, int i_)
 	{
 	}
 
-	internal static void NrpSensorTest_GetHeaderLine(CDlgNrpSensorTest* page, ATL.ce* @string, int i_)
+	internal static void NrpSensorTest_GetHeaderLine(CDlgNrpSensorTest* page, ATL.CStringT* @string, int i_)
 	{
 	}
 
@@ -570,16 +570,16 @@ unsafe partial class Module1
 
 	internal static void OptDr_DoDataExchange(CDlgOptDr* dialog, CDataExchange* pDX)
 	{
-		ATL.ce* first = (ATL.ce*)((byte*)dialog + 168);
+		ATL.CStringT* first = (ATL.CStringT*)((byte*)dialog + 168);
 		DDX_Text(pDX, 1012, first);
 		DDV_MaxChars(pDX, first, 1000);
-		ATL.ce* second = (ATL.ce*)((byte*)dialog + 172);
+		ATL.CStringT* second = (ATL.CStringT*)((byte*)dialog + 172);
 		DDX_Text(pDX, 1015, second);
 		DDV_MaxChars(pDX, second, 1000);
-		ATL.ce* third = (ATL.ce*)((byte*)dialog + 176);
+		ATL.CStringT* third = (ATL.CStringT*)((byte*)dialog + 176);
 		DDX_Text(pDX, 1011, third);
 		DDV_MaxChars(pDX, third, 1000);
-		ATL.ce* fourth = (ATL.ce*)((byte*)dialog + 180);
+		ATL.CStringT* fourth = (ATL.CStringT*)((byte*)dialog + 180);
 		DDX_Text(pDX, 1017, fourth);
 		DDV_MaxChars(pDX, fourth, 1000);
 	}
@@ -592,19 +592,19 @@ unsafe partial class Module1
 	internal static void OptLb_DoDataExchange(CDlgOptLb* dialog, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 1006, (CWnd*)((byte*)dialog + 192));
-		ATL.ce* first = (ATL.ce*)((byte*)dialog + 168);
+		ATL.CStringT* first = (ATL.CStringT*)((byte*)dialog + 168);
 		DDX_Text(pDX, 1005, first);
 		DDV_MaxChars(pDX, first, 20);
-		ATL.ce* second = (ATL.ce*)((byte*)dialog + 172);
+		ATL.CStringT* second = (ATL.CStringT*)((byte*)dialog + 172);
 		DDX_Text(pDX, 1007, second);
 		DDV_MaxChars(pDX, second, 40);
-		ATL.ce* third = (ATL.ce*)((byte*)dialog + 176);
+		ATL.CStringT* third = (ATL.CStringT*)((byte*)dialog + 176);
 		DDX_Text(pDX, 1008, third);
 		DDV_MaxChars(pDX, third, 40);
-		ATL.ce* fourth = (ATL.ce*)((byte*)dialog + 180);
+		ATL.CStringT* fourth = (ATL.CStringT*)((byte*)dialog + 180);
 		DDX_Text(pDX, 1009, fourth);
 		DDV_MaxChars(pDX, fourth, 40);
-		ATL.ce* selection = (ATL.ce*)((byte*)dialog + 184);
+		ATL.CStringT* selection = (ATL.CStringT*)((byte*)dialog + 184);
 		DDX_CBString(pDX, 1006, selection);
 		DDV_MaxChars(pDX, selection, 20);
 	}
@@ -684,10 +684,10 @@ unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool StringEquals(ATL.ce* str1, ATL.ce* str2)
+	internal static bool StringEquals(ATL.CStringT* str1, ATL.CStringT* str2)
 	{
 		// True only when the compare result is 0, meaning the two strings match exactly.
-		return CStringCompare(str1, CStringGetString((ATL.cd*)str2)) == 0;
+		return CStringCompare(str1, CStringGetString((ATL.CSimpleStringT*)str2)) == 0;
 	}
 
 	internal static void ComboBox_ShowDropDown(CComboBox* comboBox, int bShowIt)
@@ -699,7 +699,7 @@ unsafe partial class Module1
 	/// The new element is set at the current size, so it lands at the end, and the returned index
 	/// is the size before the add.
 	/// </summary>
-	internal static int StringArray_Add(CStringArray* array, ATL.ce* newElement)
+	internal static int StringArray_Add(CStringArray* array, ATL.CStringT* newElement)
 	{
 		int index = *IntField(array, 8);
 		StringArraySetAtGrow(array, index, newElement);
@@ -744,20 +744,20 @@ unsafe partial class Module1
 		// of the checked button in each group.
 		DDX_Radio(pDX, 1057, IntField(dialog, 552));
 		DDX_Radio(pDX, 1240, IntField(dialog, 556));
-		ATL.ce* first = (ATL.ce*)((byte*)dialog + 560);
+		ATL.CStringT* first = (ATL.CStringT*)((byte*)dialog + 560);
 		DDX_Text(pDX, 1244, first);
 		DDV_MaxChars(pDX, first, 50);
-		ATL.ce* second = (ATL.ce*)((byte*)dialog + 564);
+		ATL.CStringT* second = (ATL.CStringT*)((byte*)dialog + 564);
 		DDX_Text(pDX, 1245, second);
 		DDV_MaxChars(pDX, second, 25);
 		DDX_Check(pDX, 1373, IntField(dialog, 568));
-		ATL.ce* third = (ATL.ce*)((byte*)dialog + 572);
+		ATL.CStringT* third = (ATL.CStringT*)((byte*)dialog + 572);
 		DDX_Text(pDX, 1401, third);
 		DDV_MaxChars(pDX, third, 8);
-		ATL.ce* fourth = (ATL.ce*)((byte*)dialog + 576);
+		ATL.CStringT* fourth = (ATL.CStringT*)((byte*)dialog + 576);
 		DDX_Text(pDX, 1403, fourth);
 		DDV_MaxChars(pDX, fourth, 20);
-		ATL.ce* fifth = (ATL.ce*)((byte*)dialog + 580);
+		ATL.CStringT* fifth = (ATL.CStringT*)((byte*)dialog + 580);
 		DDX_Text(pDX, 1404, fifth);
 		DDV_MaxChars(pDX, fifth, 31);
 	}
@@ -921,22 +921,22 @@ unsafe partial class Module1
 
 	internal static void TdcHelp_DoDataExchange(CDlgTdcHelp* dialog, CDataExchange* pDX)
 	{
-		ATL.ce* first = (ATL.ce*)((byte*)dialog + 168);
+		ATL.CStringT* first = (ATL.CStringT*)((byte*)dialog + 168);
 		DDX_Text(pDX, 1452, first);
 		DDV_MaxChars(pDX, first, 20);
-		ATL.ce* second = (ATL.ce*)((byte*)dialog + 172);
+		ATL.CStringT* second = (ATL.CStringT*)((byte*)dialog + 172);
 		DDX_Text(pDX, 1455, second);
 		DDV_MaxChars(pDX, second, 20);
-		ATL.ce* third = (ATL.ce*)((byte*)dialog + 176);
+		ATL.CStringT* third = (ATL.CStringT*)((byte*)dialog + 176);
 		DDX_Text(pDX, 1453, third);
 		DDV_MaxChars(pDX, third, 20);
-		ATL.ce* fourth = (ATL.ce*)((byte*)dialog + 180);
+		ATL.CStringT* fourth = (ATL.CStringT*)((byte*)dialog + 180);
 		DDX_Text(pDX, 1454, fourth);
 		DDV_MaxChars(pDX, fourth, 20);
-		ATL.ce* fifth = (ATL.ce*)((byte*)dialog + 184);
+		ATL.CStringT* fifth = (ATL.CStringT*)((byte*)dialog + 184);
 		DDX_Text(pDX, 1456, fifth);
 		DDV_MaxChars(pDX, fifth, 20);
-		ATL.ce* sixth = (ATL.ce*)((byte*)dialog + 188);
+		ATL.CStringT* sixth = (ATL.CStringT*)((byte*)dialog + 188);
 		DDX_Text(pDX, 1457, sixth);
 		DDV_MaxChars(pDX, sixth, 20);
 	}

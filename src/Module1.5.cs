@@ -10,20 +10,20 @@ internal partial class Module1
 	internal unsafe static void TermDoDataExchange(CDlgTerm* self, CDataExchange* pDX)
 	{
 		nint field168 = (nint)self + 168;
-		DDX_CBString(pDX, 1188, (ATL.ce*)field168);
-		DDV_MaxChars(pDX, (ATL.ce*)field168, 40);
+		DDX_CBString(pDX, 1188, (ATL.CStringT*)field168);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field168, 40);
 		nint field172 = (nint)self + 172;
-		DDX_Text(pDX, 1210, (ATL.ce*)field172);
-		DDV_MaxChars(pDX, (ATL.ce*)field172, 31);
+		DDX_Text(pDX, 1210, (ATL.CStringT*)field172);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field172, 31);
 		nint field176 = (nint)self + 176;
-		DDX_Text(pDX, 1304, (ATL.ce*)field176);
-		DDV_MaxChars(pDX, (ATL.ce*)field176, 20);
+		DDX_Text(pDX, 1304, (ATL.CStringT*)field176);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field176, 20);
 		nint field180 = (nint)self + 180;
-		DDX_Text(pDX, 1207, (ATL.ce*)field180);
-		DDV_MaxChars(pDX, (ATL.ce*)field180, 20);
+		DDX_Text(pDX, 1207, (ATL.CStringT*)field180);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field180, 20);
 		nint field184 = (nint)self + 184;
-		DDX_Text(pDX, 1208, (ATL.ce*)field184);
-		DDV_MaxChars(pDX, (ATL.ce*)field184, 20);
+		DDX_Text(pDX, 1208, (ATL.CStringT*)field184);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field184, 20);
 	}
 
 	internal unsafe static AFX_MSGMAP* TermGetMessageMap(CDlgTerm* self)
@@ -86,27 +86,27 @@ internal partial class Module1
 		CDlgTestGenNrp* field196 = (CDlgTestGenNrp*)((nint)self + 196);
 		CDlgTestGenNrp* field192 = (CDlgTestGenNrp*)((nint)self + 192);
 		CDlgTestGenNrp* field240 = (CDlgTestGenNrp*)((nint)self + 240);
-		DDX_Text(pDX, 1387, (ATL.ce*)field192);
-		DDV_MaxChars(pDX, (ATL.ce*)field192, 5);
-		DDX_Text(pDX, 1388, (ATL.ce*)field196);
-		DDV_MaxChars(pDX, (ATL.ce*)field196, 5);
-		DDX_Text(pDX, 1384, (ATL.ce*)field200);
-		DDV_MaxChars(pDX, (ATL.ce*)field200, 5);
-		DDX_Text(pDX, 1385, (ATL.ce*)field204);
-		DDV_MaxChars(pDX, (ATL.ce*)field204, 5);
-		DDX_Text(pDX, 1129, (ATL.ce*)field212);
-		DDV_MaxChars(pDX, (ATL.ce*)field212, 500);
+		DDX_Text(pDX, 1387, (ATL.CStringT*)field192);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field192, 5);
+		DDX_Text(pDX, 1388, (ATL.CStringT*)field196);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field196, 5);
+		DDX_Text(pDX, 1384, (ATL.CStringT*)field200);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field200, 5);
+		DDX_Text(pDX, 1385, (ATL.CStringT*)field204);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field204, 5);
+		DDX_Text(pDX, 1129, (ATL.CStringT*)field212);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field212, 500);
 		DDX_Radio(pDX, 1389, (int*)((nint)self + 220));
-		DDX_Text(pDX, 1392, (ATL.ce*)field224);
-		DDV_MaxChars(pDX, (ATL.ce*)field224, 50);
-		DDX_Text(pDX, 1391, (ATL.ce*)field228);
-		DDV_MaxChars(pDX, (ATL.ce*)field228, 50);
-		DDX_Text(pDX, 1130, (ATL.ce*)field232);
-		DDV_MaxChars(pDX, (ATL.ce*)field232, 1000);
-		DDX_Text(pDX, 1396, (ATL.ce*)field236);
-		DDV_MaxChars(pDX, (ATL.ce*)field236, 500);
-		DDX_Text(pDX, 1397, (ATL.ce*)field240);
-		DDV_MaxChars(pDX, (ATL.ce*)field240, 500);
+		DDX_Text(pDX, 1392, (ATL.CStringT*)field224);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field224, 50);
+		DDX_Text(pDX, 1391, (ATL.CStringT*)field228);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field228, 50);
+		DDX_Text(pDX, 1130, (ATL.CStringT*)field232);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field232, 1000);
+		DDX_Text(pDX, 1396, (ATL.CStringT*)field236);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field236, 500);
+		DDX_Text(pDX, 1397, (ATL.CStringT*)field240);
+		DDV_MaxChars(pDX, (ATL.CStringT*)field240, 500);
 	}
 
 	internal unsafe static AFX_MSGMAP* TestGenNrpGetMessageMap(CDlgTestGenNrp* self)
@@ -633,7 +633,7 @@ internal partial class Module1
 	/// Replaces the two characters right after the last backslash (the start of the file name) with
 	/// the first two characters of newHeader; a path with no backslash is changed at index 0.
 	/// </summary>
-	internal unsafe static void ReplaceFileNameHeader(ATL.ce* fNamePath, ATL.ce* newHeader)
+	internal unsafe static void ReplaceFileNameHeader(ATL.CStringT* fNamePath, ATL.CStringT* newHeader)
 	{
 		int position = CStringReverseFind(fNamePath, 92);
 		if (position >= 0)
@@ -644,8 +644,8 @@ internal partial class Module1
 		{
 			position = 0;
 		}
-		CStringSetAt((ATL.cd*)fNamePath, position, CStringItem((ATL.cd*)newHeader, 0));
-		CStringSetAt((ATL.cd*)fNamePath, position + 1, CStringItem((ATL.cd*)newHeader, 1));
+		CStringSetAt((ATL.CSimpleStringT*)fNamePath, position, CStringItem((ATL.CSimpleStringT*)newHeader, 0));
+		CStringSetAt((ATL.CSimpleStringT*)fNamePath, position + 1, CStringItem((ATL.CSimpleStringT*)newHeader, 1));
 	}
 
 	/// <summary>
@@ -717,10 +717,10 @@ internal partial class Module1
 
 	internal unsafe static void FormatClearArrays(CFormat* self)
 	{
-		DoubleArraySetSize((dk*)((nint)self + 56), 0, -1);
-		DoubleArraySetSize((dk*)((nint)self + 76), 0, -1);
-		DoubleArraySetSize((dk*)((nint)self + 96), 0, -1);
-		DoubleArraySetSize((dk*)((nint)self + 116), 0, -1);
+		DoubleArraySetSize((CArray<double, double>*)((nint)self + 56), 0, -1);
+		DoubleArraySetSize((CArray<double, double>*)((nint)self + 76), 0, -1);
+		DoubleArraySetSize((CArray<double, double>*)((nint)self + 96), 0, -1);
+		DoubleArraySetSize((CArray<double, double>*)((nint)self + 116), 0, -1);
 	}
 
 	/// <summary>
@@ -1101,7 +1101,7 @@ internal partial class Module1
 			while (*ptr != 0);
 		}
 		int length = (int)((nint)ptr - (nint)text);
-		StringAssign((std.fn*)((nint)self + 4), text, (uint)length);
+		StringAssign((std.basic_string*)((nint)self + 4), text, (uint)length);
 	}
 
 	internal unsafe static void IconFrameDestruct(CIconFrame* self)
@@ -1157,7 +1157,7 @@ internal partial class Module1
 	internal unsafe static CGpibError* GpibErrorAssign(CGpibError* self, CGpibError* other)
 	{
 		*(int*)self = *(int*)other;
-		StringAssign((std.fn*)((nint)self + 4), (std.fn*)((nint)other + 4));
+		StringAssign((std.basic_string*)((nint)self + 4), (std.basic_string*)((nint)other + 4));
 		*(int*)((nint)self + 28) = *(int*)((nint)other + 28);
 		return self;
 	}

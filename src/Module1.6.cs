@@ -5,12 +5,12 @@ partial class Module1
 {
 	internal static unsafe CTerm* TermAssign(CTerm* self, CTerm* Iterm)
 	{
-		CStringAssign((ATL.ce*)((nint)self + 96), (ATL.ce*)((nint)Iterm + 96));
-		CStringAssign((ATL.ce*)((nint)self + 104), (ATL.ce*)((nint)Iterm + 104));
-		CStringAssign((ATL.ce*)((nint)self + 100), (ATL.ce*)((nint)Iterm + 100));
-		CStringAssign((ATL.ce*)((nint)self + 108), (ATL.ce*)((nint)Iterm + 108));
+		CStringAssign((ATL.CStringT*)((nint)self + 96), (ATL.CStringT*)((nint)Iterm + 96));
+		CStringAssign((ATL.CStringT*)((nint)self + 104), (ATL.CStringT*)((nint)Iterm + 104));
+		CStringAssign((ATL.CStringT*)((nint)self + 100), (ATL.CStringT*)((nint)Iterm + 100));
+		CStringAssign((ATL.CStringT*)((nint)self + 108), (ATL.CStringT*)((nint)Iterm + 108));
 		*(double*)((nint)self + 120) = (*(double*)((nint)Iterm + 120));
-		CStringAssign((ATL.ce*)((nint)self + 112), (ATL.ce*)((nint)Iterm + 112));
+		CStringAssign((ATL.CStringT*)((nint)self + 112), (ATL.CStringT*)((nint)Iterm + 112));
 		*(int*)((nint)self + 128) = (*(int*)((nint)Iterm + 128));
 		*(double*)((nint)self + 136) = 0.0;
 		CTerm* element = (CTerm*)((nint)self + 144);
@@ -19,7 +19,7 @@ partial class Module1
 		remaining = 3u;
 		do
 		{
-			DoubleArrayCopy((dk*)(nint)element, (dk*)(nint)(offset + (nint)element));
+			DoubleArrayCopy((CArray<double, double>*)(nint)element, (CArray<double, double>*)(nint)(offset + (nint)element));
 			element = (CTerm*)((nint)element + 20);
 			remaining--;
 		}
@@ -32,7 +32,7 @@ partial class Module1
 		// Base64 output size: 4 chars per 3 input bytes, computed in 64 bits so a large nSrcLen
 		// cannot wrap before the range check.
 		long encodedLength = (long)nSrcLen * 4L;
-		// A result above int.MaxValue cannot be returned as an int, so it is reported through ozi
+		// A result above int.MaxValue cannot be returned as an int, so it is reported through ThrowHResult
 		// with an HRESULT failure code instead.
 		if (encodedLength > int.MaxValue)
 		{
@@ -403,7 +403,7 @@ partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool RecalAppStringsAreSet(CRecalApp* self)
 	{
-		int result = ((!CStringIsEmpty((ATL.cd*)((nint)self + 224)) && !CStringIsEmpty((ATL.cd*)((nint)self + 228)) && !CStringIsEmpty((ATL.cd*)((nint)self + 232))) ? 1 : 0);
+		int result = ((!CStringIsEmpty((ATL.CSimpleStringT*)((nint)self + 224)) && !CStringIsEmpty((ATL.CSimpleStringT*)((nint)self + 228)) && !CStringIsEmpty((ATL.CSimpleStringT*)((nint)self + 232))) ? 1 : 0);
 		return result != 0;
 	}
 
@@ -498,9 +498,9 @@ partial class Module1
 		return *(int*)((nint)self + 172) & 1;
 	}
 
-	internal unsafe static ATL.ce* DocGetPathName(CDocument* self)
+	internal unsafe static ATL.CStringT* DocGetPathName(CDocument* self)
 	{
-		return (ATL.ce*)((nint)self + 36);
+		return (ATL.CStringT*)((nint)self + 36);
 	}
 
 	internal unsafe static void MdiChildWndMDIActivate(CMDIChildWnd* self)
@@ -670,7 +670,7 @@ partial class Module1
 		*(int*)((nint)self + 508) = 0;
 	}
 
-	internal unsafe static int DoubleArrayGetUpperBound(dk* self)
+	internal unsafe static int DoubleArrayGetUpperBound(CArray<double, double>* self)
 	{
 		return *(int*)((nint)self + 8) - 1;
 	}
@@ -799,14 +799,14 @@ partial class Module1
 		return 0;
 	}
 
-	internal unsafe static dk* spq(CMathTools* self)
+	internal unsafe static CArray<double, double>* spq(CMathTools* self)
 	{
-		return (dk*)((nint)self + 8);
+		return (CArray<double, double>*)((nint)self + 8);
 	}
 
-	internal unsafe static dk* spr(CMathTools* self)
+	internal unsafe static CArray<double, double>* spr(CMathTools* self)
 	{
-		return (dk*)((nint)self + 176);
+		return (CArray<double, double>*)((nint)self + 176);
 	}
 
 	internal unsafe static CRecalDoc* RecalViewGetDocument(CRecalView* self)
@@ -853,7 +853,7 @@ partial class Module1
 
 	internal unsafe static void InfoBlockDestruct(INFOBLOCK* self)
 	{
-		CStringDestruct((ATL.ce*)((nint)self + 40));
+		CStringDestruct((ATL.CStringT*)((nint)self + 40));
 	}
 
 	internal unsafe static CRecalDoc* RecalViewGetDocument(CRecalView* self, NRV_DATA** pDocData)
@@ -867,22 +867,22 @@ partial class Module1
 	{
 	}
 
-	internal unsafe static std.fn* ArrayIteratorDereference(std.adb* self)
+	internal unsafe static std.basic_string* ArrayIteratorDereference(std._Array_iterator* self)
 	{
-		return *(std.fn**)self;
+		return *(std.basic_string**)self;
 	}
 
 	/// <summary>
 	/// Returns an iterator to the end of the array: 120 bytes past the start, which is 5 elements
 	/// of 24 bytes.
 	/// </summary>
-	internal unsafe static std.adb* ArrayEnd(std.adl* self, std.adb* iterator)
+	internal unsafe static std._Array_iterator* ArrayEnd(std.array* self, std._Array_iterator* iterator)
 	{
 		*(int*)iterator = (int)((nint)self + 120);
 		return iterator;
 	}
 
-	internal unsafe static std.adb* ArrayBegin(std.adl* self, std.adb* iterator)
+	internal unsafe static std._Array_iterator* ArrayBegin(std.array* self, std._Array_iterator* iterator)
 	{
 		*(int*)iterator = (int)self;
 		return iterator;
@@ -893,7 +893,7 @@ partial class Module1
 	/// otherwise at the pointer stored there. The length at offset 16 bounds the compare, so
 	/// embedded NULs take part.
 	/// </summary>
-	internal unsafe static int StringCompare(std.fn* self, std.fn* _Right)
+	internal unsafe static int StringCompare(std.basic_string* self, std.basic_string* _Right)
 	{
 		sbyte* rightText = (sbyte*)(nint)_Right;
 		int rightOnHeap;
@@ -926,26 +926,26 @@ partial class Module1
 		return _Traits_compare(leftText, (uint)(*(int*)((nint)self + 16)), rightText, (uint)(*(int*)((nint)_Right + 16)));
 	}
 
-	internal unsafe static std.fn* ArrayConstIteratorDereference(std.adm* self)
+	internal unsafe static std.basic_string* ArrayConstIteratorDereference(std._Array_const_iterator* self)
 	{
-		return *(std.fn**)self;
+		return *(std.basic_string**)self;
 	}
 
-	internal unsafe static std.adb* ArrayIteratorConstruct(std.adb* self, std.fn* _Parg, uint _Off)
+	internal unsafe static std._Array_iterator* ArrayIteratorConstruct(std._Array_iterator* self, std.basic_string* _Parg, uint _Off)
 	{
 		*(int*)self = (int)((int)_Off * 24 + (nint)_Parg);
 		return self;
 	}
 
-	internal unsafe static std.adm* ArrayConstIteratorConstruct(std.adm* self, std.fn* _Parg, uint _Off)
+	internal unsafe static std._Array_const_iterator* ArrayConstIteratorConstruct(std._Array_const_iterator* self, std.basic_string* _Parg, uint _Off)
 	{
 		*(int*)self = (int)((int)_Off * 24 + (nint)_Parg);
 		return self;
 	}
 
-	internal unsafe static std.adb* max_element(std.adb* self, std.adb _First, std.adb _Last)
+	internal unsafe static std._Array_iterator* max_element(std._Array_iterator* self, std._Array_iterator _First, std._Array_iterator _Last)
 	{
-		std.adk _Pred = default(std.adk);
+		std.less _Pred = default(std.less);
 		max_element(self, _First, _Last, _Pred);
 		return self;
 	}
@@ -964,26 +964,26 @@ partial class Module1
 		return result;
 	}
 
-	internal unsafe static std.fn* _Get_unwrapped(std.adb* _It)
+	internal unsafe static std.basic_string* _Get_unwrapped(std._Array_iterator* _It)
 	{
-		return *(std.fn**)_It;
+		return *(std.basic_string**)_It;
 	}
 
-	internal unsafe static std.fn* ArrayIteratorUnwrapped(std.adb* self)
+	internal unsafe static std.basic_string* ArrayIteratorUnwrapped(std._Array_iterator* self)
 	{
-		return *(std.fn**)self;
+		return *(std.basic_string**)self;
 	}
 
-	internal unsafe static std.fn* ArrayConstIteratorUnwrapped(std.adm* self)
+	internal unsafe static std.basic_string* ArrayConstIteratorUnwrapped(std._Array_const_iterator* self)
 	{
-		return *(std.fn**)self;
+		return *(std.basic_string**)self;
 	}
 
-	internal unsafe static void _Adl_verify_range(std.adb* _First, std.adb* _Last)
+	internal unsafe static void _Adl_verify_range(std._Array_iterator* _First, std._Array_iterator* _Last)
 	{
 	}
 
-	internal static std.adk _Pass_fn(std.adk _Val)
+	internal static std.less _Pass_fn(std.less _Val)
 	{
 		return _Val;
 	}
@@ -992,17 +992,17 @@ partial class Module1
 	/// Returns the first largest element in [_First, _Last), or _Last when the range is empty. Ties
 	/// keep the earlier element because it is replaced only when strictly less.
 	/// </summary>
-	internal unsafe static std.fn* _Max_element_unchecked(std.fn* _First, std.fn* _Last, std.adk _Pred)
+	internal unsafe static std.basic_string* _Max_element_unchecked(std.basic_string* _First, std.basic_string* _Last, std.less _Pred)
 	{
-		std.fn* largest = _First;
+		std.basic_string* largest = _First;
 		if (_First != _Last)
 		{
-			_First = (std.fn*)((nint)_First + 24);
+			_First = (std.basic_string*)((nint)_First + 24);
 			if (_First != _Last)
 			{
 				do
 				{
-					std.fn* result;
+					std.basic_string* result;
 					if ((byte)((StringCompare(largest, _First) < 0) ? 1 : 0) == 0)
 					{
 						result = largest;
@@ -1012,7 +1012,7 @@ partial class Module1
 						result = _First;
 					}
 					largest = result;
-					_First = (std.fn*)((nint)_First + 24);
+					_First = (std.basic_string*)((nint)_First + 24);
 				}
 				while (_First != _Last);
 			}
@@ -1020,28 +1020,28 @@ partial class Module1
 		return largest;
 	}
 
-	internal unsafe static void _Seek_wrapped(std.adb* _It, std.fn** _UIt)
+	internal unsafe static void _Seek_wrapped(std._Array_iterator* _It, std.basic_string** _UIt)
 	{
 		*(int*)_It = (int)(*_UIt);
 	}
 
-	internal unsafe static void ArrayConstIteratorSeekTo(std.adm* self, std.fn* _It)
+	internal unsafe static void ArrayConstIteratorSeekTo(std._Array_const_iterator* self, std.basic_string* _It)
 	{
 		*(int*)self = (int)_It;
 	}
 
-	internal unsafe static void _Adl_verify_range1(std.adb* first, std.adb* last, std.et tag)
+	internal unsafe static void _Adl_verify_range1(std._Array_iterator* first, std._Array_iterator* last, std.random_access_iterator_tag tag)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool LessInvoke(std.adk* self, std.fn* _Left, std.fn* _Right)
+	internal unsafe static bool LessInvoke(std.less* self, std.basic_string* _Left, std.basic_string* _Right)
 	{
 		return ((StringCompare(_Left, _Right) < 0) ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool StringLess(std.fn* _Left, std.fn* _Right)
+	internal unsafe static bool StringLess(std.basic_string* _Left, std.basic_string* _Right)
 	{
 		return ((StringCompare(_Left, _Right) < 0) ? 1 : 0) != 0;
 	}
@@ -1104,7 +1104,7 @@ partial class Module1
 	/// <summary>
 	/// Polar to Cartesian: rho 2 and theta pi/2 give (0, 2).
 	/// </summary>
-	internal unsafe static std.vw* polar(std.vw* self, double* _Rho, double* _Theta)
+	internal unsafe static std.complex* polar(std.complex* self, double* _Rho, double* _Theta)
 	{
 		double theta = *_Theta;
 		double rho = *_Rho;
@@ -1301,7 +1301,7 @@ partial class Module1
 		{
 			rcs((CNrvdState*)((nint)self + 4), (CWnd*)dlg);
 		}
-		CStringEmpty((ATL.cd*)((nint)self + 80));
+		CStringEmpty((ATL.CSimpleStringT*)((nint)self + 80));
 		*(int*)((nint)self + 84) = 0;
 		*(int*)((nint)self + 88) = -1;
 		*(int*)((nint)self + 92) = 0;

@@ -340,7 +340,7 @@ internal unsafe partial class Module1
     [SpecialName]
     internal static CArchive* ArchiveCopyConstruct(CArchive* b, CArchive* arSrc)
     {
-        CStringConstruct((ATL.ce*)((byte*)b + 20));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 20));
         return b;
     }
 
@@ -478,7 +478,7 @@ internal unsafe partial class Module1
     /// Bounds-checked element access. An index outside 0..count-1 raises
     /// EXCEPTION_ARRAY_BOUNDS_EXCEEDED (0xC000008C).
     /// </summary>
-    internal static ushort* SimpleArrayItem(ATL.ahj* b, int nIndex)
+    internal static ushort* SimpleArrayItem(ATL.CSimpleArray<ushort>* b, int nIndex)
     {
         if (nIndex >= 0 && nIndex < *(int*)((byte*)b + 4))
         {
@@ -491,7 +491,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Frees the buffer and resets the count and capacity to zero. It can be called repeatedly.
     /// </summary>
-    internal static void SimpleArrayRemoveAll(ATL.ahj* b)
+    internal static void SimpleArrayRemoveAll(ATL.CSimpleArray<ushort>* b)
     {
         void* data;
 
@@ -505,12 +505,12 @@ internal unsafe partial class Module1
         *(int*)((byte*)b + 8) = 0;
     }
 
-    internal static int SimpleArrayGetSize(ATL.ahj* b)
+    internal static int SimpleArrayGetSize(ATL.CSimpleArray<ushort>* b)
     {
         return *(int*)((byte*)b + 4);
     }
 
-    internal static ATL.ahj* SimpleArrayConstruct(ATL.ahj* b)
+    internal static ATL.CSimpleArray<ushort>* SimpleArrayConstruct(ATL.CSimpleArray<ushort>* b)
     {
         *(int*)b = 0;
         *(int*)((byte*)b + 4) = 0;
@@ -672,7 +672,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static void SimpleArrayDestruct(ATL.ahj* b)
+    internal static void SimpleArrayDestruct(ATL.CSimpleArray<ushort>* b)
     {
         SimpleArrayRemoveAll(b);
     }
@@ -781,9 +781,9 @@ internal unsafe partial class Module1
 
     internal static void TempClear(CTemp* b)
     {
-        DoubleArraySetSize((dk*)((byte*)b + 92), 0, -1);
-        DoubleArraySetSize((dk*)((byte*)b + 112), 0, -1);
-        DoubleArraySetSize((dk*)((byte*)b + 132), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 92), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 112), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 132), 0, -1);
     }
 
     internal static void teu(CTemp* b, sbyte* dest)
@@ -808,9 +808,9 @@ internal unsafe partial class Module1
 
     internal static void VarClear(CVar* b)
     {
-        DoubleArraySetSize((dk*)((byte*)b + 112), 0, -1);
-        DoubleArraySetSize((dk*)((byte*)b + 92), 0, -1);
-        DoubleArraySetSize((dk*)((byte*)b + 132), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 112), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 92), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 132), 0, -1);
     }
 
     internal static void tff(CVar* b, sbyte* dest)
@@ -899,7 +899,7 @@ internal unsafe partial class Module1
 
         if (nIndex < *(int*)((byte*)b + 156))
         {
-            DoubleArrayRemoveAt((dk*)((byte*)b + 112), nIndex, 1);
+            DoubleArrayRemoveAt((CArray<double, double>*)((byte*)b + 112), nIndex, 1);
             nLevMax = *(int*)((byte*)b + 160);
             nOfs = nLevMax * nIndex;
             nj = 0;
@@ -907,7 +907,7 @@ internal unsafe partial class Module1
             {
                 do
                 {
-                    DoubleArrayRemoveAt((dk*)((byte*)b + 132), nOfs, 1);
+                    DoubleArrayRemoveAt((CArray<double, double>*)((byte*)b + 132), nOfs, 1);
                     nj++;
                 }
                 while (nj < *(int*)((byte*)b + 160));
@@ -921,7 +921,7 @@ internal unsafe partial class Module1
     /// Sizes the table from the two axis arrays and copies them. Every grid cell starts at the
     /// neutral factor 1.0. Levels are copied only while filling the first frequency row.
     /// </summary>
-    internal static void VarInitCorrectionTable(CVar* b, dk* Freq, dk* Lev)
+    internal static void VarInitCorrectionTable(CVar* b, CArray<double, double>* Freq, CArray<double, double>* Lev)
     {
         int nj;
         int ni;
@@ -972,19 +972,19 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static dk* VarGetLevelArray(CVar* b)
+    internal static CArray<double, double>* VarGetLevelArray(CVar* b)
     {
-        return (dk*)((byte*)b + 92);
+        return (CArray<double, double>*)((byte*)b + 92);
     }
 
-    internal static dk* VarGetFrequencyArray(CVar* b)
+    internal static CArray<double, double>* VarGetFrequencyArray(CVar* b)
     {
-        return (dk*)((byte*)b + 112);
+        return (CArray<double, double>*)((byte*)b + 112);
     }
 
-    internal static dk* VarGetFactorArray(CVar* b)
+    internal static CArray<double, double>* VarGetFactorArray(CVar* b)
     {
-        return (dk*)((byte*)b + 132);
+        return (CArray<double, double>*)((byte*)b + 132);
     }
 
     /// <summary>
@@ -1245,22 +1245,22 @@ internal unsafe partial class Module1
 
     internal static void GammaCorrUncDeltaDestruct(GAMMA_CORR_UNC_DELTA* b)
     {
-        CStringDestruct((ATL.ce*)((byte*)b + 20));
+        CStringDestruct((ATL.CStringT*)((byte*)b + 20));
     }
 
     internal static void SwrValueDestruct(SWR_VALUE* b)
     {
-        CStringDestruct((ATL.ce*)((byte*)b + 12));
+        CStringDestruct((ATL.CStringT*)((byte*)b + 12));
     }
 
     internal static void UncertaintyValueDestruct(UNCERTAINTY_VALUE* b)
     {
-        CStringDestruct((ATL.ce*)((byte*)b + 12));
+        CStringDestruct((ATL.CStringT*)((byte*)b + 12));
     }
 
     internal static void UncertaintyTemperatureValueDestruct(UNCERTAINTY_TEMPERATURE_VALUE* b)
     {
-        CStringDestruct((ATL.ce*)((byte*)b + 20));
+        CStringDestruct((ATL.CStringT*)((byte*)b + 20));
     }
 
     internal static CRuntimeClass* thc()
@@ -1270,25 +1270,25 @@ internal unsafe partial class Module1
 
     internal static SWR_VALUE* SwrValueConstruct(SWR_VALUE* b)
     {
-        CStringConstruct((ATL.ce*)((byte*)b + 12));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 12));
         return b;
     }
 
     internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* b)
     {
-        CStringConstruct((ATL.ce*)((byte*)b + 12));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 12));
         return b;
     }
 
     internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueConstruct(UNCERTAINTY_TEMPERATURE_VALUE* b)
     {
-        CStringConstruct((ATL.ce*)((byte*)b + 20));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 20));
         return b;
     }
 
     internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* b)
     {
-        CStringConstruct((ATL.ce*)((byte*)b + 20));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 20));
         return b;
     }
 
@@ -1300,7 +1300,7 @@ internal unsafe partial class Module1
     {
         *(double*)b = *(double*)A_0;
         *((byte*)b + 8) = *((byte*)A_0 + 8);
-        CStringAssign((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
+        CStringAssign((ATL.CStringT*)((byte*)b + 12), (ATL.CStringT*)((byte*)A_0 + 12));
         return b;
     }
 
@@ -1308,7 +1308,7 @@ internal unsafe partial class Module1
     {
         *(double*)b = *(double*)A_0;
         *((byte*)b + 8) = *((byte*)A_0 + 8);
-        CStringAssign((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
+        CStringAssign((ATL.CStringT*)((byte*)b + 12), (ATL.CStringT*)((byte*)A_0 + 12));
         return b;
     }
 
@@ -1317,7 +1317,7 @@ internal unsafe partial class Module1
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringAssign((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringAssign((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
         return b;
     }
 
@@ -1326,7 +1326,7 @@ internal unsafe partial class Module1
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringAssign((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringAssign((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
         return b;
     }
 
@@ -1335,7 +1335,7 @@ internal unsafe partial class Module1
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringAssign((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringAssign((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
         return b;
     }
 
@@ -1344,7 +1344,7 @@ internal unsafe partial class Module1
         *(double*)b = *(double*)A_0;
         *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
         *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringConstruct((ATL.ce*)((byte*)b + 20), (ATL.ce*)((byte*)A_0 + 20));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
         return b;
     }
 
@@ -1353,7 +1353,7 @@ internal unsafe partial class Module1
     {
         *(double*)b = *(double*)A_0;
         *((byte*)b + 8) = *((byte*)A_0 + 8);
-        CStringConstruct((ATL.ce*)((byte*)b + 12), (ATL.ce*)((byte*)A_0 + 12));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 12), (ATL.CStringT*)((byte*)A_0 + 12));
         return b;
     }
 
@@ -1364,13 +1364,13 @@ internal unsafe partial class Module1
 
     internal static iUSED_DEVICE* UsedDeviceConstruct(iUSED_DEVICE* b)
     {
-        CStringConstruct((ATL.ce*)((byte*)b + 8));
+        CStringConstruct((ATL.CStringT*)((byte*)b + 8));
         return b;
     }
 
     internal static void UsedDeviceDestruct(iUSED_DEVICE* b)
     {
-        CStringDestruct((ATL.ce*)((byte*)b + 8));
+        CStringDestruct((ATL.CStringT*)((byte*)b + 8));
     }
 
     /// <summary>
@@ -1378,14 +1378,14 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void XpDateClear(CXpDate* b)
     {
-        CStringEmpty((ATL.cd*)((byte*)b + 92));
-        CStringEmpty((ATL.cd*)((byte*)b + 96));
-        CStringEmpty((ATL.cd*)((byte*)b + 100));
-        CStringEmpty((ATL.cd*)((byte*)b + 104));
-        CStringEmpty((ATL.cd*)((byte*)b + 108));
-        CStringEmpty((ATL.cd*)((byte*)b + 112));
-        CStringEmpty((ATL.cd*)((byte*)b + 116));
-        CStringEmpty((ATL.cd*)((byte*)b + 120));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 92));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 96));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 100));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 104));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 108));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 112));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 116));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 120));
         *(int*)((byte*)b + 124) = 0;
         *(int*)((byte*)b + 128) = 0;
         *(int*)((byte*)b + 132) = 0;

@@ -329,17 +329,17 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe int DoubleArrayGetSize(dk* self)
+    internal static unsafe int DoubleArrayGetSize(CArray<double, double>* self)
     {
         return self->count;
     }
 
-    internal static unsafe void DoubleArrayRemoveAll(dk* self)
+    internal static unsafe void DoubleArrayRemoveAll(CArray<double, double>* self)
     {
         DoubleArraySetSize(self, 0, -1);
     }
 
-    internal static unsafe void DoubleArrayCopy(dk* self, dk* src)
+    internal static unsafe void DoubleArrayCopy(CArray<double, double>* self, CArray<double, double>* src)
     {
         // Self-assignment returns before the resize, which would otherwise also act on the source.
         if (self == src)
@@ -356,7 +356,7 @@ internal partial class Module1
         CopyDoubles(data, source, src->count);
     }
 
-    internal static unsafe void DoubleArraySerialize(dk* self, CArchive* archive)
+    internal static unsafe void DoubleArraySerialize(CArray<double, double>* self, CArchive* archive)
     {
         // When storing, the count is written before the elements. When loading, the count is read
         // first and the array is resized to it, so SerializeDoubles always works with the final
@@ -650,15 +650,15 @@ internal partial class Module1
         return ObjectGetThisClass();
     }
 
-    internal static unsafe void StringStreamDestructBase(std.fw* self)
+    internal static unsafe void StringStreamDestructBase(std.basic_ostringstream* self)
     {
         // The virtual base lies 80 bytes into the object.
-        std.fw* virtualBase = (std.fw*) ((byte*) self + 80);
+        std.basic_ostringstream* virtualBase = (std.basic_ostringstream*) ((byte*) self + 80);
         StringStreamDestruct(virtualBase);
-        IosDestruct((std.gv*) virtualBase);
+        IosDestruct((std.basic_ios*) virtualBase);
     }
 
-    internal static unsafe sbyte* StringCStr(std.fn* self)
+    internal static unsafe sbyte* StringCStr(std.basic_string* self)
     {
         sbyte* text = (sbyte*) self;
         // At a capacity of 16 or more the text is kept in a heap buffer; below that it sits inline
@@ -668,24 +668,24 @@ internal partial class Module1
         return text;
     }
 
-    internal static unsafe void StringStreamSetString(std.fw* self, std.fn* _Newstr)
+    internal static unsafe void StringStreamSetString(std.basic_ostringstream* self, std.basic_string* _Newstr)
     {
-        StringBufInit((std.gp*) ((byte*) self + 4), _Newstr);
+        StringBufInit((std.basic_stringbuf*) ((byte*) self + 4), _Newstr);
     }
 
-    internal static unsafe int StringBufPBackFail(std.gp* self, int _Meta)
+    internal static unsafe int StringBufPBackFail(std.basic_stringbuf* self, int _Meta)
     {
-        sbyte* next = StreamBufGptr((std.gu*) self);
+        sbyte* next = StreamBufGptr((std.basic_streambuf*) self);
         // Put-back needs a character before the read position. In addition, the value must be EOF,
         // or equal the previous character, or bit 2 of _Mystate must be clear.
-        if (next != null && next > StreamBufEback((std.gu*) self))
+        if (next != null && next > StreamBufEback((std.basic_streambuf*) self))
         {
             if (-1 == _Meta || (sbyte) _Meta == next[-1] || (self->_Mystate & 2) == 0)
             {
-                StreamBufGbump((std.gu*) self, -1);
+                StreamBufGbump((std.basic_streambuf*) self, -1);
                 // EOF only steps back; any other value also overwrites the previous character.
                 if (-1 != _Meta)
-                    *StreamBufGptr((std.gu*) self) = (sbyte) _Meta;
+                    *StreamBufGptr((std.basic_streambuf*) self) = (sbyte) _Meta;
                 int result;
                 // A successful put-back of EOF reports 0, so it is not mistaken for the -1 failure
                 // result.
@@ -708,7 +708,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void StringDataDestruct(std.hh* self)
+    internal static unsafe void StringDataDestruct(std._String_val* self)
     {
     }
 
@@ -722,16 +722,16 @@ internal partial class Module1
         return self->_Ok;
     }
 
-    internal static unsafe void StringBufferDestruct(std.hh._Bxty* self)
+    internal static unsafe void StringBufferDestruct(std._String_val._Bxty* self)
     {
     }
 
-    internal static unsafe bool StringIsLarge(std.hh* self)
+    internal static unsafe bool StringIsLarge(std._String_val* self)
     {
         return 16U <= self->_Myres;
     }
 
-    internal static unsafe sbyte* StringDataPtr(std.hh* self)
+    internal static unsafe sbyte* StringDataPtr(std._String_val* self)
     {
         sbyte* text = (sbyte*) self;
         if (16U <= self->_Myres)
@@ -739,7 +739,7 @@ internal partial class Module1
         return text;
     }
 
-    internal static unsafe sbyte* StringDataPtrConst(std.hh* self)
+    internal static unsafe sbyte* StringDataPtrConst(std._String_val* self)
     {
         sbyte* text = (sbyte*) self;
         if (16U <= self->_Myres)
@@ -747,36 +747,36 @@ internal partial class Module1
         return text;
     }
 
-    internal static unsafe std.hl* AllocatorCopyConstruct(std.hl* self, std.hl* _Al)
+    internal static unsafe std.allocator* AllocatorCopyConstruct(std.allocator* self, std.allocator* _Al)
     {
         return self;
     }
 
-    internal static unsafe std.hh* StringValueGetData(std.gz* self)
+    internal static unsafe std._String_val* StringValueGetData(std.gz* self)
     {
-        return (std.hh*) self;
+        return (std._String_val*) self;
     }
 
-    internal static unsafe std.hh* StringValueGetDataConst(std.gz* self)
+    internal static unsafe std._String_val* StringValueGetDataConst(std.gz* self)
     {
-        return (std.hh*) self;
+        return (std._String_val*) self;
     }
 
-    internal static unsafe std.hl* StringValueGetAllocator(std.gz* self)
+    internal static unsafe std.allocator* StringValueGetAllocator(std.gz* self)
     {
-        return (std.hl*) self;
+        return (std.allocator*) self;
     }
 
-    internal static unsafe std.hl* StringValueGetAllocatorConst(std.gz* self)
+    internal static unsafe std.allocator* StringValueGetAllocatorConst(std.gz* self)
     {
-        return (std.hl*) self;
+        return (std.allocator*) self;
     }
 
     internal static unsafe void StringValueFreeProxy(std.gz* self)
     {
     }
 
-    internal static unsafe void StringTidy(std.fn* self)
+    internal static unsafe void StringTidy(std.basic_string* self)
     {
         // This leaves an empty string: size 0, capacity 15 (the inline limit), and a terminator in
         // the inline buffer.
@@ -785,7 +785,7 @@ internal partial class Module1
         *(sbyte*) self = (sbyte) 0;
     }
 
-    internal static unsafe uint StringMaxSize(std.fn* self)
+    internal static unsafe uint StringMaxSize(std.basic_string* self)
     {
         return int.MaxValue;
     }
@@ -801,12 +801,12 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe uint StringSize(std.fn* self)
+    internal static unsafe uint StringSize(std.basic_string* self)
     {
         return self->_Mysize;
     }
 
-    internal static unsafe std.fn* StringAssign(std.fn* self, sbyte* _Ptr)
+    internal static unsafe std.basic_string* StringAssign(std.basic_string* self, sbyte* _Ptr)
     {
         sbyte* end = _Ptr;
         if (*_Ptr != (sbyte) 0)
@@ -821,7 +821,7 @@ internal partial class Module1
         return StringAssign(self, _Ptr, (uint) length);
     }
 
-    internal static unsafe void StringBufInit(std.gp* self, std.fn* _Newstr)
+    internal static unsafe void StringBufInit(std.basic_stringbuf* self, std.basic_string* _Newstr)
     {
         StringBufTidy(self);
         uint size = _Newstr->_Mysize;
@@ -832,7 +832,7 @@ internal partial class Module1
         StringBufInitBuffer(self, text, size, (int) self->_Mystate);
     }
 
-    internal static unsafe sbyte* AllocateChars(std.hl* self, uint _Count)
+    internal static unsafe sbyte* AllocateChars(std.allocator* self, uint _Count)
     {
         void* pData;
         // Requests of 4096 bytes or more go through AllocateAligned. Zero gives null without allocating.
@@ -845,33 +845,33 @@ internal partial class Module1
         return (sbyte*) pData;
     }
 
-    internal static unsafe long StreamPositionToLong(std.gq* self)
+    internal static unsafe long StreamPositionToLong(std.fpos* self)
     {
         // The position is the sum of the 64-bit values at offsets 0 and 8.
         return *(long*) ((byte*) self + 8) + *(long*) self;
     }
 
-    internal static unsafe std.hh* StringGetData(std.hd* self)
+    internal static unsafe std._String_val* StringGetData(std.hd* self)
     {
-        return (std.hh*) self;
+        return (std._String_val*) self;
     }
 
-    internal static unsafe std.hh* StringGetDataConst(std.hd* self)
+    internal static unsafe std._String_val* StringGetDataConst(std.hd* self)
     {
-        return (std.hh*) self;
+        return (std._String_val*) self;
     }
 
-    internal static unsafe std.hl* StringGetAllocator(std.hd* self)
+    internal static unsafe std.allocator* StringGetAllocator(std.hd* self)
     {
-        return (std.hl*) self;
+        return (std.allocator*) self;
     }
 
-    internal static unsafe std.hl* StringGetAllocatorConst(std.hd* self)
+    internal static unsafe std.allocator* StringGetAllocatorConst(std.hd* self)
     {
-        return (std.hl*) self;
+        return (std.allocator*) self;
     }
 
-    internal static unsafe uint AllocatorMaxSize(std.hl* allocator)
+    internal static unsafe uint AllocatorMaxSize(std.allocator* allocator)
     {
         return uint.MaxValue;
     }
@@ -894,7 +894,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe std.hl* AllocatorSelectOnCopy(std.hl* self)
+    internal static unsafe std.allocator* AllocatorSelectOnCopy(std.allocator* self)
     {
         return self;
     }
@@ -910,12 +910,12 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe int DoubleArrayIsEmpty(dk* self)
+    internal static unsafe int DoubleArrayIsEmpty(CArray<double, double>* self)
     {
         return self->count != 0 ? 0 : 1;
     }
 
-    internal static unsafe double* DoubleArrayElementAt(dk* self, int nIndex)
+    internal static unsafe double* DoubleArrayElementAt(CArray<double, double>* self, int nIndex)
     {
         // Valid indices run from 0 to count - 1; any other index throws.
         if (nIndex >= self->count || nIndex < 0)
@@ -923,18 +923,18 @@ internal partial class Module1
         return self->data + nIndex;
     }
 
-    internal static unsafe double* DoubleArrayElementAtConst(dk* self, int nIndex)
+    internal static unsafe double* DoubleArrayElementAtConst(CArray<double, double>* self, int nIndex)
     {
         if (nIndex >= self->count || nIndex < 0)
             AfxThrowInvalidArgException();
         return self->data + nIndex;
     }
 
-    internal static unsafe CArchive* ArchiveWriteString(CArchive* self, ATL.ce* str)
+    internal static unsafe CArchive* ArchiveWriteString(CArchive* self, ATL.CStringT* str)
     {
         // The length prefix is written before the characters, so a reader must read it first.
-        AfxWriteStringLength(self, (uint) CStringGetLength((ATL.cd*) str), 0);
-        ArchiveWrite(self, (void*) CStringGetString((ATL.cd*) str), (uint) CStringGetLength((ATL.cd*) str));
+        AfxWriteStringLength(self, (uint) CStringGetLength((ATL.CSimpleStringT*) str), 0);
+        ArchiveWrite(self, (void*) CStringGetString((ATL.CSimpleStringT*) str), (uint) CStringGetLength((ATL.CSimpleStringT*) str));
         return self;
     }
 
@@ -943,12 +943,12 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe std.hl* ForwardAllocator(std.hl* _Arg)
+    internal static unsafe std.allocator* ForwardAllocator(std.allocator* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.fn* MoveString(std.fn* _Arg)
+    internal static unsafe std.basic_string* MoveString(std.basic_string* _Arg)
     {
         return _Arg;
     }
@@ -973,16 +973,16 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe void AllocatorDestroyPointer(std.hl* allocator, sbyte** _Ptr)
+    internal static unsafe void AllocatorDestroyPointer(std.allocator* allocator, sbyte** _Ptr)
     {
     }
 
-    internal static unsafe void AllocatorConstructPointer(std.hl* allocator, sbyte** _Ptr, sbyte** value)
+    internal static unsafe void AllocatorConstructPointer(std.allocator* allocator, sbyte** _Ptr, sbyte** value)
     {
         *_Ptr = *value;
     }
 
-    internal static unsafe std.hh* MoveStringData(std.hh* _Val)
+    internal static unsafe std._String_val* MoveStringData(std._String_val* _Val)
     {
         return _Val;
     }
@@ -997,7 +997,7 @@ internal partial class Module1
         return (void*) 0;
     }
 
-    internal static unsafe ATL.ie* TempBufferWideConstruct(ATL.ie* self, uint nElements)
+    internal static unsafe ATL.CTempBuffer<char>* TempBufferWideConstruct(ATL.CTempBuffer<char>* self, uint nElements)
     {
         void** data = (void**) self;
         *data = null;
@@ -1011,7 +1011,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe ATL.ig* TempBufferConstruct(ATL.ig* self, uint nElements)
+    internal static unsafe ATL.CTempBuffer<sbyte>* TempBufferConstruct(ATL.CTempBuffer<sbyte>* self, uint nElements)
     {
         void** data = (void**) self;
         *data = null;
@@ -1025,7 +1025,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.hh._Bxty* BufferConstruct(std.hh._Bxty* self)
+    internal static unsafe std._String_val._Bxty* BufferConstruct(std._String_val._Bxty* self)
     {
         return self;
     }

@@ -27,11 +27,11 @@ internal struct CChildFrame { }
 [StructLayout(LayoutKind.Explicit, Size = 120)]
 internal struct CCoeffData
 {
-    [FieldOffset(4)] internal dk time_offset;
-    [FieldOffset(24)] internal dk current_density;
-    [FieldOffset(44)] internal dk temperature;
-    [FieldOffset(64)] internal dk pressure;
-    [FieldOffset(84)] internal dk impedance;
+    [FieldOffset(4)] internal CArray<double, double> time_offset;
+    [FieldOffset(24)] internal CArray<double, double> current_density;
+    [FieldOffset(44)] internal CArray<double, double> temperature;
+    [FieldOffset(64)] internal CArray<double, double> pressure;
+    [FieldOffset(84)] internal CArray<double, double> impedance;
     [FieldOffset(104)] internal double last_dc_offset;
     [FieldOffset(112)] internal int last_waveform_repeat_count;
 }
@@ -125,7 +125,7 @@ internal struct SWR_VALUE { }
 internal struct UNCERTAINTY_TEMPERATURE_VALUE { }
 internal struct UNCERTAINTY_VALUE { }
 internal struct iUSED_DEVICE { }
-internal struct nm { }
+internal struct TextEntry { }
 internal struct qr { }
 internal struct mm { }
 internal enum powermeter_channel_t { }

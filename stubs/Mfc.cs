@@ -437,7 +437,7 @@ internal unsafe partial class Module1
     }
 
     // CComboBox::GetLBText
-    internal static void ComboBoxGetLBText(CComboBox* self, int nIndex, ATL.ce* rString)
+    internal static void ComboBoxGetLBText(CComboBox* self, int nIndex, ATL.CStringT* rString)
     {
         Window w = Wnd(((CWnd*) self)->hWnd);
         CStringSet(rString, w != null && nIndex >= 0 && nIndex < w.Items.Count ? w.Items[nIndex] : "");
@@ -588,7 +588,7 @@ internal unsafe partial class Module1
 
     private static bool DdxSaving(CDataExchange* pDX) => *(int*) pDX != 0;
 
-    internal static void DDX_Text(CDataExchange* pDX, int nIDC, ATL.ce* value)
+    internal static void DDX_Text(CDataExchange* pDX, int nIDC, ATL.CStringT* value)
     {
         Window w = DdxPrepare(pDX, nIDC, true);
         if (DdxSaving(pDX))
@@ -652,14 +652,14 @@ internal unsafe partial class Module1
     }
 
     // Saving takes the combo's text; loading selects the matching item, else sets the text.
-    internal static void DDX_CBString(CDataExchange* pDX, int nIDC, ATL.ce* value)
+    internal static void DDX_CBString(CDataExchange* pDX, int nIDC, ATL.CStringT* value)
     {
         Window w = DdxPrepare(pDX, nIDC, false);
         if (DdxSaving(pDX))
         {
             CStringSet(value, w.Kind == WcDropList ? (w.CurSel >= 0 ? w.Items[w.CurSel] : "") : w.Text);
         }
-        else if (SendMessageA(w.Handle, 333, uint.MaxValue, (int) CStringGetString((ATL.cd*) value)) < 0)
+        else if (SendMessageA(w.Handle, 333, uint.MaxValue, (int) CStringGetString((ATL.CSimpleStringT*) value)) < 0)
         {
             w.Text = CStringGet(value);
         }
@@ -671,11 +671,11 @@ internal unsafe partial class Module1
             DdxFail(pDX, "Please enter an integer between " + minVal + " and " + maxVal + ".");
     }
 
-    internal static void DDV_MaxChars(CDataExchange* pDX, ATL.ce* value, int nChars)
+    internal static void DDV_MaxChars(CDataExchange* pDX, ATL.CStringT* value, int nChars)
     {
         if (DdxSaving(pDX))
         {
-            if (CStringGetLength((ATL.cd*) value) > nChars)
+            if (CStringGetLength((ATL.CSimpleStringT*) value) > nChars)
                 DdxFail(pDX, "Enter no more than " + nChars + " characters.");
         }
         else
@@ -793,12 +793,12 @@ internal unsafe partial class Module1
     private static sbyte* nilString;
 
     // CSimpleStringT::GetLength
-    internal static int CStringGetLength(ATL.cd* str) => *(int*) str == 0 ? 0 : *(int*) (*(int*) str - 12);
+    internal static int CStringGetLength(ATL.CSimpleStringT* str) => *(int*) str == 0 ? 0 : *(int*) (*(int*) str - 12);
 
     // CSimpleStringT::GetString
-    internal static sbyte* CStringGetString(ATL.cd* str) => *(int*) str == 0 ? EmptyChars() : (sbyte*) *(int*) str;
+    internal static sbyte* CStringGetString(ATL.CSimpleStringT* str) => *(int*) str == 0 ? EmptyChars() : (sbyte*) *(int*) str;
 
-    internal static void CStringSetChars(ATL.ce* str, sbyte* chars, int length)
+    internal static void CStringSetChars(ATL.CStringT* str, sbyte* chars, int length)
     {
         int old = *(int*) str;
         int block = 0;
@@ -816,41 +816,41 @@ internal unsafe partial class Module1
             free((void*) (old - 16));
     }
 
-    internal static void CStringSet(ATL.ce* str, string text)
+    internal static void CStringSet(ATL.CStringT* str, string text)
     {
         sbyte* chars = stackalloc sbyte[text.Length + 1];
         AnsiCopy(chars, text);
         CStringSetChars(str, chars, text.Length);
     }
 
-    internal static string CStringGet(ATL.ce* str) => new string(CStringGetString((ATL.cd*) str), 0, CStringGetLength((ATL.cd*) str));
+    internal static string CStringGet(ATL.CStringT* str) => new string(CStringGetString((ATL.CSimpleStringT*) str), 0, CStringGetLength((ATL.CSimpleStringT*) str));
 
-    internal static ATL.ce* CStringConstruct(ATL.ce* str)
+    internal static ATL.CStringT* CStringConstruct(ATL.CStringT* str)
     {
         *(int*) str = 0;
         return str;
     }
 
-    internal static ATL.ce* CStringConstruct(ATL.ce* dst, ATL.ce* src)
+    internal static ATL.CStringT* CStringConstruct(ATL.CStringT* dst, ATL.CStringT* src)
     {
         *(int*) dst = 0;
-        CStringSetChars(dst, CStringGetString((ATL.cd*) src), CStringGetLength((ATL.cd*) src));
+        CStringSetChars(dst, CStringGetString((ATL.CSimpleStringT*) src), CStringGetLength((ATL.CSimpleStringT*) src));
         return dst;
     }
 
-    internal static void CStringDestruct(ATL.ce* str) => CStringSetChars(str, null, 0);
+    internal static void CStringDestruct(ATL.CStringT* str) => CStringSetChars(str, null, 0);
 
-    internal static ATL.ce* CStringAssign(ATL.ce* dst, ATL.ce* src)
+    internal static ATL.CStringT* CStringAssign(ATL.CStringT* dst, ATL.CStringT* src)
     {
         if (dst != src)
-            CStringSetChars(dst, CStringGetString((ATL.cd*) src), CStringGetLength((ATL.cd*) src));
+            CStringSetChars(dst, CStringGetString((ATL.CSimpleStringT*) src), CStringGetLength((ATL.CSimpleStringT*) src));
         return dst;
     }
 
     // CStringT::Compare: byte-wise, as strcmp.
-    internal static int CStringCompare(ATL.ce* str, sbyte* psz)
+    internal static int CStringCompare(ATL.CStringT* str, sbyte* psz)
     {
-        byte* a = (byte*) CStringGetString((ATL.cd*) str);
+        byte* a = (byte*) CStringGetString((ATL.CSimpleStringT*) str);
         byte* b = (byte*) psz;
         while (*a != 0 && *a == *b)
         {
@@ -861,17 +861,17 @@ internal unsafe partial class Module1
     }
 
     // CSimpleStringT::GetAt and operator[]: 0..length, else E_INVALIDARG.
-    internal static sbyte CStringGetAt(ATL.cd* str, int iChar)
+    internal static sbyte CStringGetAt(ATL.CSimpleStringT* str, int iChar)
     {
         if (iChar < 0 || iChar > CStringGetLength(str))
             AfxThrowInvalidArgException();
         return CStringGetString(str)[iChar];
     }
 
-    internal static sbyte CStringItem(ATL.cd* str, int iChar) => CStringGetAt(str, iChar);
+    internal static sbyte CStringItem(ATL.CSimpleStringT* str, int iChar) => CStringGetAt(str, iChar);
 
     // CSimpleStringT::SetAt
-    internal static void CStringSetAt(ATL.cd* str, int iChar, sbyte ch)
+    internal static void CStringSetAt(ATL.CSimpleStringT* str, int iChar, sbyte ch)
     {
         if (iChar < 0 || iChar >= CStringGetLength(str))
             AfxThrowInvalidArgException();
@@ -881,18 +881,18 @@ internal unsafe partial class Module1
     internal static ATL.IAtlStringMgr* AfxGetStringManager() => AtlStringMgrGetInstance();
 
     // CStringT::ReverseFind
-    internal static int CStringReverseFind(ATL.ce* str, int ch)
+    internal static int CStringReverseFind(ATL.CStringT* str, int ch)
     {
-        sbyte* chars = CStringGetString((ATL.cd*) str);
-        for (int i = CStringGetLength((ATL.cd*) str) - 1; i >= 0; i--)
+        sbyte* chars = CStringGetString((ATL.CSimpleStringT*) str);
+        for (int i = CStringGetLength((ATL.CSimpleStringT*) str) - 1; i >= 0; i--)
             if (chars[i] == (sbyte) ch)
                 return i;
         return -1;
     }
 
-    internal static void CStringEmpty(ATL.cd* str) => CStringSetChars((ATL.ce*) str, null, 0);
+    internal static void CStringEmpty(ATL.CSimpleStringT* str) => CStringSetChars((ATL.CStringT*) str, null, 0);
 
-    internal static bool CStringIsEmpty(ATL.cd* str) => CStringGetLength(str) == 0;
+    internal static bool CStringIsEmpty(ATL.CSimpleStringT* str) => CStringGetLength(str) == 0;
 
     // ---- CArray family: data +4, size +8, max +12, grow-by +16 ----
 
@@ -904,7 +904,7 @@ internal unsafe partial class Module1
             a[4] = nGrowBy;
         if (strings)
             for (int i = nNewSize; i < a[2]; i++)
-                CStringDestruct((ATL.ce*) (a[1] + i * 4));
+                CStringDestruct((ATL.CStringT*) (a[1] + i * 4));
         if (nNewSize == 0)
         {
             free((void*) a[1]);
@@ -934,7 +934,7 @@ internal unsafe partial class Module1
     }
 
     // CArray<double,double>::SetSize
-    internal static void DoubleArraySetSize(dk* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 8, false);
+    internal static void DoubleArraySetSize(CArray<double, double>* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 8, false);
 
     // CStringArray::SetSize
     internal static void StringArraySetSize(CStringArray* self, int nNewSize, int nGrowBy) => ArraySetSize((int*) self, nNewSize, nGrowBy, 4, true);
@@ -955,11 +955,11 @@ internal unsafe partial class Module1
             AfxThrowInvalidArgException();
         if (nIndex >= *(int*) ((byte*) self + 8))
             StringArraySetSize(self, nIndex + 1, -1);
-        ATL.ce* element = (ATL.ce*) (*(int*) ((byte*) self + 4) + nIndex * 4);
+        ATL.CStringT* element = (ATL.CStringT*) (*(int*) ((byte*) self + 4) + nIndex * 4);
         CStringSetChars(element, s, (int) CharTraitsLength(s));
     }
 
-    internal static void StringArraySetAtGrow(CStringArray* self, int nIndex, ATL.ce* s) => StringArraySetAtGrow(self, nIndex, CStringGetString((ATL.cd*) s));
+    internal static void StringArraySetAtGrow(CStringArray* self, int nIndex, ATL.CStringT* s) => StringArraySetAtGrow(self, nIndex, CStringGetString((ATL.CSimpleStringT*) s));
 
     // ---- CFile and CArchive: the mode at +24 (bit 0 = loading), the CFile at +36, its name at +20 ----
 
@@ -979,7 +979,7 @@ internal unsafe partial class Module1
         }
         CFile* file = (CFile*) malloc(16);
         Files[(int) file] = stream;
-        CStringSet((ATL.ce*) ((byte*) file + 8), path);
+        CStringSet((ATL.CStringT*) ((byte*) file + 8), path);
         return file;
     }
 
@@ -987,7 +987,7 @@ internal unsafe partial class Module1
     {
         if (Files.Remove((int) file, out FileStream stream))
             stream.Dispose();
-        CStringDestruct((ATL.ce*) ((byte*) file + 8));
+        CStringDestruct((ATL.CStringT*) ((byte*) file + 8));
         free(file);
     }
 
@@ -997,7 +997,7 @@ internal unsafe partial class Module1
         archiveMaps.Remove((int) self);
         self->m_nMode = (int) nMode;
         *(int*) ((byte*) self + 36) = (int) file;
-        CStringConstruct((ATL.ce*) ((byte*) self + 20), (ATL.ce*) ((byte*) file + 8));
+        CStringConstruct((ATL.CStringT*) ((byte*) self + 20), (ATL.CStringT*) ((byte*) file + 8));
         return self;
     }
 
@@ -1005,7 +1005,7 @@ internal unsafe partial class Module1
     internal static void ArchiveClose(CArchive* self)
     {
         Files[*(int*) ((byte*) self + 36)].Flush();
-        CStringDestruct((ATL.ce*) ((byte*) self + 20));
+        CStringDestruct((ATL.CStringT*) ((byte*) self + 20));
     }
 
     private static FileStream ArchiveStream(CArchive* ar) => Files[*(int*) ((byte*) (uint) (nint) ar + 36)];

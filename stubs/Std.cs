@@ -18,7 +18,7 @@ internal unsafe partial class Module1
 
     // basic_string::assign(ptr, count). Text inline at +0 while _Myres (+20) < 16, else the pointer
     // at +0 (written with zeros above it, as the files read it 8 bytes wide); _Mysize at +16.
-    internal static std.fn* StringAssign(std.fn* self, sbyte* ptr, uint count)
+    internal static std.basic_string* StringAssign(std.basic_string* self, sbyte* ptr, uint count)
     {
         byte* s = (byte*) (uint) (nint) self;
         ptr = (sbyte*) (uint) (nint) ptr;
@@ -50,14 +50,14 @@ internal unsafe partial class Module1
         }
         *(uint*) (s + 16) = count;
         text[count] = 0;
-        return (std.fn*) s;
+        return (std.basic_string*) s;
     }
 
     // basic_string copy assignment; self-assignment leaves the string as it is.
-    internal static std.fn* StringAssign(std.fn* self, std.fn* right)
+    internal static std.basic_string* StringAssign(std.basic_string* self, std.basic_string* right)
     {
-        self = (std.fn*) (uint) (nint) self;
-        right = (std.fn*) (uint) (nint) right;
+        self = (std.basic_string*) (uint) (nint) self;
+        right = (std.basic_string*) (uint) (nint) right;
         if (self != right)
             StringAssign(self, StringCStr(right), right->_Mysize);
         return self;
@@ -76,14 +76,14 @@ internal unsafe partial class Module1
 
     // max_element over 24-byte strings (the iterators hold the element pointer as int at +0): the
     // fragment's _Max_element_unchecked finds the first largest, or gives last for an empty range.
-    internal static std.adb* max_element(std.adb* result, std.adb _First, std.adb _Last, std.adk _Pred)
+    internal static std._Array_iterator* max_element(std._Array_iterator* result, std._Array_iterator _First, std._Array_iterator _Last, std.less _Pred)
     {
-        result = (std.adb*) (uint) (nint) result;
-        *(int*) result = (int) _Max_element_unchecked((std.fn*) (uint) _First.ptr, (std.fn*) (uint) _Last.ptr, _Pred);
+        result = (std._Array_iterator*) (uint) (nint) result;
+        *(int*) result = (int) _Max_element_unchecked((std.basic_string*) (uint) _First.ptr, (std.basic_string*) (uint) _Last.ptr, _Pred);
         return result;
     }
 
-    // The stringbuf (std.gp) keeps MSVC's streambuf layout: first +4/+8, next +20/+24, count
+    // The stringbuf (std.basic_stringbuf) keeps MSVC's streambuf layout: first +4/+8, next +20/+24, count
     // +36/+40 for get/put, reached through the pointer-to-pointer members +12/+16, +28/+32,
     // +44/+48 (set up here, since nothing in the port constructs them); locale +52,
     // _Seekhigh +56, _Mystate +60.
@@ -114,7 +114,7 @@ internal unsafe partial class Module1
     }
 
     // basic_stringbuf::_Tidy: frees an owned buffer (eback .. _Seekhigh) and empties both areas.
-    internal static void StringBufTidy(std.gp* self)
+    internal static void StringBufTidy(std.basic_stringbuf* self)
     {
         byte* s = (byte*) (uint) (nint) self;
         if ((*(int*) (s + 60) & 1) != 0)
@@ -130,7 +130,7 @@ internal unsafe partial class Module1
 
     // basic_stringbuf::_Init: copies the text into an owned buffer unless the mode is both
     // _Noread (4) and _Constant (2); _Atend (16) puts the write position at the end.
-    internal static void StringBufInitBuffer(std.gp* self, sbyte* ptr, uint count, int state)
+    internal static void StringBufInitBuffer(std.basic_stringbuf* self, sbyte* ptr, uint count, int state)
     {
         byte* s = (byte*) (uint) (nint) self;
         *(int*) (s + 56) = 0;
@@ -153,21 +153,21 @@ internal unsafe partial class Module1
     }
 
     // ~basic_ostringstream from its basic_ios vbase: the stringbuf sits 76 bytes before it.
-    internal static void StringStreamDestruct(std.fw* vbase)
+    internal static void StringStreamDestruct(std.basic_ostringstream* vbase)
     {
         byte* sb = (byte*) (uint) (nint) vbase - 76;
-        StringBufTidy((std.gp*) sb);
+        StringBufTidy((std.basic_stringbuf*) sb);
         *(int*) (sb + 52) = 0;
     }
 
     // ~basic_ios / ~ios_base: nothing in the port gives ios_base a locale, callbacks or word
     // arrays, so there is nothing to free.
-    internal static void IosDestruct(std.gv* self)
+    internal static void IosDestruct(std.basic_ios* self)
     {
     }
 
     // gbump(n): *_IGnext += n, *_IGcount -= n.
-    internal static void StreamBufGbump(std.gu* self, int n)
+    internal static void StreamBufGbump(std.basic_streambuf* self, int n)
     {
         byte* s = (byte*) (uint) (nint) self;
         *(int*) (uint) *(int*) (s + 28) += n;
@@ -175,21 +175,21 @@ internal unsafe partial class Module1
     }
 
     // gptr(): *_IGnext, null without a get area.
-    internal static sbyte* StreamBufGptr(std.gu* self)
+    internal static sbyte* StreamBufGptr(std.basic_streambuf* self)
     {
         int next = *(int*) ((uint) (nint) self + 28);
         return next == 0 ? null : (sbyte*) (uint) *(int*) (uint) next;
     }
 
     // eback(): *_IGfirst, null without a get area.
-    internal static sbyte* StreamBufEback(std.gu* self)
+    internal static sbyte* StreamBufEback(std.basic_streambuf* self)
     {
         int first = *(int*) ((uint) (nint) self + 12);
         return first == 0 ? null : (sbyte*) (uint) *(int*) (uint) first;
     }
 
     // complex<double> *= (re +0, im +8).
-    internal static void ComplexBaseMul(vz* self, vw* right)
+    internal static void ComplexBaseMul(_Complex_base* self, complex* right)
     {
         double* x = (double*) (uint) (nint) self, y = (double*) (uint) (nint) right;
         double a = x[0], b = x[1], c = y[0], d = y[1];
@@ -198,7 +198,7 @@ internal unsafe partial class Module1
     }
 
     // complex<double> /= by Smith's method; NaN both parts for a NaN or zero divisor.
-    internal static void ComplexBaseDiv(vz* self, vw* right)
+    internal static void ComplexBaseDiv(_Complex_base* self, complex* right)
     {
         double* x = (double*) (uint) (nint) self, y = (double*) (uint) (nint) right;
         double a = x[0], b = x[1], c = y[0], d = y[1];

@@ -80,14 +80,15 @@ internal unsafe struct CWnd
     [FieldOffset(32)] internal int hWnd;
     internal HWND__* m_hWnd => (HWND__*) hWnd;
 }
-[StructLayout(LayoutKind.Explicit, Size = 20)]
-internal unsafe struct dk
+[StructLayout(LayoutKind.Sequential, Size = 20)]
+internal unsafe struct CArray<TYPE, ARG_TYPE> where TYPE : unmanaged
 {
-    [FieldOffset(4)] internal int pData;
-    [FieldOffset(8)] internal int count;
-    [FieldOffset(12)] internal int max;
-    [FieldOffset(16)] internal int growBy;
-    internal double* data => (double*) pData;
+    private int vfptr;
+    internal int pData;
+    internal int count;
+    internal int max;
+    internal int growBy;
+    internal TYPE* data => (TYPE*) pData;
 }
 [StructLayout(LayoutKind.Sequential, Size = 20)]
 internal struct qp { }
@@ -112,18 +113,17 @@ internal struct tagPOINT { internal int x, y; }
 internal struct tagRECT { internal int left, top, right, bottom; }
 internal struct tagVARIANT { }
 internal struct tagWINDOWPLACEMENT { }
-internal struct vw { }
-internal struct vz { }
+internal struct complex { }
+internal struct _Complex_base { }
 internal enum AFX_HELP_TYPE { }
 
 namespace ATL
 {
-    internal struct ce { }
-    internal struct cd { }
+    internal struct CStringT { }
+    internal struct CSimpleStringT { }
     internal struct CTime { }
-    internal struct ie { }
-    internal struct ig { }
-    internal struct ahj { }
+    internal struct CTempBuffer<T> where T : unmanaged { }
+    internal struct CSimpleArray<T> where T : unmanaged { }
     internal struct ahu { }
     internal struct ahw { }
     internal struct ahy { }
@@ -170,14 +170,14 @@ namespace ATL
 namespace std
 {
     [StructLayout(LayoutKind.Explicit, Size = 24)]
-    internal unsafe struct fn
+    internal unsafe struct basic_string
     {
-        [FieldOffset(0)] internal hh._Bxty _Bx;
+        [FieldOffset(0)] internal _String_val._Bxty _Bx;
         [FieldOffset(16)] internal uint _Mysize;
         [FieldOffset(20)] internal uint _Myres;
     }
     [StructLayout(LayoutKind.Explicit, Size = 24)]
-    internal unsafe struct hh
+    internal unsafe struct _String_val
     {
         [StructLayout(LayoutKind.Explicit, Size = 16)]
         internal struct _Bxty
@@ -191,31 +191,31 @@ namespace std
     }
     internal struct gz { }
     internal struct hd { }
-    internal struct hl { }
-    internal struct fw { }
+    internal struct allocator { }
+    internal struct basic_ostringstream { }
     [StructLayout(LayoutKind.Explicit, Size = 76)]
-    internal struct gp
+    internal struct basic_stringbuf
     {
         // basic_stringbuf: the streambuf's pointers (+4 .. +48), then _Seekhigh +56 and _Mystate +60.
         [FieldOffset(60)] internal int _Mystate;
     }
-    internal struct gq { }
+    internal struct fpos { }
     internal struct gs { internal struct sentry { internal int stream; internal bool _Ok; } }
-    internal struct gu { }
-    internal struct gv { }
+    internal struct basic_streambuf { }
+    internal struct basic_ios { }
     internal struct ml { }
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct adb
+    internal struct _Array_iterator
     {
         // Iterator over 24-byte strings: the element pointer as int at +0 (8 bytes, so the files'
         // 8-byte reads of it see zeros above).
         [FieldOffset(0)] internal int ptr;
     }
-    internal struct adk { }
-    internal struct adl { }
-    internal struct adm { }
-    internal struct et { }
-    internal struct vw { }
+    internal struct less { }
+    internal struct array { }
+    internal struct _Array_const_iterator { }
+    internal struct random_access_iterator_tag { }
+    internal struct complex { }
     internal struct exception_ptr { }
     internal struct _Container_base0 { }
     internal unsafe struct _Container_base12

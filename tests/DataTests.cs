@@ -7,16 +7,16 @@ using static Native;
 
 public unsafe class DataTests
 {
-    internal static dk* Doubles(params double[] values)
+    internal static CArray<double, double>* Doubles(params double[] values)
     {
-        dk* a = New<dk>(20);
+        CArray<double, double>* a = New<CArray<double, double>>(20);
         Module1.DoubleArraySetSize(a, values.Length, -1);
         for (int i = 0; i < values.Length; i++)
             *Module1.DoubleArrayElementAt(a, i) = values[i];
         return a;
     }
 
-    internal static double[] Values(dk* a)
+    internal static double[] Values(CArray<double, double>* a)
     {
         double[] values = new double[Module1.DoubleArrayGetSize(a)];
         for (int i = 0; i < values.Length; i++)
@@ -27,8 +27,8 @@ public unsafe class DataTests
     [Fact]
     public void J01_DoubleArrays()
     {
-        dk* a = Doubles(1, 2, 3, 4);
-        dk* b = New<dk>(20);
+        CArray<double, double>* a = Doubles(1, 2, 3, 4);
+        CArray<double, double>* b = New<CArray<double, double>>(20);
         Assert.Equal(1, Module1.DoubleArrayIsEmpty(b));
         Module1.DoubleArrayCopy(b, a);
         Module1.DoubleArrayRemoveAt(b, 1, 2);
@@ -45,7 +45,7 @@ public unsafe class DataTests
     [Fact]
     public void DoubleArrayIndexOutsideTheCountThrows()
     {
-        dk* a = Doubles(1, 2);
+        CArray<double, double>* a = Doubles(1, 2);
         Assert.Throws<InvalidArgException>(() => { Module1.DoubleArrayElementAt(a, 2); });
         Assert.Throws<InvalidArgException>(() => { Module1.DoubleArrayGetAt(a, -1); });
         Assert.Throws<InvalidArgException>(() => Module1.DoubleArrayRemoveAt(a, 1, 2));
@@ -94,7 +94,7 @@ public unsafe class DataTests
         Assert.Equal(1, Module1.ArchiveIsStoring(ar));
         Module1.DoubleArraySerialize(Doubles(1.25, -2, 3e10), ar);
         Module1.ArchiveWriteInt(ar, -7);
-        ATL.ce* text = New<ATL.ce>(4);
+        ATL.CStringT* text = New<ATL.CStringT>(4);
         Module1.CStringSet(text, "abc");
         Module1.ArchiveWriteString(ar, text);
         CObject* ob = Module1.EpromDataCreateObject();
@@ -113,8 +113,8 @@ public unsafe class DataTests
         ar = OpenArchive(path, true);
         Assert.Equal(1, Module1.ArchiveIsLoading(ar));
         CArchive* copy = Module1.ArchiveCopyConstruct(New<CArchive>(48), ar);
-        Assert.Equal("", Module1.CStringGet((ATL.ce*) ((byte*) copy + 20)));
-        dk* loaded = New<dk>(20);
+        Assert.Equal("", Module1.CStringGet((ATL.CStringT*) ((byte*) copy + 20)));
+        CArray<double, double>* loaded = New<CArray<double, double>>(20);
         Module1.DoubleArraySerialize(loaded, ar);
         Assert.Equal(new double[] { 1.25, -2, 3e10 }, Values(loaded));
         int i;
@@ -140,7 +140,7 @@ public unsafe class DataTests
         CloseArchive(ar);
         File.WriteAllBytes(path, File.ReadAllBytes(path)[..^4]);
         ar = OpenArchive(path, true);
-        ArchiveException e = Assert.Throws<ArchiveException>(() => Module1.DoubleArraySerialize(New<dk>(20), ar));
+        ArchiveException e = Assert.Throws<ArchiveException>(() => Module1.DoubleArraySerialize(New<CArray<double, double>>(20), ar));
         Assert.Equal(3, e.m_cause);
         Assert.Throws<InvalidArgException>(() => Module1.SerializeDoubles(ar, null, 1));
         CloseArchive(ar);
@@ -164,7 +164,7 @@ public unsafe class DataTests
         Module1.TempResetFactors(copy);
         Assert.Equal(1.0, Module1.TempGetFactor(copy, 1, 2));
         Module1.teu(copy, null);
-        Assert.Equal(0, Module1.DoubleArrayGetSize((dk*) ((byte*) copy + 132)));
+        Assert.Equal(0, Module1.DoubleArrayGetSize((CArray<double, double>*) ((byte*) copy + 132)));
 
         CVar* var = New<CVar>(168);
         Module1.VarInitCorrectionTable(var, Doubles(1e6, 2e6, 3e6), Doubles(-20, 0));
@@ -192,7 +192,7 @@ public unsafe class DataTests
         Module1.TempGetSize(temp, &tempMax, &levMax);
         Assert.Equal((7, 7), (tempMax, levMax));
         Module1.InitCorrectionTable(null, temp, Doubles(new double[40]), Doubles(new double[49]));
-        Assert.Equal(1960, Module1.DoubleArrayGetSize((dk*) ((byte*) temp + 132)));
+        Assert.Equal(1960, Module1.DoubleArrayGetSize((CArray<double, double>*) ((byte*) temp + 132)));
     }
 
     [Fact]
@@ -256,15 +256,15 @@ public unsafe class DataTests
     [Fact]
     public void J14_TemporaryBuffers()
     {
-        ATL.ig* small = New<ATL.ig>(132);
+        ATL.CTempBuffer<sbyte>* small = New<ATL.CTempBuffer<sbyte>>(132);
         Module1.TempBufferConstruct(small, 128);
         Module1.AnsiCopy((sbyte*) small + 4, "calibration"); // text in the inline buffer
         Assert.True(Module1.GetAnsiBuffer(small) == (sbyte*) small + 4);
         Module1.FreeAnsiBuffer(small);
-        ATL.ig* large = New<ATL.ig>(132);
+        ATL.CTempBuffer<sbyte>* large = New<ATL.CTempBuffer<sbyte>>(132);
         Assert.True(Module1.AllocateAnsi(large, 129) != (sbyte*) large + 4);
         Module1.FreeAnsiBuffer(large);
-        ATL.ie* wide = New<ATL.ie>(132);
+        ATL.CTempBuffer<char>* wide = New<ATL.CTempBuffer<char>>(132);
         Module1.TempBufferWideConstruct(wide, 64);
         *(long*) ((byte*) wide + 4) = 0x0063_0062_0061;
         Assert.True(Module1.GetWideBuffer(wide) == (char*) ((byte*) wide + 4));

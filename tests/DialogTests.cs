@@ -56,11 +56,11 @@ public unsafe class DialogTests
         Assert.Equal(1, Module1.WndUpdateData((CWnd*) dialog, 1));
         Assert.Equal(("first", "last"), (Text(dialog, 168), Text(dialog, 276)));
 
-        Module1.CStringSet((ATL.ce*) ((byte*) dialog + 280), "saved");
+        Module1.CStringSet((ATL.CStringT*) ((byte*) dialog + 280), "saved");
         Module1.DlgAddRestoreFirst(dialog);
         Assert.Equal("saved", Control(dialog, 1236).Text);
         Assert.Equal(0, Module1.WndIsWindowEnabled(Module1.WndGetDlgItem((CWnd*) dialog, 1303)));
-        Module1.CStringSet((ATL.ce*) ((byte*) dialog + 328), "again");
+        Module1.CStringSet((ATL.CStringT*) ((byte*) dialog + 328), "again");
         Module1.DlgAddRestoreSecond(dialog);
         Assert.Equal("again", Control(dialog, 1234).Text);
         Assert.Equal(0, Module1.WndIsWindowEnabled(Module1.WndGetDlgItem((CWnd*) dialog, 1304)));

@@ -224,7 +224,7 @@ public unsafe class MeasureDialogTests
         Assert.Equal(1, Int(page, 424));
         Int(page, 248) = 0;
 
-        Module1.DoubleArraySetSize((dk*) ((byte*) page + 1544), 3, -1);
+        Module1.DoubleArraySetSize((CArray<double, double>*) ((byte*) page + 1544), 3, -1);
         Module1.ResultArraySetSize((qp*) ((byte*) page + 2144), 5, -1);
         (Int(page, 1312), Int(page, 1284), Int(page, 1328)) = (4, 1, 9);
         int iMax, kMax;

@@ -7,9 +7,9 @@ internal static unsafe class Native
 
     internal static Module1.Window Own(void* wnd) => Module1.Wnd(((CWnd*) wnd)->hWnd);
 
-    internal static string Text(void* p, int offset) => Module1.CStringGet((ATL.ce*) ((byte*) p + offset));
+    internal static string Text(void* p, int offset) => Module1.CStringGet((ATL.CStringT*) ((byte*) p + offset));
 
-    internal static void SetText(void* p, int offset, string text) => Module1.CStringSet((ATL.ce*) ((byte*) p + offset), text);
+    internal static void SetText(void* p, int offset, string text) => Module1.CStringSet((ATL.CStringT*) ((byte*) p + offset), text);
 
     // A C string in the arena; null stays null.
     internal static sbyte* S(string s)

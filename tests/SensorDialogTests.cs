@@ -110,7 +110,7 @@ public unsafe class SensorDialogTests
         Module1.Record_OnChange4(dialog);
         Assert.Equal("1234", Text(dialog, 572));
 
-        Module1.CStringSet((ATL.ce*) ((byte*) dialog + 576), "again");
+        Module1.CStringSet((ATL.CStringT*) ((byte*) dialog + 576), "again");
         Module1.Record_OnNoAction(dialog);
         Module1.Record_OnRefresh(dialog);
         Assert.Equal("again", Control(dialog, 1403).Text);
@@ -169,8 +169,8 @@ public unsafe class SensorDialogTests
     public void J38_ColourHelpDialogs()
     {
         CDlgDDHelp* help = Module1.DDHelpConstruct(New<CDlgDDHelp>(208), null);
-        Module1.CStringSet((ATL.ce*) ((byte*) help + 168), "help");
-        Module1.CStringSet((ATL.ce*) ((byte*) help + 172), "more");
+        Module1.CStringSet((ATL.CStringT*) ((byte*) help + 168), "help");
+        Module1.CStringSet((ATL.CStringT*) ((byte*) help + 172), "more");
         Open(help, Module1.DDHelpIDD);
         Assert.Equal(("help", "more"), (Control(help, 1129).Text, Control(help, 1458).Text));
         Assert.Equal((0xFFFFFFu, 0xFF00u, 0xFFu, 0xFF8080u),

@@ -74,8 +74,8 @@ public unsafe class StdTests
         Module1.Win32HeapFree(heap, p);
         Assert.Equal(0xFFFFFFFFu, Module1.Win32HeapGetSize(heap, p));
 
-        // The ahj array: element access, size, clear.
-        var a = (ATL.ahj*) M(12);
+        // The CSimpleArray<ushort> array: element access, size, clear.
+        var a = (ATL.CSimpleArray<ushort>*) M(12);
         Module1.SimpleArrayConstruct(a);
         ushort* data = (ushort*) M(4);
         data[1] = 9;
@@ -107,7 +107,7 @@ public unsafe class StdTests
     [Fact]
     public void ArrayOutOfRangeRaisesBoundsException()
     {
-        var a = (ATL.ahj*) M(12);
+        var a = (ATL.CSimpleArray<ushort>*) M(12);
         var e = Assert.Throws<SehException>(() => Module1.SimpleArrayItem(a, 0));
         Assert.Equal(0xC000008Cu, e.Code);
         Assert.Equal(1u, e.Flags);

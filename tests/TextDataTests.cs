@@ -6,9 +6,9 @@ using static DataTests;
 
 public unsafe class TextDataTests
 {
-    static ATL.ce* Str(string s)
+    static ATL.CStringT* Str(string s)
     {
-        var c = New<ATL.ce>(4);
+        var c = New<ATL.CStringT>(4);
         Module1.CStringSet(c, s);
         return c;
     }
@@ -48,7 +48,7 @@ public unsafe class TextDataTests
     [Fact]
     public void J05_CStringCompareAndEdit()
     {
-        ATL.ce* header = Str("AB12"), path = Str(@"C:\data\XYfile.dat"), bare = Str("XYz");
+        ATL.CStringT* header = Str("AB12"), path = Str(@"C:\data\XYfile.dat"), bare = Str("XYz");
         Assert.True(Module1.StringEquals(header, Str("AB12")) && Module1.StringEquals(header, S("AB12")));
         Assert.True(Module1.StringEquals(Str("A"), (sbyte) 'A') && !Module1.StringEquals(header, (sbyte) 'A'));
         Assert.True(Module1.StringNotEqual(header, Str("AB13")) && !Module1.StringNotEqual(header, S("AB12")));
@@ -61,48 +61,48 @@ public unsafe class TextDataTests
     [Fact]
     public void J06_StandardStringsAndStreams()
     {
-        var a = New<std.fn>(120);
+        var a = New<std.basic_string>(120);
         for (int i = 0; i < 5; i++)
             Module1.StringTidy(a + i);
         Module1.StringAssign(a, S("beta"));
         Module1.StringAssign(a + 1, S("a string longer than fifteen"));
         Module1.StringAssign(a + 2, S("gamma"));
         Module1.StringAssign(a + 3, S("gamma\0x"), 7);
-        Assert.True(Module1.StringIsLarge((std.hh*) (a + 1)) && !Module1.StringIsLarge((std.hh*) a));
-        Assert.True(Module1.StringDataPtr((std.hh*) (a + 1)) == Module1.StringCStr(a + 1) && Module1.StringDataPtrConst((std.hh*) a) == (sbyte*) a);
+        Assert.True(Module1.StringIsLarge((std._String_val*) (a + 1)) && !Module1.StringIsLarge((std._String_val*) a));
+        Assert.True(Module1.StringDataPtr((std._String_val*) (a + 1)) == Module1.StringCStr(a + 1) && Module1.StringDataPtrConst((std._String_val*) a) == (sbyte*) a);
         Assert.Equal(28u, Module1.StringSize(a + 1));
         Assert.True(Module1.StringCompare(a + 2, a + 3) < 0 && Module1.StringLess(a + 2, a + 3) && !Module1.LessInvoke(null, a + 3, a + 2));
 
-        std.adb* first = New<std.adb>(8), last = New<std.adb>(8), max = New<std.adb>(8);
-        Module1.ArrayBegin((std.adl*) a, first);
-        Module1.ArrayEnd((std.adl*) a, last);
+        std._Array_iterator* first = New<std._Array_iterator>(8), last = New<std._Array_iterator>(8), max = New<std._Array_iterator>(8);
+        Module1.ArrayBegin((std.array*) a, first);
+        Module1.ArrayEnd((std.array*) a, last);
         Module1.max_element(max, *first, *last);
         Assert.True(Module1._Get_unwrapped(max) == a + 3 && Module1._Max_element_unchecked(Module1.ArrayIteratorDereference(first), Module1.ArrayIteratorUnwrapped(last), default) == a + 3);
         Module1.ArrayIteratorConstruct(first, a, 2);
         var p = a + 4;
         Module1._Seek_wrapped(last, &p);
         Assert.True(Module1.ArrayIteratorDereference(first) == a + 2 && Module1.ArrayIteratorDereference(last) == a + 4);
-        var m = New<std.adm>(8);
+        var m = New<std._Array_const_iterator>(8);
         Module1.ArrayConstIteratorConstruct(m, a, 1);
         Assert.True(Module1.ArrayConstIteratorDereference(m) == a + 1);
         Module1.ArrayConstIteratorSeekTo(m, a);
         Assert.True(Module1.ArrayConstIteratorUnwrapped(m) == a);
 
-        var stream = New<std.fw>(96);
-        var buf = (std.gp*) ((byte*) stream + 4);
+        var stream = New<std.basic_ostringstream>(96);
+        var buf = (std.basic_stringbuf*) ((byte*) stream + 4);
         buf->_Mystate = Module1.StreamBufModeFlags(1);
         Assert.Equal((2, 4, 24), (buf->_Mystate, Module1.StreamBufModeFlags(2), Module1.StreamBufModeFlags(15)));
         Module1.StringStreamSetString(stream, a);
-        Module1.StreamBufGbump((std.gu*) buf, 2);
+        Module1.StreamBufGbump((std.basic_streambuf*) buf, 2);
         Assert.Equal((int) 'e', Module1.StringBufPBackFail(buf, 'e'));
         Assert.Equal(0, Module1.StringBufPBackFail(buf, -1));
         Assert.Equal(-1, Module1.StringBufPBackFail(buf, -1)); // at the start: refused
         Module1.StringBufInit(buf, a + 2);
-        Assert.Equal("gamma", new string(Module1.StreamBufGptr((std.gu*) buf), 0, 5));
+        Assert.Equal("gamma", new string(Module1.StreamBufGptr((std.basic_streambuf*) buf), 0, 5));
         Module1.StringStreamDestructBase(stream);
-        Assert.True(Module1.StreamBufGptr((std.gu*) buf) == null);
+        Assert.True(Module1.StreamBufGptr((std.basic_streambuf*) buf) == null);
         long* pos = stackalloc long[] { 100, 5 };
-        Assert.Equal(105, Module1.StreamPositionToLong((std.gq*) pos));
+        Assert.Equal(105, Module1.StreamPositionToLong((std.fpos*) pos));
 
         var t = S("abc");
         Assert.Equal(3u, Module1.CharTraitsLength(t));
@@ -218,20 +218,20 @@ public unsafe class TextDataTests
 
         var freq = New<CSensorFreqData>(668);
         Module1.SensorFreqDataSetFreqMax(freq, 5);
-        Module1.DoubleArrayCopy((dk*) ((byte*) freq + 116), Doubles(1, 2));
+        Module1.DoubleArrayCopy((CArray<double, double>*) ((byte*) freq + 116), Doubles(1, 2));
         Module1.suz(freq, null);
         Module1.svc(freq);
-        Assert.Equal((5, 0, 0u, 0.0), (*(int*) ((byte*) freq + 180), Module1.DoubleArrayGetSize((dk*) ((byte*) freq + 116)), Module1.sva(freq), Module1.svb(freq)));
+        Assert.Equal((5, 0, 0u, 0.0), (*(int*) ((byte*) freq + 180), Module1.DoubleArrayGetSize((CArray<double, double>*) ((byte*) freq + 116)), Module1.sva(freq), Module1.svb(freq)));
 
         CTerm* term = New<CTerm>(204), copy = New<CTerm>(204);
         SetText(term, 112, "term");
         *(double*) ((byte*) term + 120) = 9.5;
-        Module1.DoubleArrayCopy((dk*) ((byte*) term + 164), Doubles(3, 4));
+        Module1.DoubleArrayCopy((CArray<double, double>*) ((byte*) term + 164), Doubles(3, 4));
         Module1.TermAssign(copy, term);
         Assert.Equal((9.5, "term"), (*(double*) ((byte*) copy + 120), Text(copy, 112)));
-        Assert.Equal(new double[] { 3, 4 }, Values((dk*) ((byte*) copy + 164)));
+        Assert.Equal(new double[] { 3, 4 }, Values((CArray<double, double>*) ((byte*) copy + 164)));
         var label = S("label");
-        nm* entry = Module1.TextEntryInit(New<nm>(4), label);
+        TextEntry* entry = Module1.TextEntryInit(New<TextEntry>(4), label);
         Assert.Equal((int) label, *(int*) entry);
     }
 
@@ -246,7 +246,7 @@ public unsafe class TextDataTests
         Module1.GpibErrorAssign(copy, e);
         Module1.GpibErrorAssign(copy, copy); // self-copy
         Assert.Equal((0x14, 7), (Module1.GpibErrorGetCode(copy), *(int*) ((byte*) copy + 28)));
-        Assert.Equal("GPIB bus timed out", new string(Module1.StringCStr((std.fn*) ((byte*) copy + 4))));
+        Assert.Equal("GPIB bus timed out", new string(Module1.StringCStr((std.basic_string*) ((byte*) copy + 4))));
     }
 
     [Fact]
@@ -271,15 +271,15 @@ public unsafe class TextDataTests
     [Fact]
     public void J17_ComplexNumbersAndMath()
     {
-        vw* z = New<vw>(16), w = New<vw>(16);
+        complex* z = New<complex>(16), w = New<complex>(16);
         double re = 3, im = 4, one = 1, two = 2;
         Module1.ComplexInit(z, &re, &im);
         Module1.ComplexInit(w, &one, &two);
         Module1.ComplexDivideAssign(Module1.ComplexMultiplyAssign(Module1.ComplexAddAssign(z, w), w), w);
         Assert.Equal((4.0, 6.0), (Math.Round(((double*) z)[0], 12), Math.Round(((double*) z)[1], 12)));
-        Module1.ComplexDivideAssign(z, New<vw>(16)); // by zero
+        Module1.ComplexDivideAssign(z, New<complex>(16)); // by zero
         Assert.True(double.IsNaN(((double*) z)[0]) && double.IsNaN(((double*) z)[1]));
-        var polar = New<std.vw>(16);
+        var polar = New<std.complex>(16);
         double rho = 2, theta = Math.PI / 2;
         Module1.polar(polar, &rho, &theta);
         Assert.Equal((0.0, 2.0), (Math.Round(((double*) polar)[0], 12), ((double*) polar)[1]));

@@ -114,7 +114,7 @@ public unsafe class WindowTests
         Assert.True(FontFromHandle((HFONT__*) Int(font, 4)) == font);
         WndSetFont((CWnd*) Int(App, 32), font, 0);
         Assert.Equal(Int(font, 4), Own((void*) Int(App, 32)).Font);
-        ATL.ce* text = New<ATL.ce>(4);
+        ATL.CStringT* text = New<ATL.CStringT>(4);
         CStringSet(text, "ab\tc");
         CSize* extent = DC_GetTabbedTextExtent(screen, New<CSize>(8), text, 0, null);
         Assert.Equal((72, 16), (extent->cx, extent->cy));
@@ -160,7 +160,7 @@ public unsafe class WindowTests
 
         *(double*) ((byte*) format + 408) = 10.0; // y origin, units per pixel
         *(double*) ((byte*) format + 440) = 0.5;
-        DoubleArraySetSize((dk*) ((byte*) format + 96), 3, -1);
+        DoubleArraySetSize((CArray<double, double>*) ((byte*) format + 96), 3, -1);
         FormatClearArrays(format);
         Assert.Equal((40, 0), (FormatValueToPixel(format, 30.0, 1), Int(format, 104)));
         CWnd* main = AfxGetMainWnd();
@@ -271,7 +271,7 @@ public unsafe class WindowTests
 
         Assert.False(RecalAppStringsAreSet(App)); // file names not set
         foreach (int offset in new[] { 224, 228, 232 })
-            CStringSet((ATL.ce*) ((byte*) App + offset), "recal.dat");
+            CStringSet((ATL.CStringT*) ((byte*) App + offset), "recal.dat");
         sks(App);
         Assert.Equal((true, 0), (RecalAppStringsAreSet(App), Int(App, 524)));
     }
@@ -284,7 +284,7 @@ public unsafe class WindowTests
         (Control(dlg, 1188).Text, Control(dlg, 1210).Text, Control(dlg, 1208).Text) = ("GPIB0::14", "*IDN?", "SN 100");
         TermUpdate(dlg);
         Assert.Equal(("GPIB0::14", "*IDN?", "SN 100"), (Text(dlg, 168), Text(dlg, 172), Text(dlg, 184)));
-        CStringSet((ATL.ce*) ((byte*) dlg + 168), "GPIB0::13");
+        CStringSet((ATL.CStringT*) ((byte*) dlg + 168), "GPIB0::13");
         WndUpdateData((CWnd*) dlg, 0);
         Assert.Equal(0, Control(dlg, 1188).CurSel); // picked from the list
         Control(dlg, 1304).Text = new string('9', 21);
@@ -373,7 +373,7 @@ public unsafe class WindowTests
         CDlgAnalyzer* other = (CDlgAnalyzer*) CreateDlgAnalyzer();
         SheetCToolUpdateButton(tool, (CPropertyPage*) Open(other, DlgAnalyzerIDD)); // another class: no button
         Assert.Equal(((CWnd*) other)->hWnd, FocusWindow);
-        CStringSet((ATL.ce*) ((byte*) tool + 80), "AB");
+        CStringSet((ATL.CStringT*) ((byte*) tool + 80), "AB");
         (Int(tool, 84), Int(tool, 92)) = (3, 4);
         SheetCToolReset(tool, (CPropertyPage*) calc);
         Assert.Equal(("", 0, -1, 0), (Text(tool, 80), Int(tool, 84), Int(tool, 88), Int(tool, 92)));
