@@ -1,4 +1,4 @@
-// The program's dialogs and pages of Module1.3.cs: constructors, class records, message maps, templates
+// The program's dialogs and pages of DialogsAttToLRpt.cs: constructors, class records, message maps, templates
 // (the controls each class's code looks up or binds) and the methods their code calls that the files do
 // not hold. Template ids the code does not show are chosen here (210..239).
 internal unsafe partial class Module1

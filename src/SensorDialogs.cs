@@ -1,5 +1,5 @@
-// The program's sensor pages and small dialogs of Module1.4.cs, and the colour help dialog of
-// Module1.3.cs: constructors, class records, message maps, templates (the controls each class's code
+// The program's sensor pages and small dialogs of DialogsNrpToTdcHelp.cs, and the colour help dialog of
+// DialogsAttToLRpt.cs: constructors, class records, message maps, templates (the controls each class's code
 // looks up or binds) and the steps their handlers call. Template ids the code does not show are
 // chosen here (240..249).
 internal unsafe partial class Module1
@@ -232,7 +232,7 @@ internal unsafe partial class Module1
 
     internal static AFX_MSGMAP* TdcHelp_GetThisMessageMap() => MessageMap(ref mapTdcHelp, DialogGetThisMessageMap());
 
-    // ---- CDlgDDHelp (Module1.3.cs): texts +168/+172 shown in 1129/1458, brushes +176..+200 ----
+    // ---- CDlgDDHelp (DialogsAttToLRpt.cs): texts +168/+172 shown in 1129/1458, brushes +176..+200 ----
 
     internal static CDlgDDHelp* DDHelpConstruct(CDlgDDHelp* self, CWnd* pParent)
     {
