@@ -19,7 +19,7 @@ partial class Module1
 		remaining = 3u;
 		do
 		{
-			DoubleArrayCopy((CArray<double, double>*)(nint)element, (CArray<double, double>*)(nint)(offset + (nint)element));
+			DoubleArrayCopy((CArray<double, double>*)(nint)element, (CArray<double, double>*)(offset + (nint)element));
 			element = (CTerm*)((nint)element + 20);
 			remaining--;
 		}
@@ -31,7 +31,7 @@ partial class Module1
 	{
 		// Base64 output size: 4 chars per 3 input bytes, computed in 64 bits so a large nSrcLen
 		// cannot wrap before the range check.
-		long encodedLength = (long)nSrcLen * 4L;
+		long encodedLength = nSrcLen * 4L;
 		// A result above int.MaxValue cannot be returned as an int, so it is reported through ThrowHResult
 		// with an HRESULT failure code instead.
 		if (encodedLength > int.MaxValue)
@@ -522,7 +522,7 @@ partial class Module1
 
 	internal unsafe static int DcCreateDC(CDC* self, sbyte* lpszDriverName, sbyte* lpszDeviceName, sbyte* lpszOutput, void* lpInitData)
 	{
-		return DcAttach((CDC*)self, CreateDCA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
+		return DcAttach(self, CreateDCA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
 	}
 
 	internal unsafe static int MenuModifyMenu(CMenu* self, uint nPosition, uint nFlags, uint nIDNewItem, sbyte* lpszNewItem)
@@ -605,7 +605,7 @@ partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)memory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 			}
 		}
 		return (CObject*)document;
@@ -835,7 +835,7 @@ partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)memory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 			}
 		}
 		return (CObject*)view;
@@ -859,7 +859,7 @@ partial class Module1
 	internal unsafe static CRecalDoc* RecalViewGetDocument(CRecalView* self, NRV_DATA** pDocData)
 	{
 		CRecalDoc* document = RecalViewGetDocument(self);
-		*(NRV_DATA**)pDocData = *(NRV_DATA**)((nint)document + 236);
+		*pDocData = *(NRV_DATA**)((nint)document + 236);
 		return document;
 	}
 
@@ -1074,7 +1074,7 @@ partial class Module1
 
 	internal unsafe static int DcCreateIC(CDC* self, sbyte* lpszDriverName, sbyte* lpszDeviceName, sbyte* lpszOutput, void* lpInitData)
 	{
-		return DcAttach((CDC*)self, CreateICA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
+		return DcAttach(self, CreateICA(lpszDriverName, lpszDeviceName, lpszOutput, (_devicemodeA*)lpInitData));
 	}
 
 	internal unsafe static int MetaFileDcCreateEnhanced(CMetaFileDC* self, CDC* pDCRef, sbyte* lpszFileName, tagRECT* lpBounds, sbyte* lpszDescription)
@@ -1166,7 +1166,7 @@ partial class Module1
 		{
 			if (!dcConstructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)dcMemory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), dcMemory);
 			}
 		}
 		*(CDC**)self = dc;
@@ -1189,7 +1189,7 @@ partial class Module1
 		{
 			if (!dibConstructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)dibMemory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), dibMemory);
 			}
 		}
 		*(CDib**)((nint)self + 16) = dib;

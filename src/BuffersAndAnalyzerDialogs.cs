@@ -672,7 +672,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)memory);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
             }
         }
         return (CObject*)dialog;

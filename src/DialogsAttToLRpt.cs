@@ -235,7 +235,7 @@ internal unsafe partial class Module1 {
     /// Math.Pow. Other exponents, including negative ones, go to Math.Pow.
     /// </summary>
     internal static double pow(double _Xx, int _Yx) {
-        return _Yx == 2 ? _Xx * _Xx : System.Math.Pow(_Xx, (double)_Yx);
+        return _Yx == 2 ? _Xx * _Xx : System.Math.Pow(_Xx, _Yx);
     }
 
     internal static void AvgFactorDoDataExchange(CDlgAvgFactor* dlg, CDataExchange* pDX) {
@@ -391,10 +391,10 @@ internal unsafe partial class Module1 {
         DialogOnInitDialog((CDialog*)dlg);
         // The four brushes are attached to GDI objects owned by the dialog, so their handles live
         // as long as the dialog does.
-        GdiObjectAttach((CGdiObject*)((nint)dlg + 176), (void*)CreateSolidBrush(16777215));
-        GdiObjectAttach((CGdiObject*)((nint)dlg + 184), (void*)CreateSolidBrush(65280));
-        GdiObjectAttach((CGdiObject*)((nint)dlg + 192), (void*)CreateSolidBrush(255));
-        GdiObjectAttach((CGdiObject*)((nint)dlg + 200), (void*)CreateSolidBrush(16744576));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 176), CreateSolidBrush(16777215));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 184), CreateSolidBrush(65280));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 192), CreateSolidBrush(255));
+        GdiObjectAttach((CGdiObject*)((nint)dlg + 200), CreateSolidBrush(16744576));
         WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1129), CStringGetString((CSimpleStringT*)((nint)dlg + 168)));
         WndSetWindowText(WndGetDlgItem((CWnd*)dlg, 1458), CStringGetString((CSimpleStringT*)((nint)dlg + 172)));
         return 1;

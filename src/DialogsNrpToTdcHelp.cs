@@ -54,7 +54,7 @@ unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)page);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), page);
 			}
 		}
 	}
@@ -344,7 +344,7 @@ unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), (void*)page);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), page);
 			}
 		}
 	}
@@ -889,10 +889,10 @@ unsafe partial class Module1
 		// Brushes are colour references in 0x00BBGGRR form: white, green (65280), red (255) and a
 		// light blue (0xFF8080). These are attached to the dialog's members, which tie their
 		// lifetime to the dialog.
-		GdiObjectAttach((CGdiObject*)((byte*)dialog + 168), (void*)CreateSolidBrush(16777215u));
-		GdiObjectAttach((CGdiObject*)((byte*)dialog + 176), (void*)CreateSolidBrush(65280u));
-		GdiObjectAttach((CGdiObject*)((byte*)dialog + 184), (void*)CreateSolidBrush(255u));
-		GdiObjectAttach((CGdiObject*)((byte*)dialog + 192), (void*)CreateSolidBrush(16744576u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 168), CreateSolidBrush(16777215u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 176), CreateSolidBrush(65280u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 184), CreateSolidBrush(255u));
+		GdiObjectAttach((CGdiObject*)((byte*)dialog + 192), CreateSolidBrush(16744576u));
 		// -1 puts the switch in no position. Reset uses the same value, while the two position
 		// handlers use 1 and 2.
 		SpdtSwitch_ShowPosition(dialog, -1);

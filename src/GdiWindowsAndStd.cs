@@ -58,7 +58,7 @@ internal partial class Module1
 
     internal static unsafe int BrushCreateSolid(CBrush* self, uint crColor)
     {
-        return GdiObjectAttach((CGdiObject*) self, (void*) CreateSolidBrush(crColor));
+        return GdiObjectAttach((CGdiObject*) self, CreateSolidBrush(crColor));
     }
 
     internal static unsafe tagRECT* RectAsRect(CRect* self)
@@ -228,7 +228,7 @@ internal partial class Module1
 
     internal static unsafe int BitmapCreateBitmap(CBitmap* self, int nWidth, int nHeight, uint nPlanes, uint nBitcount, void* lpBits)
     {
-        return GdiObjectAttach((CGdiObject*) self, (void*) CreateBitmap(nWidth, nHeight, nPlanes, nBitcount, lpBits));
+        return GdiObjectAttach((CGdiObject*) self, CreateBitmap(nWidth, nHeight, nPlanes, nBitcount, lpBits));
     }
 
     internal static unsafe int DcGetDeviceCaps(CDC* self, int nIndex)
@@ -265,7 +265,7 @@ internal partial class Module1
 
     internal static unsafe int BitmapCreateCompatibleBitmap(CBitmap* self, CDC* pDC, int nWidth, int nHeight)
     {
-        return GdiObjectAttach((CGdiObject*) self, (void*) CreateCompatibleBitmap(pDC->m_hDC, nWidth, nHeight));
+        return GdiObjectAttach((CGdiObject*) self, CreateCompatibleBitmap(pDC->m_hDC, nWidth, nHeight));
     }
 
     internal static unsafe void* AllocateObject(uint nSize)
@@ -505,12 +505,12 @@ internal partial class Module1
 
     internal static unsafe void ExceptionPtrDestruct(std.exception_ptr* self)
     {
-        __ExceptionPtrDestroy((void*) self);
+        __ExceptionPtrDestroy(self);
     }
 
     internal static unsafe std.exception_ptr* ExceptionPtrAssign(std.exception_ptr* self, std.exception_ptr* _Rhs)
     {
-        __ExceptionPtrCopy((void*) self, (void*) _Rhs);
+        __ExceptionPtrCopy(self, _Rhs);
         return self;
     }
 
@@ -523,11 +523,11 @@ internal partial class Module1
     {
         sbyte* end = _First;
         // An empty string gives length 0 without scanning.
-        if (*_First != (sbyte) 0)
+        if (*_First != 0)
         {
             do
                 ;
-            while (*++end != (sbyte) 0);
+            while (*++end != 0);
         }
 
         return (uint) (end - _First);
@@ -782,7 +782,7 @@ internal partial class Module1
         // the inline buffer.
         self->_Mysize = 0U;
         self->_Myres = 15U;
-        *(sbyte*) self = (sbyte) 0;
+        *(sbyte*) self = 0;
     }
 
     internal static unsafe uint StringMaxSize(std.basic_string* self)
@@ -809,11 +809,11 @@ internal partial class Module1
     internal static unsafe std.basic_string* StringAssign(std.basic_string* self, sbyte* _Ptr)
     {
         sbyte* end = _Ptr;
-        if (*_Ptr != (sbyte) 0)
+        if (*_Ptr != 0)
         {
             do
                 ;
-            while (*++end != (sbyte) 0);
+            while (*++end != 0);
         }
 
         // The length runs up to the first terminator; an empty string assigns 0 characters.
@@ -829,7 +829,7 @@ internal partial class Module1
         // The inline or heap text is chosen by the same capacity rule as in StringCStr.
         if (16U <= _Newstr->_Myres)
             text = _Newstr->_Bx._Ptr;
-        StringBufInitBuffer(self, text, size, (int) self->_Mystate);
+        StringBufInitBuffer(self, text, size, self->_Mystate);
     }
 
     internal static unsafe sbyte* AllocateChars(std.allocator* self, uint _Count)
@@ -934,7 +934,7 @@ internal partial class Module1
     {
         // The length prefix is written before the characters, so a reader must read it first.
         AfxWriteStringLength(self, (uint) CStringGetLength((ATL.CSimpleStringT*) str), 0);
-        ArchiveWrite(self, (void*) CStringGetString((ATL.CSimpleStringT*) str), (uint) CStringGetLength((ATL.CSimpleStringT*) str));
+        ArchiveWrite(self, CStringGetString((ATL.CSimpleStringT*)str), (uint) CStringGetLength((ATL.CSimpleStringT*) str));
         return self;
     }
 

@@ -1016,7 +1016,7 @@ internal unsafe partial class Module1
             _invalid_parameter_noinfo();
             return 34;
         }
-        memmove(_Destination, _Source, (uint)_SourceSize);
+        memmove(_Destination, _Source, _SourceSize);
         return 0;
     }
 

@@ -160,7 +160,7 @@ internal partial class Module1
 		TReadDestruct((CDlgTRead*)self);
 		if ((flags & 1) != 0)
 		{
-			delete((void*)self, 72u);
+			delete(self, 72u);
 		}
 		return self;
 	}
@@ -268,7 +268,7 @@ internal partial class Module1
 
 	internal unsafe static void TransferReadOnChannelA(CDlgTransferRead* self)
 	{
-		TransferReadStart(self, (powermeter_channel_t)0);
+		TransferReadStart(self, 0);
 	}
 
 	internal unsafe static void TransferReadOnChannelB(CDlgTransferRead* self)
@@ -367,7 +367,7 @@ internal partial class Module1
 		TWriteDestruct((CDlgTWrite*)self);
 		if ((flags & 1) != 0)
 		{
-			delete((void*)self, 72u);
+			delete(self, 72u);
 		}
 		return self;
 	}
@@ -438,7 +438,7 @@ internal partial class Module1
 
 	internal unsafe static void TransferWriteOnChannelA(CDlgTransferWrite* self)
 	{
-		TransferWriteStart(self, (powermeter_channel_t)0);
+		TransferWriteStart(self, 0);
 	}
 
 	internal unsafe static void TransferWriteOnChannelB(CDlgTransferWrite* self)
@@ -683,7 +683,7 @@ internal partial class Module1
 				}
 				exponent = engineering;
 			}
-			*value = original / Math.Pow(10.0, (double)exponent);
+			*value = original / Math.Pow(10.0, exponent);
 		}
 		return exponent / 3 + 4;
 	}
@@ -797,7 +797,7 @@ internal partial class Module1
 
 	internal unsafe static int BrushCreateHatch(CBrush* self, int nIndex, uint crColor)
 	{
-		return GdiObjectAttach((CGdiObject*)self, (void*)CreateHatchBrush(nIndex, crColor));
+		return GdiObjectAttach((CGdiObject*)self, CreateHatchBrush(nIndex, crColor));
 	}
 
 	internal unsafe static int DcIsPrinting(CDC* self)
@@ -1190,7 +1190,7 @@ internal partial class Module1
 		{
 			// Characters that are neither decimal nor hex digits count as a zero nibble rather
 			// than stopping the conversion, so "1G" yields 0x10.
-			int nibble = *(sbyte*)(index + bufferHexIN);
+			int nibble = *(index + bufferHexIN);
 			if (isdigit(nibble) != 0)
 			{
 				nibble -= 48;

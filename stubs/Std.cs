@@ -75,7 +75,7 @@ internal unsafe partial class Module1
     }
 
     // max_element over 24-byte strings (the iterators hold the element pointer as int at +0): the
-    // fragment's _Max_element_unchecked finds the first largest, or gives last for an empty range.
+    // program's _Max_element_unchecked finds the first largest, or gives last for an empty range.
     internal static std._Array_iterator* max_element(std._Array_iterator* result, std._Array_iterator _First, std._Array_iterator _Last, std.less _Pred)
     {
         result = (std._Array_iterator*) (uint) (nint) result;
