@@ -114,8 +114,7 @@ internal partial class Module1
     {
         // Values that are zero or negative as int pass through unchanged. Anything else keeps its
         // low 16 bits under the 0x8007 facility prefix, so 534 becomes 0x80070216.
-        int result = (int)x <= 0 ? (int)x : (int)((x & 0x0000FFFF) | 0x80070000);
-        return result;
+        return (int)x <= 0 ? (int)x : (int)((x & 0x0000FFFF) | 0x80070000);
     }
 
     internal static unsafe int MultiplyChecked(uint* piResult, uint iLeft, uint iRight)

@@ -12,7 +12,6 @@ internal partial class Module1
         // Zero is raised to 1. The slice step is one hundredth of the value: 250 gives 2, and
         // anything under 100 gives 0.
         uint value = Math.Max(MaxValue, 1u);
-        MaxValue = value;
         self->m_iMaxValue = (int) value;
         self->m_iSliceChangeSteps = (int) (value / 100);
         self->m_iFillChange = 0;
