@@ -9,7 +9,7 @@ internal unsafe partial class Module1
     /// of buttons 0x42b..0x42d reports a checked state via BM_GETCHECK (0xF0). It then repaints the
     /// page and that control.
     /// </summary>
-    internal static void SheetCToolUpdateButton(CSheetCTool* b, CPropertyPage* dlg)
+    internal static void SheetCToolUpdateButton(CSheetCTool* self, CPropertyPage* dlg)
     {
         int num;
         int enable;
@@ -37,7 +37,7 @@ internal unsafe partial class Module1
         return PropertySheetGetThisClass();
     }
 
-    internal static AFX_MSGMAP* SheetDinternGetMessageMap(CSheetDintern* b)
+    internal static AFX_MSGMAP* SheetDinternGetMessageMap(CSheetDintern* self)
     {
         return SheetDinternGetThisMessageMap();
     }
@@ -46,10 +46,10 @@ internal unsafe partial class Module1
     /// After the base PreCreateWindow succeeds, it adds 0x20000 to the style at offset 32 of
     /// CREATESTRUCT. A base failure returns 0 and leaves the style unchanged.
     /// </summary>
-    internal static int SheetDinternPreCreateWindow(CSheetDintern* b, tagCREATESTRUCTA* cs)
+    internal static int SheetDinternPreCreateWindow(CSheetDintern* self, tagCREATESTRUCTA* cs)
     {
         bool flag;
-        flag = WndPreCreateWindow((CWnd*)b, cs) != 0;
+        flag = WndPreCreateWindow((CWnd*)self, cs) != 0;
         if (!flag)
         {
             return 0;
@@ -63,7 +63,7 @@ internal unsafe partial class Module1
         return PropertySheetGetThisClass();
     }
 
-    internal static AFX_MSGMAP* SheetMinternGetMessageMap(CSheetMintern* b)
+    internal static AFX_MSGMAP* SheetMinternGetMessageMap(CSheetMintern* self)
     {
         return SheetMinternGetThisMessageMap();
     }
@@ -73,13 +73,13 @@ internal unsafe partial class Module1
     /// Escape key-down (WM_KEYDOWN 0x100, VK_ESCAPE 0x1B) goes to the page's own handler. It is
     /// swallowed instead of reaching the sheet, which would otherwise close it.
     /// </summary>
-    internal static int SheetMinternPreTranslateMessage(CSheetMintern* b, tagMSG* pMsg)
+    internal static int SheetMinternPreTranslateMessage(CSheetMintern* self, tagMSG* pMsg)
     {
         CPropertyPage* ptr;
         bool flag;
         bool flag2;
 
-        ptr = SheetGetActivePage((CPropertySheet*)b);
+        ptr = SheetGetActivePage((CPropertySheet*)self);
         if (ptr != null)
         {
             flag = ObjectIsKindOf((CObject*)ptr, MeasureFreqGetThisClass()) != 0;
@@ -98,10 +98,10 @@ internal unsafe partial class Module1
         }
 
         // All other messages take the default property-sheet translation.
-        return SheetPreTranslateMessage((CPropertySheet*)b, pMsg);
+        return SheetPreTranslateMessage((CPropertySheet*)self, pMsg);
     }
 
-    internal static AFX_MSGMAP* SheetRDinternGetMessageMap(CSheetRDintern* b)
+    internal static AFX_MSGMAP* SheetRDinternGetMessageMap(CSheetRDintern* self)
     {
         return SheetRDinternGetThisMessageMap();
     }
@@ -111,15 +111,15 @@ internal unsafe partial class Module1
         return PropertySheetGetThisClass();
     }
 
-    internal static AFX_MSGMAP* SheetSinternGetMessageMap(CSheetSintern* b)
+    internal static AFX_MSGMAP* SheetSinternGetMessageMap(CSheetSintern* self)
     {
         return SheetSinternGetThisMessageMap();
     }
 
-    internal static int SheetSinternPreCreateWindow(CSheetSintern* b, tagCREATESTRUCTA* cs)
+    internal static int SheetSinternPreCreateWindow(CSheetSintern* self, tagCREATESTRUCTA* cs)
     {
         bool flag;
-        flag = WndPreCreateWindow((CWnd*)b, cs) != 0;
+        flag = WndPreCreateWindow((CWnd*)self, cs) != 0;
         if (!flag)
         {
             return 0;
@@ -128,15 +128,15 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static AFX_MSGMAP* SheetTinternGetMessageMap(CSheetTintern* b)
+    internal static AFX_MSGMAP* SheetTinternGetMessageMap(CSheetTintern* self)
     {
         return SheetTinternGetThisMessageMap();
     }
 
-    internal static int SheetTinternPreCreateWindow(CSheetTintern* b, tagCREATESTRUCTA* cs)
+    internal static int SheetTinternPreCreateWindow(CSheetTintern* self, tagCREATESTRUCTA* cs)
     {
         bool flag;
-        flag = WndPreCreateWindow((CWnd*)b, cs) != 0;
+        flag = WndPreCreateWindow((CWnd*)self, cs) != 0;
         if (!flag)
         {
             return 0;
@@ -167,7 +167,7 @@ internal unsafe partial class Module1
         RaiseException(dwExceptionCode, dwExceptionFlags, 0, 0);
     }
 
-    internal static void ComCriticalSectionDestruct(ATL.CComCriticalSection* b)
+    internal static void ComCriticalSectionDestruct(ATL.CComCriticalSection* self)
     {
     }
 
@@ -176,7 +176,7 @@ internal unsafe partial class Module1
     /// usual way: positive codes become 0x8007xxxx, and zero or already-negative values pass
     /// through.
     /// </summary>
-    internal static int ComCriticalSectionInit(ATL.CComCriticalSection* b)
+    internal static int ComCriticalSectionInit(ATL.CComCriticalSection* self)
     {
         bool flag;
         uint errCode;
@@ -184,7 +184,7 @@ internal unsafe partial class Module1
         uint flag2;
 
         result = 0;
-        flag = _AtlInitializeCriticalSectionEx((_RTL_CRITICAL_SECTION*)b, 0, 0) != 0;
+        flag = _AtlInitializeCriticalSectionEx((_RTL_CRITICAL_SECTION*)self, 0, 0) != 0;
         if (!flag)
         {
             errCode = GetLastError();
@@ -203,33 +203,33 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static int ComCriticalSectionTerm(ATL.CComCriticalSection* b)
+    internal static int ComCriticalSectionTerm(ATL.CComCriticalSection* self)
     {
-        DeleteCriticalSection((_RTL_CRITICAL_SECTION*)b);
+        DeleteCriticalSection((_RTL_CRITICAL_SECTION*)self);
         return 0;
     }
 
-    internal static HINSTANCE__* AtlBaseModuleGetModuleInstance(ATL.CAtlBaseModule* b)
+    internal static HINSTANCE__* AtlBaseModuleGetModuleInstance(ATL.CAtlBaseModule* self)
     {
-        return *(HINSTANCE__**)((byte*)b + 4);
+        return *(HINSTANCE__**)((byte*)self + 4);
     }
 
-    internal static void* Win32HeapAllocate(ATL.CWin32Heap* b, uint nBytes)
+    internal static void* Win32HeapAllocate(ATL.CWin32Heap* self, uint nBytes)
     {
-        return HeapAlloc(*(void**)((byte*)b + 4), 0, nBytes);
+        return HeapAlloc(*(void**)((byte*)self + 4), 0, nBytes);
     }
 
-    internal static void Win32HeapFree(ATL.CWin32Heap* b, void* p)
+    internal static void Win32HeapFree(ATL.CWin32Heap* self, void* p)
     {
         if (p != null)
         {
-            HeapFree(*(void**)((byte*)b + 4), 0, p);
+            HeapFree(*(void**)((byte*)self + 4), 0, p);
         }
     }
 
-    internal static uint Win32HeapGetSize(ATL.CWin32Heap* b, void* p)
+    internal static uint Win32HeapGetSize(ATL.CWin32Heap* self, void* p)
     {
-        return HeapSize(*(void**)((byte*)b + 4), 0, p);
+        return HeapSize(*(void**)((byte*)self + 4), 0, p);
     }
 
     /// <summary>
@@ -238,24 +238,24 @@ internal unsafe partial class Module1
     /// copy.
     /// </summary>
     [SpecialName]
-    internal static ATL.CComBSTR* ComBSTRCopyConstruct(ATL.CComBSTR* b, ATL.CComBSTR* src)
+    internal static ATL.CComBSTR* ComBSTRCopyConstruct(ATL.CComBSTR* self, ATL.CComBSTR* src)
     {
         char* ptr;
 
         ptr = ComBSTRCopy(src);
-        *(int*)b = (int)ptr;
+        *(int*)self = (int)ptr;
         if (*(int*)src != 0 && ptr == null)
         {
             ThrowHResult(-2147024882);
         }
-        return b;
+        return self;
     }
 
-    internal static char* ComBSTRCopy(ATL.CComBSTR* b)
+    internal static char* ComBSTRCopy(ATL.CComBSTR* self)
     {
         char* str;
 
-        str = *(char**)b;
+        str = *(char**)self;
         if (str == null)
         {
             return null;
@@ -265,9 +265,9 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool ComBSTRLogicalNot(ATL.CComBSTR* b)
+    internal static bool ComBSTRLogicalNot(ATL.CComBSTR* self)
     {
-        return *(int*)b == 0;
+        return *(int*)self == 0;
     }
 
     /// <summary>
@@ -275,61 +275,61 @@ internal unsafe partial class Module1
     /// stores VT_ERROR (10) with the HRESULT before raising it.
     /// </summary>
     [SpecialName]
-    internal static ATL.CComVariant* ComVariantCopyConstruct(ATL.CComVariant* b, ATL.CComVariant* varSrc)
+    internal static ATL.CComVariant* ComVariantCopyConstruct(ATL.CComVariant* self, ATL.CComVariant* varSrc)
     {
         int num;
 
-        *(short*)b = 0;
-        num = VariantCopy((tagVARIANT*)b, (tagVARIANT*)varSrc);
+        *(short*)self = 0;
+        num = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
         if (num < 0)
         {
-            *(short*)b = 10;
-            *(int*)((byte*)b + 8) = num;
+            *(short*)self = 10;
+            *(int*)((byte*)self + 8) = num;
             ThrowHResult(num);
         }
 
-        return b;
+        return self;
     }
 
-    internal static int ComVariantCopy(ATL.CComVariant* b, tagVARIANT* pSrc)
+    internal static int ComVariantCopy(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
-        return VariantCopy((tagVARIANT*)b, pSrc);
+        return VariantCopy((tagVARIANT*)self, pSrc);
     }
 
-    internal static void ComVariantInternalCopy(ATL.CComVariant* b, tagVARIANT* pSrc)
+    internal static void ComVariantInternalCopy(ATL.CComVariant* self, tagVARIANT* pSrc)
     {
         int hr;
 
-        hr = VariantCopy((tagVARIANT*)b, pSrc);
+        hr = VariantCopy((tagVARIANT*)self, pSrc);
         if (hr < 0)
         {
-            *(short*)b = 10;
-            *(int*)((byte*)b + 8) = hr;
+            *(short*)self = 10;
+            *(int*)((byte*)self + 8) = hr;
             ThrowHResult(hr);
         }
     }
 
-    internal static ATL.CNilStringData* NilStringDataConstruct(ATL.CNilStringData* b)
+    internal static ATL.CNilStringData* NilStringDataConstruct(ATL.CNilStringData* self)
     {
-        *(int*)b = 0;
-        *(int*)((byte*)b + 12) = 2;
-        *(int*)((byte*)b + 4) = 0;
-        *(int*)((byte*)b + 8) = 0;
-        *(short*)((byte*)b + 16) = 0;
-        *(short*)((byte*)b + 18) = 0;
-        return b;
+        *(int*)self = 0;
+        *(int*)((byte*)self + 12) = 2;
+        *(int*)((byte*)self + 4) = 0;
+        *(int*)((byte*)self + 8) = 0;
+        *(short*)((byte*)self + 16) = 0;
+        *(short*)((byte*)self + 18) = 0;
+        return self;
     }
 
-    internal static void NilStringDataSetManager(ATL.CNilStringData* b, ATL.IAtlStringMgr* pMgr)
+    internal static void NilStringDataSetManager(ATL.CNilStringData* self, ATL.IAtlStringMgr* pMgr)
     {
-        *(int*)b = (int)pMgr;
+        *(int*)self = (int)pMgr;
     }
 
     [SpecialName]
-    internal static ATL.CFileTimeSpan* FileTimeSpanCopyConstruct(ATL.CFileTimeSpan* b, ATL.CFileTimeSpan* span)
+    internal static ATL.CFileTimeSpan* FileTimeSpanCopyConstruct(ATL.CFileTimeSpan* self, ATL.CFileTimeSpan* span)
     {
-        *(long*)b = *(long*)span;
-        return b;
+        *(long*)self = *(long*)span;
+        return self;
     }
 
     internal static int _AfxInitManaged()
@@ -338,53 +338,53 @@ internal unsafe partial class Module1
     }
 
     [SpecialName]
-    internal static CArchive* ArchiveCopyConstruct(CArchive* b, CArchive* arSrc)
+    internal static CArchive* ArchiveCopyConstruct(CArchive* self, CArchive* arSrc)
     {
-        CStringConstruct((ATL.CStringT*)((byte*)b + 20));
-        return b;
+        CStringConstruct((ATL.CStringT*)((byte*)self + 20));
+        return self;
     }
 
     [SpecialName]
-    internal static CDumpContext* DumpContextCopyConstruct(CDumpContext* b, CDumpContext* dcSrc)
+    internal static CDumpContext* DumpContextCopyConstruct(CDumpContext* self, CDumpContext* dcSrc)
     {
-        return b;
+        return self;
     }
 
     /// <summary>
     /// Moves ownership of the handle: the source is zeroed so that only the target closes it.
     /// </summary>
     [SpecialName]
-    internal static ATL.CHandle* HandleCopyConstruct(ATL.CHandle* b, ATL.CHandle* h)
+    internal static ATL.CHandle* HandleCopyConstruct(ATL.CHandle* self, ATL.CHandle* h)
     {
         void* m_pObject;
 
         m_pObject = *(void**)h;
         *(int*)h = 0;
-        *(int*)b = (int)m_pObject;
-        return b;
+        *(int*)self = (int)m_pObject;
+        return self;
     }
 
-    internal static void HandleAttach(ATL.CHandle* b, void* h)
+    internal static void HandleAttach(ATL.CHandle* self, void* h)
     {
-        *(int*)b = (int)h;
+        *(int*)self = (int)h;
     }
 
     /// <summary>
     /// Detaches the handle and returns it. The caller then owns it and this object will not close
     /// it.
     /// </summary>
-    internal static void* HandleDetach(ATL.CHandle* b)
+    internal static void* HandleDetach(ATL.CHandle* self)
     {
         int result;
 
-        result = *(int*)b;
-        *(int*)b = 0;
+        result = *(int*)self;
+        *(int*)self = 0;
         return (void*)result;
     }
 
-    internal static ATL.CAtlReleaseManagedClassFactories* AtlReleaseManagedClassFactoriesConstruct(ATL.CAtlReleaseManagedClassFactories* b)
+    internal static ATL.CAtlReleaseManagedClassFactories* AtlReleaseManagedClassFactoriesConstruct(ATL.CAtlReleaseManagedClassFactories* self)
     {
-        return b;
+        return self;
     }
 
     internal static void RegisterAtlReleaseManagedClassFactoriesCleanup()
@@ -396,7 +396,7 @@ internal unsafe partial class Module1
     /// Moves all three registry-key fields and zeroes the source, so the key is closed once.
     /// </summary>
     [SpecialName]
-    internal static ATL.CRegKey* RegKeyCopyConstruct(ATL.CRegKey* b, ATL.CRegKey* key)
+    internal static ATL.CRegKey* RegKeyCopyConstruct(ATL.CRegKey* self, ATL.CRegKey* key)
     {
         HKEY__* m_hKey;
         uint m_hkeyPredefined;
@@ -408,28 +408,28 @@ internal unsafe partial class Module1
         *(int*)key = 0;
         *(int*)((byte*)key + 4) = 0;
         *(int*)((byte*)key + 8) = 0;
-        *(int*)b = (int)m_hKey;
-        *(uint*)((byte*)b + 4) = m_hkeyPredefined;
-        *(int*)((byte*)b + 8) = (int)m_spTransactionManager;
-        return b;
+        *(int*)self = (int)m_hKey;
+        *(uint*)((byte*)self + 4) = m_hkeyPredefined;
+        *(int*)((byte*)self + 8) = (int)m_spTransactionManager;
+        return self;
     }
 
-    internal static HKEY__* RegKeyDetach(ATL.CRegKey* b)
+    internal static HKEY__* RegKeyDetach(ATL.CRegKey* self)
     {
         HKEY__* m_hKey;
 
-        m_hKey = (HKEY__*)*(uint*)b;
-        *(int*)b = 0;
-        *(int*)((byte*)b + 4) = 0;
-        *(int*)((byte*)b + 8) = 0;
+        m_hKey = (HKEY__*)*(uint*)self;
+        *(int*)self = 0;
+        *(int*)((byte*)self + 4) = 0;
+        *(int*)((byte*)self + 8) = 0;
         return m_hKey;
     }
 
-    internal static void RegKeyAttach(ATL.CRegKey* b, HKEY__* hKey)
+    internal static void RegKeyAttach(ATL.CRegKey* self, HKEY__* hKey)
     {
-        *(HKEY__**)b = hKey;
-        *(int*)((byte*)b + 4) = 0;
-        *(int*)((byte*)b + 8) = 0;
+        *(HKEY__**)self = hKey;
+        *(int*)((byte*)self + 4) = 0;
+        *(int*)((byte*)self + 8) = 0;
     }
 
     /// <summary>
@@ -450,23 +450,23 @@ internal unsafe partial class Module1
         return ComCriticalSectionInit((ATL.CComCriticalSection*)((byte*)pWinModule + 4));
     }
 
-    internal static ATL.IAtlStringMgr* AtlStringMgrClone(ATL.CAtlStringMgr* b)
+    internal static ATL.IAtlStringMgr* AtlStringMgrClone(ATL.CAtlStringMgr* self)
     {
-        return (ATL.IAtlStringMgr*)b;
+        return (ATL.IAtlStringMgr*)self;
     }
 
     internal static void tcl()
     {
     }
 
-    internal static void AtlStringMgrDestruct(ATL.CAtlStringMgr* b)
+    internal static void AtlStringMgrDestruct(ATL.CAtlStringMgr* self)
     {
     }
 
-    internal static ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* AtlStringMgrStaticInitializerConstruct(ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* b)
+    internal static ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* AtlStringMgrStaticInitializerConstruct(ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* self)
     {
         AtlStringMgrGetInstance();
-        return b;
+        return self;
     }
 
     internal static void InitAtlStringMgr()
@@ -478,11 +478,11 @@ internal unsafe partial class Module1
     /// Bounds-checked element access. An index outside 0..count-1 raises
     /// EXCEPTION_ARRAY_BOUNDS_EXCEEDED (0xC000008C).
     /// </summary>
-    internal static ushort* SimpleArrayItem(ATL.CSimpleArray<ushort>* b, int nIndex)
+    internal static ushort* SimpleArrayItem(ATL.CSimpleArray<ushort>* self, int nIndex)
     {
-        if (nIndex >= 0 && nIndex < *(int*)((byte*)b + 4))
+        if (nIndex >= 0 && nIndex < *(int*)((byte*)self + 4))
         {
-            return (ushort*)*(int*)b + nIndex;
+            return (ushort*)*(int*)self + nIndex;
         }
         _AtlRaiseException(0xc000008cu, 1u);
         return null;
@@ -491,31 +491,31 @@ internal unsafe partial class Module1
     /// <summary>
     /// Frees the buffer and resets the count and capacity to zero. It can be called repeatedly.
     /// </summary>
-    internal static void SimpleArrayRemoveAll(ATL.CSimpleArray<ushort>* b)
+    internal static void SimpleArrayRemoveAll(ATL.CSimpleArray<ushort>* self)
     {
         void* data;
 
-        data = (void*)*(int*)b;
+        data = (void*)*(int*)self;
         if (data != null)
         {
             free(data);
-            *(int*)b = 0;
+            *(int*)self = 0;
         }
-        *(int*)((byte*)b + 4) = 0;
-        *(int*)((byte*)b + 8) = 0;
+        *(int*)((byte*)self + 4) = 0;
+        *(int*)((byte*)self + 8) = 0;
     }
 
-    internal static int SimpleArrayGetSize(ATL.CSimpleArray<ushort>* b)
+    internal static int SimpleArrayGetSize(ATL.CSimpleArray<ushort>* self)
     {
-        return *(int*)((byte*)b + 4);
+        return *(int*)((byte*)self + 4);
     }
 
-    internal static ATL.CSimpleArray<ushort>* SimpleArrayConstruct(ATL.CSimpleArray<ushort>* b)
+    internal static ATL.CSimpleArray<ushort>* SimpleArrayConstruct(ATL.CSimpleArray<ushort>* self)
     {
-        *(int*)b = 0;
-        *(int*)((byte*)b + 4) = 0;
-        *(int*)((byte*)b + 8) = 0;
-        return b;
+        *(int*)self = 0;
+        *(int*)((byte*)self + 4) = 0;
+        *(int*)((byte*)self + 8) = 0;
+        return self;
     }
 
     /// <summary>
@@ -533,119 +533,119 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static ATL.ahu* TraceCategoryExConstruct(ATL.ahu* b, sbyte* pszCategoryName)
+    internal static ATL.ahu* TraceCategoryExConstruct(ATL.ahu* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ahw* TraceCategoryExConstruct(ATL.ahw* b, sbyte* pszCategoryName)
+    internal static ATL.ahw* TraceCategoryExConstruct(ATL.ahw* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ahy* TraceCategoryExConstruct(ATL.ahy* b, sbyte* pszCategoryName)
+    internal static ATL.ahy* TraceCategoryExConstruct(ATL.ahy* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aia* TraceCategoryExConstruct(ATL.aia* b, sbyte* pszCategoryName)
+    internal static ATL.aia* TraceCategoryExConstruct(ATL.aia* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aic* TraceCategoryExConstruct(ATL.aic* b, sbyte* pszCategoryName)
+    internal static ATL.aic* TraceCategoryExConstruct(ATL.aic* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aie* TraceCategoryExConstruct(ATL.aie* b, sbyte* pszCategoryName)
+    internal static ATL.aie* TraceCategoryExConstruct(ATL.aie* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aig* TraceCategoryExConstruct(ATL.aig* b, sbyte* pszCategoryName)
+    internal static ATL.aig* TraceCategoryExConstruct(ATL.aig* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aii* TraceCategoryExConstruct(ATL.aii* b, sbyte* pszCategoryName)
+    internal static ATL.aii* TraceCategoryExConstruct(ATL.aii* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aik* TraceCategoryExConstruct(ATL.aik* b, sbyte* pszCategoryName)
+    internal static ATL.aik* TraceCategoryExConstruct(ATL.aik* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aim* TraceCategoryExConstruct(ATL.aim* b, sbyte* pszCategoryName)
+    internal static ATL.aim* TraceCategoryExConstruct(ATL.aim* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aio* TraceCategoryExConstruct(ATL.aio* b, sbyte* pszCategoryName)
+    internal static ATL.aio* TraceCategoryExConstruct(ATL.aio* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aiq* TraceCategoryExConstruct(ATL.aiq* b, sbyte* pszCategoryName)
+    internal static ATL.aiq* TraceCategoryExConstruct(ATL.aiq* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ais* TraceCategoryExConstruct(ATL.ais* b, sbyte* pszCategoryName)
+    internal static ATL.ais* TraceCategoryExConstruct(ATL.ais* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aiu* TraceCategoryExConstruct(ATL.aiu* b, sbyte* pszCategoryName)
+    internal static ATL.aiu* TraceCategoryExConstruct(ATL.aiu* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aiw* TraceCategoryExConstruct(ATL.aiw* b, sbyte* pszCategoryName)
+    internal static ATL.aiw* TraceCategoryExConstruct(ATL.aiw* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aiy* TraceCategoryExConstruct(ATL.aiy* b, sbyte* pszCategoryName)
+    internal static ATL.aiy* TraceCategoryExConstruct(ATL.aiy* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aja* TraceCategoryExConstruct(ATL.aja* b, sbyte* pszCategoryName)
+    internal static ATL.aja* TraceCategoryExConstruct(ATL.aja* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ajc* TraceCategoryExConstruct(ATL.ajc* b, sbyte* pszCategoryName)
+    internal static ATL.ajc* TraceCategoryExConstruct(ATL.ajc* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aje* TraceCategoryExConstruct(ATL.aje* b, sbyte* pszCategoryName)
+    internal static ATL.aje* TraceCategoryExConstruct(ATL.aje* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ajg* TraceCategoryExConstruct(ATL.ajg* b, sbyte* pszCategoryName)
+    internal static ATL.ajg* TraceCategoryExConstruct(ATL.ajg* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.aji* TraceCategoryExConstruct(ATL.aji* b, sbyte* pszCategoryName)
+    internal static ATL.aji* TraceCategoryExConstruct(ATL.aji* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ajk* TraceCategoryExConstruct(ATL.ajk* b, sbyte* pszCategoryName)
+    internal static ATL.ajk* TraceCategoryExConstruct(ATL.ajk* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
-    internal static ATL.ajm* TraceCategoryExConstruct(ATL.ajm* b, sbyte* pszCategoryName)
+    internal static ATL.ajm* TraceCategoryExConstruct(ATL.ajm* self, sbyte* pszCategoryName)
     {
-        return b;
+        return self;
     }
 
     internal static int AtlAdd2(uint* ptResult, uint tLeft, uint tRight)
@@ -672,9 +672,9 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static void SimpleArrayDestruct(ATL.CSimpleArray<ushort>* b)
+    internal static void SimpleArrayDestruct(ATL.CSimpleArray<ushort>* self)
     {
-        SimpleArrayRemoveAll(b);
+        SimpleArrayRemoveAll(self);
     }
 
     /// <summary>
@@ -686,16 +686,16 @@ internal unsafe partial class Module1
         return (int)(nAlign + n - 1) & ~((int)nAlign - 1);
     }
 
-    internal static void TempSetSize(CTemp* b, int TempMax, int LevMax)
+    internal static void TempSetSize(CTemp* self, int TempMax, int LevMax)
     {
-        *(int*)((byte*)b + 156) = TempMax;
-        *(int*)((byte*)b + 160) = LevMax;
+        *(int*)((byte*)self + 156) = TempMax;
+        *(int*)((byte*)self + 160) = LevMax;
     }
 
-    internal static void TempGetSize(CTemp* b, int* TempMax, int* LevMax)
+    internal static void TempGetSize(CTemp* self, int* TempMax, int* LevMax)
     {
-        *TempMax = *(int*)((byte*)b + 156);
-        *LevMax = *(int*)((byte*)b + 160);
+        *TempMax = *(int*)((byte*)self + 156);
+        *LevMax = *(int*)((byte*)self + 160);
     }
 
     /// <summary>
@@ -745,7 +745,7 @@ internal unsafe partial class Module1
     /// Resets every temperature/level correction factor to the neutral value 1.0. The axes are left
     /// unchanged.
     /// </summary>
-    internal static void TempResetFactors(CTemp* b)
+    internal static void TempResetFactors(CTemp* self)
     {
         int nLevMax;
         int nTempMax;
@@ -753,8 +753,8 @@ internal unsafe partial class Module1
         int i2;
         double value;
 
-        nTempMax = *(int*)((byte*)b + 156);
-        nLevMax = *(int*)((byte*)b + 160);
+        nTempMax = *(int*)((byte*)self + 156);
+        nLevMax = *(int*)((byte*)self + 160);
         i = 0;
         if (0 >= nTempMax)
         {
@@ -768,7 +768,7 @@ internal unsafe partial class Module1
                 do
                 {
                     value = 1.0;
-                    *TempFactorAt(b, i, i2) = value;
+                    *TempFactorAt(self, i, i2) = value;
                     i2++;
                 }
                 while (i2 < nLevMax);
@@ -779,70 +779,70 @@ internal unsafe partial class Module1
         while (i < nTempMax);
     }
 
-    internal static void TempClear(CTemp* b)
+    internal static void TempClear(CTemp* self)
     {
-        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 92), 0, -1);
-        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 112), 0, -1);
-        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 132), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)self + 92), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)self + 112), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)self + 132), 0, -1);
     }
 
-    internal static void teu(CTemp* b, sbyte* dest)
+    internal static void teu(CTemp* self, sbyte* dest)
     {
-        TempClear(b);
+        TempClear(self);
     }
 
-    internal static uint tev(CTemp* b)
+    internal static uint tev(CTemp* self)
     {
         return 0;
     }
 
-    internal static double tew(CTemp* b)
+    internal static double tew(CTemp* self)
     {
         return 0.0;
     }
 
-    internal static void tex(CTemp* b)
+    internal static void tex(CTemp* self)
     {
-        sfu((CReadBase*)b, (sbyte*)((byte*)b + 92));
+        sfu((CReadBase*)self, (sbyte*)((byte*)self + 92));
     }
 
-    internal static void VarClear(CVar* b)
+    internal static void VarClear(CVar* self)
     {
-        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 112), 0, -1);
-        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 92), 0, -1);
-        DoubleArraySetSize((CArray<double, double>*)((byte*)b + 132), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)self + 112), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)self + 92), 0, -1);
+        DoubleArraySetSize((CArray<double, double>*)((byte*)self + 132), 0, -1);
     }
 
-    internal static void tff(CVar* b, sbyte* dest)
+    internal static void tff(CVar* self, sbyte* dest)
     {
-        VarClear(b);
+        VarClear(self);
     }
 
-    internal static uint tfg(CVar* b)
+    internal static uint tfg(CVar* self)
     {
         return 0;
     }
 
-    internal static double tfh(CVar* b)
+    internal static double tfh(CVar* self)
     {
         return 0.0;
     }
 
-    internal static void tfi(CVar* b)
+    internal static void tfi(CVar* self)
     {
-        sfu((CReadBase*)b, (sbyte*)((byte*)b + 92));
+        sfu((CReadBase*)self, (sbyte*)((byte*)self + 92));
     }
 
-    internal static void VarSetSize(CVar* b, int LevMax, int FreqMax)
+    internal static void VarSetSize(CVar* self, int LevMax, int FreqMax)
     {
-        *(int*)((byte*)b + 156) = FreqMax;
-        *(int*)((byte*)b + 160) = LevMax;
+        *(int*)((byte*)self + 156) = FreqMax;
+        *(int*)((byte*)self + 160) = LevMax;
     }
 
-    internal static void VarGetSize(CVar* b, int* LevMax, int* FreqMax)
+    internal static void VarGetSize(CVar* self, int* LevMax, int* FreqMax)
     {
-        *FreqMax = *(int*)((byte*)b + 156);
-        *LevMax = *(int*)((byte*)b + 160);
+        *FreqMax = *(int*)((byte*)self + 156);
+        *LevMax = *(int*)((byte*)self + 160);
     }
 
     /// <summary>
@@ -891,29 +891,29 @@ internal unsafe partial class Module1
     /// same offset, since later entries shift down each time. An out-of-range index is ignored and
     /// a negative index is not checked.
     /// </summary>
-    internal static void VarRemoveFrequency(CVar* b, int nIndex)
+    internal static void VarRemoveFrequency(CVar* self, int nIndex)
     {
         int nLevMax;
         int nOfs;
         int nj;
 
-        if (nIndex < *(int*)((byte*)b + 156))
+        if (nIndex < *(int*)((byte*)self + 156))
         {
-            DoubleArrayRemoveAt((CArray<double, double>*)((byte*)b + 112), nIndex, 1);
-            nLevMax = *(int*)((byte*)b + 160);
+            DoubleArrayRemoveAt((CArray<double, double>*)((byte*)self + 112), nIndex, 1);
+            nLevMax = *(int*)((byte*)self + 160);
             nOfs = nLevMax * nIndex;
             nj = 0;
             if (nLevMax > 0)
             {
                 do
                 {
-                    DoubleArrayRemoveAt((CArray<double, double>*)((byte*)b + 132), nOfs, 1);
+                    DoubleArrayRemoveAt((CArray<double, double>*)((byte*)self + 132), nOfs, 1);
                     nj++;
                 }
-                while (nj < *(int*)((byte*)b + 160));
+                while (nj < *(int*)((byte*)self + 160));
             }
 
-            *(int*)((byte*)b + 156) = *(int*)((byte*)b + 156) - 1;
+            *(int*)((byte*)self + 156) = *(int*)((byte*)self + 156) - 1;
         }
     }
 
@@ -921,17 +921,17 @@ internal unsafe partial class Module1
     /// Sizes the table from the two axis arrays and copies them. Every grid cell starts at the
     /// neutral factor 1.0. Levels are copied only while filling the first frequency row.
     /// </summary>
-    internal static void VarInitCorrectionTable(CVar* b, CArray<double, double>* Freq, CArray<double, double>* Lev)
+    internal static void VarInitCorrectionTable(CVar* self, CArray<double, double>* Freq, CArray<double, double>* Lev)
     {
         int nj;
         int ni;
         double* pd;
         double* pd2;
 
-        *(int*)((byte*)b + 156) = *(int*)((byte*)Freq + 8);
-        *(int*)((byte*)b + 160) = *(int*)((byte*)Lev + 8);
+        *(int*)((byte*)self + 156) = *(int*)((byte*)Freq + 8);
+        *(int*)((byte*)self + 160) = *(int*)((byte*)Lev + 8);
         ni = 0;
-        if (0 < *(int*)((byte*)b + 156))
+        if (0 < *(int*)((byte*)self + 156))
         {
             do
             {
@@ -942,9 +942,9 @@ internal unsafe partial class Module1
                 else
                 {
                     pd2 = (double*)*(int*)((byte*)Freq + 4) + ni;
-                    *VarFrequencyAt(b, ni) = *pd2;
+                    *VarFrequencyAt(self, ni) = *pd2;
                     nj = 0;
-                    if (0 < *(int*)((byte*)b + 160))
+                    if (0 < *(int*)((byte*)self + 160))
                     {
                         do
                         {
@@ -956,35 +956,35 @@ internal unsafe partial class Module1
                                     break;
                                 }
                                 pd = (double*)*(int*)((byte*)Lev + 4) + nj;
-                                *VarLevelAt(b, nj) = *pd;
+                                *VarLevelAt(self, nj) = *pd;
                             }
 
-                            *VarFactorAt(b, nj, ni) = 1.0;
+                            *VarFactorAt(self, nj, ni) = 1.0;
                             nj++;
                         }
-                        while (nj < *(int*)((byte*)b + 160));
+                        while (nj < *(int*)((byte*)self + 160));
                     }
 
                     ni++;
                 }
             }
-            while (ni < *(int*)((byte*)b + 156));
+            while (ni < *(int*)((byte*)self + 156));
         }
     }
 
-    internal static CArray<double, double>* VarGetLevelArray(CVar* b)
+    internal static CArray<double, double>* VarGetLevelArray(CVar* self)
     {
-        return (CArray<double, double>*)((byte*)b + 92);
+        return (CArray<double, double>*)((byte*)self + 92);
     }
 
-    internal static CArray<double, double>* VarGetFrequencyArray(CVar* b)
+    internal static CArray<double, double>* VarGetFrequencyArray(CVar* self)
     {
-        return (CArray<double, double>*)((byte*)b + 112);
+        return (CArray<double, double>*)((byte*)self + 112);
     }
 
-    internal static CArray<double, double>* VarGetFactorArray(CVar* b)
+    internal static CArray<double, double>* VarGetFactorArray(CVar* self)
     {
-        return (CArray<double, double>*)((byte*)b + 132);
+        return (CArray<double, double>*)((byte*)self + 132);
     }
 
     /// <summary>
@@ -1070,7 +1070,7 @@ internal unsafe partial class Module1
     /// Selects the new pen and remembers the previous one's handle so the destructor can restore
     /// it.
     /// </summary>
-    internal static CPenSet* PenSetConstruct(CPenSet* b, CDC* pDC, CPen* newpen)
+    internal static CPenSet* PenSetConstruct(CPenSet* self, CDC* pDC, CPen* newpen)
     {
         void* m_hObject;
         CPen* ptr;
@@ -1085,23 +1085,23 @@ internal unsafe partial class Module1
             m_hObject = (void*)*(uint*)((byte*)ptr + 4);
         }
 
-        *(int*)((byte*)b + 4) = (int)m_hObject;
-        *(int*)b = (int)pDC;
-        return b;
+        *(int*)((byte*)self + 4) = (int)m_hObject;
+        *(int*)self = (int)pDC;
+        return self;
     }
 
     /// <summary>
     /// Reselects the remembered pen. The pen returned by that selection, the one set in the
     /// constructor, is then deleted through GdiObjectDeleteObject.
     /// </summary>
-    internal static void PenSetDestruct(CPenSet* b)
+    internal static void PenSetDestruct(CPenSet* self)
     {
         CPen* ptr;
 
-        ptr = (CPen*)GdiObjectFromHandle(*(void**)((byte*)b + 4));
+        ptr = (CPen*)GdiObjectFromHandle(*(void**)((byte*)self + 4));
         if (ptr != null)
         {
-            ptr = DcSelectPen(*(CDC**)b, ptr);
+            ptr = DcSelectPen(*(CDC**)self, ptr);
             if (ptr != null)
             {
                 GdiObjectDeleteObject((CGdiObject*)ptr);
@@ -1109,61 +1109,61 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static HFONT__* FontSetGetFontHandle(CFontSet* b)
+    internal static HFONT__* FontSetGetFontHandle(CFontSet* self)
     {
-        return *(HFONT__**)((byte*)b + 76);
+        return *(HFONT__**)((byte*)self + 76);
     }
 
     /// <summary>
     /// Starts with zero sums and the valid flag set to 1.
     /// </summary>
-    internal static CChecksumCalc* ChecksumCalcConstruct(CChecksumCalc* b)
+    internal static CChecksumCalc* ChecksumCalcConstruct(CChecksumCalc* self)
     {
-        *(int*)b = 0;
-        *(int*)((byte*)b + 4) = 0;
-        *(int*)((byte*)b + 8) = 1;
-        return b;
+        *(int*)self = 0;
+        *(int*)((byte*)self + 4) = 0;
+        *(int*)((byte*)self + 8) = 1;
+        return self;
     }
 
-    internal static void ChecksumCalcDestruct(CChecksumCalc* b)
+    internal static void ChecksumCalcDestruct(CChecksumCalc* self)
     {
     }
 
-    internal static void ChecksumCalcSetInvalid(CChecksumCalc* b)
+    internal static void ChecksumCalcSetInvalid(CChecksumCalc* self)
     {
-        *(int*)((byte*)b + 8) = 0;
+        *(int*)((byte*)self + 8) = 0;
     }
 
-    internal static int ChecksumCalcIsValid(CChecksumCalc* b)
+    internal static int ChecksumCalcIsValid(CChecksumCalc* self)
     {
-        return *(int*)((byte*)b + 8);
+        return *(int*)((byte*)self + 8);
     }
 
     /// <summary>
     /// The reported checksum is three times the stored sum and wraps in 32 bits. Example:
     /// 0x60000000 * 3 wraps to 0x20000000.
     /// </summary>
-    internal static uint ChecksumCalcGetChecksum(CChecksumCalc* b)
+    internal static uint ChecksumCalcGetChecksum(CChecksumCalc* self)
     {
-        return *(uint*)b * 3;
+        return *(uint*)self * 3;
     }
 
-    internal static double ChecksumCalcGetChecksumAsDouble(CChecksumCalc* b)
+    internal static double ChecksumCalcGetChecksumAsDouble(CChecksumCalc* self)
     {
-        return (uint)(*(int*)b) * 3.0;
+        return (uint)(*(int*)self) * 3.0;
     }
 
     /// <summary>
     /// Returns -1.0 once the calculator has been marked invalid, otherwise the tripled sum as a
     /// double, without wrapping.
     /// </summary>
-    internal static double ChecksumCalcGetChecksumIfValid(CChecksumCalc* b)
+    internal static double ChecksumCalcGetChecksumIfValid(CChecksumCalc* self)
     {
         double result;
 
-        if (*(int*)((byte*)b + 8) != 0)
+        if (*(int*)((byte*)self + 8) != 0)
         {
-            result = (uint)(*(int*)b) * 3.0;
+            result = (uint)(*(int*)self) * 3.0;
         }
         else
         {
@@ -1243,24 +1243,24 @@ internal unsafe partial class Module1
         return (CPen*)GdiObjectFromHandle(hPen);
     }
 
-    internal static void GammaCorrUncDeltaDestruct(GAMMA_CORR_UNC_DELTA* b)
+    internal static void GammaCorrUncDeltaDestruct(GAMMA_CORR_UNC_DELTA* self)
     {
-        CStringDestruct((ATL.CStringT*)((byte*)b + 20));
+        CStringDestruct((ATL.CStringT*)((byte*)self + 20));
     }
 
-    internal static void SwrValueDestruct(SWR_VALUE* b)
+    internal static void SwrValueDestruct(SWR_VALUE* self)
     {
-        CStringDestruct((ATL.CStringT*)((byte*)b + 12));
+        CStringDestruct((ATL.CStringT*)((byte*)self + 12));
     }
 
-    internal static void UncertaintyValueDestruct(UNCERTAINTY_VALUE* b)
+    internal static void UncertaintyValueDestruct(UNCERTAINTY_VALUE* self)
     {
-        CStringDestruct((ATL.CStringT*)((byte*)b + 12));
+        CStringDestruct((ATL.CStringT*)((byte*)self + 12));
     }
 
-    internal static void UncertaintyTemperatureValueDestruct(UNCERTAINTY_TEMPERATURE_VALUE* b)
+    internal static void UncertaintyTemperatureValueDestruct(UNCERTAINTY_TEMPERATURE_VALUE* self)
     {
-        CStringDestruct((ATL.CStringT*)((byte*)b + 20));
+        CStringDestruct((ATL.CStringT*)((byte*)self + 20));
     }
 
     internal static CRuntimeClass* thc()
@@ -1268,93 +1268,93 @@ internal unsafe partial class Module1
         return ObjectGetThisClass();
     }
 
-    internal static SWR_VALUE* SwrValueConstruct(SWR_VALUE* b)
+    internal static SWR_VALUE* SwrValueConstruct(SWR_VALUE* self)
     {
-        CStringConstruct((ATL.CStringT*)((byte*)b + 12));
-        return b;
+        CStringConstruct((ATL.CStringT*)((byte*)self + 12));
+        return self;
     }
 
-    internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* b)
+    internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* self)
     {
-        CStringConstruct((ATL.CStringT*)((byte*)b + 12));
-        return b;
+        CStringConstruct((ATL.CStringT*)((byte*)self + 12));
+        return self;
     }
 
-    internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueConstruct(UNCERTAINTY_TEMPERATURE_VALUE* b)
+    internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueConstruct(UNCERTAINTY_TEMPERATURE_VALUE* self)
     {
-        CStringConstruct((ATL.CStringT*)((byte*)b + 20));
-        return b;
+        CStringConstruct((ATL.CStringT*)((byte*)self + 20));
+        return self;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* b)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* self)
     {
-        CStringConstruct((ATL.CStringT*)((byte*)b + 20));
-        return b;
+        CStringConstruct((ATL.CStringT*)((byte*)self + 20));
+        return self;
     }
 
     /// <summary>
     /// Copies the value and flag, then the string member through its own assignment so buffer
     /// ownership is handled by the string type.
     /// </summary>
-    internal static SWR_VALUE* SwrValueAssign(SWR_VALUE* b, SWR_VALUE* A_0)
+    internal static SWR_VALUE* SwrValueAssign(SWR_VALUE* self, SWR_VALUE* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *((byte*)b + 8) = *((byte*)A_0 + 8);
-        CStringAssign((ATL.CStringT*)((byte*)b + 12), (ATL.CStringT*)((byte*)A_0 + 12));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *((byte*)self + 8) = *((byte*)A_0 + 8);
+        CStringAssign((ATL.CStringT*)((byte*)self + 12), (ATL.CStringT*)((byte*)A_0 + 12));
+        return self;
     }
 
-    internal static UNCERTAINTY_VALUE* UncertaintyValueAssign(UNCERTAINTY_VALUE* b, UNCERTAINTY_VALUE* A_0)
+    internal static UNCERTAINTY_VALUE* UncertaintyValueAssign(UNCERTAINTY_VALUE* self, UNCERTAINTY_VALUE* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *((byte*)b + 8) = *((byte*)A_0 + 8);
-        CStringAssign((ATL.CStringT*)((byte*)b + 12), (ATL.CStringT*)((byte*)A_0 + 12));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *((byte*)self + 8) = *((byte*)A_0 + 8);
+        CStringAssign((ATL.CStringT*)((byte*)self + 12), (ATL.CStringT*)((byte*)A_0 + 12));
+        return self;
     }
 
-    internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueAssign(UNCERTAINTY_TEMPERATURE_VALUE* b, UNCERTAINTY_TEMPERATURE_VALUE* A_0)
+    internal static UNCERTAINTY_TEMPERATURE_VALUE* UncertaintyTemperatureValueAssign(UNCERTAINTY_TEMPERATURE_VALUE* self, UNCERTAINTY_TEMPERATURE_VALUE* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
-        *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringAssign((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *(double*)((byte*)self + 8) = *(double*)((byte*)A_0 + 8);
+        *((byte*)self + 16) = *((byte*)A_0 + 16);
+        CStringAssign((ATL.CStringT*)((byte*)self + 20), (ATL.CStringT*)((byte*)A_0 + 20));
+        return self;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaAssign(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaAssign(GAMMA_CORR_UNC_DELTA* self, GAMMA_CORR_UNC_DELTA* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
-        *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringAssign((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *(double*)((byte*)self + 8) = *(double*)((byte*)A_0 + 8);
+        *((byte*)self + 16) = *((byte*)A_0 + 16);
+        CStringAssign((ATL.CStringT*)((byte*)self + 20), (ATL.CStringT*)((byte*)A_0 + 20));
+        return self;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaAssign2(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaAssign2(GAMMA_CORR_UNC_DELTA* self, GAMMA_CORR_UNC_DELTA* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
-        *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringAssign((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *(double*)((byte*)self + 8) = *(double*)((byte*)A_0 + 8);
+        *((byte*)self + 16) = *((byte*)A_0 + 16);
+        CStringAssign((ATL.CStringT*)((byte*)self + 20), (ATL.CStringT*)((byte*)A_0 + 20));
+        return self;
     }
 
-    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* b, GAMMA_CORR_UNC_DELTA* A_0)
+    internal static GAMMA_CORR_UNC_DELTA* GammaCorrUncDeltaConstruct(GAMMA_CORR_UNC_DELTA* self, GAMMA_CORR_UNC_DELTA* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *(double*)((byte*)b + 8) = *(double*)((byte*)A_0 + 8);
-        *((byte*)b + 16) = *((byte*)A_0 + 16);
-        CStringConstruct((ATL.CStringT*)((byte*)b + 20), (ATL.CStringT*)((byte*)A_0 + 20));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *(double*)((byte*)self + 8) = *(double*)((byte*)A_0 + 8);
+        *((byte*)self + 16) = *((byte*)A_0 + 16);
+        CStringConstruct((ATL.CStringT*)((byte*)self + 20), (ATL.CStringT*)((byte*)A_0 + 20));
+        return self;
     }
 
     [SpecialName]
-    internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* b, UNCERTAINTY_VALUE* A_0)
+    internal static UNCERTAINTY_VALUE* UncertaintyValueConstruct(UNCERTAINTY_VALUE* self, UNCERTAINTY_VALUE* A_0)
     {
-        *(double*)b = *(double*)A_0;
-        *((byte*)b + 8) = *((byte*)A_0 + 8);
-        CStringConstruct((ATL.CStringT*)((byte*)b + 12), (ATL.CStringT*)((byte*)A_0 + 12));
-        return b;
+        *(double*)self = *(double*)A_0;
+        *((byte*)self + 8) = *((byte*)A_0 + 8);
+        CStringConstruct((ATL.CStringT*)((byte*)self + 12), (ATL.CStringT*)((byte*)A_0 + 12));
+        return self;
     }
 
     internal static CRuntimeClass* tik()
@@ -1362,49 +1362,49 @@ internal unsafe partial class Module1
         return ObjectGetThisClass();
     }
 
-    internal static iUSED_DEVICE* UsedDeviceConstruct(iUSED_DEVICE* b)
+    internal static iUSED_DEVICE* UsedDeviceConstruct(iUSED_DEVICE* self)
     {
-        CStringConstruct((ATL.CStringT*)((byte*)b + 8));
-        return b;
+        CStringConstruct((ATL.CStringT*)((byte*)self + 8));
+        return self;
     }
 
-    internal static void UsedDeviceDestruct(iUSED_DEVICE* b)
+    internal static void UsedDeviceDestruct(iUSED_DEVICE* self)
     {
-        CStringDestruct((ATL.CStringT*)((byte*)b + 8));
+        CStringDestruct((ATL.CStringT*)((byte*)self + 8));
     }
 
     /// <summary>
     /// Releases the eight string members and zeroes the six numeric fields at offsets 124..144.
     /// </summary>
-    internal static void XpDateClear(CXpDate* b)
+    internal static void XpDateClear(CXpDate* self)
     {
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 92));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 96));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 100));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 104));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 108));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 112));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 116));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)b + 120));
-        *(int*)((byte*)b + 124) = 0;
-        *(int*)((byte*)b + 128) = 0;
-        *(int*)((byte*)b + 132) = 0;
-        *(int*)((byte*)b + 140) = 0;
-        *(int*)((byte*)b + 136) = 0;
-        *(int*)((byte*)b + 144) = 0;
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 92));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 96));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 100));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 104));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 108));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 112));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 116));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 120));
+        *(int*)((byte*)self + 124) = 0;
+        *(int*)((byte*)self + 128) = 0;
+        *(int*)((byte*)self + 132) = 0;
+        *(int*)((byte*)self + 140) = 0;
+        *(int*)((byte*)self + 136) = 0;
+        *(int*)((byte*)self + 144) = 0;
     }
 
-    internal static void tiz(CXpDate* b, sbyte* dest)
+    internal static void tiz(CXpDate* self, sbyte* dest)
     {
-        XpDateClear(b);
+        XpDateClear(self);
     }
 
-    internal static uint tja(CXpDate* b)
+    internal static uint tja(CXpDate* self)
     {
         return 0;
     }
 
-    internal static double tjb(CXpDate* b)
+    internal static double tjb(CXpDate* self)
     {
         return 0.0;
     }
