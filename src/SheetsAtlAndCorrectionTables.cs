@@ -11,16 +11,16 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void SheetCToolUpdateButton(CSheetCTool* self, CPropertyPage* dlg)
     {
-        int num;
+        int checkStates;
         int enable;
 
         if (ObjectIsKindOf((CObject*)dlg, CalcLevelFreqGetThisClass()) != 0)
         {
-            num = SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42b) + 32), 0xf0u, 0u, 0);
-            num |= SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42c) + 32), 0xf0u, 0u, 0);
-            num |= SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42d) + 32), 0xf0u, 0u, 0);
+            checkStates = SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42b) + 32), 0xf0u, 0u, 0);
+            checkStates |= SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42c) + 32), 0xf0u, 0u, 0);
+            checkStates |= SendMessageA(*(HWND__**)((byte*)WndGetDlgItem((CWnd*)dlg, 0x42d) + 32), 0xf0u, 0u, 0);
             // Any non-zero check state, including indeterminate, counts as enabled.
-            enable = num != 0 ? 1 : 0;
+            enable = checkStates != 0 ? 1 : 0;
         }
         else
         {
@@ -48,9 +48,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int SheetDinternPreCreateWindow(CSheetDintern* self, tagCREATESTRUCTA* cs)
     {
-        bool flag;
-        flag = WndPreCreateWindow((CWnd*)self, cs) != 0;
-        if (!flag)
+        if (WndPreCreateWindow((CWnd*)self, cs) == 0)
         {
             return 0;
         }
@@ -75,24 +73,24 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int SheetMinternPreTranslateMessage(CSheetMintern* self, tagMSG* pMsg)
     {
-        CPropertyPage* ptr;
-        bool flag;
-        bool flag2;
+        CPropertyPage* activePage;
+        bool isMeasureFreq;
+        bool isMeasureLevel;
 
-        ptr = SheetGetActivePage((CPropertySheet*)self);
-        if (ptr != null)
+        activePage = SheetGetActivePage((CPropertySheet*)self);
+        if (activePage != null)
         {
-            flag = ObjectIsKindOf((CObject*)ptr, MeasureFreqGetThisClass()) != 0;
-            if (flag && 0 != *(int*)((byte*)ptr + 248) && 0x100 == *(int*)((byte*)pMsg + 4) && *(int*)((byte*)pMsg + 8) == 0x1b)
+            isMeasureFreq = ObjectIsKindOf((CObject*)activePage, MeasureFreqGetThisClass()) != 0;
+            if (isMeasureFreq && 0 != *(int*)((byte*)activePage + 248) && 0x100 == *(int*)((byte*)pMsg + 4) && *(int*)((byte*)pMsg + 8) == 0x1b)
             {
-                MeasureFreqStop((CDlgMeasureFreq*)ptr);
+                MeasureFreqStop((CDlgMeasureFreq*)activePage);
                 return 0;
             }
 
-            flag2 = ObjectIsKindOf((CObject*)ptr, MeasureLevelGetThisClass()) != 0;
-            if (flag2 && 0 != *(int*)((byte*)ptr + 248) && 0x100 == *(int*)((byte*)pMsg + 4) && *(int*)((byte*)pMsg + 8) == 0x1b)
+            isMeasureLevel = ObjectIsKindOf((CObject*)activePage, MeasureLevelGetThisClass()) != 0;
+            if (isMeasureLevel && 0 != *(int*)((byte*)activePage + 248) && 0x100 == *(int*)((byte*)pMsg + 4) && *(int*)((byte*)pMsg + 8) == 0x1b)
             {
-                MeasureLevelStop((CDlgMeasureLevel*)ptr);
+                MeasureLevelStop((CDlgMeasureLevel*)activePage);
                 return 0;
             }
         }
@@ -118,9 +116,7 @@ internal unsafe partial class Module1
 
     internal static int SheetSinternPreCreateWindow(CSheetSintern* self, tagCREATESTRUCTA* cs)
     {
-        bool flag;
-        flag = WndPreCreateWindow((CWnd*)self, cs) != 0;
-        if (!flag)
+        if (WndPreCreateWindow((CWnd*)self, cs) == 0)
         {
             return 0;
         }
@@ -135,9 +131,7 @@ internal unsafe partial class Module1
 
     internal static int SheetTinternPreCreateWindow(CSheetTintern* self, tagCREATESTRUCTA* cs)
     {
-        bool flag;
-        flag = WndPreCreateWindow((CWnd*)self, cs) != 0;
-        if (!flag)
+        if (WndPreCreateWindow((CWnd*)self, cs) == 0)
         {
             return 0;
         }
@@ -178,26 +172,26 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int ComCriticalSectionInit(ATL.CComCriticalSection* self)
     {
-        bool flag;
+        bool initialized;
         uint errCode;
         int result;
-        uint flag2;
+        uint hr;
 
         result = 0;
-        flag = _AtlInitializeCriticalSectionEx((_RTL_CRITICAL_SECTION*)self, 0, 0) != 0;
-        if (!flag)
+        initialized = _AtlInitializeCriticalSectionEx((_RTL_CRITICAL_SECTION*)self, 0, 0) != 0;
+        if (!initialized)
         {
             errCode = GetLastError();
             if ((int)errCode > 0)
             {
-                flag2 = (errCode & 0xffff) | 0x80070000u;
+                hr = (errCode & 0xffff) | 0x80070000u;
             }
             else
             {
-                flag2 = errCode;
+                hr = errCode;
             }
 
-            result = (int)flag2;
+            result = (int)hr;
         }
 
         return result;
@@ -277,15 +271,15 @@ internal unsafe partial class Module1
     [SpecialName]
     internal static ATL.CComVariant* ComVariantCopyConstruct(ATL.CComVariant* self, ATL.CComVariant* varSrc)
     {
-        int num;
+        int hr;
 
         *(short*)self = 0;
-        num = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
-        if (num < 0)
+        hr = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
+        if (hr < 0)
         {
             *(short*)self = 10;
-            *(int*)((byte*)self + 8) = num;
-            ThrowHResult(num);
+            *(int*)((byte*)self + 8) = hr;
+            ThrowHResult(hr);
         }
 
         return self;
@@ -1073,16 +1067,16 @@ internal unsafe partial class Module1
     internal static CPenSet* PenSetConstruct(CPenSet* self, CDC* pDC, CPen* newpen)
     {
         void* m_hObject;
-        CPen* ptr;
+        CPen* oldPen;
 
-        ptr = DcSelectPen(pDC, newpen);
-        if (ptr == null)
+        oldPen = DcSelectPen(pDC, newpen);
+        if (oldPen == null)
         {
             m_hObject = null;
         }
         else
         {
-            m_hObject = (void*)*(uint*)((byte*)ptr + 4);
+            m_hObject = (void*)*(uint*)((byte*)oldPen + 4);
         }
 
         *(int*)((byte*)self + 4) = (int)m_hObject;
@@ -1096,15 +1090,15 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void PenSetDestruct(CPenSet* self)
     {
-        CPen* ptr;
+        CPen* pen;
 
-        ptr = (CPen*)GdiObjectFromHandle(*(void**)((byte*)self + 4));
-        if (ptr != null)
+        pen = (CPen*)GdiObjectFromHandle(*(void**)((byte*)self + 4));
+        if (pen != null)
         {
-            ptr = DcSelectPen(*(CDC**)self, ptr);
-            if (ptr != null)
+            pen = DcSelectPen(*(CDC**)self, pen);
+            if (pen != null)
             {
-                GdiObjectDeleteObject((CGdiObject*)ptr);
+                GdiObjectDeleteObject((CGdiObject*)pen);
             }
         }
     }

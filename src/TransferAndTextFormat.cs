@@ -40,14 +40,14 @@ internal partial class Module1
 
 	internal unsafe static CObject* TestGenNrpCreateObject()
 	{
-		CDlgTestGenNrp* ptr = (CDlgTestGenNrp*)@new(536u);
+		CDlgTestGenNrp* memory = (CDlgTestGenNrp*)@new(536u);
 		bool constructed = false;
 		CDlgTestGenNrp* result;
 		try
 		{
-			if (ptr != null)
+			if (memory != null)
 			{
-				result = TestGenNrpConstruct(ptr);
+				result = TestGenNrpConstruct(memory);
 			}
 			else
 			{
@@ -59,7 +59,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), ptr);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 			}
 		}
 		return (CObject*)result;
@@ -192,14 +192,14 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static CTransferRead1Chn* TransferRead1ChnConstruct(CTransferRead1Chn* self)
 	{
-		CDlgTRD1* ptr = (CDlgTRD1*)@new(368u);
+		CDlgTRD1* dialog = (CDlgTRD1*)@new(368u);
 		bool constructed = false;
 		CDlgTRD1* result;
 		try
 		{
-			if (ptr != null)
+			if (dialog != null)
 			{
-				result = TRD1Construct(ptr, null);
+				result = TRD1Construct(dialog, null);
 			}
 			else
 			{
@@ -211,7 +211,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), ptr);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), dialog);
 			}
 		}
 		*(int*)((nint)self + 8) = (int)result;
@@ -494,14 +494,14 @@ internal partial class Module1
 
 	internal unsafe static CObject* EpromDataCreateObject()
 	{
-		CEpromData* ptr = (CEpromData*)@new(40u);
+		CEpromData* memory = (CEpromData*)@new(40u);
 		bool constructed = false;
 		CEpromData* result;
 		try
 		{
-			if (ptr != null)
+			if (memory != null)
 			{
-				result = EpromDataConstruct(ptr);
+				result = EpromDataConstruct(memory);
 			}
 			else
 			{
@@ -513,7 +513,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), ptr);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 			}
 		}
 		return (CObject*)result;
@@ -772,15 +772,15 @@ internal partial class Module1
 		{
 			scaled = 1;
 		}
-		CFormat* ptr = (CFormat*)((nint)self + 256);
-		TextDefSetPrinting((CTextDef*)ptr, scaled);
+		CFormat* textDef = (CFormat*)((nint)self + 256);
+		TextDefSetPrinting((CTextDef*)textDef, scaled);
 		*(bool*)((nint)self + 224) = metafile;
 		*(int*)((nint)self + 228) = 16;
 		// For metafiles the sizes are tripled (see the CTextDef getters) and the value at offset
 		// 228 goes from 16 to 48, also three times as large.
 		if (metafile)
 		{
-			TextDefSetMetafile((CTextDef*)ptr, 1);
+			TextDefSetMetafile((CTextDef*)textDef, 1);
 			*(int*)((nint)self + 228) = 48;
 		}
 	}
