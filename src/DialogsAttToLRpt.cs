@@ -416,12 +416,12 @@ internal unsafe partial class Module1 {
     }
 
     internal static void ExDayToggle(CDlgExDay* dlg) {
-        nint flag;
+        nint flagField;
         int value;
-        flag = (nint)dlg + 168;
+        flagField = (nint)dlg + 168;
         // Any nonzero value counts as set, so the toggle always leaves 0 or 1 in the field.
         if (*(int*)((nint)dlg + 168) == 0) value = 1; else value = 0;
-        *(int*)flag = value;
+        *(int*)flagField = value;
         *(int*)((nint)dlg + 332) = 1;
         InvalidateRect(*(int*)((nint)dlg + 32), null, 1);
         return;

@@ -234,11 +234,11 @@ internal unsafe partial class Module1
     [SpecialName]
     internal static ATL.CComBSTR* ComBSTRCopyConstruct(ATL.CComBSTR* self, ATL.CComBSTR* src)
     {
-        char* ptr;
+        char* copy;
 
-        ptr = ComBSTRCopy(src);
-        *(int*)self = (int)ptr;
-        if (*(int*)src != 0 && ptr == null)
+        copy = ComBSTRCopy(src);
+        *(int*)self = (int)copy;
+        if (*(int*)src != 0 && copy == null)
         {
             ThrowHResult(-2147024882);
         }

@@ -1091,16 +1091,16 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void GpibErrorSetText(CGpibError* self, sbyte* text)
 	{
-		sbyte* ptr = text;
+		sbyte* end = text;
 		if (*text != 0)
 		{
 			do
 			{
-				ptr = (sbyte*)((nint)ptr + 1);
+				end = (sbyte*)((nint)end + 1);
 			}
-			while (*ptr != 0);
+			while (*end != 0);
 		}
-		int length = (int)((nint)ptr - (nint)text);
+		int length = (int)((nint)end - (nint)text);
 		StringAssign((std.basic_string*)((nint)self + 4), text, (uint)length);
 	}
 
@@ -1168,16 +1168,16 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void NrvdStateHexToBinary(CNrvdState* self, sbyte* bufferHexIN, sbyte* bufferBinOUT, uint* bufferBinOUTLen)
 	{
-		sbyte* ptr = bufferHexIN;
+		sbyte* end = bufferHexIN;
 		if (*bufferHexIN != 0)
 		{
 			do
 			{
-				ptr = (sbyte*)((nint)ptr + 1);
+				end = (sbyte*)((nint)end + 1);
 			}
-			while (*ptr != 0);
+			while (*end != 0);
 		}
-		int hexLength = (int)((nint)ptr - (nint)bufferHexIN);
+		int hexLength = (int)((nint)end - (nint)bufferHexIN);
 		uint capacity = (uint)(*(int*)bufferBinOUTLen);
 		*(int*)bufferBinOUTLen = 0;
 		// An empty input string leaves the reported length at zero and writes nothing to the
