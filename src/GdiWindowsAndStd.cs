@@ -669,7 +669,7 @@ internal partial class Module1
 
     internal static unsafe void StringStreamSetString(std.basic_ostringstream* self, std.basic_string* _Newstr)
     {
-        StringBufInit((std.basic_stringbuf*) ((byte*) self + 4), _Newstr);
+        StringBufSetString((std.basic_stringbuf*) ((byte*) self + 4), _Newstr);
     }
 
     internal static unsafe int StringBufPBackFail(std.basic_stringbuf* self, int _Meta)
@@ -820,7 +820,7 @@ internal partial class Module1
         return StringAssign(self, _Ptr, (uint) length);
     }
 
-    internal static unsafe void StringBufInit(std.basic_stringbuf* self, std.basic_string* _Newstr)
+    internal static unsafe void StringBufSetString(std.basic_stringbuf* self, std.basic_string* _Newstr)
     {
         StringBufTidy(self);
         uint size = _Newstr->_Mysize;
@@ -828,7 +828,7 @@ internal partial class Module1
         // The inline or heap text is chosen by the same capacity rule as in StringCStr.
         if (16U <= _Newstr->_Myres)
             text = _Newstr->_Bx._Ptr;
-        StringBufInitBuffer(self, text, size, self->_Mystate);
+        StringBufInit(self, text, size, self->_Mystate);
     }
 
     internal static unsafe sbyte* AllocateChars(std.allocator* self, uint _Count)

@@ -130,7 +130,7 @@ internal unsafe partial class Module1
 
     // basic_stringbuf::_Init: copies the text into an owned buffer unless the mode is both
     // _Noread (4) and _Constant (2); _Atend (16) puts the write position at the end.
-    internal static void StringBufInitBuffer(std.basic_stringbuf* self, sbyte* ptr, uint count, int state)
+    internal static void StringBufInit(std.basic_stringbuf* self, sbyte* ptr, uint count, int state)
     {
         byte* s = (byte*) (uint) (nint) self;
         *(int*) (s + 56) = 0;

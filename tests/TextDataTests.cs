@@ -97,7 +97,7 @@ public unsafe class TextDataTests
         Assert.Equal((int) 'e', Module1.StringBufPBackFail(buf, 'e'));
         Assert.Equal(0, Module1.StringBufPBackFail(buf, -1));
         Assert.Equal(-1, Module1.StringBufPBackFail(buf, -1)); // at the start: refused
-        Module1.StringBufInit(buf, a + 2);
+        Module1.StringBufSetString(buf, a + 2);
         Assert.Equal("gamma", new string(Module1.StreamBufGptr((std.basic_streambuf*) buf), 0, 5));
         Module1.StringStreamDestructBase(stream);
         Assert.True(Module1.StreamBufGptr((std.basic_streambuf*) buf) == null);
