@@ -690,7 +690,7 @@ unsafe partial class Module1
 		return CStringCompare(str1, CStringGetString((ATL.CSimpleStringT*)str2)) == 0;
 	}
 
-	internal static void ComboBox_ShowDropDown(CComboBox* comboBox, int bShowIt)
+	internal static void ComboBoxShowDropDown(CComboBox* comboBox, int bShowIt)
 	{
 		SendMessageA(HandleOf(comboBox), 335u, (uint)bShowIt, 0);
 	}
@@ -699,7 +699,7 @@ unsafe partial class Module1
 	/// The new element is set at the current size, so it lands at the end, and the returned index
 	/// is the size before the add.
 	/// </summary>
-	internal static int StringArray_Add(CStringArray* array, ATL.CStringT* newElement)
+	internal static int StringArrayAdd(CStringArray* array, ATL.CStringT* newElement)
 	{
 		int index = *IntField(array, 8);
 		StringArraySetAtGrow(array, index, newElement);

@@ -136,7 +136,7 @@ public unsafe class SensorDialogTests
         Assert.False(Visible(lb, 1107));
         Module1.OptLb_OnSetFocus5(lb);
         Assert.True(Visible(lb, 1107));
-        Module1.ComboBox_ShowDropDown((CComboBox*) ((byte*) lb + 192), 1);
+        Module1.ComboBoxShowDropDown((CComboBox*) ((byte*) lb + 192), 1);
         Assert.True(Control(lb, 1006).DroppedDown);
         Module1.OptLb_HideDropDown(lb);
         Assert.False(Control(lb, 1006).DroppedDown);

@@ -20,7 +20,7 @@ public unsafe class TextDataTests
     {
         var s = New<CStringArray>(20);
         Assert.Equal(0, Module1.StringArrayAdd(s, S("one")));
-        Assert.Equal(1, Module1.StringArray_Add(s, Str("two")));
+        Assert.Equal(1, Module1.StringArrayAdd(s, Str("two")));
         Assert.Equal((2, 1), (Module1.StringArrayGetSize(s), Module1.StringArrayGetUpperBound(s)));
         Assert.Equal("one", Module1.CStringGet(Module1.StringArrayGetAt(s, 0)));
         Assert.Equal("two", Module1.CStringGet(Module1.StringArrayItemConst(s, 1)));
